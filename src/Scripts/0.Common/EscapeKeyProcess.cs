@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boomlagoon.JSON;
 
 public class EscapeKeyProcess : MonoBehaviour
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Boomlagoon.JSON;
-using Protocol;
 
 public class GameBGManager : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
-using Protocol;
 
 public class GameManager : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using LitJson;
 
 public class UIArenaInfoDlg : UIDialogBase
 {
