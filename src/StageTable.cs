@@ -63,8 +63,8 @@ public class StageTable
                 {
                     if (type2 == ItemType.RUNE || type2 == ItemType.RUNE_PIECE)
                     {
-                        GradeType grade1 = GradeType.COMMON;
-                        GradeType grade2 = GradeType.COMMON;
+                        GradeType grade1 = GradeType.NONE;
+                        GradeType grade2 = GradeType.NONE;
 
                         if (type1 == ItemType.RUNE)
                         {

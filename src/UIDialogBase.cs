@@ -43,6 +43,11 @@ public class UIDialogBase : EscapeKeyProcess
         return gameObject.activeSelf;
     }
 
+    public void Enable()
+    {
+        Enable(true);
+    }
+
     public virtual void Enable(bool enable_)
     {
         Enable(enable_, false);

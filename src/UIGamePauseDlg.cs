@@ -16,7 +16,7 @@ public class UIGamePauseDlg : UIDialogBase
     {
         base.Update();
 
-        if (_endGame && !NetworkManager.I.IsWaitingReply() && NetworkManager.I.lastErrorCode == ERROR_CODE.NONE)
+        if (_endGame && !NetworkManager.I.IsWaitingReply() && NetworkManager.I.lastErrorCode == ErrorCode.NONE)
         {
             StageManager stage_manager = GameManager.I.GetComponent<StageManager>();
             stage_manager.Clear();

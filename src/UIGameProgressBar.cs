@@ -40,7 +40,7 @@ public class UIGameProgressBar : MonoBehaviour
         StageTable.StageData _stage_data = Main.I.stageTable.dic[Main.I.playStageId];
         stageNameText.SetString(_stage_data.stageNameId);
 
-        if (_stage_data.stageType == STAGE_TYPE.BEGINNER)
+        if (_stage_data.stageType == StageType.BEGINNER)
         {
             MonsterTable.MonsterData _monster_data = Main.I.monsterTable.dic[_stage_data.bossId];
             bossNameText.SetString(_monster_data.nameId);

@@ -41,7 +41,7 @@ public class UIHeroIcon : MonoBehaviour
             heroFrame.SetImage(star_);
             classFrame.SetImage(star_);
 
-            if (_hero_data.classType == CLASS_TYPE.LEADER)
+            if (_hero_data.classType == ClassType.LEADER)
             {
                 leaderMark.gameObject.SetActive(true);
             }

@@ -138,6 +138,7 @@ public class StageManager : GameManager
 	protected override void Start()
     {
         base.Start();
+        SetGameState( GameState.READY );
 
         string file_name = string.Empty;
 
@@ -239,7 +240,7 @@ public class StageManager : GameManager
 
 	                                MonsterType type = MonsterType.NONE;
                                         
-	                                if (sec.type == StageSectionTable.SectionType.MONSTER )
+	                                if (sec.type == StageSectionTable.SectionType.NORMAL )
 	                                {
 	                                    type = MonsterType.MONSTER;
 	                                }
@@ -603,7 +604,7 @@ public class StageManager : GameManager
 				
 				case 3:
 				{
-					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == EventProcessResult.SUCCESS )
+					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == ErrorCode.NONE )
 					{
 						stageUIManager.stageFailDlg.Enable(true);
 
@@ -741,7 +742,7 @@ public class StageManager : GameManager
 				
 				case 4:
 				{
-					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == EventProcessResult.SUCCESS )
+					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == ErrorCode.NONE )
 					{     
 						UserInfo.UserDailyMissionData daily_mission_data = Main.I.userInfo.userDailyMissionDataList.dic[ DailyMissionType.STAGE_CLEAR ];
 						
@@ -757,7 +758,7 @@ public class StageManager : GameManager
 
 				case 5:
 				{
-					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == EventProcessResult.SUCCESS )
+					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == ErrorCode.NONE )
 					{
 						if( Main.I.chapterTable.dic[ Main.I.currentChapterId ].type == ChapterType.ELITE )
 						{
@@ -776,7 +777,7 @@ public class StageManager : GameManager
 
 				case 6:
 				{
-					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == EventProcessResult.SUCCESS )
+					if( NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == ErrorCode.NONE )
 					{
 						stageUIManager.stageClearDlg.Enable(true);
 						
@@ -949,7 +950,7 @@ public class StageManager : GameManager
             
             userData.heroList.Add(_hero.id, _hero);
 
-            if( Main.I.heroTable.dic[_hero.id].classType == ClassType.FIGHTER )
+            if( Main.I.heroTable.dic[_hero.id].classType == ClassType.LEADER )
             {
                 userData.leader = _hero;
             }

@@ -158,7 +158,7 @@ public class UIRuneEnhanceDlg : UIDialogBase
         int descriptionCount = 0;
         for (int i = 1; i < data.effectData.Length; ++i)
         {
-            if (data.effectData[i].type == RuneEffectType.None)
+            if (data.effectData[i].type == RuneEffectType.NONE)
             {
                 beforeSubDescriptionText[i - 1].gameObject.SetActive(false);
                 continue;
@@ -202,7 +202,7 @@ public class UIRuneEnhanceDlg : UIDialogBase
         descriptionCount = 0;
         for (int i = 1; i < data.effectData.Length; ++i)
         {
-            if (data.effectData[i].type == RuneEffectType.None)
+            if (data.effectData[i].type == RuneEffectType.NONE)
             {
                 afterSubDescriptionText[i - 1].gameObject.SetActive(false);
                 continue;

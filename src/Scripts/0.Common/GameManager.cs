@@ -7,6 +7,8 @@ public class GameManager : MonoBehaviour
 	public enum GameState
 	{
 		WAIT,
+		READY,
+		INTRO,
 		PLAY,
 		VICTORY,
 		LOSE,

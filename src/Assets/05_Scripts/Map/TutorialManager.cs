@@ -166,7 +166,7 @@ public class TutorialManager : MonoBehaviour
 			GameManager.I.LateUpdate_TouchInfo();
 			for(int i = 0; i < GameManager.I.touchInfoList.Count; ++i)
 			{
-				GameManager.TouchInfo ti = GameManager.I.touchInfoList[i];
+				TouchInfo ti = GameManager.I.touchInfoList[i];
 				if(ti.collider.gameObject == GameManager.I.GetComponent<StageManager>().touchRect.gameObject )
 				{
 					GameManager.I.userData.leader.GetComponent<Hero_10000>().TouchAttack();
@@ -221,7 +221,7 @@ public class TutorialManager : MonoBehaviour
 			GameManager.I.LateUpdate_TouchInfo();
 			for(int i = 0; i < GameManager.I.touchInfoList.Count; ++i)
 			{
-				GameManager.TouchInfo ti = GameManager.I.touchInfoList[i];
+				TouchInfo ti = GameManager.I.touchInfoList[i];
 				if(ti.collider.gameObject == _fingerTargetObject)
 				{
 					GameManager.I.Pause(false);
@@ -245,7 +245,7 @@ public class TutorialManager : MonoBehaviour
 			GameManager.I.LateUpdate_TouchInfo();
 			for(int i = 0; i < GameManager.I.touchInfoList.Count; ++i)
 			{
-				GameManager.TouchInfo ti = GameManager.I.touchInfoList[i];
+				TouchInfo ti = GameManager.I.touchInfoList[i];
 				if(ti.collider.gameObject == _fingerTargetObject)
 				{
 					GameManager.I.Pause(false);
@@ -272,7 +272,7 @@ public class TutorialManager : MonoBehaviour
 			GameManager.I.LateUpdate_TouchInfo();
 			for(int i = 0; i < GameManager.I.touchInfoList.Count; ++i)
 			{
-				GameManager.TouchInfo ti = GameManager.I.touchInfoList[i];
+				TouchInfo ti = GameManager.I.touchInfoList[i];
 				if(ti.collider.gameObject == _fingerTargetObject)
 				{
 					GameManager.I.Pause(false);
@@ -539,7 +539,7 @@ public class TutorialManager : MonoBehaviour
 						messages[1] = Main.I.stringTable.dic[400017].text;
 						messages[2] = Main.I.stringTable.dic[400018].text;
 						tutorialMessage.Enable(true, messages,
-						                       (int value_) => { BossBase_StrokeAttack_Old boss = GameManager.I.GetComponent<StageManager>().nearMonster.GetComponent<BossBase_StrokeAttack_Old>(); _fingerTargetObject = boss.skillObject; EnableUIFinger(false, string.Empty); EnableFinger(true, _fingerTargetObject); Main.I.userInfo.clientOption.basicTutorialStep = value_; },
+						                       (int value_) => { BossBase_StrokeAttack boss = GameManager.I.GetComponent<StageManager>().nearMonster.GetComponent<BossBase_StrokeAttack>(); _fingerTargetObject = boss.skillObject; EnableUIFinger(false, string.Empty); EnableFinger(true, _fingerTargetObject); Main.I.userInfo.clientOption.basicTutorialStep = value_; },
 						                       212);
 					}
 				}
@@ -553,7 +553,7 @@ public class TutorialManager : MonoBehaviour
 			GameManager.I.LateUpdate_TouchInfo();
 			for(int i = 0; i < GameManager.I.touchInfoList.Count; ++i)
 			{
-				GameManager.TouchInfo ti = GameManager.I.touchInfoList[i];
+				TouchInfo ti = GameManager.I.touchInfoList[i];
 				if(ti.collider.gameObject == _fingerTargetObject)
 				{
 					GameManager.I.Pause(false);
@@ -810,7 +810,7 @@ public class TutorialManager : MonoBehaviour
 			GameManager.I.LateUpdate_TouchInfo();
 			for(int i = 0; i < GameManager.I.touchInfoList.Count; ++i)
 			{
-				GameManager.TouchInfo ti = GameManager.I.touchInfoList[i];
+				TouchInfo ti = GameManager.I.touchInfoList[i];
 				if(ti.collider.gameObject == GameManager.I.GetComponent<StageManager>().touchRect.gameObject)
 				{
 					GameManager.I.Pause(false);
@@ -878,7 +878,7 @@ public class TutorialManager : MonoBehaviour
 			for(int i = 0; i < GameManager.I.touchInfoList.Count; ++i)
 			{
 				GhostAttackObject ghostAttackObject = _fingerTargetObject.GetComponent<GhostAttackObject>();
-				GameManager.TouchInfo ti = GameManager.I.touchInfoList[i];
+				TouchInfo ti = GameManager.I.touchInfoList[i];
 				if(ti.collider.gameObject == ghostAttackObject.ghost.gameObject)
 				{
 					GameManager.I.Pause(false);

@@ -14,7 +14,9 @@ public enum GameType
     DEV,
     ALFA,
     BETA,
-    REAL
+    REAL,
+    STAGE,
+    ARENA
 }
 
 public class Main : MonoBehaviour
@@ -206,7 +208,7 @@ public class Main : MonoBehaviour
 
             for (i = 0; i < heroTable.list.Count; i++)
             {
-                if (runeIconDic.ContainsKey(heroTable.list[i].id) == false)
+                if (heroIconDic.ContainsKey(heroTable.list[i].id) == false)
                 {
                     sprite = Resources.Load("Texture/HeroIcon/" + "icon_" + heroTable.list[i].id, typeof(Sprite)) as Sprite;
                     heroIconDic.Add(heroTable.list[i].id, sprite);
@@ -507,6 +509,11 @@ public class Main : MonoBehaviour
     public void GameExit()
     {
         Application.Quit();
+    }
+
+    public void MessageBox(string title_text, string message_text)
+    {
+        MessageBox(title_text, message_text, null);
     }
 
     public void MessageBox(string title_text, string message_text, System.Action ok_action)

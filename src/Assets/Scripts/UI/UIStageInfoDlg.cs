@@ -196,7 +196,7 @@ public class UIStageInfoDlg : UIDialogBase
 
 		int atk;
 		int hp;
-		if(stageData.stageType == BattleType.NORMAL)
+		if(stageData.stageType == StageType.NORMAL)
 		{
 			var monsterData = Main.I.monsterTable.dic[stageData.bossId];
 			var upRate = (stageData.bossLevel - 1) * monsterData.upValue * 0.01f;
@@ -337,7 +337,7 @@ public class UIStageInfoDlg : UIDialogBase
         	// 필요없는 데이터 삭제
 			_rewardDataList.Clear();
 			var stageData = Main.I.stageTable.dic[stageId];
-			if(stageData.stageType == BattleType.NORMAL)
+			if(stageData.stageType == StageType.NORMAL)
 			{
 				var monsterData = Main.I.monsterTable.dic[stageData.bossId];
 

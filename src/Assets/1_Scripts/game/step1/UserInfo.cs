@@ -386,7 +386,7 @@ public class UserInfo
 				equipRuneDataArray[i] = new UserInfo.UserHeroData.EquipRuneData(runeType);
 			}
 			
-			if(hero_data.classType == HeroClassType.LEADER)
+			if(hero_data.classType == ClassType.LEADER)
 			{
 				hire = true;
 			}
@@ -601,11 +601,11 @@ public class UserInfo
 			}
 			float result1 = data1.GetHireRate();
 			float result2 = data2.GetHireRate();
-			if(Main.I.heroTable.dic[data1.id].classType == HeroClassType.LEADER)
+			if(Main.I.heroTable.dic[data1.id].classType == ClassType.LEADER)
 			{
 				return -1;
 			}
-			else if(Main.I.heroTable.dic[data2.id].classType == HeroClassType.LEADER)
+			else if(Main.I.heroTable.dic[data2.id].classType == ClassType.LEADER)
 			{
 				return 1;
 			}
@@ -669,11 +669,11 @@ public class UserInfo
 			{
 				return 0;
 			}
-			if(Main.I.heroTable.dic[data1.id].classType == HeroClassType.LEADER)
+			if(Main.I.heroTable.dic[data1.id].classType == ClassType.LEADER)
 			{
 				return -1;
 			}
-			else if(Main.I.heroTable.dic[data2.id].classType == HeroClassType.LEADER)
+			else if(Main.I.heroTable.dic[data2.id].classType == ClassType.LEADER)
 			{
 				return 1;
 			}

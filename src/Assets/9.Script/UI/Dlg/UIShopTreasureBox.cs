@@ -159,7 +159,7 @@ public class UIShopTreasureBox : MonoBehaviour
         }
         else if (treasureData.index == 1)
         {
-            UserInfo.DateValue<int> ticket = Main.I.userInfo.normalHeroTicket;
+            ProtectInt ticket = Main.I.userInfo.normalHeroTicket;
             if (ticket.value > 0)
             {
                 priceIcon.SetImage(11);
@@ -183,7 +183,7 @@ public class UIShopTreasureBox : MonoBehaviour
         }
         else if (treasureData.index == 2)
         {
-            UserInfo.DateValue<int> ticket = Main.I.userInfo.premiumHeroTicket;
+            ProtectInt ticket = Main.I.userInfo.premiumHeroTicket;
             if (ticket.value > 0)
             {
                 priceIcon.SetImage(12);

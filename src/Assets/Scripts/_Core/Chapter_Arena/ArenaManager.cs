@@ -57,6 +57,7 @@ public class ArenaManager : GameManager
 	protected override void Start()
 	{
 		base.Start();
+		SetGameState(GameState.INTRO);
 		SetUserHero();
 		SetOpponentHero();
 		arenaTime = 60f;

@@ -18,7 +18,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 	public UIStringTableText infoText;
 	public UIStringTableText heroNameText;
     public UIStringTableText skillNameText;
-    public UIStatInfoBox[] statInfoBox = new UIStatInfoBox[ 9 ];
+    public UIStatInfoBox[] statInfoBox = new UIStatInfoBox[ 10 ];
 	public ScrollRect statScrollRect;
     public GameObject[] starArray = new GameObject[5];
 	public Button[] runeButton = new Button[7];
@@ -319,7 +319,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 		bool[] is_rune = new bool[5];
 		for ( i = 0; i < is_rune.Length; i++)
 		{
-			if (Main.I.userInfo.IsHaveRune((RuneType)i, user_data.level.value) == true)
+			if (Main.I.userInfo.IsHaveRune((RuneType)i, user_data.level.value) != ItemType.NONE)
 			{
 				is_rune[i] = true;
 			}

@@ -47,7 +47,7 @@ public class UISweepResultDlg : UIDialogBase
         {
             case 0:
             {
-                if (NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == Config.ErrorCode.NONE)
+                if (NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == ErrorCode.NONE)
                 {
                     var userDailyMissionData = Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.STAGE_CLEAR];
                     if (userDailyMissionData.IsComplete() == false)
@@ -63,7 +63,7 @@ public class UISweepResultDlg : UIDialogBase
 
             case 1:
             {
-                if (NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == Config.ErrorCode.NONE)
+                if (NetworkManager.I.IsWaitingReply() == false && NetworkManager.I.lastErrorCode == ErrorCode.NONE)
                 {
                     ChapterType type = Main.I.chapterTable.dic[Main.I.currentChapterId].type;
                     if (type == ChapterType.ELITE)

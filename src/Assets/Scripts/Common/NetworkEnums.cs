@@ -1,0 +1,17 @@
+// The kinds the server requests carry: a reply's error code (NetworkManager.lastErrorCode), log categories, arena info requests.
+
+public enum ErrorCode
+{
+    NONE = 0,
+    NETWORK_ERROR = -1
+}
+
+public enum LogType
+{
+    IN_APP
+}
+
+public enum ArenaInfoType
+{
+    STAGE_SCENE
+}

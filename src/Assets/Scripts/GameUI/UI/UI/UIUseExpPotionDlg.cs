@@ -1,0 +1,73 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+// Use an EXP potion: lists the hired heroes as UIHeroInfoBox rows of type EXP_POTION; pressing a row gives
+// that hero the potion (UIHeroInfoBox.AddExp reads itemId).
+public class UIUseExpPotionDlg : UIDialogBase
+{
+    public GameObject heroInfoBoxPrefab;
+    public GameObject heroListContents;
+    public Text countText;
+
+    public int itemId { get; private set; }
+
+    [HideInInspector] public List<UIHeroInfoBox> heroInfoBoxList = new List<UIHeroInfoBox>();
+
+    protected override void Update()
+    {
+        base.Update();
+
+        countText.text = Main.I.userInfo.GetItemCount(itemId).ToString();
+    }
+
+    public void Enable(bool enable_, int item_id)
+    {
+        itemId = item_id;
+        base.Enable(enable_);
+    }
+
+    protected override void EnableEndEvent()
+    {
+        ClearHeroInfo();
+        Main.I.userInfo.userHeroDataList.list.Sort(new UserInfo.IUserHeroDataComparer());
+
+        int index = 0;
+        for (int i = 0; i < Main.I.userInfo.userHeroDataList.list.Count; i++)
+        {
+            var user_data = Main.I.userInfo.userHeroDataList.list[i];
+            if (user_data.hire == false || Main.I.heroTable.dic[user_data.id].classType == ClassType.LEADER)
+            {
+                continue;
+            }
+
+            GameObject obj = Instantiate(heroInfoBoxPrefab);
+            RectTransform re_tr = obj.GetComponent<RectTransform>();
+            re_tr.SetParent(heroListContents.transform);
+            re_tr.anchoredPosition = new Vector2((index % 2) * 488, -(index / 2) * 180);
+            re_tr.localScale = Vector3.one;
+
+            var hero_info_box = obj.GetComponent<UIHeroInfoBox>();
+            hero_info_box.SetHero(UIHeroInfoBox.Type.EXP_POTION, user_data.id);
+            heroInfoBoxList.Add(hero_info_box);
+            index++;
+        }
+
+        base.EnableEndEvent();
+    }
+
+    protected override void DisableEndEvent()
+    {
+        ClearHeroInfo();
+        base.DisableEndEvent();
+    }
+
+    private void ClearHeroInfo()
+    {
+        for (int i = 0; i < heroInfoBoxList.Count; i++)
+        {
+            Destroy(heroInfoBoxList[i].gameObject);
+        }
+        heroInfoBoxList.Clear();
+    }
+}

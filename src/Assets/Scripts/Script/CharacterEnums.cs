@@ -1,0 +1,22 @@
+// Which side a character fights on, what kind of monster it is, and the leader hero's id.
+
+public enum CharacterType
+{
+    USER,
+    OPPONENT,
+    MONSTER,
+    BOSS
+}
+
+public enum MonsterType
+{
+    NONE,
+    MONSTER,
+    MINI_BOSS,
+    BOSS
+}
+
+public enum CharacterIndex
+{
+    HERO = 10000
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+// A stone of the boss skill RollingStone: thrown by force, it rolls over the heroes until it leaves the field.
+public class RollingStoneObject : MonoBehaviour {
+    public SkillAttackInfo skillAttackInfo;
+
+    void Update()
+    {
+        if (GameManager.I.isPause)
+        {
+            return;
+        }
+
+        if (Mathf.Abs(transform.position.x - Camera.main.transform.position.x) > Util.SCREEN_WIDTH)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

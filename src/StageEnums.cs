@@ -1,0 +1,14 @@
+// The chapter and stage kinds of ChapterTable and StageTable (parsed as numbers: data.md §3).
+
+public enum ChapterType
+{
+    NORMAL = 0,
+    ELITE = 1
+}
+
+public enum StageType
+{
+    NORMAL = 0,
+    NAMED = 1,
+    BEGINNER = NORMAL   // a stage whose MonsterID is a Monster row
+}
