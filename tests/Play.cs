@@ -1,0 +1,57 @@
+// The tests' side of the host: the game server stand-in started in-process on a free port, and a fresh
+// program (engine stand-in reset, its own PlayerPrefs file and device id) loaded at the Title scene.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    static GameServer.Server _server;
+
+    public static GameServer.Server Server
+    {
+        get
+        {
+            if (_server == null)
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                _server = new GameServer.Server();
+                _server.Start(port);
+                NetworkManager.serverAdress = "http://127.0.0.1:" + port + "/";
+            }
+            return _server;
+        }
+    }
+
+    // Starts the program as a new install on a device with that id (or restarts it, keeping its PlayerPrefs).
+    public static void Start(string deviceId, bool keepPrefs = false)
+    {
+        GameServer.Server server = Server;
+        string prefs = Path.Combine(Path.GetTempPath(), "108monsters-test-" + deviceId + ".prefs");
+        if (!keepPrefs && File.Exists(prefs)) File.Delete(prefs);
+        Environment.SetEnvironmentVariable("PLAYER_PREFS_PATH", prefs);
+        Environment.SetEnvironmentVariable("DEVICE_ID", deviceId);
+        Environment.SetEnvironmentVariable("GOOGLE_PLAYER_ID", "google-" + deviceId);
+        EngineLoop.Reset();
+        EngineLoop.LoadScene("Title");
+    }
+
+    public static void Until(Func<bool> condition, float seconds = 30f)
+    {
+        Assert.True(EngineLoop.RunUntil(condition, seconds), "not reached in " + seconds + " s; screen:\n" + EngineLoop.Show());
+    }
+
+    public static void Tap(string objectPath, string handler, string argument = null)
+    {
+        EngineLoop.Tap(objectPath, handler, argument);
+        EngineLoop.Step();
+    }
+}
