@@ -93,6 +93,15 @@ namespace GameServer
             items[id] = Math.Max(0, old + count);
         }
 
+        // A reward by item id: 850000 gold, 860000 diamond, 870006 meat, anything else an item.
+        public void Give(int itemId, int count)
+        {
+            if (itemId == 850000) gold += count;
+            else if (itemId == 860000) diamond += count;
+            else if (itemId == 870006) meat += count;
+            else AddItem(itemId, count);
+        }
+
         public int PurchaseCount(string kind, DateTime now)
         {
             KeyValuePair<int, DateTime> purchase;
@@ -142,7 +151,7 @@ namespace GameServer
         public int id;
         public int uniqueId;
         public int hire;
-        public int star = 1;
+        public int star;      // 0: the hero table's start star
         public int level = 1;
         public int exp;
         public int skillLevel = 1;

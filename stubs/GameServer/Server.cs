@@ -23,6 +23,7 @@ namespace GameServer
         // The server's clock; tests may replace it.
         public Func<DateTime> clock = () => DateTime.Now;
         public Random random = new Random();
+        public string announcement = "";
         public readonly List<Account> accounts = new List<Account>();
 
         private readonly object _lock = new object();
@@ -55,7 +56,7 @@ namespace GameServer
                 ["DeleteAccount"] = (a, f) => { accounts.Remove(a); return Ok(); },
                 ["GetServerTime"] = (a, f) => Ok("server_time", Time(clock())),
                 ["GetMentList"] = (a, f) => Ok("ments", new List<object>()),
-                ["GetAnnouncement"] = (a, f) => Ok("announcement", ""),
+                ["GetAnnouncement"] = (a, f) => Ok("announcement", announcement),
                 ["SaveLog"] = (a, f) => { a.logs.Add(f.Int("log_type") + " " + f.Str("message")); return Ok(); },
                 ["StageStart"] = StageStart,
                 ["StageEnd"] = StageEnd,
@@ -64,8 +65,8 @@ namespace GameServer
                 ["InitEliteStagePlayCount"] = InitEliteStagePlayCount,
                 ["PurchaseMeat"] = (a, f) => Purchase(a, "meat"),
                 ["HireHero"] = HireHero,
-                ["EvolutionHero"] = (a, f) => { a.Hero(f.Int("hero_id")).star++; return Ok(); },
-                ["HeroSkillLevelUp"] = (a, f) => { a.Hero(f.Int("hero_id")).skillLevel++; return Ok(); },
+                ["EvolutionHero"] = (a, f) => { a.Hero(f.Int("hero_id")).star = f.Int("star") + 1; return Ok("hero_id", f.Int("hero_id")); },
+                ["HeroSkillLevelUp"] = (a, f) => { a.Hero(f.Int("hero_id")).skillLevel++; return Ok("hero_id", f.Int("hero_id")); },
                 ["RuneEnhance"] = RuneEnhance,
                 ["RuneEquip"] = RuneEquip,
                 ["RuneChange"] = RuneChange,
@@ -75,11 +76,12 @@ namespace GameServer
                 ["ItemSell"] = (a, f) => { a.AddItem(f.Int("item_id"), -f.Int("count")); return Ok(); },
                 ["HeroTreasureOpen"] = HeroTreasureOpen,
                 ["HeroStarterPackageTreasureOpen"] = (a, f) => { a.heroStarterPackagePurchaseCount++; return Ok("random", random.Next(100)); },
-                ["PurchaseGold"] = (a, f) => Ok("index", f.Int("index")),
+                ["PurchaseGold"] = (a, f) => { a.diamond -= f.Int("price"); return Ok("index", f.Int("index")); },
                 ["PurchaseDiamond"] = PurchaseInApp,
                 ["PurchaseFirstBuyDiamond"] = (a, f) => { a.firstBuyFlag = 1; return PurchaseInApp(a, f); },
                 ["PurchaseMonthly108Mon"] = PurchaseMonthly108Mon,
                 ["ShowAdStart"] = (a, f) => Ok("ad_reward_type", f.Int("ad_reward_type")),
+                ["ShowAdEnd"] = ShowAdEnd,
                 ["CheckSignInReward"] = CheckSignInReward,
                 ["GetMailList"] = GetMailList,
                 ["ReceiveMail"] = ReceiveMail,
@@ -279,7 +281,7 @@ namespace GameServer
         {
             int battleId = _nextBattleId++;
             a.battles[battleId] = form.Int("stage_id");
-            return Ok("battle_id", battleId, "stage_id", form.Int("stage_id"), "random", random.Next(100));
+            return Ok("battle_id", battleId, "stage_id", form.Int("stage_id"), "randoms", Enumerable.Range(0, 21).Select(i => random.Next(100)).ToList());
         }
 
         private Dictionary<string, object> StageEnd(Account a, Form form)
@@ -295,6 +297,8 @@ namespace GameServer
             stage.playCount++;
             if (form.Int("clear") == 1)
                 stage.star = Math.Max(stage.star, form.Int("star"));
+            a.progressNormal = Math.Max(a.progressNormal, form.Int("progress_normal"));
+            a.progressElite = Math.Max(a.progressElite, form.Int("progress_elite"));
             return Ok("stage_id", stageId);
         }
 
@@ -399,6 +403,18 @@ namespace GameServer
             return Ok("monthly_end_time", Time(a.monthlyEndTime));
         }
 
+        // An ad watched to its end: the reward of its type (gold, diamond, meat, exp potion) and a 10 minutes' wait.
+        private Dictionary<string, object> ShowAdEnd(Account a, Form form)
+        {
+            int type = form.Int("ad_reward_type");
+            int[][] rewards = { new[] { 850000, 1000 }, new[] { 860000, 5 }, new[] { 870006, 10 }, new[] { 820000, 1 } };
+            if (type < 1 || type > rewards.Length)
+                return Error("unknown ad reward");
+            int[] reward = rewards[type - 1];
+            a.Give(reward[0], reward[1]);
+            return Ok("ad_reward_type", type, "item_id", reward[0], "item_count", reward[1], "active_time", Time(clock().AddMinutes(10)));
+        }
+
         // ---------------- sign-in reward, mail, missions ----------------
 
         public static int[] SignInRewardItem(int day)
@@ -443,10 +459,7 @@ namespace GameServer
             if (mail == null)
                 return Error("This mail no longer exists.");
             a.mails.Remove(mail);
-            if (mail.itemId == 850000) a.gold += mail.itemCount;
-            else if (mail.itemId == 860000) a.diamond += mail.itemCount;
-            else if (mail.itemId == 870006) a.meat += mail.itemCount;
-            else a.AddItem(mail.itemId, mail.itemCount);
+            a.Give(mail.itemId, mail.itemCount);
             return Ok("mail_unique_id", mail.uniqueId, "item_id", mail.itemId, "item_count", mail.itemCount, "unique_id", _nextRuneUniqueId++, "mail_count", a.mails.Count);
         }
 

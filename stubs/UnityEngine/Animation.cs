@@ -230,7 +230,7 @@ namespace UnityEngine
         {
             // An object that was inactive restarts in the default state, as Unity's Animator does on enable
             // (the parameters set meanwhile stay, and so does a Play since the last frame).
-            bool reactivated = _lastFrame >= 0 && Physics2D.frameCount != _lastFrame + 1 && _playFrame != Physics2D.frameCount;
+            bool reactivated = _lastFrame >= 0 && Physics2D.frameCount != _lastFrame + 1 && _playFrame < _lastFrame;
             _lastFrame = Physics2D.frameCount;
             if (!enabled) return;
             EnsureController();

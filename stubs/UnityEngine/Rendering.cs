@@ -22,8 +22,8 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         private Texture2D _texture;
-        private Rect _rect;
-        private Vector2 _pivot;
+        private Rect _rect = new Rect(0, 0, 100, 100);   // a blank placeholder sprite is 100 x 100 pixels
+        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
         private float _pixelsPerUnit = 100;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -40,13 +40,6 @@ namespace UnityEngine
             }
         }
         public Rect textureRect { get { return _rect; } }
-        // Stand-in: the blank art Resources.Load gives for a sprite path (100 x 100 pixels, 100 pixels a unit).
-        internal static Sprite CreatePlaceholder(string name)
-        {
-            Sprite sprite = Create(new Texture2D(100, 100, TextureFormat.RGB24, false, false), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f), 100);
-            sprite.name = name;
-            return sprite;
-        }
     }
     public class Material : Object
     {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
+using UnityEngine.Advertisements;
 
 public class NetworkManager : MonoBehaviour
 {
@@ -63,6 +64,7 @@ public class NetworkManager : MonoBehaviour
     {
         DontDestroyOnLoad(gameObject);
         _webManager = gameObject.AddComponent<WebManager>();
+        gameObject.AddComponent<VungleAdsHelper>();
     }
 
     void Update()
@@ -71,13 +73,14 @@ public class NetworkManager : MonoBehaviour
         {
             if (_webManager.error)
             {
-                OnFailure("Time out");
+                OnFailure(_request, "Time out");
             }
         }
         else if (_requestQueue.Count > 0)
         {
-            _request = _requestQueue.Dequeue();
-            _webManager.ConnectWebData(serverAdress + _request.name, _request.form, OnSuccess, OnFailure);
+            Request request = _requestQueue.Dequeue();
+            _request = request;
+            _webManager.ConnectWebData(serverAdress + request.name, request.form, (string text_) => OnSuccess(request, text_), (string error_) => OnFailure(request, error_));
         }
     }
 
@@ -108,13 +111,12 @@ public class NetworkManager : MonoBehaviour
         return form;
     }
 
-    private void OnSuccess(string text_)
+    private void OnSuccess(Request request_, string text_)
     {
-        Request request = _request;
-        _request = null;
-
-        if (request == null)
+        if (request_ != _request)
             return;
+
+        _request = null;
 
         using (JsonDocument document = JsonDocument.Parse(text_))
         {
@@ -126,17 +128,21 @@ public class NetworkManager : MonoBehaviour
             {
                 Main.I.MessageBox(Main.I.stringTable.dic[39].text, GetString(reply, "message"), null);
             }
-            else if (request.onReply != null)
+            else if (request_.onReply != null)
             {
-                request.onReply(reply);
+                request_.onReply(reply);
             }
         }
     }
 
-    private void OnFailure(string error_)
+    private void OnFailure(Request request_, string error_)
     {
+        if (request_ != _request && _request != null)
+            return;
+
         _webManager.DisconnectWebData(_webManager.www);
         _request = null;
+        lastErrorCode = ErrorCode.NETWORK_ERROR;
 
         Main.I.MessageBox(Main.I.stringTable.dic[39].text, error_, null);
     }
@@ -259,7 +265,8 @@ public class NetworkManager : MonoBehaviour
             UserInfo.UserHeroData heroData = userInfo.userHeroDataList.dic[GetInt(hero, "id")];
             heroData.hire = GetInt(hero, "hire") == 1;
             heroData.SetUniqueId(GetInt(hero, "unique_id"));
-            heroData.star.value = GetInt(hero, "star");
+            if (GetInt(hero, "star") != 0)
+                heroData.star.value = GetInt(hero, "star");
             heroData.level.value = GetInt(hero, "level");
             heroData.exp.value = GetInt(hero, "exp");
             heroData.skillLevelArray[0].value = GetInt(hero, "skill_level");
@@ -430,7 +437,13 @@ public class NetworkManager : MonoBehaviour
 
     public void GetAnnouncement(int user_key, int user_unique_id)
     {
-        Send("GetAnnouncement", UserForm(user_key, user_unique_id), null);
+        Send("GetAnnouncement", UserForm(user_key, user_unique_id), OnGetAnnouncement);
+    }
+
+    private void OnGetAnnouncement(JsonElement reply_)
+    {
+        if (GetString(reply_, "announcement").Length > 0)
+            Main.I.MessageBox(Main.I.stringTable.dic[39].text, GetString(reply_, "announcement"), null);
     }
 
     public void SaveLog(int user_key, int user_unique_id, LogType log_type, string message)
@@ -448,7 +461,30 @@ public class NetworkManager : MonoBehaviour
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("stage_id", stage_id);
         form.AddField("hero_ids", Join(hero_ids));
-        Send("StageStart", form, null);
+        Send("StageStart", form, OnStageStart);
+    }
+
+    // The treasure box's contents are rolled with the server's random numbers (0..99) against the stage table's rates.
+    private void OnStageStart(JsonElement reply_)
+    {
+        StageTable.StageData stageData = Main.I.stageTable.dic[GetInt(reply_, "stage_id")];
+        JsonElement randoms = reply_.GetProperty("randoms");
+
+        Main.I.playStageId = stageData.id;
+        StageManager.battleId = GetInt(reply_, "battle_id");
+        StageManager.stageGold = stageData.gold;
+        StageManager.stageDiamond = randoms[0].GetInt32() < stageData.diamondRate ? stageData.diamond : 0;
+        StageManager.stageExp = stageData.exp;
+        StageManager.consumeMeat = 1;
+        StageManager.stageItemList.Clear();
+        for (int i = 0; i < stageData.reward.Length; i++)
+        {
+            if (stageData.reward[i] != null && stageData.reward[i].id != 0 && randoms[i + 1].GetInt32() < stageData.reward[i].rate)
+                StageManager.stageItemList.Add(stageData.reward[i].id);
+        }
+
+        Main.I.userInfo.userStageInfo.SaveSelectHero();
+        Main.I.LoadLevelBridge("Stage");
     }
 
     public void StageEnd(int user_key, int user_unique_id, int battle_id, int clear, int gold, int diamond, int gain_potion, int use_potion, int star)
@@ -461,6 +497,8 @@ public class NetworkManager : MonoBehaviour
         form.AddField("gain_potion", gain_potion);
         form.AddField("use_potion", use_potion);
         form.AddField("star", star);
+        form.AddField("progress_normal", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.NORMAL]);
+        form.AddField("progress_elite", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.ELITE]);
         Send("StageEnd", form, null);
     }
 
@@ -474,19 +512,49 @@ public class NetworkManager : MonoBehaviour
 
     public void PurchaseSweepTicket(int user_key, int user_unique_id)
     {
-        Send("PurchaseSweepTicket", UserForm(user_key, user_unique_id), null);
+        Send("PurchaseSweepTicket", UserForm(user_key, user_unique_id), OnPurchaseSweepTicket);
+    }
+
+    private void OnPurchaseSweepTicket(JsonElement reply_)
+    {
+        UserInfo userInfo = Main.I.userInfo;
+        userInfo.diamond.value -= (int)Main.I.baseValueTable.dic[302].value[userInfo.sweepTicketPurchaseData.purchaseCount].value;
+        userInfo.AddItem(830000, (int)Main.I.baseValueTable.dic[303].value[0].value);
+        userInfo.sweepTicketPurchaseData.Purchase(Main.I.serverTime);
+        MainUIManager.I.sweepTicketShopDlg.UpdateValue();
+        MainUIManager.I.stageInfoDlg.UpdateValue();
     }
 
     public void InitEliteStagePlayCount(int user_key, int user_unique_id, int stage_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("stage_id", stage_id);
-        Send("InitEliteStagePlayCount", form, null);
+        Send("InitEliteStagePlayCount", form, OnInitEliteStagePlayCount);
+    }
+
+    private void OnInitEliteStagePlayCount(JsonElement reply_)
+    {
+        UserInfo.UserStageData stageData = Main.I.userInfo.userStageDataList.dic[GetInt(reply_, "stage_id")];
+        Main.I.userInfo.diamond.value -= (int)Main.I.baseValueTable.dic[601].value[stageData.initCount].value;
+        stageData.playCount = 0;
+        stageData.initCount++;
+        stageData.lastInitTime = Main.I.serverTime;
+        MainUIManager.I.initPlayCountDlg.Enable(false);
+        MainUIManager.I.stageInfoDlg.UpdateValue();
     }
 
     public void PurchaseMeat(int user_key, int user_unique_id)
     {
-        Send("PurchaseMeat", UserForm(user_key, user_unique_id), null);
+        Send("PurchaseMeat", UserForm(user_key, user_unique_id), OnPurchaseMeat);
+    }
+
+    private void OnPurchaseMeat(JsonElement reply_)
+    {
+        UserInfo userInfo = Main.I.userInfo;
+        userInfo.diamond.value -= (int)Main.I.baseValueTable.dic[300].value[userInfo.meatPurchaseData.purchaseCount].value;
+        userInfo.AddMeat((int)Main.I.baseValueTable.dic[301].value[0].value, false);
+        userInfo.meatPurchaseData.Purchase(Main.I.serverTime);
+        MainUIManager.I.meatShopDlg.UpdateValue();
     }
 
     // ---------------- heroes, runes, items ----------------
@@ -495,28 +563,64 @@ public class NetworkManager : MonoBehaviour
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
-        Send("HireHero", form, null);
+        Send("HireHero", form, OnHireHero);
+    }
+
+    private void OnHireHero(JsonElement reply_)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
+        Main.I.userInfo.gold.value -= (int)Main.I.baseValueTable.dic[101].value[heroData.star.value - 1].value;
+        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -(int)Main.I.baseValueTable.dic[100].value[heroData.star.value - 1].value);
+        heroData.hire = true;
+        heroData.SetUniqueId(GetInt(reply_, "unique_id"));
+        MainUIManager.I.heroListDlg.UpdateHeroInfo();
+        MainUIManager.I.newHeroDlg.Enable(true, heroData.id, 0);
     }
 
     public void EvolutionHero(int user_key, int user_unique_id, int hero_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
-        Send("EvolutionHero", form, null);
+        form.AddField("star", Main.I.userInfo.userHeroDataList.dic[hero_id].star.value);
+        Send("EvolutionHero", form, OnEvolutionHero);
+    }
+
+    private void OnEvolutionHero(JsonElement reply_)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
+        Main.I.userInfo.gold.value -= (int)Main.I.baseValueTable.dic[103].value[heroData.star.value].value;
+        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -(int)Main.I.baseValueTable.dic[102].value[heroData.star.value].value);
+        heroData.star.value++;
+        MainUIManager.I.heroStateInfoDlg.heroEvolutionDlg.Enable(true, heroData.id);
     }
 
     public void HeroSkillLevelUp(int user_key, int user_unique_id, int hero_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
-        Send("HeroSkillLevelUp", form, null);
+        Send("HeroSkillLevelUp", form, OnHeroSkillLevelUp);
+    }
+
+    private void OnHeroSkillLevelUp(JsonElement reply_)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
+        Main.I.userInfo.gold.value -= Main.I.skillPriceTable.dic[heroData.skillLevelArray[0].value].price.value;
+        heroData.skillLevelArray[0].value++;
+        MainUIManager.I.heroStateInfoDlg.SkillLevelUp();
     }
 
     public void RuneEnhance(int user_key, int user_unique_id, int rune_unique_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("rune_unique_id", rune_unique_id);
-        Send("RuneEnhance", form, null);
+        Send("RuneEnhance", form, OnRuneEnhance);
+    }
+
+    // The server's random number (0..99) against the rune's enhance rate (percent) from the tables.
+    private void OnRuneEnhance(JsonElement reply_)
+    {
+        UserInfo.UserRuneData runeData = Main.I.userInfo.userRuneDataList.dic[GetInt(reply_, "rune_unique_id")];
+        MainUIManager.I.runeEnhanceDlg.StartEnhance(GetInt(reply_, "random") < runeData.enhanceRate);
     }
 
     public void RuneEquip(int user_key, int user_unique_id, int rune_unique_id, int hero_id, int slot)
@@ -549,14 +653,29 @@ public class NetworkManager : MonoBehaviour
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("rune_unique_id", rune_unique_id);
-        Send("RuneSell", form, null);
+        Send("RuneSell", form, (JsonElement reply_) => OnRuneSell(new int[] { rune_unique_id }));
     }
 
     public void MultiRuneSell(int user_key, int user_unique_id, int[] unique_ids)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("unique_ids", Join(unique_ids));
-        Send("MultiRuneSell", form, null);
+        Send("MultiRuneSell", form, (JsonElement reply_) => OnRuneSell(unique_ids));
+    }
+
+    private void OnRuneSell(int[] unique_ids)
+    {
+        for (int i = 0; i < unique_ids.Length; i++)
+        {
+            Main.I.userInfo.gold.value += Main.I.userInfo.userRuneDataList.dic[unique_ids[i]].price;
+            Main.I.userInfo.RemoveRune(unique_ids[i]);
+        }
+
+        MainUIManager.I.itemSellDlg.Enable(false);
+        if (MainUIManager.I.inventoryDlg.IsActive())
+            MainUIManager.I.inventoryDlg.DeleteItemIcon(unique_ids);
+        if (MainUIManager.I.runeEquipDlg.IsActive())
+            MainUIManager.I.runeEquipDlg.SetItemIcon();
     }
 
     public void ItemSell(int user_key, int user_unique_id, int item_id, int count)
@@ -564,7 +683,14 @@ public class NetworkManager : MonoBehaviour
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("item_id", item_id);
         form.AddField("count", count);
-        Send("ItemSell", form, null);
+        Send("ItemSell", form, (JsonElement reply_) =>
+        {
+            Main.I.userInfo.gold.value += Main.I.itemTable.dic[item_id].sellPrice * count;
+            Main.I.userInfo.AddItem(item_id, -count);
+            MainUIManager.I.itemSellDlg.Enable(false);
+            if (MainUIManager.I.inventoryDlg.IsActive())
+                MainUIManager.I.inventoryDlg.UpdateSelectItemIcon();
+        });
     }
 
     // ---------------- shop ----------------
@@ -588,7 +714,15 @@ public class NetworkManager : MonoBehaviour
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("price", price);
         form.AddField("index", index);
-        Send("PurchaseGold", form, null);
+        Send("PurchaseGold", form, OnPurchaseGold);
+    }
+
+    private void OnPurchaseGold(JsonElement reply_)
+    {
+        UIShopDlg.GoldData goldData = MainUIManager.I.shopDlg.gold.goldDataList.dic[GetInt(reply_, "index")];
+        Main.I.userInfo.diamond.value -= goldData.price;
+        Main.I.userInfo.gold.value += goldData.count + goldData.bonusCount;
+        MainUIManager.I.shopDlg.UpdateGoldBox();
     }
 
     public void PurchaseDiamond(int user_key, int user_unique_id, int price, string order_id, string in_app_id, int flag)
@@ -620,7 +754,38 @@ public class NetworkManager : MonoBehaviour
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("ad_reward_type", (int)ad_reward_type);
-        Send("ShowAdStart", form, null);
+        Send("ShowAdStart", form, OnShowAdStart);
+    }
+
+    private void OnShowAdStart(JsonElement reply_)
+    {
+        AdRewardType adRewardType = (AdRewardType)GetInt(reply_, "ad_reward_type");
+        int userKey = Main.I.userInfo.userKey;
+        int userUniqueId = Main.I.userInfo.userUniqueId;
+
+        VungleAdsHelper.PlayAd((ShowResult result) =>
+        {
+            if (result == ShowResult.Finished)
+                ShowAdEnd(userKey, userUniqueId, adRewardType);
+        });
+    }
+
+    public void ShowAdEnd(int user_key, int user_unique_id, AdRewardType ad_reward_type)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("ad_reward_type", (int)ad_reward_type);
+        Send("ShowAdEnd", form, OnShowAdEnd);
+    }
+
+    private void OnShowAdEnd(JsonElement reply_)
+    {
+        AdRewardType adRewardType = (AdRewardType)GetInt(reply_, "ad_reward_type");
+        int itemId = GetInt(reply_, "item_id");
+
+        Main.I.userInfo.advertisingDataList.dic[adRewardType].activeTime = GetTime(reply_, "active_time");
+
+        RewardInfo rewardInfo = new RewardInfo(Main.I.GetItemType(itemId), 0, itemId, GetInt(reply_, "item_count"));
+        MainUIManager.I.rewardDlg.Enable(true, new RewardInfo[] { rewardInfo }, null);
     }
 
     // ---------------- missions, mail ----------------
@@ -660,13 +825,56 @@ public class NetworkManager : MonoBehaviour
     private void OnGetMailList(JsonElement reply_)
     {
         Main.I.userInfo.mailCount = GetInt(reply_, "mail_count");
+
+        JsonElement mails;
+        if (!reply_.TryGetProperty("mails", out mails))
+            return;
+
+        UIMailDlg mailDlg = MainUIManager.I.mailDlg;
+        mailDlg.mail.mailInfoList.Clear();
+        foreach (JsonElement mail in mails.EnumerateArray())
+        {
+            MailInfo mailInfo = new MailInfo();
+            mailInfo.uniqueId = GetInt(mail, "unique_id");
+            mailInfo.fromUniqueId = GetInt(mail, "from_unique_id");
+            mailInfo.toUniqueId = GetInt(mail, "to_unique_id");
+            mailInfo.fromNickname = GetString(mail, "from_nickname");
+            mailInfo.title = GetString(mail, "title");
+            mailInfo.description = GetString(mail, "description");
+            mailInfo.itemId = GetInt(mail, "item_id");
+            mailInfo.itemCount = GetInt(mail, "item_count");
+            mailInfo.deleteTime = GetTime(mail, "delete_time");
+            mailDlg.mail.mailInfoList.Add(mailInfo.uniqueId, mailInfo);
+        }
+        mailDlg.CreateMailBoxList();
     }
 
     public void ReceiveMail(int user_key, int user_unique_id, int mail_unique_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("mail_unique_id", mail_unique_id);
-        Send("ReceiveMail", form, null);
+        Send("ReceiveMail", form, OnReceiveMail);
+    }
+
+    private void OnReceiveMail(JsonElement reply_)
+    {
+        int mailUniqueId = GetInt(reply_, "mail_unique_id");
+        int itemId = GetInt(reply_, "item_id");
+        UIMailDlg mailDlg = MainUIManager.I.mailDlg;
+
+        Main.I.userInfo.mailCount = GetInt(reply_, "mail_count");
+        if (mailDlg.mail.mailBoxList.dic.ContainsKey(mailUniqueId))
+        {
+            Destroy(mailDlg.mail.mailBoxList.dic[mailUniqueId].gameObject);
+            mailDlg.mail.mailBoxList.Remove(mailUniqueId);
+            mailDlg.mail.mailInfoList.Remove(mailUniqueId);
+        }
+
+        if (itemId != 0)
+        {
+            RewardInfo rewardInfo = new RewardInfo(Main.I.GetItemType(itemId), GetInt(reply_, "unique_id"), itemId, GetInt(reply_, "item_count"));
+            MainUIManager.I.rewardDlg.Enable(true, new RewardInfo[] { rewardInfo }, null);
+        }
     }
 
     public void SetQuestComplete(int user_key, int user_unique_id, int quest_id)
@@ -795,7 +1003,11 @@ public class NetworkManager : MonoBehaviour
         form.AddField("user_unique_id", user_unique_id);
         form.AddField("gold", gold);
         form.AddField("diamond", diamond);
-        Send("InsertGold", form, null);
+        Send("InsertGold", form, (JsonElement reply_) =>
+        {
+            Main.I.userInfo.gold.value += gold;
+            Main.I.userInfo.diamond.value += diamond;
+        });
     }
 
     public void InsertItem(int user_unique_id, int item_id, int item_count)
@@ -804,7 +1016,7 @@ public class NetworkManager : MonoBehaviour
         form.AddField("user_unique_id", user_unique_id);
         form.AddField("item_id", item_id);
         form.AddField("item_count", item_count);
-        Send("InsertItem", form, null);
+        Send("InsertItem", form, (JsonElement reply_) => Main.I.userInfo.AddItem(item_id, item_count));
     }
 
     public void InsertRune(int user_unique_id, int rune_id)
@@ -812,6 +1024,6 @@ public class NetworkManager : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("user_unique_id", user_unique_id);
         form.AddField("rune_id", rune_id);
-        Send("InsertRune", form, null);
+        Send("InsertRune", form, (JsonElement reply_) => Main.I.userInfo.CreateRune(GetInt(reply_.GetProperty("rune"), "unique_id"), rune_id, 0));
     }
 }
