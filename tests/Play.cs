@@ -44,6 +44,23 @@ public static class Play
         EngineLoop.LoadScene("Title");
     }
 
+    // A new player: signs up as a guest on that device, then taps start and waits for Main. A veteran's account
+    // (nickname set, tutorials done) skips the first-visit dialogs, so Main reaches its idle step.
+    public static void EnterMain(string deviceId, bool veteran = true)
+    {
+        Start(deviceId);
+        Until(() => TitleUIManager.I.signUpDlg.IsActive());
+        Tap("TitleUIManager/signUpDlg", "OnGuestBtnClick");
+        Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
+        if (veteran)
+        {
+            Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId).clientOption = "!1!700!300!100";
+            Main.I.userInfo.clientOption.SetOption("!1!700!300!100");
+        }
+        Tap("TitleUIManager", "OnStartBtnClick");
+        Until(() => Application.loadedLevelName == "Main");
+    }
+
     public static void Until(Func<bool> condition, float seconds = 30f)
     {
         Assert.True(EngineLoop.RunUntil(condition, seconds), "not reached in " + seconds + " s; screen:\n" + EngineLoop.Show());

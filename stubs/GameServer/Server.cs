@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace GameServer
 {
-    public class Server
+    public partial class Server
     {
         public const string TimeFormat = "yyyy-MM-dd HH:mm:ss";
         public const int SignInRewardDays = 28;

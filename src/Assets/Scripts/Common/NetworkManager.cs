@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Text.Json;
 using UnityEngine.Advertisements;
 
-public class NetworkManager : MonoBehaviour
+public partial class NetworkManager : MonoBehaviour
 {
     private class Request
     {
