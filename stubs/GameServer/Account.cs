@@ -32,7 +32,7 @@ namespace GameServer
         public int arenaWinCount;
         public int arenaPlayCount;
         public DateTime arenaEnablePlayTime = DateTime.MinValue;
-        public int[] defenceHeroIds = new int[5];
+        public int[] defenceHeroIds = { 10000, 0, 0, 0, 0 };   // a new account defends with its leader
         public int defenceAttack;
         public int defenceHp;
         public List<ArenaRecord> arenaRecords = new List<ArenaRecord>();
@@ -50,6 +50,7 @@ namespace GameServer
         public int tutorialPremiumTreasureFlag;
         public int heroStarterPackagePurchaseCount;
         public List<Mail> mails = new List<Mail>();
+        public Dictionary<int, DateTime> adActiveTimes = new Dictionary<int, DateTime>();
         public Dictionary<int, int> battles = new Dictionary<int, int>();
         public List<string> logs = new List<string>();
 

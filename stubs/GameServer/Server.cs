@@ -61,43 +61,43 @@ namespace GameServer
                 ["StageStart"] = StageStart,
                 ["StageEnd"] = StageEnd,
                 ["StartSweep"] = StartSweep,
-                ["PurchaseSweepTicket"] = (a, f) => Purchase(a, "sweep_ticket"),
+                ["PurchaseSweepTicket"] = PurchaseSweepTicket,
                 ["InitEliteStagePlayCount"] = InitEliteStagePlayCount,
-                ["PurchaseMeat"] = (a, f) => Purchase(a, "meat"),
+                ["PurchaseMeat"] = PurchaseMeat,
                 ["HireHero"] = HireHero,
-                ["EvolutionHero"] = (a, f) => { a.Hero(f.Int("hero_id")).star = f.Int("star") + 1; return Ok("hero_id", f.Int("hero_id")); },
-                ["HeroSkillLevelUp"] = (a, f) => { a.Hero(f.Int("hero_id")).skillLevel++; return Ok("hero_id", f.Int("hero_id")); },
+                ["EvolutionHero"] = EvolutionHero,
+                ["HeroSkillLevelUp"] = HeroSkillLevelUp,
                 ["RuneEnhance"] = RuneEnhance,
                 ["RuneEquip"] = RuneEquip,
                 ["RuneChange"] = RuneChange,
                 ["RuneCombine"] = RuneCombine,
-                ["RuneSell"] = (a, f) => { a.runes.RemoveAll(r => r.uniqueId == f.Int("rune_unique_id")); return Ok(); },
-                ["MultiRuneSell"] = (a, f) => { int[] ids = f.Ints("unique_ids"); a.runes.RemoveAll(r => ids.Contains(r.uniqueId)); return Ok(); },
-                ["ItemSell"] = (a, f) => { a.AddItem(f.Int("item_id"), -f.Int("count")); return Ok(); },
+                ["RuneSell"] = RuneSell,
+                ["MultiRuneSell"] = MultiRuneSell,
+                ["ItemSell"] = ItemSell,
                 ["HeroTreasureOpen"] = HeroTreasureOpen,
-                ["HeroStarterPackageTreasureOpen"] = (a, f) => { a.heroStarterPackagePurchaseCount++; return Ok("random", random.Next(100)); },
-                ["PurchaseGold"] = (a, f) => { a.diamond -= f.Int("price"); return Ok("index", f.Int("index")); },
+                ["HeroStarterPackageTreasureOpen"] = HeroStarterPackageTreasureOpen,
+                ["PurchaseGold"] = PurchaseGold,
                 ["PurchaseDiamond"] = PurchaseInApp,
-                ["PurchaseFirstBuyDiamond"] = (a, f) => { a.firstBuyFlag = 1; return PurchaseInApp(a, f); },
+                ["PurchaseFirstBuyDiamond"] = PurchaseFirstBuyDiamond,
                 ["PurchaseMonthly108Mon"] = PurchaseMonthly108Mon,
-                ["ShowAdStart"] = (a, f) => Ok("ad_reward_type", f.Int("ad_reward_type")),
+                ["ShowAdStart"] = ShowAdStart,
                 ["ShowAdEnd"] = ShowAdEnd,
                 ["CheckSignInReward"] = CheckSignInReward,
                 ["GetMailList"] = GetMailList,
                 ["ReceiveMail"] = ReceiveMail,
-                ["SetQuestComplete"] = (a, f) => Ok("quest_id", f.Int("quest_id")),
+                ["SetQuestComplete"] = SetQuestComplete,
                 ["SetDailyMissionComplete"] = SetDailyMissionComplete,
                 ["SetDailyMissionProgress"] = SetDailyMissionProgress,
-                ["GetDailyMissionInfo"] = (a, f) => Ok("daily_missions", a.dailyMissions.Select(m => m.ToJson()).ToList()),
-                ["GetMonthly108Mon"] = (a, f) => { a.monthlyGetTime = clock(); return Ok("monthly_get_time", Time(a.monthlyGetTime)); },
-                ["GetArenaUserInfo"] = (a, f) => Ok("arena", a.ArenaJson(RankOf(a))),
+                ["GetDailyMissionInfo"] = GetDailyMissionInfo,
+                ["GetMonthly108Mon"] = GetMonthly108Mon,
+                ["GetArenaUserInfo"] = GetArenaUserInfo,
                 ["GetArenaOpponentsInfo"] = GetArenaOpponentsInfo,
-                ["GetArenaTopRankList"] = (a, f) => Ok("rankers", Ranking().Take(f.Int("flag") == 1 ? 3 : 50).Select(o => o.PlayerJson(RankOf(o))).ToList()),
-                ["GetArenaRankerInfo"] = (a, f) => { Account o = Find(f.Int("ranker_unique_id")); return o == null ? Error("unknown player") : Ok("ranker", o.PlayerJson(RankOf(o))); },
+                ["GetArenaTopRankList"] = GetArenaTopRankList,
+                ["GetArenaRankerInfo"] = GetArenaRankerInfo,
                 ["GetArenaRecordList"] = GetArenaRecordList,
                 ["SetArenaUserDefenceHero"] = SetArenaUserDefenceHero,
-                ["InitArenaTime"] = (a, f) => { a.arenaEnablePlayTime = DateTime.MinValue; return Ok(); },
-                ["InitArenaCount"] = (a, f) => { a.arenaPlayCount = 0; return Ok(); },
+                ["InitArenaTime"] = InitArenaTime,
+                ["InitArenaCount"] = InitArenaCount,
                 ["ArenaStart"] = ArenaStart,
                 ["ArenaEnd"] = ArenaEnd,
             })
@@ -217,6 +217,7 @@ namespace GameServer
                     arenaRewardTime = clock().Date.AddDays(1),
                 };
                 accounts.Add(account);
+                StartMissions(account);
             }
             return Ok("user_key", account.userKey, "user_unique_id", account.userUniqueId);
         }
@@ -242,8 +243,8 @@ namespace GameServer
                 "progress_normal", a.progressNormal,
                 "progress_elite", a.progressElite,
                 "quests", a.quests.Select(q => new Dictionary<string, object> { ["type"] = q.Key, ["id"] = q.Value }).ToList(),
-                "daily_missions", a.dailyMissions.Select(m => m.ToJson()).ToList(),
-                "arena", a.ArenaJson(RankOf(a)),
+                "daily_missions", RenewMissions(a).Select(m => m.ToJson()).ToList(),
+                "arena", ArenaJson(a),
                 "sign_in_days", a.signInDays,
                 "last_sign_in_time", Time(a.lastSignInTime),
                 "monthly_end_time", Time(a.monthlyEndTime),
@@ -306,15 +307,7 @@ namespace GameServer
         {
             a.Stage(form.Int("stage_id")).playCount += form.Int("count");
             a.AddItem(830000, -form.Int("count"));
-            return Ok("stage_id", form.Int("stage_id"), "count", form.Int("count"), "random", random.Next(100));
-        }
-
-        private Dictionary<string, object> InitEliteStagePlayCount(Account a, Form form)
-        {
-            StageRecord stage = a.Stage(form.Int("stage_id"));
-            stage.playCount = 0;
-            stage.initCount++;
-            return Ok("stage_id", form.Int("stage_id"));
+            return Ok("stage_id", form.Int("stage_id"), "count", form.Int("count"), "randoms", Enumerable.Range(0, 21).Select(i => random.Next(100)).ToList());
         }
 
         private Dictionary<string, object> Purchase(Account a, string kind)
@@ -322,85 +315,6 @@ namespace GameServer
             DateTime now = clock();
             a.purchases[kind] = new KeyValuePair<int, DateTime>(a.PurchaseCount(kind, now) + 1, now);
             return Ok("purchase_count", a.purchases[kind].Key, "purchase_time", Time(now));
-        }
-
-        // ---------------- heroes, runes ----------------
-
-        private Dictionary<string, object> HireHero(Account a, Form form)
-        {
-            HeroRecord hero = a.Hero(form.Int("hero_id"));
-            hero.hire = 1;
-            if (hero.uniqueId == 0)
-                hero.uniqueId = _nextRuneUniqueId++;
-            return Ok("hero_id", hero.id, "unique_id", hero.uniqueId);
-        }
-
-        private Dictionary<string, object> RuneEnhance(Account a, Form form)
-        {
-            RuneRecord rune = a.runes.FirstOrDefault(r => r.uniqueId == form.Int("rune_unique_id"));
-            if (rune == null)
-                return Error("unknown rune");
-            // the client judges the roll against its table's rate
-            return Ok("rune_unique_id", rune.uniqueId, "random", random.Next(100));
-        }
-
-        private Dictionary<string, object> RuneEquip(Account a, Form form)
-        {
-            RuneRecord rune = a.runes.FirstOrDefault(r => r.uniqueId == form.Int("rune_unique_id"));
-            if (rune == null)
-                return Error("unknown rune");
-            foreach (HeroRecord hero in a.heroes)
-                for (int i = 0; i < hero.runes.Length; i++)
-                    if (hero.runes[i] == rune.uniqueId)
-                        hero.runes[i] = 0;
-            rune.heroId = form.Int("slot") == 0 ? 0 : form.Int("hero_id");
-            if (form.Int("slot") > 0)
-                a.Hero(form.Int("hero_id")).runes[form.Int("slot") - 1] = rune.uniqueId;
-            return Ok();
-        }
-
-        private Dictionary<string, object> RuneChange(Account a, Form form)
-        {
-            HeroRecord hero = a.Hero(form.Int("hero_id"));
-            RuneRecord rune = a.runes.FirstOrDefault(r => r.uniqueId == form.Int("new_rune_unique_id"));
-            if (rune == null || form.Int("slot") < 1)
-                return Error("unknown rune");
-            a.runes.RemoveAll(r => r.uniqueId == form.Int("old_rune_unique_id"));
-            hero.runes[form.Int("slot") - 1] = rune.uniqueId;
-            rune.heroId = hero.id;
-            return Ok();
-        }
-
-        private Dictionary<string, object> RuneCombine(Account a, Form form)
-        {
-            // the rune made from the piece is the client's table's; the server hands out its unique id
-            return Ok("rune_piece_id", form.Int("rune_piece_id"), "unique_id", _nextRuneUniqueId++, "random", random.Next(100));
-        }
-
-        private Dictionary<string, object> HeroTreasureOpen(Account a, Form form)
-        {
-            if (form.Int("price_type") != 0)
-                Purchase(a, form.Int("open_type") == 1 ? "normal_hero" : "premium_hero");
-            if (form.Int("tutorial_flag") == 1)
-            {
-                if (form.Int("open_type") == 1) a.tutorialNormalTreasureFlag = 1;
-                else a.tutorialPremiumTreasureFlag = 1;
-            }
-            return Ok("random", random.Next(100), "unique_id", _nextRuneUniqueId++);
-        }
-
-        private Dictionary<string, object> PurchaseInApp(Account a, Form form)
-        {
-            a.logs.Add("purchase " + form.Str("in_app_id") + " " + form.Str("order_id"));
-            return Ok("in_app_id", form.Str("in_app_id"));
-        }
-
-        private Dictionary<string, object> PurchaseMonthly108Mon(Account a, Form form)
-        {
-            DateTime now = clock();
-            a.monthlyEndTime = (a.monthlyEndTime > now ? a.monthlyEndTime : now.Date).AddDays(30);
-            a.logs.Add("purchase " + form.Str("in_app_id") + " " + form.Str("order_id"));
-            return Ok("monthly_end_time", Time(a.monthlyEndTime));
         }
 
         // An ad watched to its end: the reward of its type (gold, diamond, meat, exp potion) and a 10 minutes' wait.
@@ -412,6 +326,7 @@ namespace GameServer
                 return Error("unknown ad reward");
             int[] reward = rewards[type - 1];
             a.Give(reward[0], reward[1]);
+            a.adActiveTimes[type] = clock().AddMinutes(10);
             return Ok("ad_reward_type", type, "item_id", reward[0], "item_count", reward[1], "active_time", Time(clock().AddMinutes(10)));
         }
 
@@ -461,99 +376,6 @@ namespace GameServer
             a.mails.Remove(mail);
             a.Give(mail.itemId, mail.itemCount);
             return Ok("mail_unique_id", mail.uniqueId, "item_id", mail.itemId, "item_count", mail.itemCount, "unique_id", _nextRuneUniqueId++, "mail_count", a.mails.Count);
-        }
-
-        private Dictionary<string, object> SetDailyMissionComplete(Account a, Form form)
-        {
-            DailyMission mission = a.DailyMission(form.Int("mission_id"), clock());
-            mission.acceptFlag = 1;
-            return Ok("mission", mission.ToJson());
-        }
-
-        private Dictionary<string, object> SetDailyMissionProgress(Account a, Form form)
-        {
-            DailyMission mission = a.DailyMission(form.Int("mission_id"), clock());
-            mission.value += form.Int("count");
-            mission.updateTime = clock();
-            return Ok("mission", mission.ToJson());
-        }
-
-        // ---------------- arena: the other players are the other accounts ----------------
-
-        private List<Account> Ranking()
-        {
-            return accounts.Where(o => o.defenceHeroIds.Any(id => id != 0)).OrderBy(o => o.arenaRank).ThenBy(o => o.userUniqueId).ToList();
-        }
-
-        private int RankOf(Account a)
-        {
-            int index = Ranking().IndexOf(a);
-            return index < 0 ? 0 : index + 1;
-        }
-
-        private Dictionary<string, object> SetArenaUserDefenceHero(Account a, Form form)
-        {
-            a.defenceHeroIds = form.Ints("hero_ids");
-            a.defenceAttack = form.Int("defence_attack");
-            a.defenceHp = form.Int("defence_hp");
-            if (a.arenaRank == 0)
-                a.arenaRank = int.MaxValue;
-            return Ok("arena", a.ArenaJson(RankOf(a)));
-        }
-
-        private Dictionary<string, object> GetArenaOpponentsInfo(Account a, Form form)
-        {
-            List<Account> others = Ranking().Where(o => o != a).OrderBy(o => random.Next()).Take(3).ToList();
-            return Ok("opponents", others.Select(o => o.PlayerJson(RankOf(o))).ToList());
-        }
-
-        private Dictionary<string, object> GetArenaRecordList(Account a, Form form)
-        {
-            int newCount = a.arenaRecords.Count(r => !r.read);
-            if (form.Int("read_flag") == 1)
-                a.arenaRecords.ForEach(r => r.read = true);
-            Dictionary<string, object> reply = Ok("new_record_count", newCount);
-            if (form.Int("flag") == 1)
-                reply["records"] = a.arenaRecords.Select(r => r.ToJson()).ToList();
-            return reply;
-        }
-
-        private Dictionary<string, object> ArenaStart(Account a, Form form)
-        {
-            Account opponent = Find(form.Int("opponent_unique_id"));
-            if (opponent == null)
-                return Error("unknown player");
-            int battleId = _nextBattleId++;
-            a.battles[battleId] = opponent.userUniqueId;
-            a.arenaPlayCount++;
-            return Ok("battle_id", battleId, "opponent", opponent.PlayerJson(RankOf(opponent)), "rank", RankOf(a));
-        }
-
-        private Dictionary<string, object> ArenaEnd(Account a, Form form)
-        {
-            int opponentId;
-            if (!a.battles.TryGetValue(form.Int("battle_id"), out opponentId))
-                return Error("unknown battle");
-            a.battles.Remove(form.Int("battle_id"));
-            Account opponent = Find(opponentId);
-            bool win = form.Int("win") == 1;
-            int oldRank = RankOf(a);
-            if (win)
-            {
-                a.arenaWinCount++;
-                int opponentRank = opponent == null ? 0 : RankOf(opponent);
-                if (opponentRank != 0 && (oldRank == 0 || opponentRank < oldRank))
-                {
-                    int rank = opponent.arenaRank;
-                    opponent.arenaRank = a.arenaRank == 0 ? int.MaxValue : a.arenaRank;
-                    a.arenaRank = rank;
-                }
-            }
-            if (opponent != null)
-                opponent.arenaRecords.Add(new ArenaRecord { opponentUniqueId = a.userUniqueId, opponentNickname = a.nickname, win = !win, time = clock() });
-            int newRank = RankOf(a);
-            a.arenaHighRank = a.arenaHighRank == 0 ? newRank : Math.Min(a.arenaHighRank, newRank == 0 ? int.MaxValue : newRank);
-            return Ok("rank", newRank, "old_rank", oldRank, "high_rank", a.arenaHighRank);
         }
 
         // ---------------- developer console ----------------

@@ -364,11 +364,11 @@ namespace UnityEngine
     // Stand-in: finds and calls script messages by name (private, protected, public, inherited; the most-derived once).
     internal static class Messages
     {
-        private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> _cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> _cache = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo Find(Type type, string name)
         {
-            var key = new KeyValuePair<Type, string>(type, name);
+            var key = (type, name);
             MethodInfo found;
             if (_cache.TryGetValue(key, out found)) return found;
             for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -1,0 +1,262 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Text.Json;
+
+// Heroes, runes and items: hire, evolution, skill level-up, rune enhance, equip, unequip, change, combine, and the
+// sale of runes and items (jobs J22-J24, J27-J30). Each request reports the costs from the game's tables, so the
+// server keeps the account as the client has it; the server decides what is random (enhance success, the rune a
+// combine makes) and hands out unique ids. Each reply pays, applies and refreshes the dialogs that wait for it.
+public partial class NetworkManager
+{
+    // ---------------- heroes ----------------
+
+    public void HireHero(int user_key, int user_unique_id, int hero_id)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("hero_id", hero_id);
+        form.AddField("gold", (int)Main.I.baseValueTable.dic[101].value[heroData.star.value - 1].value);
+        form.AddField("contract_id", Main.I.heroTable.dic[hero_id].contractId);
+        form.AddField("contract_count", (int)Main.I.baseValueTable.dic[100].value[heroData.star.value - 1].value);
+        Send("HireHero", form, OnHireHero);
+    }
+
+    private void OnHireHero(JsonElement reply_)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
+        Main.I.userInfo.gold.value -= (int)Main.I.baseValueTable.dic[101].value[heroData.star.value - 1].value;
+        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -(int)Main.I.baseValueTable.dic[100].value[heroData.star.value - 1].value);
+        heroData.hire = true;
+        heroData.SetUniqueId(GetInt(reply_, "unique_id"));
+        if (MainUIManager.I.heroListDlg.IsActive())
+            MainUIManager.I.heroListDlg.UpdateHeroInfo();
+        MainUIManager.I.newHeroDlg.Enable(true, heroData.id, 0);
+    }
+
+    public void EvolutionHero(int user_key, int user_unique_id, int hero_id)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("hero_id", hero_id);
+        form.AddField("star", heroData.star.value);
+        form.AddField("gold", (int)Main.I.baseValueTable.dic[103].value[heroData.star.value].value);
+        form.AddField("contract_id", Main.I.heroTable.dic[hero_id].contractId);
+        form.AddField("contract_count", (int)Main.I.baseValueTable.dic[102].value[heroData.star.value].value);
+        Send("EvolutionHero", form, OnEvolutionHero);
+    }
+
+    private void OnEvolutionHero(JsonElement reply_)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
+        Main.I.userInfo.gold.value -= (int)Main.I.baseValueTable.dic[103].value[heroData.star.value].value;
+        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -(int)Main.I.baseValueTable.dic[102].value[heroData.star.value].value);
+        heroData.star.value++;
+        MainUIManager.I.heroStateInfoDlg.heroEvolutionDlg.Enable(true, heroData.id);
+    }
+
+    public void HeroSkillLevelUp(int user_key, int user_unique_id, int hero_id)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("hero_id", hero_id);
+        form.AddField("gold", Main.I.skillPriceTable.dic[heroData.skillLevelArray[0].value].price.value);
+        Send("HeroSkillLevelUp", form, OnHeroSkillLevelUp);
+    }
+
+    private void OnHeroSkillLevelUp(JsonElement reply_)
+    {
+        UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
+        Main.I.userInfo.gold.value -= Main.I.skillPriceTable.dic[heroData.skillLevelArray[0].value].price.value;
+        heroData.skillLevelArray[0].value++;
+        MainUIManager.I.heroStateInfoDlg.SkillLevelUp();
+    }
+
+    // ---------------- runes ----------------
+
+    // The server rolls against the rate the dialog shows and answers success; the dialog pays and plays the clip.
+    public void RuneEnhance(int user_key, int user_unique_id, int rune_unique_id)
+    {
+        UserInfo.UserRuneData runeData = Main.I.userInfo.userRuneDataList.dic[rune_unique_id];
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("rune_unique_id", rune_unique_id);
+        form.AddField("enhance_rate", (int)runeData.enhanceRate);
+        form.AddField("gold", runeData.enhanceGold);
+        Send("RuneEnhance", form, OnRuneEnhance);
+    }
+
+    private void OnRuneEnhance(JsonElement reply_)
+    {
+        MainUIManager.I.runeEnhanceDlg.StartEnhance(GetInt(reply_, "success") == 1);
+    }
+
+    // slot 1..7 equips the rune there; slot 0 takes it off its hero for the unequip price.
+    public void RuneEquip(int user_key, int user_unique_id, int rune_unique_id, int hero_id, int slot)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("rune_unique_id", rune_unique_id);
+        form.AddField("hero_id", hero_id);
+        form.AddField("slot", slot);
+        form.AddField("gold", slot == 0 ? Main.I.userInfo.userRuneDataList.dic[rune_unique_id].unequipPrice : 0);
+        Send("RuneEquip", form, (JsonElement reply_) => OnRuneEquip(rune_unique_id, hero_id, slot));
+    }
+
+    private void OnRuneEquip(int rune_unique_id, int hero_id, int slot)
+    {
+        UserInfo userInfo = Main.I.userInfo;
+        UserInfo.UserRuneData runeData = userInfo.userRuneDataList.dic[rune_unique_id];
+        UserInfo.UserHeroData heroData = userInfo.userHeroDataList.dic[hero_id];
+
+        if (slot == 0)
+        {
+            userInfo.gold.value -= runeData.unequipPrice;
+            heroData.equipRuneDataArray[runeData.equipSlotIndex].uniqueId = 0;
+            runeData.Equip(0, 0);
+            if (MainUIManager.I.runeInfoDlg.IsActive())
+                MainUIManager.I.runeInfoDlg.Enable(false);
+        }
+        else
+        {
+            heroData.equipRuneDataArray[slot - 1].uniqueId = rune_unique_id;
+            runeData.Equip(hero_id, slot - 1);
+        }
+
+        UpdateRuneSlots(hero_id);
+    }
+
+    public void RuneChange(int user_key, int user_unique_id, int old_rune_unique_id, int new_rune_unique_id, int hero_id, int slot)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("old_rune_unique_id", old_rune_unique_id);
+        form.AddField("new_rune_unique_id", new_rune_unique_id);
+        form.AddField("hero_id", hero_id);
+        form.AddField("slot", slot);
+        form.AddField("gold", Main.I.userInfo.userRuneDataList.dic[old_rune_unique_id].unequipPrice);
+        Send("RuneChange", form, (JsonElement reply_) => OnRuneChange(old_rune_unique_id, new_rune_unique_id, hero_id, slot));
+    }
+
+    private void OnRuneChange(int old_rune_unique_id, int new_rune_unique_id, int hero_id, int slot)
+    {
+        UserInfo userInfo = Main.I.userInfo;
+        UserInfo.UserRuneData oldRuneData = userInfo.userRuneDataList.dic[old_rune_unique_id];
+
+        userInfo.gold.value -= oldRuneData.unequipPrice;
+        oldRuneData.Equip(0, 0);
+        userInfo.userHeroDataList.dic[hero_id].equipRuneDataArray[slot - 1].uniqueId = new_rune_unique_id;
+        userInfo.userRuneDataList.dic[new_rune_unique_id].Equip(hero_id, slot - 1);
+
+        UpdateRuneSlots(hero_id);
+    }
+
+    private void UpdateRuneSlots(int hero_id)
+    {
+        if (MainUIManager.I.runeEquipDlg.IsActive())
+        {
+            MainUIManager.I.runeEquipDlg.UpdateEquipRuneInfo();
+            MainUIManager.I.runeEquipDlg.UpdateEquipItemWindow();
+            MainUIManager.I.runeEquipDlg.SetItemIcon();
+        }
+        if (MainUIManager.I.heroStateInfoDlg.IsActive())
+            MainUIManager.I.heroStateInfoDlg.SetHeroInfo(hero_id);
+        if (MainUIManager.I.heroListDlg.IsActive())
+            MainUIManager.I.heroListDlg.UpdateHeroInfo();
+    }
+
+    // The piece names the rune's type (Value/1000) and grade (Class); the server picks one of the table's runes
+    // of that type and grade and gives it a unique id.
+    public void RuneCombine(int user_key, int user_unique_id, int rune_piece_id)
+    {
+        ItemTable.ItemData pieceData = Main.I.itemTable.dic[rune_piece_id];
+        List<int> runeIds = new List<int>();
+        foreach (RuneTable.RuneData runeData in Main.I.runeTable.list)
+        {
+            if ((int)runeData.runeType == (int)pieceData.itemValue / 1000 && (int)runeData.gradeType == pieceData.itemClass)
+                runeIds.Add(runeData.id);
+        }
+
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("rune_piece_id", rune_piece_id);
+        form.AddField("piece_count", (int)Main.I.baseValueTable.dic[201].value[pieceData.itemClass - 1].value);
+        form.AddField("gold", (int)Main.I.baseValueTable.dic[203].value[pieceData.itemClass - 1].value);
+        form.AddField("rune_ids", Join(runeIds.ToArray()));
+        Send("RuneCombine", form, OnRuneCombine);
+    }
+
+    private void OnRuneCombine(JsonElement reply_)
+    {
+        UserInfo userInfo = Main.I.userInfo;
+        ItemTable.ItemData pieceData = Main.I.itemTable.dic[GetInt(reply_, "rune_piece_id")];
+
+        userInfo.AddItem(pieceData.id, -(int)Main.I.baseValueTable.dic[201].value[pieceData.itemClass - 1].value);
+        userInfo.gold.value -= (int)Main.I.baseValueTable.dic[203].value[pieceData.itemClass - 1].value;
+        int uniqueId = userInfo.CreateRune(GetInt(reply_, "unique_id"), GetInt(reply_, "rune_id"), 0);
+
+        MainUIManager.I.runeCombineDlg.Enable(false);
+        if (MainUIManager.I.inventoryDlg.IsActive())
+            MainUIManager.I.inventoryDlg.SetItemIcon();
+        if (MainUIManager.I.runeEquipDlg.IsActive())
+            MainUIManager.I.runeEquipDlg.SetItemIcon();
+        MainUIManager.I.runeCombineResultDlg.Enable(true, uniqueId);
+    }
+
+    // ---------------- selling ----------------
+
+    public void RuneSell(int user_key, int user_unique_id, int rune_unique_id)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("rune_unique_id", rune_unique_id);
+        form.AddField("gold", Main.I.userInfo.userRuneDataList.dic[rune_unique_id].price);
+        Send("RuneSell", form, (JsonElement reply_) => OnRuneSell(new int[] { rune_unique_id }));
+    }
+
+    public void MultiRuneSell(int user_key, int user_unique_id, int[] unique_ids)
+    {
+        int gold = 0;
+        for (int i = 0; i < unique_ids.Length; i++)
+            gold += Main.I.userInfo.userRuneDataList.dic[unique_ids[i]].price;
+
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("unique_ids", Join(unique_ids));
+        form.AddField("gold", gold);
+        Send("MultiRuneSell", form, (JsonElement reply_) => OnRuneSell(unique_ids));
+    }
+
+    private void OnRuneSell(int[] unique_ids)
+    {
+        for (int i = 0; i < unique_ids.Length; i++)
+        {
+            Main.I.userInfo.gold.value += Main.I.userInfo.userRuneDataList.dic[unique_ids[i]].price;
+            Main.I.userInfo.RemoveRune(unique_ids[i]);
+        }
+
+        MainUIManager.I.itemSellDlg.Enable(false);
+        if (MainUIManager.I.inventoryDlg.IsActive())
+            MainUIManager.I.inventoryDlg.DeleteItemIcon(unique_ids);
+        if (MainUIManager.I.runeEquipDlg.IsActive())
+        {
+            if (unique_ids.Length == 1)
+                MainUIManager.I.runeEquipDlg.DeleteItemIcon(MainUIManager.I.runeEquipDlg.selectItemIndex);
+            else
+                MainUIManager.I.runeEquipDlg.SetItemIcon();
+        }
+    }
+
+    public void ItemSell(int user_key, int user_unique_id, int item_id, int count)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("item_id", item_id);
+        form.AddField("count", count);
+        form.AddField("gold", Main.I.itemTable.dic[item_id].sellPrice * count);
+        Send("ItemSell", form, (JsonElement reply_) => OnItemSell(item_id, count));
+    }
+
+    private void OnItemSell(int item_id, int count)
+    {
+        Main.I.userInfo.gold.value += Main.I.itemTable.dic[item_id].sellPrice * count;
+        Main.I.userInfo.AddItem(item_id, -count);
+        MainUIManager.I.itemSellDlg.Enable(false);
+        if (MainUIManager.I.inventoryDlg.IsActive())
+            MainUIManager.I.inventoryDlg.UpdateSelectItemIcon();
+        if (MainUIManager.I.runeEquipDlg.IsActive())
+            MainUIManager.I.runeEquipDlg.UpdateSelectItemIcon();
+    }
+}

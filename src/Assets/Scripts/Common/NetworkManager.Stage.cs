@@ -1,0 +1,109 @@
+using UnityEngine;
+using System.Text.Json;
+
+// Stage requests: start a battle, report its end, sweep a cleared stage (jobs J11, J15-J17).
+public partial class NetworkManager
+{
+    public void StageStart(int user_key, int user_unique_id, int stage_id, int[] hero_ids)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("stage_id", stage_id);
+        form.AddField("hero_ids", Join(hero_ids));
+        Send("StageStart", form, OnStageStart);
+    }
+
+    // The treasure box's contents are rolled with the server's random numbers (0..99) against the stage table's rates.
+    private void OnStageStart(JsonElement reply_)
+    {
+        StageTable.StageData stageData = Main.I.stageTable.dic[GetInt(reply_, "stage_id")];
+        JsonElement randoms = reply_.GetProperty("randoms");
+
+        Main.I.playStageId = stageData.id;
+        StageManager.battleId = GetInt(reply_, "battle_id");
+        StageManager.stageGold = stageData.gold;
+        StageManager.stageDiamond = randoms[0].GetInt32() < stageData.diamondRate ? stageData.diamond : 0;
+        StageManager.stageExp = stageData.exp;
+        StageManager.consumeMeat = 1;
+        StageManager.stageItemList.Clear();
+        for (int i = 0; i < stageData.reward.Length; i++)
+        {
+            if (stageData.reward[i] != null && stageData.reward[i].id != 0 && randoms[i + 1].GetInt32() < stageData.reward[i].rate)
+                StageManager.stageItemList.Add(stageData.reward[i].id);
+        }
+
+        Main.I.userInfo.userStageInfo.SaveSelectHero();
+        Main.I.LoadLevelBridge("Stage");
+    }
+
+    // The reply has nothing to apply: the clear was counted locally; lastErrorCode stays NONE so StageManager and
+    // UIGamePauseDlg go on.
+    public void StageEnd(int user_key, int user_unique_id, int battle_id, int clear, int gold, int diamond, int gain_potion, int use_potion, int star)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("battle_id", battle_id);
+        form.AddField("clear", clear);
+        form.AddField("gold", gold);
+        form.AddField("diamond", diamond);
+        form.AddField("gain_potion", gain_potion);
+        form.AddField("use_potion", use_potion);
+        form.AddField("star", star);
+        form.AddField("progress_normal", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.NORMAL]);
+        form.AddField("progress_elite", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.ELITE]);
+        Send("StageEnd", form, null);
+    }
+
+    public void StartSweep(int user_key, int user_unique_id, int stage_id, int count)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("stage_id", stage_id);
+        form.AddField("count", count);
+        Send("StartSweep", form, OnStartSweep);
+    }
+
+    // A sweep gives what a clear gives (the stage's gold, the rolled diamonds and treasure-box items, the stage's exp to
+    // the saved team) for a ticket and the stage's meat, then shows the result from the leader's old level and exp.
+    private void OnStartSweep(JsonElement reply_)
+    {
+        UserInfo userInfo = Main.I.userInfo;
+        StageTable.StageData stageData = Main.I.stageTable.dic[GetInt(reply_, "stage_id")];
+        JsonElement randoms = reply_.GetProperty("randoms");
+        int count = GetInt(reply_, "count");
+
+        UserInfo.UserHeroData leader = userInfo.userHeroDataList.dic[10000];
+        int oldLevel = leader.level.value;
+        int oldExp = leader.exp.value;
+
+        int diamond = randoms[0].GetInt32() < stageData.diamondRate ? stageData.diamond : 0;
+        ListEx<int, GameManager.ItemData> itemList = new ListEx<int, GameManager.ItemData>();
+        for (int i = 0; i < stageData.reward.Length; i++)
+        {
+            if (stageData.reward[i] == null || stageData.reward[i].id == 0 || randoms[i + 1].GetInt32() >= stageData.reward[i].rate)
+                continue;
+            int itemId = stageData.reward[i].id;
+            if (itemList.dic.ContainsKey(itemId))
+                itemList.dic[itemId].count++;
+            else
+                itemList.Add(itemId, new GameManager.ItemData(Main.I.GetItemType(itemId), itemId, 1));
+        }
+
+        userInfo.gold.value += stageData.gold;
+        userInfo.diamond.value += diamond;
+        for (int i = 0; i < itemList.list.Count; i++)
+        {
+            if (itemList.list[i].itemType != ItemType.RUNE)
+                userInfo.AddItem(itemList.list[i].id, itemList.list[i].count);
+        }
+        userInfo.AddItem(830000, -count);
+        userInfo.AddMeat(-stageData.meat * count, false);
+        if (Main.I.chapterTable.dic[stageData.chapterId].type == ChapterType.ELITE)
+            userInfo.userStageDataList.dic[stageData.id].playCount += count;
+
+        if (userInfo.userStageInfo.selectHeroId.Count == 0)
+            leader.AddExp(stageData.exp);
+        for (int i = 0; i < userInfo.userStageInfo.selectHeroId.Count; i++)
+            userInfo.userHeroDataList.dic[userInfo.userStageInfo.selectHeroId[i]].AddExp(stageData.exp);
+
+        MainUIManager.I.sweepResultDlg.Enable(true, oldLevel, oldExp, stageData.exp, stageData.gold, diamond, itemList);
+        MainUIManager.I.stageInfoDlg.UpdateValue();
+    }
+}
