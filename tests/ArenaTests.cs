@@ -25,8 +25,9 @@ public class ArenaTests
         EngineLoop.Run(3);
         if (MainUIManager.I.signInRewardDlg.IsActive())
         {
-            Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
-            Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+            if (EngineLoop.RunUntil(() => MainUIManager.I.messageBoxDlg.IsActive(), 3))
+                Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+            EngineLoop.Run(1);
             EngineLoop.Key(KeyCode.Escape);
             Play.Until(() => !MainUIManager.I.signInRewardDlg.IsActive());
         }
@@ -52,6 +53,20 @@ public class ArenaTests
         Play.Tap("MainUIManager/arenaStartDlg", "OnStartButtonClick");
         ok = EngineLoop.RunUntil(() => Application.loadedLevelName == "Arena", 20);
         _out.WriteLine("arena " + ok);
+        Func<HeroBase, string> st = h => h.name + " x " + h.transform.position.x.ToString("0") + " v " + h.rigidbody2D.velocity.x.ToString("0") + " back " + h.isBack + " kin " + h.rigidbody2D.isKinematic
+            + " atkT " + typeof(HeroBase).GetField("_attackTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(h)
+            + " inRange " + typeof(HeroBase).GetMethod("IsInAttackRange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(h, null)
+            + " dir " + h.direction + " anim " + h.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length;
+        float mass = float.Parse(Environment.GetEnvironmentVariable("ARENA_MASS") ?? "1");
+        for (int i = 0; i < 60 && ok; i++)
+        {
+            var am1 = GameManager.I as ArenaManager;
+            if (am1 != null) foreach (var h in am1.userData.heroList.list.Concat(am1.opponentData.heroList.list)) h.rigidbody2D.mass = mass;
+            EngineLoop.Run(0.25f);
+            var am0 = GameManager.I as ArenaManager;
+            if (am0 != null && am0.gameState == GameManager.GameState.PLAY && i % 1 == 0 && am0.userData.leader != null)
+                _out.WriteLine("  " + st(am0.userData.leader) + " | " + st(am0.opponentData.leader) + " near " + (am0.nearOpponentHero == null ? "-" : am0.nearOpponentHero.name) + " opp " + am0.opponentData.hp);
+        }
         for (int i = 0; i < 40 && ok; i++)
         {
             EngineLoop.Run(2);
@@ -61,6 +76,19 @@ public class ArenaTests
             if (am.arenaUIManager != null && (am.arenaUIManager.arenaClearDlg.IsActive() || am.arenaUIManager.arenaFailDlg.IsActive())) break;
         }
         _out.WriteLine(EngineLoop.Show());
+        if (GameUIManager.I.GetComponent<ArenaUIManager>().arenaClearDlg.IsActive()) { EngineLoop.Run(3); Play.Tap("GameUIManager/arenaClearDlg", "OnExitButtonClick"); }
+        else Play.Tap("GameUIManager/arenaFailDlg", "OnExitButtonClick");
+        ok = EngineLoop.RunUntil(() => Application.loadedLevelName == "Main" && MainUIManager.I.arenaInfoDlg.IsActive() && !NetworkManager.I.IsWaitingReply(), 30);
+        EngineLoop.Run(2);
+        _out.WriteLine("back " + ok + "\n" + EngineLoop.Show());
+        foreach (int tab in new[] { 3, 1, 2 })
+        {
+            Play.Tap("MainUIManager/arenaInfoDlg/tabToggle_" + tab, "set_isOn", "true");
+            Play.Tap("MainUIManager/arenaInfoDlg", "OnTabChange", tab.ToString());
+            EngineLoop.RunUntil(() => !NetworkManager.I.IsWaitingReply(), 10);
+            EngineLoop.Run(1);
+            _out.WriteLine("TAB " + tab + "\n" + EngineLoop.Show());
+        }
         var seen = new System.Collections.Generic.HashSet<string>();
         foreach (string block in err.ToString().Split("Exception in "))
         {

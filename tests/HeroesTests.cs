@@ -44,10 +44,19 @@ public class HeroesTests
         Play.Tap(PathOf(c), handler, argument);
     }
 
+    // The back key closes the dialog on top.
+    static void Back(UIDialogBase dialog)
+    {
+        Play.Until(() => !dialog.isAnimation);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => !dialog.IsActive());
+    }
+
     static void Yes()
     {
         Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
-        Play.Tap("MainUIManager/messageBoxDlg", "OnYesBtnClick");
+        UIMessageBoxDlg box = MainUIManager.I.messageBoxDlg;
+        Play.Tap("MainUIManager/messageBoxDlg", box.okButton.gameObject.activeSelf ? "OnOkBtnClick" : "OnYesBtnClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
     }
 
@@ -57,21 +66,291 @@ public class HeroesTests
         return MainUIManager.I.messageBoxDlg.messageText.text;
     }
 
-    [Fact]
-    public void Explore()
+    static UIHeroInfoBox HeroBox(int heroId)
     {
-        EnterMain("heroes-explore");
-        Command("insert gold -5000");
-        Command("insert rune -101001");
-        Assert.Equal(5000, User.gold.value);
+        Play.Until(() => MainUIManager.I.heroListDlg.heroInfoBoxList.Any(b => b.heroId == heroId));
+        return MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == heroId);
+    }
+
+    // Hero list, then the hired hero's state info (J21).
+    static void OpenHero(int heroId)
+    {
         Play.Tap("MainUIManager", "OnHeroBtnClick");
-        Play.Until(() => MainUIManager.I.heroListDlg.IsActive());
-        EngineLoop.Run(2);
-        System.Console.WriteLine(EngineLoop.Show());
-        var box = MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == 11010);
-        System.Console.WriteLine("BOX " + PathOf(box) + " hire " + box.hireButton.gameObject.activeSelf);
-        TapOn(box, "OnBtnClick");
-        EngineLoop.Run(2);
-        System.Console.WriteLine(EngineLoop.Show());
+        if (heroId == 10000)
+            Play.Tap("MainUIManager/heroListDlg/leaderInfoBox", "ShowHeroInfo");
+        else
+            TapOn(HeroBox(heroId), "OnBtnClick");
+        Play.Until(() => MainUIManager.I.heroStateInfoDlg.IsActive() && !MainUIManager.I.heroStateInfoDlg.isAnimation);
+    }
+
+    // Inventory on a tab (0 rune, 1 piece, 2 contract, 3 item), its first icon selected (J26).
+    static void OpenInventory(int tab)
+    {
+        Play.Tap("MainUIManager", "OnInventoryBtnClick");
+        UIInventoryDlg inventory = MainUIManager.I.inventoryDlg;
+        Play.Until(() => inventory.IsActive() && !inventory.isAnimation);
+        inventory.tabToggle[tab].isOn = true;
+        Play.Tap("MainUIManager/inventoryDlg", "OnTabChange", tab.ToString());
+        Play.Until(() => inventory.itemSelectIconList.Count > 0);
+        TapOn(inventory.itemSelectIconList[0], "OnClick");
+    }
+
+    [Fact]
+    public void HireOpensTheNewHeroDialog()
+    {
+        EnterMain("heroes-hire");
+        Command("insert gold -3000");
+        Command("insert item -110100 -10");
+        Play.Tap("MainUIManager", "OnHeroBtnClick");
+        TapOn(HeroBox(11010), "OnHireBtnClick");
+        Yes();
+        Play.Until(() => MainUIManager.I.newHeroDlg.IsActive());
+        Assert.True(User.userHeroDataList.dic[11010].hire);
+        Assert.Equal(Account.Hero(11010).uniqueId, User.userHeroDataList.dic[11010].uniqueId);
+        Assert.Equal(2000, User.gold.value);
+        Assert.Equal(0, User.GetItemCount(110100));
+        Assert.Equal(2000, Account.gold);
+    }
+
+    [Fact]
+    public void HireIsNotOfferedWithTooFewContracts()
+    {
+        EnterMain("heroes-hire-refused");
+        Command("insert gold -3000");
+        Command("insert item -110100 -9");
+        Play.Tap("MainUIManager", "OnHeroBtnClick");
+        UIHeroInfoBox box = HeroBox(11010);
+        Assert.False(box.hireButton.gameObject.activeSelf);
+        Assert.Equal("9/10", box.contractText.text);
+    }
+
+    [Fact]
+    public void EnhancedTwiceShowsTheLevelAndTheGoldSpentAndTooLittleGoldShows1271()
+    {
+        EnterMain("heroes-enhance");
+        Play.Server.enhanceOutcome = 1;
+        Command("insert gold -2000");
+        Command("insert rune -101001");
+        OpenInventory(0);
+        Play.Tap("MainUIManager/inventoryDlg", "OnEnhanceBtnClick");
+        UIRuneEnhanceDlg enhance = MainUIManager.I.runeEnhanceDlg;
+        for (int level = 1; level <= 2; level++)
+        {
+            Play.Until(() => enhance.IsActive() && !enhance.isAnimation);
+            Play.Tap("MainUIManager/runeEnhanceDlg", "OnEnhanceBtnClick");
+            Play.Until(() => enhance.isEnhance);
+            Play.Until(() => !enhance.isEnhance);
+            Assert.Equal("+" + level, enhance.enhanceLevelText.text);
+        }
+        int spent = (int)(Main.I.baseValueTable.dic[219].value[1].value + Main.I.baseValueTable.dic[219].value[2].value);
+        Assert.Equal(2000 - spent, User.gold.value);
+        Assert.Equal((2000 - spent).ToString("#,##0"), MainUIManager.I.goldText.text);
+        Assert.Equal(2, Account.runes[0].enhanceLevel);
+        Assert.Equal(2000 - spent, Account.gold);
+
+        Play.Tap("MainUIManager/runeEnhanceDlg", "OnEnhanceBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[1271].text, Message());
+        Assert.False(NetworkManager.I.IsWaitingReply());
+    }
+
+    [Fact]
+    public void EquipChangeAndUnequipShowInTheHerosSlots()
+    {
+        EnterMain("heroes-equip");
+        Command("insert gold -10000");
+        Command("insert rune -101001");
+        Command("insert rune -102001");
+        int first = User.userRuneDataList.list.First(r => r.runeId == 101001).uniqueId;
+        int second = User.userRuneDataList.list.First(r => r.runeId == 102001).uniqueId;
+        UIHeroStateInfoDlg state = MainUIManager.I.heroStateInfoDlg;
+        UIRuneEquipDlg equip = MainUIManager.I.runeEquipDlg;
+        OpenHero(10000);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
+        Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 2);
+        TapOn(equip.itemSelectIconList.First(i => i.id == first), "OnClick");
+        Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        Assert.Equal(first, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Assert.True(state.runeButton[0].gameObject.activeSelf);
+        Assert.Equal(101001, state.runeButton[0].GetComponentInChildren<UIRuneIcon>().runeId);
+
+        Play.Until(() => equip.itemSelectIconList.Count == 1);
+        TapOn(equip.itemSelectIconList[0], "OnClick");
+        Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
+        Yes();
+        int price = User.userRuneDataList.dic[first].unequipPrice;
+        Assert.Equal(second, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Assert.Equal(102001, state.runeButton[0].GetComponentInChildren<UIRuneIcon>().runeId);
+        Assert.Equal(0, User.userRuneDataList.dic[first].equipHeroId);
+        Assert.Equal(10000 - price, User.gold.value);
+
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnRuneBtnClick", "0");
+        Play.Until(() => MainUIManager.I.runeInfoDlg.IsActive());
+        Play.Tap("MainUIManager/runeInfoDlg", "OnUnequipBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.runeInfoDlg.IsActive());
+        Assert.Equal(0, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Assert.False(state.runeButton[0].gameObject.activeSelf);
+        Assert.Equal(10000 - price - User.userRuneDataList.dic[second].unequipPrice, User.gold.value);
+        Assert.All(Account.Hero(10000).runes, r => Assert.Equal(0, r));
+    }
+
+    [Fact]
+    public void TwoIdenticalRunesSoldAtOnceRaiseTheGoldByTwiceThePrice()
+    {
+        EnterMain("heroes-sell");
+        Command("insert rune -101001");
+        Command("insert rune -101001");
+        OpenInventory(0);
+        Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
+        Play.Until(() => MainUIManager.I.itemSellDlg.IsActive());
+        Play.Tap("MainUIManager/itemSellDlg", "OnMaxBtnClick");
+        Play.Tap("MainUIManager/itemSellDlg", "SellBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        int price = (int)Main.I.baseValueTable.dic[204].value[0].value;
+        Assert.Equal(2 * price, User.gold.value);
+        Assert.Empty(User.userRuneDataList.list);
+        Assert.Empty(Account.runes);
+        Assert.Equal(2 * price, Account.gold);
+    }
+
+    // That hero hired (set on the server, read back with the console).
+    static void Hired(int heroId)
+    {
+        Account.Hero(heroId).hire = 1;
+        Account.Hero(heroId).uniqueId = 900000 + heroId;
+        Command("get user info");
+    }
+
+    [Fact]
+    public void EvolutionRaisesTheStarAndOpensTheEvolutionDialog()
+    {
+        EnterMain("heroes-evolution");
+        Hired(11010);
+        Command("insert gold -5000");
+        Command("insert item -110100 -20");
+        OpenHero(11010);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEvolutionBtnClick");
+        Yes();
+        Play.Until(() => MainUIManager.I.heroStateInfoDlg.heroEvolutionDlg.IsActive());
+        Assert.Equal(2, User.userHeroDataList.dic[11010].star.value);
+        Assert.Equal(0, User.gold.value);
+        Assert.Equal(0, User.GetItemCount(110100));
+        Assert.Equal(2, Account.Hero(11010).star);
+    }
+
+    [Fact]
+    public void SkillLevelUpPaysAndStopsAtTheHerosLevelWith867()
+    {
+        EnterMain("heroes-skill");
+        Account.Hero(10000).skillLevel = 19;
+        Command("get user info");
+        Command("insert gold -100000");
+        int price = Main.I.skillPriceTable.dic[19].price.value;
+        OpenHero(10000);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnSkillUpBtnClick");
+        Play.Until(() => User.userHeroDataList.dic[10000].skillLevelArray[0].value == 20 && !NetworkManager.I.IsWaitingReply());
+        Assert.Equal("20", MainUIManager.I.heroStateInfoDlg.skillLevelText.text);
+        Assert.Equal(100000 - price, User.gold.value);
+        Assert.Equal(20, Account.Hero(10000).skillLevel);
+
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnSkillUpBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[867].text, Message());
+        Assert.Equal(20, User.userHeroDataList.dic[10000].skillLevelArray[0].value);
+    }
+
+    [Fact]
+    public void ExpPotionRaisesTheHeroUpToTheLeadersLevelThen1381()
+    {
+        EnterMain("heroes-potion", 2);
+        Hired(11010);
+        Command("insert item -820000 -3");
+        OpenInventory(3);
+        Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
+        UIUseExpPotionDlg potion = MainUIManager.I.useExpPotionDlg;
+        Play.Until(() => potion.IsActive() && potion.heroInfoBoxList.Count == 1);
+        TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
+        Assert.Equal(2, User.userHeroDataList.dic[11010].level.value);
+        Assert.Equal(2, User.GetItemCount(820000));
+
+        TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[1381].text, Message());
+        Assert.Equal(2, User.GetItemCount(820000));
+    }
+
+    [Fact]
+    public void CombineMakesTheRuneWithTheServersIdAndTooFewPiecesShow1292()
+    {
+        EnterMain("heroes-combine");
+        Command("insert gold -1000");
+        Command("insert item -811100 -15");
+        OpenInventory(1);
+        Play.Tap("MainUIManager/inventoryDlg", "OnCombineBtnClick");
+        Play.Until(() => MainUIManager.I.runeCombineDlg.IsActive());
+        Play.Tap("MainUIManager/runeCombineDlg", "OnCombineBtnClick");
+        Play.Until(() => MainUIManager.I.runeCombineResultDlg.IsActive());
+        UserInfo.UserRuneData rune = User.userRuneDataList.list.Single();
+        Assert.Equal(Account.runes.Single().uniqueId, rune.uniqueId);
+        Assert.Equal(101001, rune.runeId);
+        Assert.Equal(500, User.gold.value);
+        Assert.Equal(5, User.GetItemCount(811100));
+
+        Play.Until(() => MainUIManager.I.inventoryDlg.itemSelectIconList.Count == 1);
+        TapOn(MainUIManager.I.inventoryDlg.itemSelectIconList[0], "OnClick");
+        Play.Tap("MainUIManager/inventoryDlg", "OnCombineBtnClick");
+        Play.Tap("MainUIManager/runeCombineDlg", "OnCombineBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[1292].text, Message());
+        Assert.Single(User.userRuneDataList.list);
+    }
+
+    [Fact]
+    public void ItemSoldForItsPrice()
+    {
+        EnterMain("heroes-item-sell");
+        Command("insert item -110100 -3");
+        OpenInventory(2);
+        Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
+        Play.Until(() => MainUIManager.I.itemSellDlg.IsActive());
+        Play.Tap("MainUIManager/itemSellDlg", "OnMaxBtnClick");
+        Play.Tap("MainUIManager/itemSellDlg", "SellBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && User.GetItemCount(110100) == 0);
+        Assert.Equal(300, User.gold.value);
+        Assert.Equal(300, Account.gold);
+        Assert.Equal(0, Account.items[110100]);
+    }
+
+    [Fact]
+    public void MeatItemIsUsed()
+    {
+        EnterMain("heroes-meat");
+        Command("insert item -871000 -2");
+        int meat = User.meat.value;
+        OpenInventory(3);
+        Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
+        Assert.Equal(meat + 10, User.meat.value);
+        Assert.Equal(1, User.GetItemCount(871000));
+    }
+
+    [Fact]
+    public void EquipBelowTheRunesLevelShows1241AndUnequipWithoutTheGoldShows1281()
+    {
+        EnterMain("heroes-equip-refused", 10);
+        Command("insert rune -104001");
+        Command("insert rune -101001");
+        UIRuneEquipDlg equip = MainUIManager.I.runeEquipDlg;
+        OpenHero(10000);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
+        Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 2);
+        TapOn(equip.itemSelectIconList.First(i => User.userRuneDataList.dic[i.id].runeId == 104001), "OnClick");
+        Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[1241].text, Message());
+        Assert.Equal(0, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+
+        TapOn(equip.itemSelectIconList.First(i => User.userRuneDataList.dic[i.id].runeId == 101001), "OnClick");
+        Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId != 0);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnRuneBtnClick", "0");
+        Play.Tap("MainUIManager/runeInfoDlg", "OnUnequipBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[1281].text, Message());
+        Assert.NotEqual(0, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
     }
 }

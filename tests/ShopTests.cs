@@ -12,13 +12,13 @@ public class ShopTests
     static GameServer.Account EnterShop(string deviceId, int gold, int diamond)
     {
         Play.EnterMain("shop-" + deviceId);
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.messageBoxDlg.IsActive());
+        Play.Until(() => MainManager.I.mainMap.chapter != null && !NetworkManager.I.IsWaitingReply());
         EngineLoop.Run(2);
+        if (MainUIManager.I.messageBoxDlg.IsActive())
+            Play.Tap(Ui + "/messageBoxDlg", "OnOkBtnClick");
         if (MainUIManager.I.signInRewardDlg.IsActive())
-        {
-            MainUIManager.I.signInRewardDlg.Enable(false);
-            Play.Until(() => !NetworkManager.I.IsWaitingReply());
-        }
+            Play.Tap(Ui + "/signInRewardDlg", "OnEscapeClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.messageBoxDlg.IsActive());
         GameServer.Account account = Play.Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId);
         account.gold = gold;
         account.diamond = diamond;
@@ -43,6 +43,15 @@ public class ShopTests
         Open(MainUIManager.I.messageBoxDlg);
         Play.Tap(Ui + "/messageBoxDlg", yes ? "OnYesBtnClick" : "OnOkBtnClick");
         Reply();
+    }
+
+    // The tap path of a cloned object (clones are named alike), after naming it for the tap.
+    static string PathOf(Component c)
+    {
+        c.gameObject.name = c.GetType().Name + "-" + c.GetInstanceID();
+        string path = c.gameObject.name;
+        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.gameObject.name + "/" + path;
+        return path;
     }
 
     static string Message(int id)
@@ -163,6 +172,54 @@ public class ShopTests
         Assert.Equal(Message(21), MainUIManager.I.messageBoxDlg.messageText.text);
         Assert.False(NetworkManager.I.IsWaitingReply());
         Assert.Equal(meat + 15 * 30, Main.I.userInfo.meat.value);
+    }
+
+    [Fact]
+    public void SweepTicketsAreBoughtFromTheStageInfo()
+    {
+        GameServer.Account account = EnterShop("sweep", 0, 100);
+
+        Play.Tap(PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
+        Open(MainUIManager.I.stageInfoDlg);
+        Play.Tap(Ui + "/stageInfoDlg", "OnPurchaseSweepTicketBtnClick");
+        Open(MainUIManager.I.sweepTicketShopDlg);
+        Play.Tap(Ui + "/sweepTicketShopDlg", "OnBuyButtonClick");
+        Confirm(true);
+
+        Assert.Equal(80, Main.I.userInfo.diamond.value);
+        Assert.Equal(10, Main.I.userInfo.GetItemCount(830000));
+        Assert.Equal(80, account.diamond);
+        Assert.Equal(10, account.items[830000]);
+        Assert.Equal(1, Main.I.userInfo.sweepTicketPurchaseData.purchaseCount);
+    }
+
+    [Fact]
+    public void EliteStagePlayCountIsResetForDiamonds()
+    {
+        // Elite stage 700021 (where hero 14050's contract drops), cleared and played 3 times today.
+        GameServer.Account account = EnterShop("elite", 0, 100);
+        account.stages[700021] = new GameServer.StageRecord { id = 700021, star = 3, playCount = 3 };
+        Main.I.userInfo.userStageDataList.dic[700021].star = 3;
+        Main.I.userInfo.userStageDataList.dic[700021].playCount = 3;
+
+        Play.Tap(Ui, "OnHeroBtnClick");
+        Play.Until(() => MainUIManager.I.heroListDlg.heroInfoBoxList.Any(b => b.heroId == 14050));
+        Play.Tap(PathOf(MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == 14050)), "OnBtnClick");
+        Open(MainUIManager.I.heroInfoDlg);
+        UIContractObtainRouteBox route = MainUIManager.I.heroInfoDlg.contractObtainRouteBox.First(b => b.stageId == 700021);
+        Play.Tap(PathOf(route), "OnContractObtainRouteBtnClick");
+        Open(MainUIManager.I.stageInfoDlg);
+        Play.Tap(Ui + "/stageInfoDlg", "InitPlayCountBtnClick");
+        Open(MainUIManager.I.initPlayCountDlg);
+        Play.Tap(Ui + "/initPlayCountDlg", "OnBuyButtonClick");
+        Reply();
+
+        Assert.Equal(90, Main.I.userInfo.diamond.value);
+        Assert.Equal(0, Main.I.userInfo.userStageDataList.dic[700021].playCount);
+        Assert.Equal(1, Main.I.userInfo.userStageDataList.dic[700021].initCount);
+        Assert.Equal(90, account.diamond);
+        Assert.Equal(0, account.stages[700021].playCount);
+        Play.Until(() => !MainUIManager.I.initPlayCountDlg.IsActive());
     }
 
     [Fact]

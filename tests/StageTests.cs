@@ -1,44 +1,168 @@
-using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Stage battle, pause, results and sweep (jobs J11-J17), driven by the taps and touches a user sends.
 public class StageTests
 {
-    readonly ITestOutputHelper _out;
-    public StageTests(ITestOutputHelper o) { _out = o; }
+    static UserInfo User { get { return Main.I.userInfo; } }
+    static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
+    static StageManager Stage { get { return GameManager.I.GetComponent<StageManager>(); } }
+
+    // A veteran on the world map in Main's idle step (the sign-in reward notice and the chapter name closed), after the
+    // server's state for the account is set by `setup` and read again through the console's "get user info".
+    static void EnterMap(string deviceId, System.Action<GameServer.Account> setup = null)
+    {
+        EscapeKeyProcess.enableEscapeKey = true;
+        StageIcon.enableButton = true;
+        Play.EnterMain(deviceId);
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Play.Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
+        if (setup == null) return;
+        setup(Account);
+        Play.Tap("MainUIManager", "OnCommandBtnClick");
+        Play.Until(() => MainUIManager.I.commandDlg.IsActive());
+        MainUIManager.I.commandDlg.inputField.text = "get user info";
+        Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.commandDlg.IsActive());
+    }
+
+    static void OpenStageInfo(int stageId)
+    {
+        StageIcon icon = MainManager.I.mainMap.chapter.stageIconList.dic[stageId];
+        icon.gameObject.name = "StageIcon-" + stageId;
+        Play.Tap(icon.transform.parent.gameObject.name + "/" + icon.gameObject.name, "OnMouseUpAsButton");
+        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+    }
+
+    // Stage info → next → the team dialog (the saved team: the leader) → start; waits for the battle to be played.
+    static void PlayStage(int stageId)
+    {
+        OpenStageInfo(stageId);
+        Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
+        Play.Until(() => MainUIManager.I.stageStartDlg.IsActive() && !MainUIManager.I.stageStartDlg.isAnimation);
+        Play.Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Stage" && GameManager.I.gameState == GameManager.GameState.PLAY, 60);
+    }
 
     [Fact]
-    public void Scratch()
+    public void J11_J16_StageStartedPlaysItselfToTheClearWithRewardsAndOpensTheNextStage()
     {
-        var err = new System.IO.StringWriter();
-        Console.SetError(err);
-        Play.EnterMain("stage-scratch");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply(), 10);
-        EngineLoop.Run(3);
-        Main.I.userInfo.userStageInfo.selectHeroId.Clear();
-        Main.I.userInfo.userStageInfo.selectHeroId.Add(10000);
-        err.GetStringBuilder().Clear();
-        NetworkManager.I.StageStart(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, 700000, new[] { 10000, 0, 0, 0, 0 });
-        bool ok = EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage", 20);
-        _out.WriteLine("stage " + ok);
-        for (int i = 0; i < 200 && ok; i++)
+        EnterMap("stage-clear");
+        int gold = User.gold.value, meat = User.meat.value, exp = User.userHeroDataList.dic[10000].exp.value;
+        PlayStage(700000);
+        Assert.Equal(700000, Main.I.playStageId);
+        Assert.True(StageManager.battleId > 0);
+        Assert.Equal(meat - 1, User.meat.value);
+
+        Play.Until(() => Stage.stageUIManager.stageClearDlg.IsActive(), 240);
+        Assert.InRange(Stage.star, 1, 3);
+        Assert.Equal(Stage.star, User.userStageDataList.dic[700000].star);
+        Assert.True(User.gold.value > gold);
+        Assert.True(User.userHeroDataList.dic[10000].exp.value > exp || User.userHeroDataList.dic[10000].level.value > 1);
+        Assert.Equal(meat - Main.I.stageTable.dic[700000].meat, User.meat.value);
+        Assert.Equal(700010, User.userStageInfo.progressStageId[ChapterType.NORMAL]);
+        Assert.Equal(Stage.star, Account.Stage(700000).star);
+
+        Play.Until(() => Stage.stageUIManager.stageClearDlg.exitButton.interactable, 30);
+        Play.Tap("GameUIManager/stageClearDlg", "OnExitButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Main" && MainManager.I.mainMap.chapter != null, 30);
+        Assert.Equal(700010, Account.progressNormal);
+        OpenStageInfo(700010);
+        Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
+    }
+
+    [Fact]
+    public void J16_StageLostShowsTheFailDialog()
+    {
+        EnterMap("stage-fail");
+        PlayStage(700000);
+        Stage.userData.hp = 0;
+        Play.Until(() => Stage.stageUIManager.stageFailDlg.IsActive(), 30);
+        Assert.Equal(GameManager.GameState.LOSE, Stage.gameState);
+        Assert.Equal(0, User.userStageDataList.dic[700000].star);
+        Play.Tap("GameUIManager/stageFailDlg", "OnExitButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Main", 30);
+    }
+
+    [Fact]
+    public void J12_J13_J15_TouchSkillPotionPauseResumeAndExit()
+    {
+        EnterMap("stage-user", a => a.items[800000] = 3);
+        PlayStage(700000);
+        HeroBase leader = Stage.userData.leader;
+
+        // A finger on the field makes the leader's touch attack; the skill button casts the leader's skill.
+        Play.Until(() => Stage.stageUIManager.potionButton.interactable);
+        EngineLoop.Touch(900, 400);
+        Play.Until(() => leader.GetComponentInChildren<AttackInfo>() != null && leader.GetComponentInChildren<AttackInfo>().gameObject.name.StartsWith("TouchAttack"), 1);
+        Play.Until(() => leader.skillCoolDownTime == 0, 60);
+        Play.Tap("GameUIManager/skillButton_0", "OnClick");
+        Assert.True(leader.isSkill);
+
+        // The potion is refused at full hp and heals 5 % of the max hp.
+        Stage.userData.hp = Stage.userData.maxHp;
+        Play.Tap("GameUIManager", "Potion");
+        Assert.Equal(3, Stage.potion.value);
+        Stage.userData.hp = Stage.userData.maxHp / 2;
+        Play.Tap("GameUIManager", "Potion");
+        Assert.Equal(2, Stage.potion.value);
+        Assert.Equal(Stage.userData.maxHp * 0.55f, Stage.userData.hp, 2);
+
+        Play.Tap("GameUIManager", "OnPauseBtnClick");
+        Play.Until(() => Stage.isPause && !Stage.stageUIManager.gamePauseDlg.isAnimation);
+        Vector3 position = leader.transform.position;
+        EngineLoop.Run(1);
+        Assert.Equal(position, leader.transform.position);
+        Play.Tap("GameUIManager/gamePauseDlg", "Resume");
+        Play.Until(() => !Stage.isPause);
+        Play.Tap("GameUIManager", "OnPauseBtnClick");
+        Play.Until(() => Stage.isPause && !Stage.stageUIManager.gamePauseDlg.isAnimation);
+        Play.Tap("GameUIManager/gamePauseDlg", "Exit");
+        Play.Until(() => Application.loadedLevelName == "Main", 30);
+        Assert.Equal(GameType.NONE, Main.I.gameType);
+    }
+
+    [Fact]
+    public void J17_SweepWithATicketShowsTheResultWithoutOneOpensTheTicketShop()
+    {
+        EnterMap("stage-sweep", a =>
         {
-            EngineLoop.Run(i >= 60 && i < 110 ? 0.1f : 2f);
-            if (i >= 110) break;
-            var sm = GameManager.I as StageManager;
-            _out.WriteLine(i + " state " + sm.gameState + " step? hp " + sm.userData.hp + "/" + sm.userData.maxHp + " cam " + Camera.main.transform.position + " monsters " + sm.monsterList.Count + " dist " + sm.currentStageDistance);
-            var L = sm.userData.leader;
-            if (L != null) _out.WriteLine("  leader " + L.transform.position + " anim " + (L.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Attack") ? "Attack" : "-") + " isAttack " + L.isAttack + " near " + (sm.nearMonster != null ? sm.nearMonster.name : "none") + " layer " + L.gameObject.layer + " run " + L.isRun + " back " + L.isBack + " hit " + L.isHit + " ap " + L.attackPoint.activeSelf + " aplayer " + L.attackPoint.layer + " appos " + L.attackPoint.transform.position + " dir " + L.direction);
-            foreach (var m in sm.monsterList) { var mm = m.GetComponent<Monster>(); _out.WriteLine("  " + m.name + " " + m.transform.position + " hp " + mm.hp + " death " + mm.isDeath + " layer " + m.layer); }
-        }
-        _out.WriteLine(EngineLoop.Show());
-        var seen = new System.Collections.Generic.HashSet<string>();
-        foreach (string block in err.ToString().Split("Exception in "))
+            a.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
+            a.items[830000] = 1;
+        });
+        int gold = User.gold.value, meat = User.meat.value;
+        OpenStageInfo(700000);
+        Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
+        Play.Until(() => MainUIManager.I.sweepResultDlg.IsActive() && MainUIManager.I.sweepResultDlg.okButton.interactable, 30);
+        Assert.Equal(0, User.GetItemCount(830000));
+        Assert.Equal(gold + Main.I.stageTable.dic[700000].gold, User.gold.value);
+        Assert.Equal(meat - Main.I.stageTable.dic[700000].meat, User.meat.value);
+        Assert.Equal(0, Account.items.ContainsKey(830000) ? Account.items[830000] : 0);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => !MainUIManager.I.sweepResultDlg.IsActive());
+
+        Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
+        Assert.Equal(Main.I.stringTable.dic[644].text, MainUIManager.I.messageBoxDlg.messageText.text);
+        Play.Tap("MainUIManager/messageBoxDlg", "OnYesBtnClick");
+        Play.Until(() => MainUIManager.I.sweepTicketShopDlg.IsActive());
+    }
+
+    [Fact]
+    public void J17_SweepRefusedBelowThreeStars()
+    {
+        EnterMap("stage-sweep-stars", a =>
         {
-            string head = string.Join("\n", block.Split('\n').Take(4));
-            if (seen.Add(head)) _out.WriteLine("Exception in " + head);
-        }
+            a.stages[700000] = new GameServer.StageRecord { id = 700000, star = 2 };
+            a.items[830000] = 1;
+        });
+        OpenStageInfo(700000);
+        Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
+        Assert.Equal(Main.I.stringTable.dic[643].text, MainUIManager.I.messageBoxDlg.messageText.text);
+        Assert.Equal(1, User.GetItemCount(830000));
     }
 }

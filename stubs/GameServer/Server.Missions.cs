@@ -33,12 +33,13 @@ namespace GameServer
             [6] = new[] { 5, 1000, 20, 0, 0, 0, 0 },
         };
 
-        // A new account's missions (free meat ready at once) and the first quest of each type.
+        // A new account's missions (the free meat every few hours, the free sweep tickets ready each day) and the
+        // first quest of each type.
         private void StartMissions(Account a)
         {
             DateTime now = clock();
             foreach (int id in DailyMissionTable.Keys)
-                a.dailyMissions.Add(new DailyMission { id = id, endTime = id == 6 ? now : now.Date.AddDays(1) });
+                a.dailyMissions.Add(new DailyMission { id = id, value = id == 7 ? 1 : 0, endTime = id == 6 ? now.AddHours(FreeMeatHours) : now.Date.AddDays(1) });
             foreach (KeyValuePair<int, int[]> quest in QuestTable)
                 if (!a.quests.ContainsKey(quest.Value[0]))
                     a.quests[quest.Value[0]] = quest.Key;
@@ -52,7 +53,7 @@ namespace GameServer
             {
                 if (mission.id != 6 && mission.endTime <= now)
                 {
-                    mission.value = 0;
+                    mission.value = mission.id == 7 ? 1 : 0;
                     mission.acceptFlag = 0;
                     mission.endTime = now.Date.AddDays(1);
                 }

@@ -167,6 +167,7 @@ namespace UnityEngine
                 if (body.isMoving) body.Move(deltaTime);
             }
             List<Collider2D> live = colliders.FindAll(c => c.isLive);
+            _ignoredPairs.RemoveWhere(p => !p.a.isLive || !p.b.isLive);   // as in Unity, a collider switched off loses its IgnoreCollision pairs
             var contacts = new Dictionary<Pair, bool>();
             var messages = new List<KeyValuePair<Pair, string>>();
             for (int i = 0; i < live.Count; i++)

@@ -99,7 +99,7 @@ namespace UnityEngine.UI
             get
             {
                 if (_content != null) return _content;
-                var contentObject = new GameObject("Content");
+                var contentObject = new GameObject("Content", true);
                 _content = contentObject.GetComponent<RectTransform>() ?? contentObject.AddComponent<RectTransform>();
                 _content.SetParent(transform);
                 return _content;

@@ -205,7 +205,7 @@ public partial class NetworkManager
     private void OnPurchaseDiamond(JsonElement reply_)
     {
         Main.I.userInfo.diamond.value += Main.I.inAppInfoList.dic[GetString(reply_, "in_app_id")].totalCount;
-        UpdateDiamondShop();
+        MainUIManager.I.shopDlg.UpdateDiamondBox();
     }
 
     private void OnPurchaseFirstBuyDiamond(JsonElement reply_)
@@ -217,12 +217,6 @@ public partial class NetworkManager
     private void OnPurchaseMonthly108Mon(JsonElement reply_)
     {
         Main.I.userInfo.monthly108MonData.endTime = GetTime(reply_, "monthly_end_time");
-        UpdateDiamondShop();
-    }
-
-    private void UpdateDiamondShop()
-    {
-        if (Application.loadedLevelName == "Main" && MainUIManager.I.shopDlg.IsActive())
-            MainUIManager.I.shopDlg.UpdateDiamondBox();
+        MainUIManager.I.shopDlg.UpdateDiamondBox();
     }
 }

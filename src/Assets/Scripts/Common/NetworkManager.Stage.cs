@@ -98,8 +98,6 @@ public partial class NetworkManager
         if (Main.I.chapterTable.dic[stageData.chapterId].type == ChapterType.ELITE)
             userInfo.userStageDataList.dic[stageData.id].playCount += count;
 
-        if (userInfo.userStageInfo.selectHeroId.Count == 0)
-            leader.AddExp(stageData.exp);
         for (int i = 0; i < userInfo.userStageInfo.selectHeroId.Count; i++)
             userInfo.userHeroDataList.dic[userInfo.userStageInfo.selectHeroId[i]].AddExp(stageData.exp);
 

@@ -1,0 +1,168 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// World map, stage info, tutorials, level-up and unlock notices (jobs J09, J10, J47, J48), driven by the taps a user
+// sends on the Main scene's objects.
+public class MapTests
+{
+    static UserInfo User { get { return Main.I.userInfo; } }
+    static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
+
+    // The switches a fresh program starts with (a previous test's tutorial in this process may have left them off).
+    static void FreshSwitches()
+    {
+        EscapeKeyProcess.enableEscapeKey = true;
+        StageIcon.enableButton = true;
+        UIHeroInfoBox.enableButton = true;
+        UIItemSelectIcon.enableButton = true;
+    }
+
+    // A veteran on the world map in Main's idle step, the first day's sign-in reward dialog closed.
+    static void EnterMap(string deviceId)
+    {
+        FreshSwitches();
+        Play.EnterMain(deviceId);
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Play.Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
+    }
+
+    // Types a line into the developer console and enters it (here: "get user info" after the server's state is set).
+    static void Command(string line)
+    {
+        Play.Tap("MainUIManager", "OnCommandBtnClick");
+        Play.Until(() => MainUIManager.I.commandDlg.IsActive());
+        MainUIManager.I.commandDlg.inputField.text = line;
+        Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.commandDlg.IsActive());
+    }
+
+    // The tap path of a cloned object (clones are named alike), after naming it for the tap.
+    static string PathOf(Component c)
+    {
+        c.gameObject.name = c.GetType().Name + "-" + c.GetInstanceID();
+        string path = c.gameObject.name;
+        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.gameObject.name + "/" + path;
+        return path;
+    }
+
+    static string StageIconPath(int stageId)
+    {
+        return PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[stageId]);
+    }
+
+    [Fact]
+    public void J09_ChaptersBrowseNextRefusedOnLastOpenChapterEliteRefusedBeforeOpen()
+    {
+        EnterMap("map-j09");
+        Assert.Equal(600000, Main.I.currentChapterId);
+
+        Play.Tap("MainUIManager", "OnEliteBtnClick");
+        Assert.True(MainUIManager.I.infoWindow.gameObject.activeSelf);
+        Assert.Equal(Main.I.stringTable.dic[507].text, MainUIManager.I.infoWindow.messageText.text);
+        Assert.Equal(600000, Main.I.currentChapterId);
+
+        // The first tap scrolls to the chapter's end; on the last open chapter the next one is refused.
+        Play.Tap("MainUIManager", "OnNextChapterBtnClick");
+        Play.Until(() => !MainManager.I.mainMap.IsScroll());
+        Assert.True(Camera.main.transform.position.x > 1000f);
+        Play.Tap("MainUIManager", "OnNextChapterBtnClick");
+        EngineLoop.Run(1);
+        Assert.Equal(600000, Main.I.currentChapterId);
+        Assert.False(MainUIManager.I.nextChapterButton.interactable);
+
+        Play.Tap("MainUIManager", "OnPrevChapterBtnClick");
+        Play.Until(() => !MainManager.I.mainMap.IsScroll());
+        Assert.Equal(Util.SCREEN_WIDTH / 2f, Camera.main.transform.position.x);
+        Assert.Equal(600000, MainManager.I.mainMap.chapter.chapterId);
+    }
+
+    [Fact]
+    public void J10_StageIconAndContractSourceOpenStageInfo()
+    {
+        EnterMap("map-j10");
+        StageIcon locked = MainManager.I.mainMap.chapter.stageIconList.dic[700010];
+        Assert.False(locked.enablePlay);
+        Play.Tap(StageIconPath(700010), "OnMouseUpAsButton");
+        Assert.False(MainUIManager.I.stageInfoDlg.IsActive());
+
+        Play.Tap(StageIconPath(700000), "OnMouseUpAsButton");
+        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+        Assert.Equal(700000, UIStageInfoDlg.stageId);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => !MainUIManager.I.stageInfoDlg.IsActive());
+
+        // Hero 11010's contract drops in stage 700000: refused (931) before it is cleared, its info after.
+        Play.Tap("MainUIManager", "OnHeroBtnClick");
+        Play.Until(() => MainUIManager.I.heroListDlg.IsActive() && MainUIManager.I.heroListDlg.heroInfoBoxList.Any(b => b.heroId == 11010));
+        Play.Tap(PathOf(MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == 11010)), "OnBtnClick");
+        Play.Until(() => MainUIManager.I.heroInfoDlg.IsActive());
+        string route = PathOf(MainUIManager.I.heroInfoDlg.contractObtainRouteBox[0]);
+        Assert.Equal(700000, MainUIManager.I.heroInfoDlg.contractObtainRouteBox[0].stageId);
+        Play.Tap(route, "OnContractObtainRouteBtnClick");
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
+        Assert.Equal(Main.I.stringTable.dic[931].text, MainUIManager.I.messageBoxDlg.messageText.text);
+        Assert.False(MainUIManager.I.stageInfoDlg.IsActive());
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+
+        Account.stages[700000] = new GameServer.StageRecord { id = 700000, star = 2 };
+        Command("get user info");
+        Play.Tap(route, "OnContractObtainRouteBtnClick");
+        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive());
+        Assert.Equal(700000, UIStageInfoDlg.stageId);
+    }
+
+    [Fact]
+    public void J47_BasicTutorialLeadsANewPlayerToTheFirstStageStart()
+    {
+        FreshSwitches();
+        Play.EnterMain("map-j47", false);
+        Play.Until(() => MainUIManager.I.nicknameDlg.IsActive() && !MainUIManager.I.nicknameDlg.isAnimation);
+        MainUIManager.I.nicknameDlg.inputField.text = "MapTutee";
+        Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");
+
+        UITutorialMessage message = TutorialManager.I.tutorialMessage;
+        Play.Until(() => message.IsActive());
+        Assert.Equal(Main.I.stringTable.dic[400030].text, message.messageText.text);
+        Play.Tap("TutorialManager/tutorialMessage", "OnNextBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[400000].text, message.messageText.text);
+        Play.Tap("TutorialManager/tutorialMessage", "OnNextBtnClick");
+
+        // The finger points at the first stage, then at the info's next button, then at the start button.
+        Play.Until(() => User.clientOption.basicTutorialStep == 3 && TutorialManager.I.tutorialFinger.activeSelf);
+        Play.Tap(StageIconPath(700000), "OnMouseUpAsButton");
+        Play.Until(() => User.clientOption.basicTutorialStep == 4);
+        Assert.True(TutorialManager.I.uiTutorialFinger.activeSelf);
+        Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
+        Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
+        Play.Until(() => MainUIManager.I.stageStartDlg.IsActive());
+    }
+
+    [Fact]
+    public void J48_SweepRaisingTheLeaderToLevel5ShowsLevelUpThenSkillUpgradeUnlock()
+    {
+        EnterMap("map-j48");
+        GameServer.HeroRecord leader = Account.Hero(10000);
+        leader.level = 4;
+        leader.exp = Main.I.heroTable.dic[10000].statDic[4].exp - 1;
+        Account.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
+        Account.items[830000] = 1;
+        Command("get user info");
+
+        Play.Tap(StageIconPath(700000), "OnMouseUpAsButton");
+        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+        Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
+        Play.Until(() => MainUIManager.I.sweepResultDlg.IsActive() && MainUIManager.I.sweepResultDlg.okButton.interactable);
+        Assert.Equal(5, User.userHeroDataList.dic[10000].level.value);
+        EngineLoop.Key(KeyCode.Escape);
+
+        Play.Until(() => MainUIManager.I.leaderLevelUpDlg.IsActive() && !MainUIManager.I.leaderLevelUpDlg.isAnimation);
+        Assert.Equal("5", MainUIManager.I.leaderLevelUpDlg.levelText.text);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => MainUIManager.I.unlockDlg.IsActive());
+        Assert.Equal(UIUnlockDlg.Type.SKILL_UPGRADE, MainUIManager.I.unlockDlg.type);
+    }
+}

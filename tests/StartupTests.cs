@@ -1,0 +1,176 @@
+// Start-up jobs (issue 5): policy (J01), sign-up/sign-in (J02), Title to Main (J03), nickname (J04), exit (J08),
+// the daily sign-in reward (J38) and the server day's change (J50), through the scenes' objects and taps.
+using System;
+using UnityEngine;
+using Xunit;
+
+public class StartupTests
+{
+    static GameServer.Account Account()
+    {
+        return Play.Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId);
+    }
+
+    // A new guest on that device, signed up, at "touch the screen".
+    static void SignUpGuest(string deviceId)
+    {
+        Play.Start(deviceId);
+        Play.Until(() => TitleUIManager.I.signUpDlg.IsActive());
+        Play.Tap("TitleUIManager/signUpDlg", "OnGuestBtnClick");
+        Play.Until(() => TitleUIManager.I.touchTheScreen.activeSelf && TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply()
+            && !TitleUIManager.I.signUpDlg.IsActive());
+    }
+
+    // Main's idle step shows the chapter's name once (MainManager step 99).
+    static void UntilIdle()
+    {
+        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf);
+        Assert.Equal(Main.I.stringTable.dic[Main.I.chapterTable.dic[600000].nameId].text, MainUIManager.I.chapterName.nameText.text);
+    }
+
+    [Fact]
+    public void PolicyDialogOnlyInKorea()
+    {
+        try
+        {
+            Environment.SetEnvironmentVariable("COUNTRY_CODE", "US");
+            Play.Start("su-us");
+            Play.Until(() => TitleUIManager.I.signUpDlg.IsActive());
+            Assert.False(TitleUIManager.I.policyDlg.IsActive());
+
+            Environment.SetEnvironmentVariable("COUNTRY_CODE", "KR");
+            Play.Start("su-kr");
+            Play.Until(() => TitleUIManager.I.policyDlg.IsActive());
+            Play.Tap("TitleUIManager/policyDlg/policyToggle", "set_isOn", "true");
+            Assert.False(TitleUIManager.I.policyDlg.okButton.interactable);
+            Play.Tap("TitleUIManager/policyDlg/privacyToggle", "set_isOn", "true");
+            Assert.True(TitleUIManager.I.policyDlg.okButton.interactable);
+            Play.Tap("TitleUIManager/policyDlg", "OnOkBtnClick");
+            Play.Until(() => TitleUIManager.I.signUpDlg.IsActive());
+            Assert.Equal(1, PlayerPrefs.GetInt("policy_flag", 0));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("COUNTRY_CODE", null);
+        }
+    }
+
+    [Fact]
+    public void GuestSignsUpAndARestartLogsTheSameAccountIn()
+    {
+        Play.Start("su-guest");
+        Play.Until(() => TitleUIManager.I.signUpDlg.IsActive());
+        Assert.False(TitleUIManager.I.touchTheScreen.activeSelf);
+        Assert.False(TitleUIManager.I.startButton.interactable);
+        Play.Tap("TitleUIManager/signUpDlg", "OnGuestBtnClick");
+        Play.Until(() => TitleUIManager.I.touchTheScreen.activeSelf && TitleUIManager.I.startButton.interactable && !TitleUIManager.I.signUpDlg.IsActive());
+        int userUniqueId = Main.I.userInfo.userUniqueId;
+        Assert.Equal("su-guest", Account().userId);
+
+        Play.Start("su-guest", true);
+        bool signUpShown = false;
+        Play.Until(() => (signUpShown |= TitleUIManager.I.signUpDlg.IsActive()) || TitleUIManager.I.startButton.interactable);
+        Assert.False(signUpShown);
+        Assert.Equal(userUniqueId, Main.I.userInfo.userUniqueId);
+    }
+
+    [Fact]
+    public void StartEntersMainAndReachesItsIdleStep()
+    {
+        Play.EnterMain("su-enter");
+        Assert.False(MainUIManager.I.nicknameDlg.IsActive());
+        Play.Until(() => MainUIManager.I.signInRewardDlg.IsActive());
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Play.Tap("MainUIManager/signInRewardDlg", "Enable", "false");
+        UntilIdle();
+        // The sign-in reward went to the mailbox: the mail badge (steps 3-4, then the idle step's refresh).
+        Play.Until(() => MainUIManager.I.newIcon[4].enabled);
+    }
+
+    [Fact]
+    public void NicknameWithASpaceIsRefusedAndAPlainOneIsKept()
+    {
+        Play.EnterMain("su-nick", false);
+        Play.Until(() => MainUIManager.I.nicknameDlg.IsActive() && !MainUIManager.I.nicknameDlg.isAnimation);
+        Play.Tap("MainUIManager/nicknameDlg/inputField", "set_text", "My Name");
+        Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
+        Assert.Equal(Main.I.stringTable.dic[735].text, MainUIManager.I.messageBoxDlg.messageText.text);
+        Assert.True(MainUIManager.I.nicknameDlg.IsActive());
+        Assert.Equal("", Account().nickname);
+
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Play.Tap("MainUIManager/nicknameDlg/inputField", "set_text", "Tester");
+        Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");
+        Play.Until(() => !MainUIManager.I.nicknameDlg.IsActive());
+        Assert.Equal("Tester", Account().nickname);
+        Assert.Equal(1, Main.I.userInfo.clientOption.setNickname);
+        Assert.Equal(Main.I.userInfo.clientOption.GetOption(), Account().clientOption);
+        Play.Until(() => MainUIManager.I.nicknameText.text == "Tester");
+        // A new account's basic tutorial comes next (MainManager step 1), before the sign-in reward.
+        Play.Until(() => TutorialManager.I.tutorialMessage.IsActive());
+        Assert.False(MainUIManager.I.signInRewardDlg.IsActive());
+    }
+
+    [Fact]
+    public void EscapeOpensTheExitDialogAndOkEndsTheProgram()
+    {
+        EscapeKeyProcess.enableEscapeKey = true;   // a fresh program's value (a tutorial in an earlier test turns it off)
+        SignUpGuest("su-exit");
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => TitleUIManager.I.gameExitDlg.IsActive());
+        Assert.False(EngineLoop.quitRequested);
+        Play.Tap("TitleManager", "GameExit");
+        Assert.True(EngineLoop.quitRequested);
+    }
+
+    [Fact]
+    public void SignInRewardShowsDayOneOncePerServerDay()
+    {
+        Play.EnterMain("su-signin");
+        Play.Until(() => MainUIManager.I.signInRewardDlg.IsActive());
+        Assert.Equal(1, Main.I.userInfo.signInRewardData.signInDays);
+        Assert.Equal(28, Main.I.signInRewardInfoList.list.Count);
+        Assert.Equal("1", MainUIManager.I.signInRewardDlg.signInRewardBoxArray[0].dayText.text);
+        Play.Until(() => MainUIManager.I.signInRewardDlg.stampIcon.gameObject.activeSelf && MainUIManager.I.messageBoxDlg.IsActive());
+        Assert.Equal(Main.I.stringTable.dic[255].text, MainUIManager.I.messageBoxDlg.messageText.text);
+        System.Console.WriteLine("DEBUG " + EngineLoop.Show());
+        Assert.Contains(Account().mails, m => m.description == "Day 1");
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Play.Tap("MainUIManager/signInRewardDlg", "Enable", "false");
+        UntilIdle();
+
+        // The same server day again: no reward dialog.
+        Play.Start("su-signin", true);
+        Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
+        Play.Tap("TitleUIManager", "OnStartBtnClick");
+        bool shown = false;
+        Play.Until(() => Application.loadedLevelName == "Main" && ((shown |= MainUIManager.I.signInRewardDlg.IsActive()) || MainUIManager.I.chapterName.gameObject.activeSelf));
+        Assert.False(shown);
+        Assert.Equal(1, Main.I.userInfo.signInRewardData.signInDays);
+    }
+
+    [Fact]
+    public void ServerDayChangeResetsTheDailyCounts()
+    {
+        DateTime lateEvening = DateTime.Today.AddHours(23).AddMinutes(59);
+        try
+        {
+            Play.Server.clock = () => lateEvening;
+            Play.EnterMain("su-day");
+            Assert.Equal(lateEvening.Day, Main.I.serverTime.Day);
+            Main.I.userInfo.meatPurchaseData.purchaseCount = 2;
+            Main.I.userInfo.userStageDataList.dic[700000].playCount = 3;
+            UserInfo.UserDailyMissionData.renewalFlag = 0;
+            Play.Until(() => Main.I.serverTime.Day != lateEvening.Day, 120f);
+            Assert.Equal(0, Main.I.userInfo.meatPurchaseData.purchaseCount);
+            Assert.Equal(0, Main.I.userInfo.userStageDataList.dic[700000].playCount);
+            Assert.Equal(1, UserInfo.UserDailyMissionData.renewalFlag);
+        }
+        finally
+        {
+            Play.Server.clock = () => DateTime.Now;
+        }
+    }
+}
