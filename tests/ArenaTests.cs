@@ -2,98 +2,225 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The arena (jobs J39-J45), played by two guests on one server: the defender signs up first, then the attacker, whose
+// leader has the level the arena asks for (10) in the server's account before the program reads it at start.
 public class ArenaTests
 {
-    readonly ITestOutputHelper _out;
-    public ArenaTests(ITestOutputHelper o) { _out = o; }
+    const string Ui = "MainUIManager";
+    const string Dlg = Ui + "/arenaInfoDlg";
 
-    static GameServer.Account Account(int uid) { return Play.Server.accounts.Find(a => a.userUniqueId == uid); }
+    static GameServer.Account Account(int unique_id) { return Play.Server.accounts.Find(a => a.userUniqueId == unique_id); }
 
-    static int EnterArenaPlayer(string deviceId, string nickname, int level)
+    // A guest whose leader has that level, in Main's idle step (the program restarted, so GetUserInfo reads the level).
+    static GameServer.Account Player(string deviceId, int level)
     {
         Play.EnterMain(deviceId);
         GameServer.Account account = Account(Main.I.userInfo.userUniqueId);
-        account.nickname = nickname;
+        account.nickname = deviceId;
         account.Hero(10000).level = level;
+        account.Hero(10000).hire = 1;
         Play.Start(deviceId, true);
         Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
         Play.Tap("TitleUIManager", "OnStartBtnClick");
-        Play.Until(() => Application.loadedLevelName == "Main");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply());
-        EngineLoop.Run(3);
+        Play.Until(() => Application.loadedLevelName == "Main" && !NetworkManager.I.IsWaitingReply());
+        EngineLoop.Run(2);
         if (MainUIManager.I.signInRewardDlg.IsActive())
         {
             if (EngineLoop.RunUntil(() => MainUIManager.I.messageBoxDlg.IsActive(), 3))
-                Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+                Play.Tap(Ui + "/messageBoxDlg", "OnOkBtnClick");
             EngineLoop.Run(1);
             EngineLoop.Key(KeyCode.Escape);
             Play.Until(() => !MainUIManager.I.signInRewardDlg.IsActive());
         }
-        return account.userUniqueId;
+        EngineLoop.Run(2);
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        return account;
+    }
+
+    // The defender, then the attacker in the arena dialog with its opponents shown.
+    static GameServer.Account[] OpenArena(string name, int level = 10)
+    {
+        GameServer.Account defender = Player("arena-" + name + "-def", 1);
+        GameServer.Account attacker = Player("arena-" + name + "-atk", level);
+        Play.Tap(Ui, "OnArenaBtnClick");
+        Play.Until(() => MainUIManager.I.arenaInfoDlg.IsActive() && Main.I.userInfo.userArenaInfo.opponentInfoList.list.Count > 0 && !NetworkManager.I.IsWaitingReply());
+        return new[] { attacker, defender };
+    }
+
+    static string OpponentBox(int unique_id)
+    {
+        int index = Array.FindIndex(MainUIManager.I.arenaInfoDlg.arena.opponentInfoBox, box => box.gameObject.activeSelf && box.uniqueId == unique_id);
+        Assert.True(index >= 0, "not among the opponents");
+        return Dlg + "/opponentInfoBox_" + index;
+    }
+
+    static string PathOf(Component c)
+    {
+        string path = c.name;
+        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    static void Tab(int index)
+    {
+        Play.Tap(Dlg + "/tabToggle_" + index, "set_isOn", "true");
+        Play.Tap(Dlg, "OnTabChange", index.ToString());
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        EngineLoop.Run(1);
+    }
+
+    static string Message()
+    {
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
+        return MainUIManager.I.messageBoxDlg.messageText.text;
     }
 
     [Fact]
-    public void Scratch()
+    public void ArenaShowsTheOtherPlayerAsOpponent()
     {
-        var err = new System.IO.StringWriter();
-        Console.SetError(err);
-        int b = EnterArenaPlayer("arena-scratch-b", "Bee", 3);
-        int a = EnterArenaPlayer("arena-scratch-a", "Ace", 10);
-        _out.WriteLine(EngineLoop.Show());
-        Play.Tap("MainUIManager", "OnArenaBtnClick");
-        bool ok = EngineLoop.RunUntil(() => MainUIManager.I.arenaInfoDlg.IsActive() && !NetworkManager.I.IsWaitingReply(), 10);
-        EngineLoop.Run(2);
-        _out.WriteLine("open " + ok + " opp " + Main.I.userInfo.userArenaInfo.opponentInfoList.list.Count);
-        _out.WriteLine(EngineLoop.Show());
-        Play.Tap("MainUIManager/arenaInfoDlg/opponentInfoBox_0", "OnBattleBtnClick");
-        ok = EngineLoop.RunUntil(() => MainUIManager.I.arenaStartDlg.IsActive() && MainUIManager.I.arenaStartDlg.selectHeroIconList.Count > 0, 10);
-        _out.WriteLine("start dlg " + ok);
-        Play.Tap("MainUIManager/arenaStartDlg", "OnStartButtonClick");
-        ok = EngineLoop.RunUntil(() => Application.loadedLevelName == "Arena", 20);
-        _out.WriteLine("arena " + ok);
-        Func<HeroBase, string> st = h => h.name + " x " + h.transform.position.x.ToString("0") + " v " + h.rigidbody2D.velocity.x.ToString("0") + " back " + h.isBack + " kin " + h.rigidbody2D.isKinematic
-            + " atkT " + typeof(HeroBase).GetField("_attackTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(h)
-            + " inRange " + typeof(HeroBase).GetMethod("IsInAttackRange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(h, null)
-            + " dir " + h.direction + " anim " + h.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length;
-        float mass = float.Parse(Environment.GetEnvironmentVariable("ARENA_MASS") ?? "1");
-        for (int i = 0; i < 60 && ok; i++)
+        GameServer.Account[] players = OpenArena("open");
+        UIOpponentInfoBox box = GameObject.Find(OpponentBox(players[1].userUniqueId)).GetComponent<UIOpponentInfoBox>();
+        Assert.Equal(players[1].nickname, box.nicknameText.text);
+        Assert.Equal("1", box.levelText.text);
+        Assert.Equal("5/5", MainUIManager.I.arenaInfoDlg.arena.dailyPlayInfoText.text);
+    }
+
+    [Fact]
+    public void DefenceTeamIsStoredOnTheServer()
+    {
+        GameServer.Account attacker = OpenArena("defence")[0];
+        attacker.Hero(11010).hire = 1;
+        Main.I.userInfo.userHeroDataList.dic[11010].hire = true;
+        Play.Tap(Dlg, "OnTeamSetBtnClick");
+        Play.Until(() => MainUIManager.I.arenaDefenceDlg.heroIconList.Count == 2);
+        // (the icons are clones of one name, which a tap by path cannot tell apart: the tap goes to the icon itself)
+        MainUIManager.I.arenaDefenceDlg.heroIconList.First(icon => icon.heroId == 11010).Select();
+        Play.Tap(Ui + "/arenaDefenceDlg", "OnOkButtonClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        Assert.Equal(new[] { 10000, 11010 }, attacker.defenceHeroIds.Where(id => id != 0).OrderBy(id => id));
+        Assert.Equal(Main.I.userInfo.userArenaInfo.defenceHp, attacker.defenceHp);
+        Assert.True(MainUIManager.I.arenaInfoDlg.arena.defenceHeroIcon[1].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void BattleWonInTheArenaSwapsTheRanks()
+    {
+        GameServer.Account[] players = OpenArena("battle", 30);
+        int rank = Main.I.userInfo.userArenaInfo.rank;
+        Play.Tap(OpponentBox(players[1].userUniqueId), "OnBattleBtnClick");
+        Play.Until(() => MainUIManager.I.arenaStartDlg.selectHeroIconList.Count == 1);
+        Play.Tap(Ui + "/arenaStartDlg", "OnStartButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Arena");
+        Play.Until(() => GameManager.I.gameState == GameManager.GameState.PLAY, 15);
+        ArenaUIManager arenaUi = GameUIManager.I.GetComponent<ArenaUIManager>();
+        Play.Until(() => arenaUi.arenaClearDlg.IsActive(), 60);
+        Assert.Equal(rank - 1, Main.I.userInfo.userArenaInfo.rank);
+        Assert.Equal(rank.ToString(), arenaUi.arenaClearDlg.prevRankText.text);
+        Assert.Equal((rank - 1).ToString(), arenaUi.arenaClearDlg.currentRankText.text);
+        Assert.Equal(1, players[0].arenaPlayCount);
+        Play.Until(() => arenaUi.arenaClearDlg.exitButton.interactable);
+        Play.Tap("GameUIManager/arenaClearDlg", "OnExitButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Main" && MainUIManager.I.arenaInfoDlg.IsActive(), 40);
+        Play.Until(() => MainUIManager.I.arenaInfoDlg.arena.myRankText.text == (rank - 1).ToString());
+        Assert.Equal(Main.I.stringTable.dic[1416].text, MainUIManager.I.arenaInfoDlg.arena.dailyPlayLabelText.text);
+    }
+
+    [Fact]
+    public void SixthBattleOfTheDayIsRefused()
+    {
+        GameServer.Account[] players = OpenArena("sixth");
+        Main.I.userInfo.userArenaInfo.playCount.value = players[0].arenaPlayCount = 5;
+        Play.Tap(OpponentBox(players[1].userUniqueId), "OnBattleBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[1435].text, Message());
+        Assert.False(MainUIManager.I.arenaStartDlg.IsActive());
+    }
+
+    [Fact]
+    public void CooldownAndBattleCountAreResetForDiamonds()
+    {
+        GameServer.Account attacker = OpenArena("reset")[0];
+        attacker.diamond = Main.I.userInfo.diamond.value = 100;
+        Main.I.userInfo.userArenaInfo.enablePlayTime = attacker.arenaEnablePlayTime = Main.I.serverTime.AddMinutes(10);
+        Play.Tap(Dlg, "OnCoolTimeResetBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[1433].text.Replace("[aa]", "20"), Message());
+        Play.Tap(Ui + "/messageBoxDlg", "OnYesBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        Assert.Equal(80, attacker.diamond);
+        Assert.Equal(80, Main.I.userInfo.diamond.value);
+        Assert.True(attacker.arenaEnablePlayTime <= Play.Server.clock());
+
+        Main.I.userInfo.userArenaInfo.playCount.value = attacker.arenaPlayCount = 5;
+        Play.Tap(Dlg, "OnPlayCountResetBtnClick");
+        Play.Tap(Ui + "/messageBoxDlg", "OnYesBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        Assert.Equal(30, attacker.diamond);
+        Assert.Equal(0, Main.I.userInfo.userArenaInfo.playCount.value);
+        Play.Until(() => MainUIManager.I.arenaInfoDlg.arena.dailyPlayInfoText.text == "5/5");
+    }
+
+    [Fact]
+    public void ResetWithoutDiamondsOffersTheShop()
+    {
+        GameServer.Account attacker = OpenArena("short")[0];
+        attacker.diamond = Main.I.userInfo.diamond.value = 10;
+        Play.Tap(Dlg, "OnCoolTimeResetBtnClick");
+        Assert.Equal(Main.I.stringTable.dic[27].text, Message());
+        Play.Tap(Ui + "/messageBoxDlg", "OnYesBtnClick");
+        Play.Until(() => MainUIManager.I.shopDlg.IsActive());
+        Assert.Equal(10, attacker.diamond);
+    }
+
+    [Fact]
+    public void RankingListsThePlayersAndARankersTeam()
+    {
+        GameServer.Account defender = OpenArena("ranking")[1];
+        Tab(1);
+        UIArenaInfoDlg.Ranking ranking = MainUIManager.I.arenaInfoDlg.ranking;
+        Assert.Equal(Math.Min(3, Play.Server.accounts.Count), ranking.arenaRankInfoBoxList.list.Count);
+        Assert.True(ranking.viewTop100Button.activeSelf);
+        Play.Tap(Dlg, "OnVewTop100BtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply());
+        EngineLoop.Run(1);
+        Assert.Equal(Math.Min(100, Play.Server.accounts.Count), ranking.arenaRankInfoBoxList.list.Count);
+        UIArenaRankInfoBox box = ranking.arenaRankInfoBoxList.list.First(b => b.userInfo.uniqueId == defender.userUniqueId);
+        box.OnPhotoPointerDown();
+        Play.Until(() => MainUIManager.I.opponentInfoWindow.gameObject.activeSelf);
+        Assert.Equal(defender.nickname, MainUIManager.I.opponentInfoWindow.nicknameText.text);
+        Assert.Single(MainUIManager.I.opponentInfoWindow.heroIconList);
+    }
+
+    [Fact]
+    public void RewardTabShowsTheTableAndTheOwnBracket()
+    {
+        OpenArena("reward");
+        Tab(2);
+        Assert.Equal(Main.I.arenaRewardTable.list.Count, MainUIManager.I.arenaInfoDlg.reward.arenaRewardInfoBoxList.Count);
+        UIArenaUserRewardInfoBox own = MainUIManager.I.arenaInfoDlg.reward.userArenaRewardInfoBox;
+        Assert.Equal(Main.I.userInfo.userArenaInfo.rank.ToString("#,##0"), own.rankText.text);
+        Assert.EndsWith(Main.I.userInfo.userArenaInfo.highRank.ToString("#,##0"), own.highRankText.text);
+    }
+
+    [Fact]
+    public void RecordTabShowsADefenceLostAndItsDetail()
+    {
+        GameServer.Account[] players = OpenArena("record");
+        GameServer.Account attacker = players[0], defender = players[1];
+        // The defender was attacked and beaten by the attacker earlier (the server's record of that battle).
+        Func<GameServer.Account, System.Collections.Generic.Dictionary<string, object>> side = p => new System.Collections.Generic.Dictionary<string, object>
         {
-            var am1 = GameManager.I as ArenaManager;
-            if (am1 != null) foreach (var h in am1.userData.heroList.list.Concat(am1.opponentData.heroList.list)) h.rigidbody2D.mass = mass;
-            EngineLoop.Run(0.25f);
-            var am0 = GameManager.I as ArenaManager;
-            if (am0 != null && am0.gameState == GameManager.GameState.PLAY && i % 1 == 0 && am0.userData.leader != null)
-                _out.WriteLine("  " + st(am0.userData.leader) + " | " + st(am0.opponentData.leader) + " near " + (am0.nearOpponentHero == null ? "-" : am0.nearOpponentHero.name) + " opp " + am0.opponentData.hp);
-        }
-        for (int i = 0; i < 40 && ok; i++)
-        {
-            EngineLoop.Run(2);
-            var am = GameManager.I as ArenaManager;
-            if (am == null) { _out.WriteLine("scene " + Application.loadedLevelName); break; }
-            _out.WriteLine(i + " " + am.gameState + " t " + am.arenaTime + " hp " + am.userData.hp + "/" + am.userData.maxHp + " opp " + am.opponentData.hp + "/" + am.opponentData.maxHp + " lead " + (am.userData.leader == null ? "-" : am.userData.leader.transform.position.ToString()) + " opp " + (am.opponentData.leader == null ? "-" : am.opponentData.leader.transform.position.ToString()) + " cam " + Camera.main.transform.position);
-            if (am.arenaUIManager != null && (am.arenaUIManager.arenaClearDlg.IsActive() || am.arenaUIManager.arenaFailDlg.IsActive())) break;
-        }
-        _out.WriteLine(EngineLoop.Show());
-        if (GameUIManager.I.GetComponent<ArenaUIManager>().arenaClearDlg.IsActive()) { EngineLoop.Run(3); Play.Tap("GameUIManager/arenaClearDlg", "OnExitButtonClick"); }
-        else Play.Tap("GameUIManager/arenaFailDlg", "OnExitButtonClick");
-        ok = EngineLoop.RunUntil(() => Application.loadedLevelName == "Main" && MainUIManager.I.arenaInfoDlg.IsActive() && !NetworkManager.I.IsWaitingReply(), 30);
-        EngineLoop.Run(2);
-        _out.WriteLine("back " + ok + "\n" + EngineLoop.Show());
-        foreach (int tab in new[] { 3, 1, 2 })
-        {
-            Play.Tap("MainUIManager/arenaInfoDlg/tabToggle_" + tab, "set_isOn", "true");
-            Play.Tap("MainUIManager/arenaInfoDlg", "OnTabChange", tab.ToString());
-            EngineLoop.RunUntil(() => !NetworkManager.I.IsWaitingReply(), 10);
-            EngineLoop.Run(1);
-            _out.WriteLine("TAB " + tab + "\n" + EngineLoop.Show());
-        }
-        var seen = new System.Collections.Generic.HashSet<string>();
-        foreach (string block in err.ToString().Split("Exception in "))
-        {
-            string head = string.Join("\n", block.Split('\n').Take(6));
-            if (seen.Add(head)) _out.WriteLine("Exception in " + head);
-        }
+            ["unique_id"] = p.userUniqueId, ["rank"] = 2, ["level"] = 10, ["nickname"] = p.nickname, ["photo_url"] = "", ["hp"] = 100, ["max_hp"] = 500,
+            ["heroes"] = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> { new System.Collections.Generic.Dictionary<string, object> { ["id"] = 10000, ["level"] = 10, ["star"] = 0, ["atk_point"] = 400 } },
+        };
+        Play.Server.arenaBattles.Add(new GameServer.Server.ArenaBattle { uniqueId = 9000 + attacker.userUniqueId, attacker = defender, defender = attacker, attackerJson = side(defender), defenderJson = side(attacker), win = 1, ended = true, startTime = Play.Server.clock().AddHours(-2.5), endTime = Play.Server.clock().AddHours(-2.5) });
+        Tab(3);
+        UIArenaRecordInfoBox record = MainUIManager.I.arenaInfoDlg.record.arenaRecordInfoBoxList.list.Single();
+        Assert.Equal(defender.nickname, record.nicknameText.text);
+        Assert.Equal("2" + Main.I.stringTable.dic[1423].text, record.timeText.text);
+        Assert.Equal(4, record.winImage.currentId);
+        Assert.False(Main.I.userInfo.newArenaRecord);
+        Play.Tap(PathOf(record), "OnInfoBtnClick");
+        Play.Until(() => MainUIManager.I.arenaRecordInfoDlg.IsActive());
+        Assert.Equal(defender.nickname, MainUIManager.I.arenaRecordInfoDlg.opponentRecordInfo.nicknameText.text);
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Heroes, runes and items (jobs J21-J31), driven by the taps a user sends; gold, items and runes come from the
@@ -8,6 +7,7 @@ using Xunit;
 public class HeroesTests
 {
     static UserInfo User { get { return Main.I.userInfo; } }
+    static MainUIManager UI { get { return MainUIManager.I; } }
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
     // A veteran in Main's idle step, whose leader has that level (set on the server, read back with the console).
@@ -23,53 +23,50 @@ public class HeroesTests
     static void Command(string line)
     {
         Play.Tap("MainUIManager", "OnCommandBtnClick");
-        Play.Until(() => MainUIManager.I.commandDlg.IsActive());
-        MainUIManager.I.commandDlg.inputField.text = line;
+        Play.Until(() => UI.commandDlg.IsActive());
+        UI.commandDlg.inputField.text = line;
         Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.commandDlg.IsActive());
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !UI.commandDlg.IsActive());
     }
 
-    // The path of one of a list's cloned boxes (named alike), after naming it for the tap.
-    static string PathOf(Component c)
+    // Taps one of a list's cloned boxes (named alike), named for the tap.
+    static void TapOn(Component c, string handler)
     {
-        c.gameObject.name = c.GetType().Name + "-" + c.GetInstanceID();
+        c.gameObject.name = "box-" + c.GetInstanceID();
         string path = c.gameObject.name;
         for (Transform t = c.transform.parent; t != null; t = t.parent)
             path = t.gameObject.name + "/" + path;
-        return path;
-    }
-
-    static void TapOn(Component c, string handler, string argument = null)
-    {
-        Play.Tap(PathOf(c), handler, argument);
-    }
-
-    // The back key closes the dialog on top.
-    static void Back(UIDialogBase dialog)
-    {
-        Play.Until(() => !dialog.isAnimation);
-        EngineLoop.Key(KeyCode.Escape);
-        Play.Until(() => !dialog.IsActive());
+        Play.Tap(path, handler);
     }
 
     static void Yes()
     {
-        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
-        UIMessageBoxDlg box = MainUIManager.I.messageBoxDlg;
+        Play.Until(() => UI.messageBoxDlg.IsActive());
+        UIMessageBoxDlg box = UI.messageBoxDlg;
         Play.Tap("MainUIManager/messageBoxDlg", box.okButton.gameObject.activeSelf ? "OnOkBtnClick" : "OnYesBtnClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
     }
 
+    static int Slot0()
+    {
+        return User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId;
+    }
+
+    static string Text(int id)
+    {
+        return Main.I.stringTable.dic[id].text;
+    }
+
     static string Message()
     {
-        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
-        return MainUIManager.I.messageBoxDlg.messageText.text;
+        Play.Until(() => UI.messageBoxDlg.IsActive());
+        return UI.messageBoxDlg.messageText.text;
     }
 
     static UIHeroInfoBox HeroBox(int heroId)
     {
-        Play.Until(() => MainUIManager.I.heroListDlg.heroInfoBoxList.Any(b => b.heroId == heroId));
-        return MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == heroId);
+        Play.Until(() => UI.heroListDlg.heroInfoBoxList.Any(b => b.heroId == heroId));
+        return UI.heroListDlg.heroInfoBoxList.First(b => b.heroId == heroId);
     }
 
     // Hero list, then the hired hero's state info (J21).
@@ -80,14 +77,14 @@ public class HeroesTests
             Play.Tap("MainUIManager/heroListDlg/leaderInfoBox", "ShowHeroInfo");
         else
             TapOn(HeroBox(heroId), "OnBtnClick");
-        Play.Until(() => MainUIManager.I.heroStateInfoDlg.IsActive() && !MainUIManager.I.heroStateInfoDlg.isAnimation);
+        Play.Until(() => UI.heroStateInfoDlg.IsActive() && !UI.heroStateInfoDlg.isAnimation);
     }
 
     // Inventory on a tab (0 rune, 1 piece, 2 contract, 3 item), its first icon selected (J26).
     static void OpenInventory(int tab)
     {
         Play.Tap("MainUIManager", "OnInventoryBtnClick");
-        UIInventoryDlg inventory = MainUIManager.I.inventoryDlg;
+        UIInventoryDlg inventory = UI.inventoryDlg;
         Play.Until(() => inventory.IsActive() && !inventory.isAnimation);
         inventory.tabToggle[tab].isOn = true;
         Play.Tap("MainUIManager/inventoryDlg", "OnTabChange", tab.ToString());
@@ -104,7 +101,7 @@ public class HeroesTests
         Play.Tap("MainUIManager", "OnHeroBtnClick");
         TapOn(HeroBox(11010), "OnHireBtnClick");
         Yes();
-        Play.Until(() => MainUIManager.I.newHeroDlg.IsActive());
+        Play.Until(() => UI.newHeroDlg.IsActive());
         Assert.True(User.userHeroDataList.dic[11010].hire);
         Assert.Equal(Account.Hero(11010).uniqueId, User.userHeroDataList.dic[11010].uniqueId);
         Assert.Equal(2000, User.gold.value);
@@ -133,7 +130,7 @@ public class HeroesTests
         Command("insert rune -101001");
         OpenInventory(0);
         Play.Tap("MainUIManager/inventoryDlg", "OnEnhanceBtnClick");
-        UIRuneEnhanceDlg enhance = MainUIManager.I.runeEnhanceDlg;
+        UIRuneEnhanceDlg enhance = UI.runeEnhanceDlg;
         for (int level = 1; level <= 2; level++)
         {
             Play.Until(() => enhance.IsActive() && !enhance.isAnimation);
@@ -144,12 +141,13 @@ public class HeroesTests
         }
         int spent = (int)(Main.I.baseValueTable.dic[219].value[1].value + Main.I.baseValueTable.dic[219].value[2].value);
         Assert.Equal(2000 - spent, User.gold.value);
-        Assert.Equal((2000 - spent).ToString("#,##0"), MainUIManager.I.goldText.text);
+        Assert.Equal((2000 - spent).ToString("#,##0"), UI.goldText.text);
         Assert.Equal(2, Account.runes[0].enhanceLevel);
+        Assert.Equal(1, Account.dailyMissions.Single(m => m.id == 5).value);
         Assert.Equal(2000 - spent, Account.gold);
 
         Play.Tap("MainUIManager/runeEnhanceDlg", "OnEnhanceBtnClick");
-        Assert.Equal(Main.I.stringTable.dic[1271].text, Message());
+        Assert.Equal(Text(1271), Message());
         Assert.False(NetworkManager.I.IsWaitingReply());
     }
 
@@ -162,15 +160,15 @@ public class HeroesTests
         Command("insert rune -102001");
         int first = User.userRuneDataList.list.First(r => r.runeId == 101001).uniqueId;
         int second = User.userRuneDataList.list.First(r => r.runeId == 102001).uniqueId;
-        UIHeroStateInfoDlg state = MainUIManager.I.heroStateInfoDlg;
-        UIRuneEquipDlg equip = MainUIManager.I.runeEquipDlg;
+        UIHeroStateInfoDlg state = UI.heroStateInfoDlg;
+        UIRuneEquipDlg equip = UI.runeEquipDlg;
         OpenHero(10000);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
         Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 2);
         TapOn(equip.itemSelectIconList.First(i => i.id == first), "OnClick");
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
-        Assert.Equal(first, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Assert.Equal(first, Slot0());
         Assert.True(state.runeButton[0].gameObject.activeSelf);
         Assert.Equal(101001, state.runeButton[0].GetComponentInChildren<UIRuneIcon>().runeId);
 
@@ -179,16 +177,16 @@ public class HeroesTests
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
         Yes();
         int price = User.userRuneDataList.dic[first].unequipPrice;
-        Assert.Equal(second, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Assert.Equal(second, Slot0());
         Assert.Equal(102001, state.runeButton[0].GetComponentInChildren<UIRuneIcon>().runeId);
         Assert.Equal(0, User.userRuneDataList.dic[first].equipHeroId);
         Assert.Equal(10000 - price, User.gold.value);
 
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnRuneBtnClick", "0");
-        Play.Until(() => MainUIManager.I.runeInfoDlg.IsActive());
+        Play.Until(() => UI.runeInfoDlg.IsActive());
         Play.Tap("MainUIManager/runeInfoDlg", "OnUnequipBtnClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.runeInfoDlg.IsActive());
-        Assert.Equal(0, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !UI.runeInfoDlg.IsActive());
+        Assert.Equal(0, Slot0());
         Assert.False(state.runeButton[0].gameObject.activeSelf);
         Assert.Equal(10000 - price - User.userRuneDataList.dic[second].unequipPrice, User.gold.value);
         Assert.All(Account.Hero(10000).runes, r => Assert.Equal(0, r));
@@ -202,7 +200,7 @@ public class HeroesTests
         Command("insert rune -101001");
         OpenInventory(0);
         Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
-        Play.Until(() => MainUIManager.I.itemSellDlg.IsActive());
+        Play.Until(() => UI.itemSellDlg.IsActive());
         Play.Tap("MainUIManager/itemSellDlg", "OnMaxBtnClick");
         Play.Tap("MainUIManager/itemSellDlg", "SellBtnClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
@@ -231,7 +229,7 @@ public class HeroesTests
         OpenHero(11010);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnEvolutionBtnClick");
         Yes();
-        Play.Until(() => MainUIManager.I.heroStateInfoDlg.heroEvolutionDlg.IsActive());
+        Play.Until(() => UI.heroStateInfoDlg.heroEvolutionDlg.IsActive());
         Assert.Equal(2, User.userHeroDataList.dic[11010].star.value);
         Assert.Equal(0, User.gold.value);
         Assert.Equal(0, User.GetItemCount(110100));
@@ -249,12 +247,13 @@ public class HeroesTests
         OpenHero(10000);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnSkillUpBtnClick");
         Play.Until(() => User.userHeroDataList.dic[10000].skillLevelArray[0].value == 20 && !NetworkManager.I.IsWaitingReply());
-        Assert.Equal("20", MainUIManager.I.heroStateInfoDlg.skillLevelText.text);
+        Assert.Equal("20", UI.heroStateInfoDlg.skillLevelText.text);
         Assert.Equal(100000 - price, User.gold.value);
         Assert.Equal(20, Account.Hero(10000).skillLevel);
+        Play.Until(() => Account.dailyMissions.Single(m => m.id == 4).value == 1);
 
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnSkillUpBtnClick");
-        Assert.Equal(Main.I.stringTable.dic[867].text, Message());
+        Assert.Equal(Text(867), Message());
         Assert.Equal(20, User.userHeroDataList.dic[10000].skillLevelArray[0].value);
     }
 
@@ -266,14 +265,14 @@ public class HeroesTests
         Command("insert item -820000 -3");
         OpenInventory(3);
         Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
-        UIUseExpPotionDlg potion = MainUIManager.I.useExpPotionDlg;
+        UIUseExpPotionDlg potion = UI.useExpPotionDlg;
         Play.Until(() => potion.IsActive() && potion.heroInfoBoxList.Count == 1);
         TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
         Assert.Equal(2, User.userHeroDataList.dic[11010].level.value);
         Assert.Equal(2, User.GetItemCount(820000));
 
         TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
-        Assert.Equal(Main.I.stringTable.dic[1381].text, Message());
+        Assert.Equal(Text(1381), Message());
         Assert.Equal(2, User.GetItemCount(820000));
     }
 
@@ -285,20 +284,20 @@ public class HeroesTests
         Command("insert item -811100 -15");
         OpenInventory(1);
         Play.Tap("MainUIManager/inventoryDlg", "OnCombineBtnClick");
-        Play.Until(() => MainUIManager.I.runeCombineDlg.IsActive());
+        Play.Until(() => UI.runeCombineDlg.IsActive());
         Play.Tap("MainUIManager/runeCombineDlg", "OnCombineBtnClick");
-        Play.Until(() => MainUIManager.I.runeCombineResultDlg.IsActive());
+        Play.Until(() => UI.runeCombineResultDlg.IsActive());
         UserInfo.UserRuneData rune = User.userRuneDataList.list.Single();
         Assert.Equal(Account.runes.Single().uniqueId, rune.uniqueId);
         Assert.Equal(101001, rune.runeId);
         Assert.Equal(500, User.gold.value);
         Assert.Equal(5, User.GetItemCount(811100));
 
-        Play.Until(() => MainUIManager.I.inventoryDlg.itemSelectIconList.Count == 1);
-        TapOn(MainUIManager.I.inventoryDlg.itemSelectIconList[0], "OnClick");
+        Play.Until(() => UI.inventoryDlg.itemSelectIconList.Count == 1);
+        TapOn(UI.inventoryDlg.itemSelectIconList[0], "OnClick");
         Play.Tap("MainUIManager/inventoryDlg", "OnCombineBtnClick");
         Play.Tap("MainUIManager/runeCombineDlg", "OnCombineBtnClick");
-        Assert.Equal(Main.I.stringTable.dic[1292].text, Message());
+        Assert.Equal(Text(1292), Message());
         Assert.Single(User.userRuneDataList.list);
     }
 
@@ -309,7 +308,7 @@ public class HeroesTests
         Command("insert item -110100 -3");
         OpenInventory(2);
         Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
-        Play.Until(() => MainUIManager.I.itemSellDlg.IsActive());
+        Play.Until(() => UI.itemSellDlg.IsActive());
         Play.Tap("MainUIManager/itemSellDlg", "OnMaxBtnClick");
         Play.Tap("MainUIManager/itemSellDlg", "SellBtnClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply() && User.GetItemCount(110100) == 0);
@@ -336,21 +335,21 @@ public class HeroesTests
         EnterMain("heroes-equip-refused", 10);
         Command("insert rune -104001");
         Command("insert rune -101001");
-        UIRuneEquipDlg equip = MainUIManager.I.runeEquipDlg;
+        UIRuneEquipDlg equip = UI.runeEquipDlg;
         OpenHero(10000);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
         Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 2);
         TapOn(equip.itemSelectIconList.First(i => User.userRuneDataList.dic[i.id].runeId == 104001), "OnClick");
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
-        Assert.Equal(Main.I.stringTable.dic[1241].text, Message());
-        Assert.Equal(0, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Assert.Equal(Text(1241), Message());
+        Assert.Equal(0, Slot0());
 
         TapOn(equip.itemSelectIconList.First(i => User.userRuneDataList.dic[i.id].runeId == 101001), "OnClick");
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId != 0);
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && Slot0() != 0);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnRuneBtnClick", "0");
         Play.Tap("MainUIManager/runeInfoDlg", "OnUnequipBtnClick");
-        Assert.Equal(Main.I.stringTable.dic[1281].text, Message());
-        Assert.NotEqual(0, User.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId);
+        Assert.Equal(Text(1281), Message());
+        Assert.NotEqual(0, Slot0());
     }
 }

@@ -9,19 +9,9 @@ public class MapTests
     static UserInfo User { get { return Main.I.userInfo; } }
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
-    // The switches a fresh program starts with (a previous test's tutorial in this process may have left them off).
-    static void FreshSwitches()
-    {
-        EscapeKeyProcess.enableEscapeKey = true;
-        StageIcon.enableButton = true;
-        UIHeroInfoBox.enableButton = true;
-        UIItemSelectIcon.enableButton = true;
-    }
-
     // A veteran on the world map in Main's idle step, the first day's sign-in reward dialog closed.
     static void EnterMap(string deviceId)
     {
-        FreshSwitches();
         Play.EnterMain(deviceId);
         Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
         Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
@@ -118,7 +108,6 @@ public class MapTests
     [Fact]
     public void J47_BasicTutorialLeadsANewPlayerToTheFirstStageStart()
     {
-        FreshSwitches();
         Play.EnterMain("map-j47", false);
         Play.Until(() => MainUIManager.I.nicknameDlg.IsActive() && !MainUIManager.I.nicknameDlg.isAnimation);
         MainUIManager.I.nicknameDlg.inputField.text = "MapTutee";

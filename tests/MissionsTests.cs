@@ -97,13 +97,44 @@ public class MissionsTests
         Play.Until(() => !MainUIManager.I.questDlg.IsActive());
         DateTime tomorrow = Main.I.serverTime.Date.AddDays(1);
         Play.Server.clock = () => tomorrow.AddSeconds(5);
-        Main.I.serverTime = tomorrow.AddSeconds(-1);
-        Play.Until(() => UserInfo.UserDailyMissionData.renewalFlag == 1);
+        try
+        {
+            Main.I.serverTime = tomorrow.AddSeconds(-1);
+            Play.Until(() => UserInfo.UserDailyMissionData.renewalFlag == 1);
+            OpenQuestDlg();
+            Assert.Equal(0, UserInfo.UserDailyMissionData.renewalFlag);
+            Assert.True(MainUIManager.I.questDlg.dailyMission.dailyMissionBoxList.dic.ContainsKey(DailyMissionType.STAGE_CLEAR));
+            Assert.Equal(0, Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.STAGE_CLEAR].acceptFlag);
+        }
+        finally
+        {
+            Play.Server.clock = () => DateTime.Now;
+        }
+    }
+
+    [Fact]
+    public void MonthlyPassGivesItsDiamondsOnceADay()
+    {
+        EnterIdle("mis-monthly");
+        Account().monthlyEndTime = DateTime.Now.AddDays(30);
+        Play.Tap("MainUIManager", "OnCommandBtnClick");
+        Type("MainUIManager/commandDlg/inputField", "get user info");
+        Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
+        Idle();
+        int diamond = Main.I.userInfo.diamond.value;
         OpenQuestDlg();
-        Assert.Equal(0, UserInfo.UserDailyMissionData.renewalFlag);
-        Assert.True(MainUIManager.I.questDlg.dailyMission.dailyMissionBoxList.dic.ContainsKey(DailyMissionType.STAGE_CLEAR));
-        Assert.Equal(0, Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.STAGE_CLEAR].acceptFlag);
-        Play.Server.clock = () => DateTime.Now;
+        UIDailyMissionBox box = MainUIManager.I.questDlg.dailyMission.dailyMissionBoxList.dic[DailyMissionType.MONTHLY_108MON];
+        Assert.Equal(box.transform, MainUIManager.I.questDlg.dailyMission.dailyMissionBoxScrollRect.content.GetChild(0));
+        Play.Tap("MainUIManager/questDlg/dailyMissionBoxScrollRect/UIDailyMissionBox(Clone)", "OnAcceptBtnClick");
+        TakeReward();
+        Assert.Equal(diamond + 100, Main.I.userInfo.diamond.value);
+        Assert.Equal(diamond + 100, Account().diamond);
+        Assert.False(box.acceptButton.gameObject.activeSelf);
+
+        NetworkManager.I.GetMonthly108Mon(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId);
+        Idle();
+        Assert.NotEqual(ErrorCode.NONE, NetworkManager.I.lastErrorCode);
+        Assert.Equal(diamond + 100, Account().diamond);
     }
 
     [Fact]

@@ -4,6 +4,10 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -25,7 +29,7 @@ public static class Play
                 listener.Stop();
                 _server = new GameServer.Server();
                 _server.Start(port);
-                NetworkManager.serverAdress = "http://127.0.0.1:" + port + "/";
+                Environment.SetEnvironmentVariable("SERVER_ADDRESS", "http://127.0.0.1:" + port + "/");
             }
             return _server;
         }
@@ -41,7 +45,32 @@ public static class Play
         Environment.SetEnvironmentVariable("DEVICE_ID", deviceId);
         Environment.SetEnvironmentVariable("GOOGLE_PLAYER_ID", "google-" + deviceId);
         EngineLoop.Reset();
+        RestartGameStatics();
         EngineLoop.LoadScene("Title");
+    }
+
+    // A new process starts the game's static fields anew: their first values, taken before any game code ran.
+    static List<KeyValuePair<FieldInfo, object>> _firstStatics;
+
+    static void RestartGameStatics()
+    {
+        if (_firstStatics == null)
+        {
+            _firstStatics = new List<KeyValuePair<FieldInfo, object>>();
+            foreach (Type type in typeof(Main).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral && !field.IsInitOnly) _firstStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> first in _firstStatics) first.Key.SetValue(null, Copy(first.Value));
+    }
+
+    static object Copy(object value)
+    {
+        return value is IList && !(value is Array) ? Activator.CreateInstance(value.GetType(), value) : value;
     }
 
     // A new player: signs up as a guest on that device, then taps start and waits for Main. A veteran's account

@@ -101,13 +101,13 @@ public class StartupTests
         Assert.Equal("", Account().nickname);
 
         Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-        Play.Tap("MainUIManager/nicknameDlg/inputField", "set_text", "Tester");
+        Play.Tap("MainUIManager/nicknameDlg/inputField", "set_text", "StartupTester");
         Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");
         Play.Until(() => !MainUIManager.I.nicknameDlg.IsActive());
-        Assert.Equal("Tester", Account().nickname);
+        Assert.Equal("StartupTester", Account().nickname);
         Assert.Equal(1, Main.I.userInfo.clientOption.setNickname);
         Assert.Equal(Main.I.userInfo.clientOption.GetOption(), Account().clientOption);
-        Play.Until(() => MainUIManager.I.nicknameText.text == "Tester");
+        Play.Until(() => MainUIManager.I.nicknameText.text == "StartupTester");
         // A new account's basic tutorial comes next (MainManager step 1), before the sign-in reward.
         Play.Until(() => TutorialManager.I.tutorialMessage.IsActive());
         Assert.False(MainUIManager.I.signInRewardDlg.IsActive());
@@ -116,7 +116,6 @@ public class StartupTests
     [Fact]
     public void EscapeOpensTheExitDialogAndOkEndsTheProgram()
     {
-        EscapeKeyProcess.enableEscapeKey = true;   // a fresh program's value (a tutorial in an earlier test turns it off)
         SignUpGuest("su-exit");
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => TitleUIManager.I.gameExitDlg.IsActive());
@@ -135,7 +134,6 @@ public class StartupTests
         Assert.Equal("1", MainUIManager.I.signInRewardDlg.signInRewardBoxArray[0].dayText.text);
         Play.Until(() => MainUIManager.I.signInRewardDlg.stampIcon.gameObject.activeSelf && MainUIManager.I.messageBoxDlg.IsActive());
         Assert.Equal(Main.I.stringTable.dic[255].text, MainUIManager.I.messageBoxDlg.messageText.text);
-        System.Console.WriteLine("DEBUG " + EngineLoop.Show());
         Assert.Contains(Account().mails, m => m.description == "Day 1");
         Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
         Play.Tap("MainUIManager/signInRewardDlg", "Enable", "false");

@@ -81,7 +81,11 @@ namespace GameServer
 
         private Dictionary<string, object> GetArenaOpponentsInfo(Account a, Form form)
         {
-            List<Account> others = Ranking().Where(o => o != a).OrderBy(o => random.Next()).Take(3).OrderBy(o => o.arenaRank).ToList();
+            // The three players ranked just above; below when there are fewer above.
+            List<Account> ranking = Ranking();
+            int place = ranking.IndexOf(a) < 0 ? ranking.Count : ranking.IndexOf(a);
+            List<Account> above = ranking.Take(place).Reverse().Take(3).ToList();
+            List<Account> others = above.Concat(ranking.Skip(place + 1).Take(3 - above.Count)).OrderBy(o => o.arenaRank).ToList();
             return Ok("opponents", others.Select(o => PlayerJson(o)).ToList());
         }
 

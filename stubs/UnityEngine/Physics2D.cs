@@ -54,6 +54,7 @@ namespace UnityEngine
         private bool _isKinematic;
         private bool _sleeping;
         public float mass = 1;
+        public float drag;   // linear drag: slows the velocity each step, as Unity's does
         public Vector2 velocity { get { return _velocity; } set { _velocity = value; _sleeping = false; } }
         public float angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; } }
         public float gravityScale { get { return _gravityScale; } set { _gravityScale = value; } }
@@ -73,6 +74,7 @@ namespace UnityEngine
         {
             _velocity += (_force / mass + new Vector2(0, Physics2D.gravityY * _gravityScale)) * deltaTime;
             _force = Vector2.zero;
+            _velocity *= 1f / (1f + drag * deltaTime);
             Vector3 position = transform.position;
             transform.position = new Vector3(position.x + _velocity.x * deltaTime, position.y + _velocity.y * deltaTime, position.z);
         }

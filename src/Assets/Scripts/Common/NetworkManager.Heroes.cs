@@ -68,7 +68,19 @@ public partial class NetworkManager
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
         Main.I.userInfo.gold.value -= Main.I.skillPriceTable.dic[heroData.skillLevelArray[0].value].price.value;
         heroData.skillLevelArray[0].value++;
+        AddDailyMissionProgress(DailyMissionType.SKILL_UPGRADE);
         MainUIManager.I.heroStateInfoDlg.SkillLevelUp();
+    }
+
+    // As the stage's end counts its daily missions: one more toward the day's mission of that type.
+    private void AddDailyMissionProgress(DailyMissionType mission_type)
+    {
+        UserInfo.UserDailyMissionData missionData;
+        if (Main.I.userInfo.userDailyMissionDataList.dic.TryGetValue(mission_type, out missionData) && missionData.IsComplete() == false)
+        {
+            missionData.value++;
+            SetDailyMissionProgress(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, missionData.id, 1);
+        }
     }
 
     // ---------------- runes ----------------
@@ -86,6 +98,7 @@ public partial class NetworkManager
 
     private void OnRuneEnhance(JsonElement reply_)
     {
+        AddDailyMissionProgress(DailyMissionType.RUNE_ENHANCE);
         MainUIManager.I.runeEnhanceDlg.StartEnhance(GetInt(reply_, "success") == 1);
     }
 
