@@ -303,6 +303,7 @@ namespace UnityEngine
         }
 
         // An active object by name or by path "A/B/C": the first name may be any object, the rest are its children.
+        // A name may end in "#n" for the n-th (from 1) of the children that share it, e.g. "StageIcon(Clone)#2".
         internal static GameObject FindPath(string path)
         {
             string[] names = path.Split('/');
@@ -318,11 +319,15 @@ namespace UnityEngine
         private static GameObject Walk(GameObject go, string[] names, int index)
         {
             if (index == names.Length) return go;
+            string name = names[index];
+            int hash = name.LastIndexOf('#'), nth = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
             foreach (Transform child in go.transform.children)
             {
-                if (child.gameObject.destroyed || !child.gameObject.activeSelf || child.gameObject.name != names[index]) continue;
+                if (child.gameObject.destroyed || !child.gameObject.activeSelf || child.gameObject.name != name) continue;
+                if (nth > 1) { nth--; continue; }
                 GameObject found = Walk(child.gameObject, names, index + 1);
-                if (found != null) return found;
+                if (found != null || nth == 1) return found;
             }
             return null;
         }
