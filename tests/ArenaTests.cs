@@ -55,11 +55,15 @@ public class ArenaTests
         return Dlg + "/opponentInfoBox_" + index;
     }
 
+    // The tap path of an object: "#n" picks the n-th of the children named alike (clones).
     static string PathOf(Component c)
     {
-        string path = c.name;
-        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-        return path;
+        Transform t = c.transform;
+        if (t.parent == null) return t.name;
+        int n = 0;
+        for (int i = 0; i <= t.GetSiblingIndex(); i++)
+            if (t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).name == t.name) n++;
+        return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
     }
 
     static void Tab(int index)
@@ -94,8 +98,7 @@ public class ArenaTests
         Main.I.userInfo.userHeroDataList.dic[11010].hire = true;
         Play.Tap(Dlg, "OnTeamSetBtnClick");
         Play.Until(() => MainUIManager.I.arenaDefenceDlg.heroIconList.Count == 2);
-        // (the icons are clones of one name, which a tap by path cannot tell apart: the tap goes to the icon itself)
-        MainUIManager.I.arenaDefenceDlg.heroIconList.First(icon => icon.heroId == 11010).Select();
+        Play.Tap(PathOf(MainUIManager.I.arenaDefenceDlg.heroIconList.First(icon => icon.heroId == 11010)), "Select");
         Play.Tap(Ui + "/arenaDefenceDlg", "OnOkButtonClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
         Assert.Equal(new[] { 10000, 11010 }, attacker.defenceHeroIds.Where(id => id != 0).OrderBy(id => id));
@@ -183,8 +186,7 @@ public class ArenaTests
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
         EngineLoop.Run(1);
         Assert.Equal(Math.Min(100, Play.Server.accounts.Count), ranking.arenaRankInfoBoxList.list.Count);
-        UIArenaRankInfoBox box = ranking.arenaRankInfoBoxList.list.First(b => b.userInfo.uniqueId == defender.userUniqueId);
-        box.OnPhotoPointerDown();
+        Play.Tap(PathOf(ranking.arenaRankInfoBoxList.list.First(b => b.userInfo.uniqueId == defender.userUniqueId)), "OnPhotoPointerDown");
         Play.Until(() => MainUIManager.I.opponentInfoWindow.gameObject.activeSelf);
         Assert.Equal(defender.nickname, MainUIManager.I.opponentInfoWindow.nicknameText.text);
         Assert.Single(MainUIManager.I.opponentInfoWindow.heroIconList);

@@ -24,19 +24,25 @@ public class HeroesTests
     {
         Play.Tap("MainUIManager", "OnCommandBtnClick");
         Play.Until(() => UI.commandDlg.IsActive());
-        UI.commandDlg.inputField.text = line;
+        Play.Tap("MainUIManager/commandDlg/inputField", "set_text", line);
         Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply() && !UI.commandDlg.IsActive());
     }
 
-    // Taps one of a list's cloned boxes (named alike), named for the tap.
+    // Taps one of a list's cloned boxes: "#n" picks the n-th of the children named alike.
     static void TapOn(Component c, string handler)
     {
-        c.gameObject.name = "box-" + c.GetInstanceID();
-        string path = c.gameObject.name;
-        for (Transform t = c.transform.parent; t != null; t = t.parent)
-            path = t.gameObject.name + "/" + path;
-        Play.Tap(path, handler);
+        Play.Tap(PathOf(c), handler);
+    }
+
+    static string PathOf(Component c)
+    {
+        Transform t = c.transform;
+        if (t.parent == null) return t.name;
+        int n = 0;
+        for (int i = 0; i <= t.GetSiblingIndex(); i++)
+            if (t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).name == t.name) n++;
+        return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
     }
 
     static void Yes()
@@ -86,7 +92,7 @@ public class HeroesTests
         Play.Tap("MainUIManager", "OnInventoryBtnClick");
         UIInventoryDlg inventory = UI.inventoryDlg;
         Play.Until(() => inventory.IsActive() && !inventory.isAnimation);
-        inventory.tabToggle[tab].isOn = true;
+        Play.Tap("MainUIManager/inventoryDlg/tabToggle_" + tab, "set_isOn", "true");
         Play.Tap("MainUIManager/inventoryDlg", "OnTabChange", tab.ToString());
         Play.Until(() => inventory.itemSelectIconList.Count > 0);
         TapOn(inventory.itemSelectIconList[0], "OnClick");

@@ -127,7 +127,53 @@ public class MapTests
         Assert.True(TutorialManager.I.uiTutorialFinger.activeSelf);
         Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
         Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
-        Play.Until(() => MainUIManager.I.stageStartDlg.IsActive());
+        Play.Until(() => User.clientOption.basicTutorialStep == 5);
+        Play.Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Stage" && User.clientOption.basicTutorialStep == 6);
+        message = TutorialManager.I.tutorialMessage;
+        Next(400001, 400002);
+        Next(400003);
+        Assert.Equal(8, User.clientOption.basicTutorialStep);
+        Touch(GameManager.I.GetComponent<StageManager>().touchRect.gameObject);
+        Play.Until(() => User.clientOption.basicTutorialStep == 9);
+        Next(400005);
+        Play.Tap("GameUIManager/skillButton_0", "OnClick");
+        Play.Until(() => User.clientOption.basicTutorialStep == 11);
+        Next(400006);
+        Next(400007);
+        Touch(GameObject.Find("Object_60000(Clone)"));
+        Play.Until(() => User.clientOption.basicTutorialStep == 14);
+        Next(400008);
+        Touch(GameObject.Find("Object_60002(Clone)"));
+        Play.Until(() => User.clientOption.basicTutorialStep == 16);
+        Next(400009, 400010);
+        Touch(GameObject.Find("Object_60001(Clone)"));
+        Play.Until(() => User.clientOption.basicTutorialStep == 18);
+        Next(400011);
+        Play.Until(() => User.clientOption.basicTutorialStep == 19 && GameUIManager.I.potionButton.interactable);
+        Play.Tap("GameUIManager", "Potion");
+        Play.Until(() => User.clientOption.basicTutorialStep == 100, 120f);
+        Play.Tap("GameUIManager/stageClearDlg", "OnExitButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Main" && User.clientOption.basicTutorialStep == 101);
+    }
+
+    // Waits for the tutorial's message box to show these texts in turn, tapping next on each.
+    static void Next(params int[] stringIds)
+    {
+        foreach (int id in stringIds)
+        {
+            Play.Until(() => TutorialManager.I.tutorialMessage.IsActive() && TutorialManager.I.tutorialMessage.messageText.text == Main.I.stringTable.dic[id].text, 60f);
+            Play.Tap("TutorialManager/tutorialMessage", "OnNextBtnClick");
+        }
+    }
+
+    // A finger on the battle field where the object shows on screen.
+    static void Touch(GameObject target)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+        System.Console.WriteLine("touch " + target.name + " " + screen.x + " " + screen.y + " cam " + Camera.main.transform.position + " leader " + GameManager.I.userData.leader.transform.position + " t " + Time.time);
+        EngineLoop.Touch(screen.x, screen.y);
+        EngineLoop.Step();
     }
 
     [Fact]

@@ -45,13 +45,36 @@ public class ShopTests
         Reply();
     }
 
-    // The tap path of a cloned object (clones are named alike), after naming it for the tap.
+    // The tap path of an object: "#n" picks the n-th of the children named alike (clones).
     static string PathOf(Component c)
     {
-        c.gameObject.name = c.GetType().Name + "-" + c.GetInstanceID();
-        string path = c.gameObject.name;
-        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.gameObject.name + "/" + path;
-        return path;
+        Transform t = c.transform;
+        if (t.parent == null) return t.name;
+        int n = 0;
+        for (int i = 0; i <= t.GetSiblingIndex(); i++)
+            if (t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).name == t.name) n++;
+        return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
+    }
+
+    // The shop's treasure box of that index bought with its dialog's buy button.
+    static void BuyTreasure(int box)
+    {
+        Play.Tap(Ui, "OnShopBtnClick");
+        Open(MainUIManager.I.shopDlg);
+        Play.Tap(Ui + "/shopDlg/treasureBoxArray_" + box, "OnBuyBtnClick");
+        Open(MainUIManager.I.heroTreasureDlg);
+        Play.Tap(Ui + "/heroTreasureDlg", "OnBuyButtonClick");
+        Reply();
+    }
+
+    // The shop's second diamond product bought in the store (whose answer the test set).
+    static void BuyDiamondBox()
+    {
+        Play.Tap(Ui, "OnDiamondPurchaseBtnClick");
+        Open(MainUIManager.I.shopDlg);
+        Play.Tap(Ui + "/shopDlg/diamondBoxArray_1", "OnBuyBtnClick");
+        EngineLoop.Run(1);
+        Reply();
     }
 
     static string Message(int id)
@@ -65,12 +88,7 @@ public class ShopTests
         GameServer.Account account = EnterShop("treasure", 25000, 0);
         account.normalHeroFreeTime = Main.I.userInfo.normalHeroFreeTime = Main.I.serverTime.AddHours(1);
 
-        Play.Tap(Ui, "OnShopBtnClick");
-        Open(MainUIManager.I.shopDlg);
-        Play.Tap(Ui + "/shopDlg/treasureBoxArray_1", "OnBuyBtnClick");
-        Open(MainUIManager.I.heroTreasureDlg);
-        Play.Tap(Ui + "/heroTreasureDlg", "OnBuyButtonClick");
-        Reply();
+        BuyTreasure(1);
         Open(MainUIManager.I.newHeroDlg);
 
         int heroId = UINewHeroDlg.heroId;
@@ -94,12 +112,7 @@ public class ShopTests
             Main.I.userInfo.userHeroDataList.dic[id].hire = true;
         }
 
-        Play.Tap(Ui, "OnShopBtnClick");
-        Open(MainUIManager.I.shopDlg);
-        Play.Tap(Ui + "/shopDlg/treasureBoxArray_2", "OnBuyBtnClick");
-        Open(MainUIManager.I.heroTreasureDlg);
-        Play.Tap(Ui + "/heroTreasureDlg", "OnBuyButtonClick");
-        Reply();
+        BuyTreasure(2);
         Open(MainUIManager.I.heroTreasureResultDlg);
         RewardInfo reward = MainUIManager.I.heroTreasureResultDlg.rewardInfoList.list.Single();
         Assert.Equal(700, Main.I.userInfo.diamond.value);
@@ -115,12 +128,7 @@ public class ShopTests
     {
         GameServer.Account account = EnterShop("starter", 0, 5000);
 
-        Play.Tap(Ui, "OnShopBtnClick");
-        Open(MainUIManager.I.shopDlg);
-        Play.Tap(Ui + "/shopDlg/treasureBoxArray_0", "OnBuyBtnClick");
-        Open(MainUIManager.I.heroTreasureDlg);
-        Play.Tap(Ui + "/heroTreasureDlg", "OnBuyButtonClick");
-        Reply();
+        BuyTreasure(0);
         Open(MainUIManager.I.heroTreasureResultDlg);
         Play.Tap(Ui + "/heroTreasureResultDlg", "OnOkBtnClick");
 
@@ -227,11 +235,7 @@ public class ShopTests
     {
         GameServer.Account account = EnterShop("diamond", 0, 0);
 
-        Play.Tap(Ui, "OnDiamondPurchaseBtnClick");
-        Open(MainUIManager.I.shopDlg);
-        Play.Tap(Ui + "/shopDlg/diamondBoxArray_1", "OnBuyBtnClick");
-        EngineLoop.Run(1);
-        Reply();
+        BuyDiamondBox();
 
         Assert.Equal(0, Main.I.userInfo.diamond.value);
         Assert.Equal(0, account.diamond);
@@ -246,11 +250,7 @@ public class ShopTests
         string signature = Convert.ToBase64String(new byte[256]);
         AndroidJavaObject.purchaseAnswer = "1!ohemonsters_dia_id_300!shop-order-1!" + signature + "!" + data;
 
-        Play.Tap(Ui, "OnDiamondPurchaseBtnClick");
-        Open(MainUIManager.I.shopDlg);
-        Play.Tap(Ui + "/shopDlg/diamondBoxArray_1", "OnBuyBtnClick");
-        EngineLoop.Run(1);
-        Reply();
+        BuyDiamondBox();
 
         Assert.Equal(0, Main.I.userInfo.diamond.value);
         Assert.Equal(0, account.diamond);

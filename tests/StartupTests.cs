@@ -160,7 +160,6 @@ public class StartupTests
             Assert.Equal(lateEvening.Day, Main.I.serverTime.Day);
             Main.I.userInfo.meatPurchaseData.purchaseCount = 2;
             Main.I.userInfo.userStageDataList.dic[700000].playCount = 3;
-            UserInfo.UserDailyMissionData.renewalFlag = 0;
             Play.Until(() => Main.I.serverTime.Day != lateEvening.Day, 120f);
             Assert.Equal(0, Main.I.userInfo.meatPurchaseData.purchaseCount);
             Assert.Equal(0, Main.I.userInfo.userStageDataList.dic[700000].playCount);

@@ -35,7 +35,6 @@ namespace GameServer
         public int[] defenceHeroIds = { 10000, 0, 0, 0, 0 };   // a new account defends with its leader
         public int defenceAttack;
         public int defenceHp;
-        public List<ArenaRecord> arenaRecords = new List<ArenaRecord>();
         public int signInDays;
         public DateTime lastSignInTime = DateTime.MinValue;
         public DateTime monthlyEndTime = DateTime.MinValue;
@@ -230,24 +229,6 @@ namespace GameServer
                 ["unique_id"] = uniqueId, ["from_unique_id"] = fromUniqueId, ["to_unique_id"] = to_unique_id,
                 ["from_nickname"] = fromNickname, ["title"] = title, ["description"] = description,
                 ["item_id"] = itemId, ["item_count"] = itemCount, ["delete_time"] = Server.Time(deleteTime),
-            };
-        }
-    }
-
-    public class ArenaRecord
-    {
-        public int opponentUniqueId;
-        public string opponentNickname = "";
-        public bool win;
-        public bool read;
-        public DateTime time;
-
-        public Dictionary<string, object> ToJson()
-        {
-            return new Dictionary<string, object>
-            {
-                ["opponent_unique_id"] = opponentUniqueId, ["opponent_nickname"] = opponentNickname,
-                ["win"] = win ? 1 : 0, ["time"] = Server.Time(time),
             };
         }
     }

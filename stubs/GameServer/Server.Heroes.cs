@@ -22,10 +22,16 @@ namespace GameServer
             HeroRecord hero = a.Hero(form.Int("hero_id"));
             Pay(a, form.Int("gold"));
             a.AddItem(form.Int("contract_id"), -form.Int("contract_count"));
+            Hire(hero);
+            return Ok("hero_id", hero.id, "unique_id", hero.uniqueId);
+        }
+
+        // A hired hero keeps the unique id it got when first hired.
+        private void Hire(HeroRecord hero)
+        {
             hero.hire = 1;
             if (hero.uniqueId == 0)
                 hero.uniqueId = _nextRuneUniqueId++;
-            return Ok("hero_id", hero.id, "unique_id", hero.uniqueId);
         }
 
         private Dictionary<string, object> EvolutionHero(Account a, Form form)

@@ -115,9 +115,7 @@ namespace GameServer
             int contracts = 0;
             if (hero.hire == 0)
             {
-                hero.hire = 1;
-                if (hero.uniqueId == 0)
-                    hero.uniqueId = _nextRuneUniqueId++;
+                Hire(hero);
             }
             else
             {

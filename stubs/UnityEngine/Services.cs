@@ -161,10 +161,10 @@ namespace UnityEngine
         internal TextAsset(string name, string text) { this.name = name; _text = text; }
         public string text { get { return _text; } }
     }
-    // Orthographic, 3.6 world units half-height over the 720 px screen (100 px a unit), centred on the camera.
+    // Orthographic, 360 world units half-height over the 720 px screen (the game's world is in pixels), centred on the camera.
     public sealed class Camera : Behaviour
     {
-        internal const float PixelsPerUnit = 100f;
+        internal const float PixelsPerUnit = 1f;
         internal static readonly List<Camera> all = new List<Camera>();
         internal override void OnEngineAdded() { all.Add(this); }
         internal override void OnEngineDestroyed() { all.Remove(this); }

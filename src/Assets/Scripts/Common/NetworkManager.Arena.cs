@@ -26,24 +26,6 @@ public partial class NetworkManager
         MainUIManager.I.arenaInfoDlg.Enable(true);
     }
 
-    private void SetArenaInfo(JsonElement arena_)
-    {
-        UserInfo.UserArenaInfo arenaInfo = Main.I.userInfo.userArenaInfo;
-        arenaInfo.rank = GetInt(arena_, "rank");
-        arenaInfo.highRank = GetInt(arena_, "high_rank");
-        arenaInfo.winCount.value = GetInt(arena_, "win_count");
-        arenaInfo.playCount.value = GetInt(arena_, "play_count");
-        arenaInfo.enablePlayTime = GetTime(arena_, "enable_play_time");
-        arenaInfo.defenceSelectHeroId.Clear();
-        foreach (JsonElement heroId in arena_.GetProperty("defence").EnumerateArray())
-        {
-            if (heroId.GetInt32() != 0)
-                arenaInfo.defenceSelectHeroId.Add(heroId.GetInt32());
-        }
-        arenaInfo.oldDefenceAttack = GetInt(arena_, "defence_attack");
-        arenaInfo.oldDefenceHp = GetInt(arena_, "defence_hp");
-    }
-
     public void GetArenaOpponentsInfo(int user_key, int user_unique_id)
     {
         Send("GetArenaOpponentsInfo", UserForm(user_key, user_unique_id), OnGetArenaOpponentsInfo);
@@ -90,23 +72,7 @@ public partial class NetworkManager
         {
             UserInfo.UserHeroData heroData = new UserInfo.UserHeroData(Main.I.heroTable.dic[GetInt(hero, "id")]);
             heroData.hire = true;
-            heroData.SetUniqueId(GetInt(hero, "unique_id"));
-            if (GetInt(hero, "star") != 0)
-                heroData.star.value = GetInt(hero, "star");
-            heroData.level.value = GetInt(hero, "level");
-            heroData.exp.value = GetInt(hero, "exp");
-            heroData.skillLevelArray[0].value = GetInt(hero, "skill_level");
-
-            int slot = 0;
-            foreach (JsonElement runeUid in hero.GetProperty("runes").EnumerateArray())
-            {
-                if (runeUid.GetInt32() != 0 && opponent_info.runeDataList.dic.ContainsKey(runeUid.GetInt32()))
-                {
-                    heroData.equipRuneDataArray[slot].uniqueId = runeUid.GetInt32();
-                    opponent_info.runeDataList.dic[runeUid.GetInt32()].Equip(heroData.id, slot);
-                }
-                slot++;
-            }
+            SetHeroData(hero, heroData, opponent_info.runeDataList);
             opponent_info.heroDataList.Add(heroData.id, heroData);
         }
     }

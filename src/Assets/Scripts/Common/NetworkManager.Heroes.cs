@@ -13,19 +13,21 @@ public partial class NetworkManager
     public void HireHero(int user_key, int user_unique_id, int hero_id)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
+        int gold = (int)Main.I.baseValueTable.dic[101].value[heroData.star.value - 1].value;
+        int contractCount = (int)Main.I.baseValueTable.dic[100].value[heroData.star.value - 1].value;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
-        form.AddField("gold", (int)Main.I.baseValueTable.dic[101].value[heroData.star.value - 1].value);
+        form.AddField("gold", gold);
         form.AddField("contract_id", Main.I.heroTable.dic[hero_id].contractId);
-        form.AddField("contract_count", (int)Main.I.baseValueTable.dic[100].value[heroData.star.value - 1].value);
-        Send("HireHero", form, OnHireHero);
+        form.AddField("contract_count", contractCount);
+        Send("HireHero", form, (JsonElement reply_) => OnHireHero(reply_, gold, contractCount));
     }
 
-    private void OnHireHero(JsonElement reply_)
+    private void OnHireHero(JsonElement reply_, int gold, int contract_count)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
-        Main.I.userInfo.gold.value -= (int)Main.I.baseValueTable.dic[101].value[heroData.star.value - 1].value;
-        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -(int)Main.I.baseValueTable.dic[100].value[heroData.star.value - 1].value);
+        Main.I.userInfo.gold.value -= gold;
+        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -contract_count);
         heroData.hire = true;
         heroData.SetUniqueId(GetInt(reply_, "unique_id"));
         if (MainUIManager.I.heroListDlg.IsActive())
@@ -36,20 +38,22 @@ public partial class NetworkManager
     public void EvolutionHero(int user_key, int user_unique_id, int hero_id)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
+        int gold = (int)Main.I.baseValueTable.dic[103].value[heroData.star.value].value;
+        int contractCount = (int)Main.I.baseValueTable.dic[102].value[heroData.star.value].value;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
         form.AddField("star", heroData.star.value);
-        form.AddField("gold", (int)Main.I.baseValueTable.dic[103].value[heroData.star.value].value);
+        form.AddField("gold", gold);
         form.AddField("contract_id", Main.I.heroTable.dic[hero_id].contractId);
-        form.AddField("contract_count", (int)Main.I.baseValueTable.dic[102].value[heroData.star.value].value);
-        Send("EvolutionHero", form, OnEvolutionHero);
+        form.AddField("contract_count", contractCount);
+        Send("EvolutionHero", form, (JsonElement reply_) => OnEvolutionHero(reply_, gold, contractCount));
     }
 
-    private void OnEvolutionHero(JsonElement reply_)
+    private void OnEvolutionHero(JsonElement reply_, int gold, int contract_count)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
-        Main.I.userInfo.gold.value -= (int)Main.I.baseValueTable.dic[103].value[heroData.star.value].value;
-        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -(int)Main.I.baseValueTable.dic[102].value[heroData.star.value].value);
+        Main.I.userInfo.gold.value -= gold;
+        Main.I.userInfo.AddItem(Main.I.heroTable.dic[heroData.id].contractId, -contract_count);
         heroData.star.value++;
         MainUIManager.I.heroStateInfoDlg.heroEvolutionDlg.Enable(true, heroData.id);
     }
@@ -59,14 +63,15 @@ public partial class NetworkManager
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
-        form.AddField("gold", Main.I.skillPriceTable.dic[heroData.skillLevelArray[0].value].price.value);
-        Send("HeroSkillLevelUp", form, OnHeroSkillLevelUp);
+        int gold = Main.I.skillPriceTable.dic[heroData.skillLevelArray[0].value].price.value;
+        form.AddField("gold", gold);
+        Send("HeroSkillLevelUp", form, (JsonElement reply_) => OnHeroSkillLevelUp(reply_, gold));
     }
 
-    private void OnHeroSkillLevelUp(JsonElement reply_)
+    private void OnHeroSkillLevelUp(JsonElement reply_, int gold)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[GetInt(reply_, "hero_id")];
-        Main.I.userInfo.gold.value -= Main.I.skillPriceTable.dic[heroData.skillLevelArray[0].value].price.value;
+        Main.I.userInfo.gold.value -= gold;
         heroData.skillLevelArray[0].value++;
         AddDailyMissionProgress(DailyMissionType.SKILL_UPGRADE);
         MainUIManager.I.heroStateInfoDlg.SkillLevelUp();
@@ -186,21 +191,22 @@ public partial class NetworkManager
                 runeIds.Add(runeData.id);
         }
 
+        int pieceCount = (int)Main.I.baseValueTable.dic[201].value[pieceData.itemClass - 1].value;
+        int gold = (int)Main.I.baseValueTable.dic[203].value[pieceData.itemClass - 1].value;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("rune_piece_id", rune_piece_id);
-        form.AddField("piece_count", (int)Main.I.baseValueTable.dic[201].value[pieceData.itemClass - 1].value);
-        form.AddField("gold", (int)Main.I.baseValueTable.dic[203].value[pieceData.itemClass - 1].value);
+        form.AddField("piece_count", pieceCount);
+        form.AddField("gold", gold);
         form.AddField("rune_ids", Join(runeIds.ToArray()));
-        Send("RuneCombine", form, OnRuneCombine);
+        Send("RuneCombine", form, (JsonElement reply_) => OnRuneCombine(reply_, pieceCount, gold));
     }
 
-    private void OnRuneCombine(JsonElement reply_)
+    private void OnRuneCombine(JsonElement reply_, int piece_count, int gold)
     {
         UserInfo userInfo = Main.I.userInfo;
-        ItemTable.ItemData pieceData = Main.I.itemTable.dic[GetInt(reply_, "rune_piece_id")];
 
-        userInfo.AddItem(pieceData.id, -(int)Main.I.baseValueTable.dic[201].value[pieceData.itemClass - 1].value);
-        userInfo.gold.value -= (int)Main.I.baseValueTable.dic[203].value[pieceData.itemClass - 1].value;
+        userInfo.AddItem(GetInt(reply_, "rune_piece_id"), -piece_count);
+        userInfo.gold.value -= gold;
         int uniqueId = userInfo.CreateRune(GetInt(reply_, "unique_id"), GetInt(reply_, "rune_id"), 0);
 
         MainUIManager.I.runeCombineDlg.Enable(false);
@@ -215,10 +221,11 @@ public partial class NetworkManager
 
     public void RuneSell(int user_key, int user_unique_id, int rune_unique_id)
     {
+        int gold = Main.I.userInfo.userRuneDataList.dic[rune_unique_id].price;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("rune_unique_id", rune_unique_id);
-        form.AddField("gold", Main.I.userInfo.userRuneDataList.dic[rune_unique_id].price);
-        Send("RuneSell", form, (JsonElement reply_) => OnRuneSell(new int[] { rune_unique_id }));
+        form.AddField("gold", gold);
+        Send("RuneSell", form, (JsonElement reply_) => OnRuneSell(new int[] { rune_unique_id }, gold));
     }
 
     public void MultiRuneSell(int user_key, int user_unique_id, int[] unique_ids)
@@ -230,16 +237,14 @@ public partial class NetworkManager
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("unique_ids", Join(unique_ids));
         form.AddField("gold", gold);
-        Send("MultiRuneSell", form, (JsonElement reply_) => OnRuneSell(unique_ids));
+        Send("MultiRuneSell", form, (JsonElement reply_) => OnRuneSell(unique_ids, gold));
     }
 
-    private void OnRuneSell(int[] unique_ids)
+    private void OnRuneSell(int[] unique_ids, int gold)
     {
+        Main.I.userInfo.gold.value += gold;
         for (int i = 0; i < unique_ids.Length; i++)
-        {
-            Main.I.userInfo.gold.value += Main.I.userInfo.userRuneDataList.dic[unique_ids[i]].price;
             Main.I.userInfo.RemoveRune(unique_ids[i]);
-        }
 
         MainUIManager.I.itemSellDlg.Enable(false);
         if (MainUIManager.I.inventoryDlg.IsActive())
@@ -258,13 +263,14 @@ public partial class NetworkManager
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("item_id", item_id);
         form.AddField("count", count);
-        form.AddField("gold", Main.I.itemTable.dic[item_id].sellPrice * count);
-        Send("ItemSell", form, (JsonElement reply_) => OnItemSell(item_id, count));
+        int gold = Main.I.itemTable.dic[item_id].sellPrice * count;
+        form.AddField("gold", gold);
+        Send("ItemSell", form, (JsonElement reply_) => OnItemSell(item_id, count, gold));
     }
 
-    private void OnItemSell(int item_id, int count)
+    private void OnItemSell(int item_id, int count, int gold)
     {
-        Main.I.userInfo.gold.value += Main.I.itemTable.dic[item_id].sellPrice * count;
+        Main.I.userInfo.gold.value += gold;
         Main.I.userInfo.AddItem(item_id, -count);
         MainUIManager.I.itemSellDlg.Enable(false);
         if (MainUIManager.I.inventoryDlg.IsActive())

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine.Advertisements;
@@ -20,24 +19,30 @@ public partial class NetworkManager
     {
         UserInfo.UserDailyMissionData missionData = SetDailyMissionData(reply_.GetProperty("mission"));
         DailyMissionTable.DailyMissionData tableData = Main.I.dailyMissionTable.dic[missionData.id];
-        List<RewardInfo> rewardList = new List<RewardInfo>();
-
-        if (tableData.exp > 0)
-            rewardList.Add(new RewardInfo(ItemType.EXP, 0, 870005, tableData.exp));
-        if (tableData.gold > 0)
-            rewardList.Add(new RewardInfo(ItemType.GOLD, 0, 850000, tableData.gold));
-        if (tableData.diamond > 0)
-            rewardList.Add(new RewardInfo(ItemType.DIAMOND, 0, 860000, tableData.diamond));
-        if (tableData.meat > 0)
-            rewardList.Add(new RewardInfo(ItemType.MEAT, 0, 870006, tableData.meat));
-        for (int i = 0; i < tableData.itemId.Length; i++)
-        {
-            if (Main.I.itemTable.dic.ContainsKey(tableData.itemId[i]))
-                rewardList.Add(new RewardInfo(Main.I.GetItemType(tableData.itemId[i]), 0, tableData.itemId[i], tableData.itemValue[i]));
-        }
+        List<RewardInfo> rewardList = TableRewards(tableData.exp, tableData.gold, tableData.diamond, tableData.meat, tableData.itemId, tableData.itemValue);
 
         MainUIManager.I.rewardDlg.Enable(true, rewardList.ToArray(), null);
         UpdateDailyMissionBox(missionData);
+    }
+
+    // A mission's or quest's table rewards in the reward dialog's order: exp, gold, diamonds, meat, then its items.
+    private List<RewardInfo> TableRewards(int exp, int gold, int diamond, int meat, int[] item_ids, int[] item_values)
+    {
+        List<RewardInfo> rewardList = new List<RewardInfo>();
+        if (exp > 0)
+            rewardList.Add(new RewardInfo(ItemType.EXP, 0, 870005, exp));
+        if (gold > 0)
+            rewardList.Add(new RewardInfo(ItemType.GOLD, 0, 850000, gold));
+        if (diamond > 0)
+            rewardList.Add(new RewardInfo(ItemType.DIAMOND, 0, 860000, diamond));
+        if (meat > 0)
+            rewardList.Add(new RewardInfo(ItemType.MEAT, 0, 870006, meat));
+        for (int i = 0; i < item_ids.Length; i++)
+        {
+            if (Main.I.itemTable.dic.ContainsKey(item_ids[i]))
+                rewardList.Add(new RewardInfo(Main.I.GetItemType(item_ids[i]), 0, item_ids[i], item_values[i]));
+        }
+        return rewardList;
     }
 
     public void SetDailyMissionProgress(int user_key, int user_unique_id, int mission_id, int count)
@@ -82,22 +87,6 @@ public partial class NetworkManager
         RewardInfo rewardInfo = new RewardInfo(ItemType.DIAMOND, 0, 860000, tableData.diamond);
         MainUIManager.I.rewardDlg.Enable(true, new RewardInfo[] { rewardInfo }, null);
         UpdateDailyMissionBox(Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.MONTHLY_108MON]);
-    }
-
-    private UserInfo.UserDailyMissionData SetDailyMissionData(JsonElement mission_)
-    {
-        DailyMissionType missionType = (DailyMissionType)GetInt(mission_, "id");
-        UserInfo.UserDailyMissionData missionData;
-        if (!Main.I.userInfo.userDailyMissionDataList.dic.TryGetValue(missionType, out missionData))
-        {
-            missionData = new UserInfo.UserDailyMissionData(missionType, GetInt(mission_, "id"));
-            Main.I.userInfo.userDailyMissionDataList.Add(missionType, missionData);
-        }
-        missionData.value = GetInt(mission_, "value");
-        missionData.acceptFlag = GetInt(mission_, "accept_flag");
-        missionData.updateTime = GetTime(mission_, "update_time");
-        missionData.endTime = GetTime(mission_, "end_time");
-        return missionData;
     }
 
     // A claimed mission leaves the list (as the list is built); the free meat and the monthly pass stay, redrawn.

@@ -11,18 +11,19 @@ public partial class NetworkManager
 
     public void PurchaseSweepTicket(int user_key, int user_unique_id)
     {
-        UserInfo userInfo = Main.I.userInfo;
+        int price = (int)Main.I.baseValueTable.dic[302].value[Main.I.userInfo.sweepTicketPurchaseData.purchaseCount].value;
+        int count = (int)Main.I.baseValueTable.dic[303].value[0].value;
         WWWForm form = UserForm(user_key, user_unique_id);
-        form.AddField("price", (int)Main.I.baseValueTable.dic[302].value[userInfo.sweepTicketPurchaseData.purchaseCount].value);
-        form.AddField("count", (int)Main.I.baseValueTable.dic[303].value[0].value);
-        Send("PurchaseSweepTicket", form, OnPurchaseSweepTicket);
+        form.AddField("price", price);
+        form.AddField("count", count);
+        Send("PurchaseSweepTicket", form, (JsonElement reply_) => OnPurchaseSweepTicket(price, count));
     }
 
-    private void OnPurchaseSweepTicket(JsonElement reply_)
+    private void OnPurchaseSweepTicket(int price, int count)
     {
         UserInfo userInfo = Main.I.userInfo;
-        userInfo.diamond.value -= (int)Main.I.baseValueTable.dic[302].value[userInfo.sweepTicketPurchaseData.purchaseCount].value;
-        userInfo.AddItem(830000, (int)Main.I.baseValueTable.dic[303].value[0].value);
+        userInfo.diamond.value -= price;
+        userInfo.AddItem(830000, count);
         userInfo.sweepTicketPurchaseData.Purchase(Main.I.serverTime);
         MainUIManager.I.sweepTicketShopDlg.UpdateValue();
         MainUIManager.I.stageInfoDlg.UpdateValue();
@@ -30,16 +31,17 @@ public partial class NetworkManager
 
     public void InitEliteStagePlayCount(int user_key, int user_unique_id, int stage_id)
     {
+        int price = (int)Main.I.baseValueTable.dic[601].value[Main.I.userInfo.userStageDataList.dic[stage_id].initCount].value;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("stage_id", stage_id);
-        form.AddField("price", (int)Main.I.baseValueTable.dic[601].value[Main.I.userInfo.userStageDataList.dic[stage_id].initCount].value);
-        Send("InitEliteStagePlayCount", form, OnInitEliteStagePlayCount);
+        form.AddField("price", price);
+        Send("InitEliteStagePlayCount", form, (JsonElement reply_) => OnInitEliteStagePlayCount(reply_, price));
     }
 
-    private void OnInitEliteStagePlayCount(JsonElement reply_)
+    private void OnInitEliteStagePlayCount(JsonElement reply_, int price)
     {
         UserInfo.UserStageData stageData = Main.I.userInfo.userStageDataList.dic[GetInt(reply_, "stage_id")];
-        Main.I.userInfo.diamond.value -= (int)Main.I.baseValueTable.dic[601].value[stageData.initCount].value;
+        Main.I.userInfo.diamond.value -= price;
         stageData.playCount = 0;
         stageData.initCount++;
         stageData.lastInitTime = Main.I.serverTime;
@@ -49,18 +51,19 @@ public partial class NetworkManager
 
     public void PurchaseMeat(int user_key, int user_unique_id)
     {
-        UserInfo userInfo = Main.I.userInfo;
+        int price = (int)Main.I.baseValueTable.dic[300].value[Main.I.userInfo.meatPurchaseData.purchaseCount].value;
+        int count = (int)Main.I.baseValueTable.dic[301].value[0].value;
         WWWForm form = UserForm(user_key, user_unique_id);
-        form.AddField("price", (int)Main.I.baseValueTable.dic[300].value[userInfo.meatPurchaseData.purchaseCount].value);
-        form.AddField("count", (int)Main.I.baseValueTable.dic[301].value[0].value);
-        Send("PurchaseMeat", form, OnPurchaseMeat);
+        form.AddField("price", price);
+        form.AddField("count", count);
+        Send("PurchaseMeat", form, (JsonElement reply_) => OnPurchaseMeat(price, count));
     }
 
-    private void OnPurchaseMeat(JsonElement reply_)
+    private void OnPurchaseMeat(int price, int count)
     {
         UserInfo userInfo = Main.I.userInfo;
-        userInfo.diamond.value -= (int)Main.I.baseValueTable.dic[300].value[userInfo.meatPurchaseData.purchaseCount].value;
-        userInfo.AddMeat((int)Main.I.baseValueTable.dic[301].value[0].value, false);
+        userInfo.diamond.value -= price;
+        userInfo.AddMeat(count, false);
         userInfo.meatPurchaseData.Purchase(Main.I.serverTime);
         MainUIManager.I.meatShopDlg.UpdateValue();
     }

@@ -100,23 +100,7 @@ public partial class NetworkManager
 
             UserInfo.UserHeroData heroData = userInfo.userHeroDataList.dic[GetInt(hero, "id")];
             heroData.hire = GetInt(hero, "hire") == 1;
-            heroData.SetUniqueId(GetInt(hero, "unique_id"));
-            if (GetInt(hero, "star") != 0)
-                heroData.star.value = GetInt(hero, "star");
-            heroData.level.value = GetInt(hero, "level");
-            heroData.exp.value = GetInt(hero, "exp");
-            heroData.skillLevelArray[0].value = GetInt(hero, "skill_level");
-
-            int slot = 0;
-            foreach (JsonElement runeUid in hero.GetProperty("runes").EnumerateArray())
-            {
-                if (runeUid.GetInt32() != 0 && userInfo.userRuneDataList.dic.ContainsKey(runeUid.GetInt32()))
-                {
-                    heroData.equipRuneDataArray[slot].uniqueId = runeUid.GetInt32();
-                    userInfo.userRuneDataList.dic[runeUid.GetInt32()].Equip(heroData.id, slot);
-                }
-                slot++;
-            }
+            SetHeroData(hero, heroData, userInfo.userRuneDataList);
         }
 
         UserInfo.UserHeroData leaderData = userInfo.userHeroDataList.dic[10000];
@@ -153,29 +137,10 @@ public partial class NetworkManager
         userInfo.userDailyMissionDataList.Clear();
         foreach (JsonElement mission in reply_.GetProperty("daily_missions").EnumerateArray())
         {
-            DailyMissionType missionType = (DailyMissionType)GetInt(mission, "id");
-            UserInfo.UserDailyMissionData missionData = new UserInfo.UserDailyMissionData(missionType, GetInt(mission, "id"));
-            missionData.value = GetInt(mission, "value");
-            missionData.acceptFlag = GetInt(mission, "accept_flag");
-            missionData.updateTime = GetTime(mission, "update_time");
-            missionData.endTime = GetTime(mission, "end_time");
-            userInfo.userDailyMissionDataList.Add(missionType, missionData);
+            SetDailyMissionData(mission);
         }
 
-        JsonElement arena = reply_.GetProperty("arena");
-        userInfo.userArenaInfo.rank = GetInt(arena, "rank");
-        userInfo.userArenaInfo.highRank = GetInt(arena, "high_rank");
-        userInfo.userArenaInfo.winCount.value = GetInt(arena, "win_count");
-        userInfo.userArenaInfo.playCount.value = GetInt(arena, "play_count");
-        userInfo.userArenaInfo.enablePlayTime = GetTime(arena, "enable_play_time");
-        userInfo.userArenaInfo.defenceSelectHeroId.Clear();
-        foreach (JsonElement heroId in arena.GetProperty("defence").EnumerateArray())
-        {
-            if (heroId.GetInt32() != 0)
-                userInfo.userArenaInfo.defenceSelectHeroId.Add(heroId.GetInt32());
-        }
-        userInfo.userArenaInfo.oldDefenceAttack = GetInt(arena, "defence_attack");
-        userInfo.userArenaInfo.oldDefenceHp = GetInt(arena, "defence_hp");
+        SetArenaInfo(reply_.GetProperty("arena"));
 
         userInfo.signInRewardData.signInDays = GetInt(reply_, "sign_in_days");
         userInfo.signInRewardData.lastSignInTime = GetTime(reply_, "last_sign_in_time");

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
-using UnityEngine.Advertisements;
 
 public partial class NetworkManager : MonoBehaviour
 {
@@ -168,5 +167,63 @@ public partial class NetworkManager : MonoBehaviour
     private static string Join(int[] values_)
     {
         return string.Join(",", values_);
+    }
+
+    // ---------------- reply parts read by several partials ----------------
+
+    // A hero as the server sends it (the user's or another player's), wearing runes of that rune list.
+    private void SetHeroData(JsonElement hero_, UserInfo.UserHeroData hero_data, ListEx<int, UserInfo.UserRuneData> rune_data_list)
+    {
+        hero_data.SetUniqueId(GetInt(hero_, "unique_id"));
+        if (GetInt(hero_, "star") != 0)
+            hero_data.star.value = GetInt(hero_, "star");
+        hero_data.level.value = GetInt(hero_, "level");
+        hero_data.exp.value = GetInt(hero_, "exp");
+        hero_data.skillLevelArray[0].value = GetInt(hero_, "skill_level");
+
+        int slot = 0;
+        foreach (JsonElement runeUid in hero_.GetProperty("runes").EnumerateArray())
+        {
+            if (runeUid.GetInt32() != 0 && rune_data_list.dic.ContainsKey(runeUid.GetInt32()))
+            {
+                hero_data.equipRuneDataArray[slot].uniqueId = runeUid.GetInt32();
+                rune_data_list.dic[runeUid.GetInt32()].Equip(hero_data.id, slot);
+            }
+            slot++;
+        }
+    }
+
+    private void SetArenaInfo(JsonElement arena_)
+    {
+        UserInfo.UserArenaInfo arenaInfo = Main.I.userInfo.userArenaInfo;
+        arenaInfo.rank = GetInt(arena_, "rank");
+        arenaInfo.highRank = GetInt(arena_, "high_rank");
+        arenaInfo.winCount.value = GetInt(arena_, "win_count");
+        arenaInfo.playCount.value = GetInt(arena_, "play_count");
+        arenaInfo.enablePlayTime = GetTime(arena_, "enable_play_time");
+        arenaInfo.defenceSelectHeroId.Clear();
+        foreach (JsonElement heroId in arena_.GetProperty("defence").EnumerateArray())
+        {
+            if (heroId.GetInt32() != 0)
+                arenaInfo.defenceSelectHeroId.Add(heroId.GetInt32());
+        }
+        arenaInfo.oldDefenceAttack = GetInt(arena_, "defence_attack");
+        arenaInfo.oldDefenceHp = GetInt(arena_, "defence_hp");
+    }
+
+    private UserInfo.UserDailyMissionData SetDailyMissionData(JsonElement mission_)
+    {
+        DailyMissionType missionType = (DailyMissionType)GetInt(mission_, "id");
+        UserInfo.UserDailyMissionData missionData;
+        if (!Main.I.userInfo.userDailyMissionDataList.dic.TryGetValue(missionType, out missionData))
+        {
+            missionData = new UserInfo.UserDailyMissionData(missionType, GetInt(mission_, "id"));
+            Main.I.userInfo.userDailyMissionDataList.Add(missionType, missionData);
+        }
+        missionData.value = GetInt(mission_, "value");
+        missionData.acceptFlag = GetInt(mission_, "accept_flag");
+        missionData.updateTime = GetTime(mission_, "update_time");
+        missionData.endTime = GetTime(mission_, "end_time");
+        return missionData;
     }
 }
