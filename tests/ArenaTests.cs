@@ -183,8 +183,7 @@ public class ArenaTests
         Assert.Equal(Math.Min(3, Play.Server.accounts.Count), ranking.arenaRankInfoBoxList.list.Count);
         Assert.True(ranking.viewTop100Button.activeSelf);
         Play.Tap(Dlg, "OnVewTop100BtnClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply());
-        EngineLoop.Run(1);
+        Play.Until(() => !ranking.viewTop100Button.activeSelf);   // a box a frame, the button off when all are made
         Assert.Equal(Math.Min(100, Play.Server.accounts.Count), ranking.arenaRankInfoBoxList.list.Count);
         Play.Tap(PathOf(ranking.arenaRankInfoBoxList.list.First(b => b.userInfo.uniqueId == defender.userUniqueId)), "OnPhotoPointerDown");
         Play.Until(() => MainUIManager.I.opponentInfoWindow.gameObject.activeSelf);

@@ -30,13 +30,19 @@ public class MapTests
         Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.commandDlg.IsActive());
     }
 
-    // The tap path of a cloned object (clones are named alike), after naming it for the tap.
+    // The tap path of an object, "name#n" picking the n-th of the active children sharing its name (clones are named alike).
     static string PathOf(Component c)
     {
-        c.gameObject.name = c.GetType().Name + "-" + c.GetInstanceID();
-        string path = c.gameObject.name;
-        for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.gameObject.name + "/" + path;
-        return path;
+        string path = "";
+        Transform t = c.transform;
+        for (; t.parent != null; t = t.parent)
+        {
+            int n = 1;
+            for (int i = 0; t.parent.GetChild(i) != t; i++)
+                if (t.parent.GetChild(i) != null && t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).gameObject.name == t.gameObject.name) n++;
+            path = "/" + t.gameObject.name + "#" + n + path;
+        }
+        return t.gameObject.name + path;
     }
 
     static string StageIconPath(int stageId)
@@ -106,7 +112,7 @@ public class MapTests
     }
 
     [Fact]
-    public void J47_BasicTutorialLeadsANewPlayerToTheFirstStageStart()
+    public void J47_BasicTutorialLeadsANewPlayerThroughTheFirstStageBackToMain()
     {
         Play.EnterMain("map-j47", false);
         Play.Until(() => MainUIManager.I.nicknameDlg.IsActive() && !MainUIManager.I.nicknameDlg.isAnimation);
@@ -130,7 +136,6 @@ public class MapTests
         Play.Until(() => User.clientOption.basicTutorialStep == 5);
         Play.Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
         Play.Until(() => Application.loadedLevelName == "Stage" && User.clientOption.basicTutorialStep == 6);
-        message = TutorialManager.I.tutorialMessage;
         Next(400001, 400002);
         Next(400003);
         Assert.Equal(8, User.clientOption.basicTutorialStep);
@@ -152,9 +157,15 @@ public class MapTests
         Next(400011);
         Play.Until(() => User.clientOption.basicTutorialStep == 19 && GameUIManager.I.potionButton.interactable);
         Play.Tap("GameUIManager", "Potion");
-        Play.Until(() => User.clientOption.basicTutorialStep == 100, 120f);
+        Play.Until(() => User.clientOption.basicTutorialStep == 100 && !NetworkManager.I.IsWaitingReply(), 120f);
+        Assert.Equal(1, GameManager.I.usePotion.value);
+        Assert.True(Account.stages[700000].star > 0);
+        Assert.StartsWith("!1!100!", Account.clientOption);
+
+        // The clear dialog's exit leads back to Main, where the next chapter of the tutorial (the shop) begins.
         Play.Tap("GameUIManager/stageClearDlg", "OnExitButtonClick");
         Play.Until(() => Application.loadedLevelName == "Main" && User.clientOption.basicTutorialStep == 101);
+        Play.Until(() => TutorialManager.I.tutorialMessage.IsActive() && TutorialManager.I.tutorialMessage.messageText.text == Main.I.stringTable.dic[400012].text);
     }
 
     // Waits for the tutorial's message box to show these texts in turn, tapping next on each.
@@ -171,9 +182,34 @@ public class MapTests
     static void Touch(GameObject target)
     {
         Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
-        System.Console.WriteLine("touch " + target.name + " " + screen.x + " " + screen.y + " cam " + Camera.main.transform.position + " leader " + GameManager.I.userData.leader.transform.position + " t " + Time.time);
         EngineLoop.Touch(screen.x, screen.y);
         EngineLoop.Step();
+    }
+
+    // The level-15 tutorial: the quest button, the quest tab, the leader-level quest claimed (its next one follows).
+    [Fact]
+    public void J47_LevelTutorialLeadsALevel15LeaderToClaimTheLeaderLevelQuest()
+    {
+        EnterMap("map-j47-lv15");
+        Account.Hero(10000).level = 15;
+        Account.clientOption = "!1!700!100!100";
+        Command("get user info");
+        Next(400029, 400031);
+        Assert.Equal(102, User.clientOption.levelTutorialStep);
+        Play.Tap("MainUIManager", "OnQuestBtnClick");
+        Play.Until(() => User.clientOption.levelTutorialStep == 103);
+        EngineLoop.Run(1);  // the daily missions' boxes fill the first tab, one a frame
+        Play.Tap("MainUIManager/questDlg/tabToggle_1", "set_isOn", "true");
+        Play.Tap("MainUIManager/questDlg", "OnTabChange", "1");
+        Play.Until(() => User.clientOption.levelTutorialStep == 104);
+        Play.Tap(PathOf(MainUIManager.I.questDlg.quest.questBoxList.dic[QuestType.LEADER_LEVEL]), "OnAcceptBtnClick");
+        Play.Until(() => MainUIManager.I.rewardDlg.IsActive() && !MainUIManager.I.rewardDlg.isAnimation);
+        Assert.Equal(7, User.userQuestDataList.dic[QuestType.LEADER_LEVEL].id);
+        Play.Tap("MainUIManager/rewardDlg", "OnOkBtnClick");
+        Play.Until(() => User.clientOption.levelTutorialStep == 106);
+        Play.Tap("MainUIManager/questDlg", "Enable", "false");
+        Play.Until(() => User.clientOption.levelTutorialStep == 200 && !NetworkManager.I.IsWaitingReply());
+        Assert.Equal("!1!700!200!100", Account.clientOption);
     }
 
     [Fact]

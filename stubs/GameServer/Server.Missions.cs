@@ -31,6 +31,7 @@ namespace GameServer
             [4] = new[] { 3, 1000, 10, 0, 0, 101001, 700040 },
             [5] = new[] { 4, 2000, 20, 820000, 1, 0, 700011 },
             [6] = new[] { 5, 1000, 20, 0, 0, 0, 0 },
+            [7] = new[] { 1, 3000, 20, 820000, 1, 0, 0 },
         };
 
         // A new account's missions (the free meat every few hours, the free sweep tickets ready each day) and the

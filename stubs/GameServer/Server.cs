@@ -282,7 +282,9 @@ namespace GameServer
         {
             int battleId = _nextBattleId++;
             a.battles[battleId] = form.Int("stage_id");
-            return Ok("battle_id", battleId, "stage_id", form.Int("stage_id"), "randoms", Enumerable.Range(0, 21).Select(i => random.Next(100)).ToList());
+            List<int> randoms = Enumerable.Range(0, 21).Select(i => random.Next(100)).ToList();
+            _battleRewards[battleId] = RollReward(form, randoms);
+            return Ok("battle_id", battleId, "stage_id", form.Int("stage_id"), "randoms", randoms);
         }
 
         private Dictionary<string, object> StageEnd(Account a, Form form)
@@ -298,6 +300,10 @@ namespace GameServer
             stage.playCount++;
             if (form.Int("clear") == 1)
                 stage.star = Math.Max(stage.star, form.Int("star"));
+            if (form.Int("clear") == 1 && _battleRewards.ContainsKey(form.Int("battle_id")))
+                GiveReward(a, _battleRewards[form.Int("battle_id")]);
+            _battleRewards.Remove(form.Int("battle_id"));
+            StoreTeam(a, form);
             a.progressNormal = Math.Max(a.progressNormal, form.Int("progress_normal"));
             a.progressElite = Math.Max(a.progressElite, form.Int("progress_elite"));
             return Ok("stage_id", stageId);
@@ -307,7 +313,10 @@ namespace GameServer
         {
             a.Stage(form.Int("stage_id")).playCount += form.Int("count");
             a.AddItem(830000, -form.Int("count"));
-            return Ok("stage_id", form.Int("stage_id"), "count", form.Int("count"), "randoms", Enumerable.Range(0, 21).Select(i => random.Next(100)).ToList());
+            List<int> randoms = Enumerable.Range(0, 21).Select(i => random.Next(100)).ToList();
+            GiveReward(a, RollReward(form, randoms));
+            StoreTeam(a, form);
+            return Ok("stage_id", form.Int("stage_id"), "count", form.Int("count"), "randoms", randoms);
         }
 
         private Dictionary<string, object> Purchase(Account a, string kind)

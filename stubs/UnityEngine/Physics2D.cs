@@ -143,7 +143,7 @@ namespace UnityEngine
                 Bounds b = c.bounds;
                 float tMin = 0, tMax = distance;
                 if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref tMin, ref tMax) || !Slab(origin.y, d.y, b.min.y, b.max.y, ref tMin, ref tMax)) continue;
-                if (tMin < bestT)
+                if (tMin < bestT || (tMin == bestT && c.transform.position.z < best.collider.transform.position.z))  // a tie: the one in front (lower z)
                 {
                     bestT = tMin;
                     best = new RaycastHit2D(c, tMin, origin + d * tMin);

@@ -9,6 +9,7 @@ public partial class NetworkManager
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("stage_id", stage_id);
         form.AddField("hero_ids", Join(hero_ids));
+        AddRewardFields(form, stage_id, true);
         Send("StageStart", form, OnStageStart);
     }
 
@@ -49,6 +50,7 @@ public partial class NetworkManager
         form.AddField("star", star);
         form.AddField("progress_normal", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.NORMAL]);
         form.AddField("progress_elite", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.ELITE]);
+        AddTeamFields(form, 0);
         Send("StageEnd", form, null);
     }
 
@@ -57,6 +59,8 @@ public partial class NetworkManager
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("stage_id", stage_id);
         form.AddField("count", count);
+        AddRewardFields(form, stage_id, false);
+        AddTeamFields(form, Main.I.stageTable.dic[stage_id].exp);
         Send("StartSweep", form, OnStartSweep);
     }
 
@@ -103,5 +107,53 @@ public partial class NetworkManager
 
         MainUIManager.I.sweepResultDlg.Enable(true, oldLevel, oldExp, stageData.exp, stageData.gold, diamond, itemList);
         MainUIManager.I.stageInfoDlg.UpdateValue();
+    }
+
+    // The stage table's treasure box (gold, diamonds and their rate, item ids and rates; runes as 0, which the client
+    // doesn't add, and in a battle potions, which StageEnd reports as gain_potion): the server rolls it with the randoms
+    // it answers and credits it on the clear or the sweep.
+    private static void AddRewardFields(WWWForm form_, int stage_id, bool battle_)
+    {
+        StageTable.StageData stageData = Main.I.stageTable.dic[stage_id];
+        int[] ids = new int[stageData.reward.Length], rates = new int[stageData.reward.Length];
+        for (int i = 0; i < ids.Length; i++)
+        {
+            ItemType itemType = stageData.reward[i] == null ? ItemType.NONE : Main.I.GetItemType(stageData.reward[i].id);
+            if (itemType == ItemType.NONE || itemType == ItemType.RUNE || (battle_ && itemType == ItemType.POTION))
+                continue;
+            ids[i] = stageData.reward[i].id;
+            rates[i] = (int)System.Math.Ceiling(stageData.reward[i].rate);
+        }
+        form_.AddField("stage_gold", stageData.gold);
+        form_.AddField("stage_diamond", stageData.diamond);
+        form_.AddField("diamond_rate", (int)System.Math.Ceiling(stageData.diamondRate));
+        form_.AddField("reward_ids", Join(ids));
+        form_.AddField("reward_rates", Join(rates));
+    }
+
+    // The saved team's level and exp once each has gained exp_ (added as OnStartSweep adds it, then undone with the
+    // leader's meat bonus), for the server to store: it has no hero tables to level heroes itself.
+    private static void AddTeamFields(WWWForm form_, int exp_)
+    {
+        UserInfo userInfo = Main.I.userInfo;
+        int[] ids = userInfo.userStageInfo.selectHeroId.ToArray(), levels = new int[ids.Length], exps = new int[ids.Length];
+        int meat = userInfo.meat.value, maxMeat = userInfo.maxMeat.value;
+        for (int i = 0; i < ids.Length; i++)
+        {
+            levels[i] = userInfo.userHeroDataList.dic[ids[i]].level.value;
+            exps[i] = userInfo.userHeroDataList.dic[ids[i]].exp.value;
+        }
+        for (int i = 0; exp_ > 0 && i < ids.Length; i++)
+            userInfo.userHeroDataList.dic[ids[i]].AddExp(exp_);
+        form_.AddField("team_ids", Join(ids));
+        form_.AddField("team_levels", string.Join(",", System.Array.ConvertAll(ids, id => userInfo.userHeroDataList.dic[id].level.value)));
+        form_.AddField("team_exps", string.Join(",", System.Array.ConvertAll(ids, id => userInfo.userHeroDataList.dic[id].exp.value)));
+        for (int i = 0; i < ids.Length; i++)
+        {
+            userInfo.userHeroDataList.dic[ids[i]].level.value = levels[i];
+            userInfo.userHeroDataList.dic[ids[i]].exp.value = exps[i];
+        }
+        userInfo.meat.value = meat;
+        userInfo.maxMeat.value = maxMeat;
     }
 }

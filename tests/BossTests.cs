@@ -1,0 +1,113 @@
+using UnityEngine;
+using Xunit;
+
+// The bosses' skills and the user's counters to them (job J14), through the taps and touches a user sends.
+public class BossTests
+{
+    static StageManager Stage { get { return GameManager.I.GetComponent<StageManager>(); } }
+
+    // A veteran whose account has reached `stageId` (its leader at that level) starts it from the world map with the saved team (the leader).
+    static void PlayStage(string deviceId, int stageId, int leaderLevel = 1)
+    {
+        EscapeKeyProcess.enableEscapeKey = true;
+        StageIcon.enableButton = true;
+        Play.EnterMain(deviceId);
+        GameServer.Account account = Play.Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId);
+        account.progressNormal = stageId;
+        account.Hero(10000).level = leaderLevel;
+        Play.Start(deviceId, true);
+        Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
+        Play.Tap("TitleUIManager", "OnStartBtnClick");
+        Play.Until(() => Application.loadedLevelName == "Main");
+        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Play.Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
+        StageIcon icon = MainManager.I.mainMap.chapter.stageIconList.dic[stageId];
+        icon.gameObject.name = "StageIcon-" + stageId;
+        Play.Tap(icon.transform.parent.gameObject.name + "/" + icon.gameObject.name, "OnMouseUpAsButton");
+        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+        Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
+        Play.Until(() => MainUIManager.I.stageStartDlg.IsActive() && !MainUIManager.I.stageStartDlg.isAnimation);
+        Play.Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Stage" && GameManager.I.gameState == GameManager.GameState.PLAY, 60);
+    }
+
+    static T Boss<T>() where T : Component
+    {
+        foreach (GameObject monster in Stage.monsterList)
+            if (monster != null && monster.GetComponent<T>() != null) return monster.GetComponent<T>();
+        return null;
+    }
+
+    // A boss skill's object on the field, by its prefab's name.
+    static GameObject Skill(string name)
+    {
+        foreach (Transform child in Stage.gameRoot.GetComponentsInChildren<Transform>())
+            if (child.gameObject.name == name + "(Clone)") return child.gameObject;
+        return null;
+    }
+
+    // A finger on the screen point (pixels, 1 world unit each, centred on the camera) over that object.
+    static void TouchOn(GameObject target)
+    {
+        Vector3 camera = Camera.main.transform.position, position = target.transform.position;
+        EngineLoop.Touch(position.x - camera.x + 640, position.y - camera.y + 360);
+        EngineLoop.Step();
+        EngineLoop.Step();
+    }
+
+    [Fact]
+    public void J14_StrokeOfBoss40000HitsUnlessTheUserTapsItBack()
+    {
+        PlayStage("boss-stroke", 700010);
+        Play.Until(() => Boss<BossBase_StrokeAttack>() != null, 120);
+        BossBase_StrokeAttack boss = Boss<BossBase_StrokeAttack>();
+
+        // Unblocked, the wind-up ends in a blow on the heroes.
+        Play.Until(() => GameUIManager.I.touchSign.activeSelf, 30);
+        Play.Until(() => Skill("BossSkillArea") != null, 10);
+        float hp = Stage.userData.hp;
+        Play.Until(() => Stage.userData.hp < hp, 1);
+        Assert.False(GameUIManager.I.touchSign.activeSelf);
+
+        // The next wind-up, tapped fast enough, is pushed back: no blow.
+        Play.Until(() => GameUIManager.I.touchSign.activeSelf, 30);
+        for (int i = 0; i < 60 && boss.skillBlockProgress < 1f; i++) TouchOn(boss.touchObject);
+        Assert.Equal(1f, boss.skillBlockProgress);
+        Assert.False(GameUIManager.I.touchSign.activeSelf);
+        EngineLoop.Run(2);
+        Assert.Null(Skill("BossSkillArea"));
+    }
+
+    [Fact]
+    public void J14_GhostsOfBoss40001AreTappedAway()
+    {
+        PlayStage("boss-ghost", 702130);
+        Play.Until(() => Skill("BossSkill_GhostAttack") != null, 120);
+        BossSkill_GhostAttack skill = Skill("BossSkill_GhostAttack").GetComponent<BossSkill_GhostAttack>();
+        Play.Until(() => skill.ghostAttackObjectList.Count == 3, 1);
+
+        // Each tap on a ghost takes a second off its life; the ghosts tapped away, the skill ends.
+        GhostAttackObject ghost = skill.ghostAttackObjectList[0];
+        Play.Until(() => ghost.monsterHpGauge.hpValue < 0.95f, 1);
+        float life = ghost.monsterHpGauge.hpValue;
+        TouchOn(ghost.ghost.gameObject);
+        Assert.InRange(ghost.monsterHpGauge.hpValue, life - 0.25f, life - 0.15f);
+        for (int i = 0; i < 30 && skill != null; i++)
+            if (skill.ghostAttackObjectList.Count > 0) TouchOn(skill.ghostAttackObjectList[0].ghost.gameObject);
+        Assert.True(skill == null);
+    }
+
+    [Fact]
+    public void J14_PoisonOfBoss40002ShowsTheRubSign()
+    {
+        PlayStage("boss-poison", 700040, 10);
+        Play.Until(() => Boss<BossBase_MagicAttack>() != null, 120);
+        Play.Until(() => Skill("BossSkill_Poison") != null, 30);
+        Play.Until(() => GameUIManager.I.rubSign.activeSelf, 5);
+        Assert.NotEmpty(Stage.userData.leader.dotAttackInfoList);
+        Assert.Equal(DotAttackInfo.Type.POISON, Stage.userData.leader.dotAttackInfoList[0].type);
+    }
+}
