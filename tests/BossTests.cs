@@ -101,13 +101,19 @@ public class BossTests
     }
 
     [Fact]
-    public void J14_PoisonOfBoss40002ShowsTheRubSign()
+    public void J14_PoisonOfBoss40002IsRubbedOff()
     {
         PlayStage("boss-poison", 700040, 10);
         Play.Until(() => Boss<BossBase_MagicAttack>() != null, 120);
         Play.Until(() => Skill("BossSkill_Poison") != null, 30);
         Play.Until(() => GameUIManager.I.rubSign.activeSelf, 5);
-        Assert.NotEmpty(Stage.userData.leader.dotAttackInfoList);
-        Assert.Equal(DotAttackInfo.Type.POISON, Stage.userData.leader.dotAttackInfoList[0].type);
+        DotAttackInfo poison = Stage.userData.leader.dotAttackInfoList[0];
+        Assert.Equal(DotAttackInfo.Type.POISON, poison.type);
+        float progress = poison.GetProgress();
+        EngineLoop.Drag(400, 300, 800, 300);
+        EngineLoop.Run(0.5f);
+        Assert.False(GameUIManager.I.rubSign.activeSelf);
+        // eight strokes of 50 px take 0.1 s of the poison each, beside the 0.5 s that passed
+        Assert.True(!poison.enable || poison.GetProgress() >= progress + 1.3f / poison.durationTime - 0.001f);
     }
 }

@@ -2,6 +2,7 @@
 // and takes the user's input from standard input, a command a line:
 //   tap <object path> <handler> [argument]   what a button wired in a scene does: calls that handler
 //   touch <x> <y>                            a finger on the battle field
+//   drag <x1> <y1> <x2> <y2>                 a finger rubbed across it
 //   key escape                               the back key
 //   wait <seconds>                           lets the game run
 //   show                                     what the screen shows: the open dialogs and every active Text
@@ -42,6 +43,10 @@ public static class Program
                 break;
             case "touch":
                 EngineLoop.Touch(Number(words[1]), Number(words[2]));
+                break;
+            case "drag":
+                string[] to = words[3].Split(' ');
+                EngineLoop.Drag(Number(words[1]), Number(words[2]), Number(to[0]), Number(to[1]));
                 break;
             case "key":
                 if (words[1] != "escape") throw new ArgumentException("unknown key " + words[1]);

@@ -117,7 +117,21 @@ namespace UnityEngine
                 throw new InvalidOperationException("Tap: no script on '" + target.path + "' has a method '" + handler + "'");
         }
 
-        public static void Touch(float x, float y) { Input.pendingTouch = new Vector2 { x = x, y = y }; }
+        public static void Touch(float x, float y) { Input.pendingTouches.Enqueue(new UnityEngine.Touch { position = new Vector2(x, y), phase = TouchPhase.Began }); }
+
+        // A finger put down at (x1, y1) and moved to (x2, y2), at most 50 px a frame.
+        public static void Drag(float x1, float y1, float x2, float y2)
+        {
+            Touch(x1, y1);
+            Vector2 from = new Vector2(x1, y1), to = new Vector2(x2, y2);
+            int frames = Math.Max(1, (int)Math.Ceiling(Vector2.Distance(from, to) / 50f));
+            for (int i = 1; i <= frames; i++)
+            {
+                Vector2 at = new Vector2(x1 + (x2 - x1) * i / frames, y1 + (y2 - y1) * i / frames);
+                Input.pendingTouches.Enqueue(new UnityEngine.Touch { position = at, deltaPosition = new Vector2(at.x - from.x, at.y - from.y), phase = TouchPhase.Moved });
+                from = at;
+            }
+        }
         public static void Key(KeyCode key) { Input.pendingKeys.Add(key); }
 
         // The stand-in renderer: the scene, the open dialogs and every active, enabled Text with a text.

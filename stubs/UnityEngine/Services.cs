@@ -104,7 +104,8 @@ namespace UnityEngine
     // Fed by EngineLoop.Touch/Key: a touch is Began for one frame and Ended the next; a key is down for one frame.
     public sealed class Input
     {
-        internal static Vector2? pendingTouch;
+        // The finger's frames to come: a touch begins, may move, and ends on the frame after its last one.
+        internal static readonly Queue<Touch> pendingTouches = new Queue<Touch>();
         internal static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
         private static readonly List<KeyCode> _keysDown = new List<KeyCode>();
         private static Touch? _touch;
@@ -112,21 +113,20 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            if (_touch.HasValue && _touch.Value.phase == TouchPhase.Began) _touch = new Touch { position = _touch.Value.position, phase = TouchPhase.Ended };
-            else _touch = null;
-            if (pendingTouch.HasValue)
+            if (pendingTouches.Count > 0)
             {
-                _touch = new Touch { position = pendingTouch.Value, phase = TouchPhase.Began };
-                _mousePosition = Transform.Make(pendingTouch.Value.x, pendingTouch.Value.y, 0);
-                pendingTouch = null;
+                _touch = pendingTouches.Dequeue();
+                _mousePosition = Transform.Make(_touch.Value.position.x, _touch.Value.position.y, 0);
             }
+            else if (_touch.HasValue && _touch.Value.phase != TouchPhase.Ended) _touch = new Touch { position = _touch.Value.position, phase = TouchPhase.Ended };
+            else _touch = null;
             _keysDown.Clear();
             _keysDown.AddRange(pendingKeys);
             pendingKeys.Clear();
         }
         internal static void Reset()
         {
-            pendingTouch = null; pendingKeys.Clear(); _keysDown.Clear(); _touch = null; _mousePosition = default(Vector3);
+            pendingTouches.Clear(); pendingKeys.Clear(); _keysDown.Clear(); _touch = null; _mousePosition = default(Vector3);
         }
         public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
         public static Vector3 mousePosition { get { return _mousePosition; } }
