@@ -55,17 +55,6 @@ public class ArenaTests
         return Dlg + "/opponentInfoBox_" + index;
     }
 
-    // The tap path of an object: "#n" picks the n-th of the children named alike (clones).
-    static string PathOf(Component c)
-    {
-        Transform t = c.transform;
-        if (t.parent == null) return t.name;
-        int n = 0;
-        for (int i = 0; i <= t.GetSiblingIndex(); i++)
-            if (t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).name == t.name) n++;
-        return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
-    }
-
     static void Tab(int index)
     {
         Play.Tap(Dlg + "/tabToggle_" + index, "set_isOn", "true");
@@ -98,7 +87,7 @@ public class ArenaTests
         Main.I.userInfo.userHeroDataList.dic[11010].hire = true;
         Play.Tap(Dlg, "OnTeamSetBtnClick");
         Play.Until(() => MainUIManager.I.arenaDefenceDlg.heroIconList.Count == 2);
-        Play.Tap(PathOf(MainUIManager.I.arenaDefenceDlg.heroIconList.First(icon => icon.heroId == 11010)), "Select");
+        Play.Tap(Play.PathOf(MainUIManager.I.arenaDefenceDlg.heroIconList.First(icon => icon.heroId == 11010)), "Select");
         Play.Tap(Ui + "/arenaDefenceDlg", "OnOkButtonClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
         Assert.Equal(new[] { 10000, 11010 }, attacker.defenceHeroIds.Where(id => id != 0).OrderBy(id => id));
@@ -185,7 +174,7 @@ public class ArenaTests
         Play.Tap(Dlg, "OnVewTop100BtnClick");
         Play.Until(() => !ranking.viewTop100Button.activeSelf);   // a box a frame, the button off when all are made
         Assert.Equal(Math.Min(100, Play.Server.accounts.Count), ranking.arenaRankInfoBoxList.list.Count);
-        Play.Tap(PathOf(ranking.arenaRankInfoBoxList.list.First(b => b.userInfo.uniqueId == defender.userUniqueId)), "OnPhotoPointerDown");
+        Play.Tap(Play.PathOf(ranking.arenaRankInfoBoxList.list.First(b => b.userInfo.uniqueId == defender.userUniqueId)), "OnPhotoPointerDown");
         Play.Until(() => MainUIManager.I.opponentInfoWindow.gameObject.activeSelf);
         Assert.Equal(defender.nickname, MainUIManager.I.opponentInfoWindow.nicknameText.text);
         Assert.Single(MainUIManager.I.opponentInfoWindow.heroIconList);
@@ -220,7 +209,7 @@ public class ArenaTests
         Assert.Equal("2" + Main.I.stringTable.dic[1423].text, record.timeText.text);
         Assert.Equal(4, record.winImage.currentId);
         Assert.False(Main.I.userInfo.newArenaRecord);
-        Play.Tap(PathOf(record), "OnInfoBtnClick");
+        Play.Tap(Play.PathOf(record), "OnInfoBtnClick");
         Play.Until(() => MainUIManager.I.arenaRecordInfoDlg.IsActive());
         Assert.Equal(defender.nickname, MainUIManager.I.arenaRecordInfoDlg.opponentRecordInfo.nicknameText.text);
     }

@@ -16,33 +16,13 @@ public class HeroesTests
         Play.EnterMain(deviceId);
         Play.Until(() => !NetworkManager.I.IsWaitingReply() && MainUIManager.I != null);
         Account.Hero(10000).level = leaderLevel;
-        Command("get user info");
-    }
-
-    // Types a line into the developer console and enters it.
-    static void Command(string line)
-    {
-        Play.Tap("MainUIManager", "OnCommandBtnClick");
-        Play.Until(() => UI.commandDlg.IsActive());
-        Play.Tap("MainUIManager/commandDlg/inputField", "set_text", line);
-        Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !UI.commandDlg.IsActive());
+        Play.Command("get user info");
     }
 
     // Taps one of a list's cloned boxes: "#n" picks the n-th of the children named alike.
     static void TapOn(Component c, string handler)
     {
-        Play.Tap(PathOf(c), handler);
-    }
-
-    static string PathOf(Component c)
-    {
-        Transform t = c.transform;
-        if (t.parent == null) return t.name;
-        int n = 0;
-        for (int i = 0; i <= t.GetSiblingIndex(); i++)
-            if (t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).name == t.name) n++;
-        return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
+        Play.Tap(Play.PathOf(c), handler);
     }
 
     static void Yes()
@@ -102,8 +82,8 @@ public class HeroesTests
     public void HireOpensTheNewHeroDialog()
     {
         EnterMain("heroes-hire");
-        Command("insert gold -3000");
-        Command("insert item -110100 -10");
+        Play.Command("insert gold -3000");
+        Play.Command("insert item -110100 -10");
         Play.Tap("MainUIManager", "OnHeroBtnClick");
         TapOn(HeroBox(11010), "OnHireBtnClick");
         Yes();
@@ -119,8 +99,8 @@ public class HeroesTests
     public void HireIsNotOfferedWithTooFewContracts()
     {
         EnterMain("heroes-hire-refused");
-        Command("insert gold -3000");
-        Command("insert item -110100 -9");
+        Play.Command("insert gold -3000");
+        Play.Command("insert item -110100 -9");
         Play.Tap("MainUIManager", "OnHeroBtnClick");
         UIHeroInfoBox box = HeroBox(11010);
         Assert.False(box.hireButton.gameObject.activeSelf);
@@ -132,8 +112,8 @@ public class HeroesTests
     {
         EnterMain("heroes-enhance");
         Play.Server.enhanceOutcome = 1;
-        Command("insert gold -2000");
-        Command("insert rune -101001");
+        Play.Command("insert gold -2000");
+        Play.Command("insert rune -101001");
         OpenInventory(0);
         Play.Tap("MainUIManager/inventoryDlg", "OnEnhanceBtnClick");
         UIRuneEnhanceDlg enhance = UI.runeEnhanceDlg;
@@ -161,9 +141,9 @@ public class HeroesTests
     public void EquipChangeAndUnequipShowInTheHerosSlots()
     {
         EnterMain("heroes-equip");
-        Command("insert gold -10000");
-        Command("insert rune -101001");
-        Command("insert rune -102001");
+        Play.Command("insert gold -10000");
+        Play.Command("insert rune -101001");
+        Play.Command("insert rune -102001");
         int first = User.userRuneDataList.list.First(r => r.runeId == 101001).uniqueId;
         int second = User.userRuneDataList.list.First(r => r.runeId == 102001).uniqueId;
         UIHeroStateInfoDlg state = UI.heroStateInfoDlg;
@@ -202,8 +182,8 @@ public class HeroesTests
     public void TwoIdenticalRunesSoldAtOnceRaiseTheGoldByTwiceThePrice()
     {
         EnterMain("heroes-sell");
-        Command("insert rune -101001");
-        Command("insert rune -101001");
+        Play.Command("insert rune -101001");
+        Play.Command("insert rune -101001");
         OpenInventory(0);
         Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
         Play.Until(() => UI.itemSellDlg.IsActive());
@@ -222,7 +202,7 @@ public class HeroesTests
     {
         Account.Hero(heroId).hire = 1;
         Account.Hero(heroId).uniqueId = 900000 + heroId;
-        Command("get user info");
+        Play.Command("get user info");
     }
 
     [Fact]
@@ -230,8 +210,8 @@ public class HeroesTests
     {
         EnterMain("heroes-evolution");
         Hired(11010);
-        Command("insert gold -5000");
-        Command("insert item -110100 -20");
+        Play.Command("insert gold -5000");
+        Play.Command("insert item -110100 -20");
         OpenHero(11010);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnEvolutionBtnClick");
         Yes();
@@ -247,8 +227,8 @@ public class HeroesTests
     {
         EnterMain("heroes-skill");
         Account.Hero(10000).skillLevel = 19;
-        Command("get user info");
-        Command("insert gold -100000");
+        Play.Command("get user info");
+        Play.Command("insert gold -100000");
         int price = Main.I.skillPriceTable.dic[19].price.value;
         OpenHero(10000);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnSkillUpBtnClick");
@@ -268,7 +248,7 @@ public class HeroesTests
     {
         EnterMain("heroes-potion", 2);
         Hired(11010);
-        Command("insert item -820000 -3");
+        Play.Command("insert item -820000 -3");
         OpenInventory(3);
         Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
         UIUseExpPotionDlg potion = UI.useExpPotionDlg;
@@ -286,8 +266,8 @@ public class HeroesTests
     public void CombineMakesTheRuneWithTheServersIdAndTooFewPiecesShow1292()
     {
         EnterMain("heroes-combine");
-        Command("insert gold -1000");
-        Command("insert item -811100 -15");
+        Play.Command("insert gold -1000");
+        Play.Command("insert item -811100 -15");
         OpenInventory(1);
         Play.Tap("MainUIManager/inventoryDlg", "OnCombineBtnClick");
         Play.Until(() => UI.runeCombineDlg.IsActive());
@@ -311,7 +291,7 @@ public class HeroesTests
     public void ItemSoldForItsPrice()
     {
         EnterMain("heroes-item-sell");
-        Command("insert item -110100 -3");
+        Play.Command("insert item -110100 -3");
         OpenInventory(2);
         Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
         Play.Until(() => UI.itemSellDlg.IsActive());
@@ -327,7 +307,7 @@ public class HeroesTests
     public void MeatItemIsUsed()
     {
         EnterMain("heroes-meat");
-        Command("insert item -871000 -2");
+        Play.Command("insert item -871000 -2");
         int meat = User.meat.value;
         OpenInventory(3);
         Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
@@ -339,8 +319,8 @@ public class HeroesTests
     public void EquipBelowTheRunesLevelShows1241AndUnequipWithoutTheGoldShows1281()
     {
         EnterMain("heroes-equip-refused", 10);
-        Command("insert rune -104001");
-        Command("insert rune -101001");
+        Play.Command("insert rune -104001");
+        Play.Command("insert rune -101001");
         UIRuneEquipDlg equip = UI.runeEquipDlg;
         OpenHero(10000);
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");

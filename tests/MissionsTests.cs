@@ -41,17 +41,6 @@ public class MissionsTests
         Play.Tap(inputPath, "set_text", text);
     }
 
-    // Types a line into the developer console and enters it.
-    static void Command(string line)
-    {
-        Play.Tap("MainUIManager", "OnCommandBtnClick");
-        Play.Until(() => MainUIManager.I.commandDlg.IsActive() && !MainUIManager.I.commandDlg.isAnimation);
-        Type("MainUIManager/commandDlg/inputField", line);
-        Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
-        Idle();
-        Play.Until(() => !MainUIManager.I.commandDlg.IsActive());
-    }
-
     // What the stage's victory reports (StageManager step 4), the battle itself being the stage's issue.
     static void ReportStageClear()
     {
@@ -128,7 +117,7 @@ public class MissionsTests
     {
         EnterIdle("mis-monthly");
         Account().monthlyEndTime = DateTime.Now.AddDays(30);
-        Command("get user info");
+        Play.Command("get user info");
         int diamond = Main.I.userInfo.diamond.value;
         OpenQuestDlg();
         UIDailyMissionBox box = MainUIManager.I.questDlg.dailyMission.dailyMissionBoxList.dic[DailyMissionType.MONTHLY_108MON];
@@ -157,7 +146,7 @@ public class MissionsTests
 
         // stage 700000 cleared; the console's "get user info" reads the account again
         Account().Stage(700000).star = 3;
-        Command("get user info");
+        Play.Command("get user info");
         int gold = Main.I.userInfo.gold.value;
         int potions = Main.I.userInfo.GetItemCount(820000);
 
@@ -288,7 +277,7 @@ public class MissionsTests
         int potions = Main.I.userInfo.GetItemCount(800000);
         Play.Server.announcement = "Maintenance at noon";
         foreach (string command in new[] { "insert gold -500", "insert item -800000 -3", "get announcement" })
-            Command(command);
+            Play.Command(command);
         Play.Server.announcement = "";
         EngineLoop.Run(0.5f);
         Assert.Equal((gold + 500).ToString("#,##0"), MainUIManager.I.goldText.text);

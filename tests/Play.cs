@@ -95,6 +95,27 @@ public static class Play
         Assert.True(EngineLoop.RunUntil(condition, seconds), "not reached in " + seconds + " s; screen:\n" + EngineLoop.Show());
     }
 
+    // The tap path of an object: "name#n" picks the n-th of the active children sharing its name (clones are named alike).
+    public static string PathOf(Component c)
+    {
+        Transform t = c.transform;
+        if (t.parent == null) return t.name;
+        int n = 0;
+        for (int i = 0; i <= t.GetSiblingIndex(); i++)
+            if (t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).name == t.name) n++;
+        return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
+    }
+
+    // Types a line into the developer console (MainUIManager's commandDlg) and enters it.
+    public static void Command(string line)
+    {
+        Tap("MainUIManager", "OnCommandBtnClick");
+        Until(() => MainUIManager.I.commandDlg.IsActive() && !MainUIManager.I.commandDlg.isAnimation);
+        Tap("MainUIManager/commandDlg/inputField", "set_text", line);
+        Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
+        Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.commandDlg.IsActive());
+    }
+
     public static void Tap(string objectPath, string handler, string argument = null)
     {
         EngineLoop.Tap(objectPath, handler, argument);

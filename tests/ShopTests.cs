@@ -45,17 +45,6 @@ public class ShopTests
         Reply();
     }
 
-    // The tap path of an object: "#n" picks the n-th of the children named alike (clones).
-    static string PathOf(Component c)
-    {
-        Transform t = c.transform;
-        if (t.parent == null) return t.name;
-        int n = 0;
-        for (int i = 0; i <= t.GetSiblingIndex(); i++)
-            if (t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).name == t.name) n++;
-        return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
-    }
-
     // The shop's treasure box of that index bought with its dialog's buy button.
     static void BuyTreasure(int box)
     {
@@ -187,7 +176,7 @@ public class ShopTests
     {
         GameServer.Account account = EnterShop("sweep", 0, 100);
 
-        Play.Tap(PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
+        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
         Open(MainUIManager.I.stageInfoDlg);
         Play.Tap(Ui + "/stageInfoDlg", "OnPurchaseSweepTicketBtnClick");
         Open(MainUIManager.I.sweepTicketShopDlg);
@@ -212,10 +201,10 @@ public class ShopTests
 
         Play.Tap(Ui, "OnHeroBtnClick");
         Play.Until(() => MainUIManager.I.heroListDlg.heroInfoBoxList.Any(b => b.heroId == 14050));
-        Play.Tap(PathOf(MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == 14050)), "OnBtnClick");
+        Play.Tap(Play.PathOf(MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == 14050)), "OnBtnClick");
         Open(MainUIManager.I.heroInfoDlg);
         UIContractObtainRouteBox route = MainUIManager.I.heroInfoDlg.contractObtainRouteBox.First(b => b.stageId == 700021);
-        Play.Tap(PathOf(route), "OnContractObtainRouteBtnClick");
+        Play.Tap(Play.PathOf(route), "OnContractObtainRouteBtnClick");
         Open(MainUIManager.I.stageInfoDlg);
         Play.Tap(Ui + "/stageInfoDlg", "InitPlayCountBtnClick");
         Open(MainUIManager.I.initPlayCountDlg);
