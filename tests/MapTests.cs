@@ -20,34 +20,9 @@ public class MapTests
         Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
     }
 
-    // Types a line into the developer console and enters it (here: "get user info" after the server's state is set).
-    static void Command(string line)
-    {
-        Play.Tap("MainUIManager", "OnCommandBtnClick");
-        Play.Until(() => MainUIManager.I.commandDlg.IsActive());
-        MainUIManager.I.commandDlg.inputField.text = line;
-        Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.commandDlg.IsActive());
-    }
-
-    // The tap path of an object, "name#n" picking the n-th of the active children sharing its name (clones are named alike).
-    static string PathOf(Component c)
-    {
-        string path = "";
-        Transform t = c.transform;
-        for (; t.parent != null; t = t.parent)
-        {
-            int n = 1;
-            for (int i = 0; t.parent.GetChild(i) != t; i++)
-                if (t.parent.GetChild(i) != null && t.parent.GetChild(i).gameObject.activeSelf && t.parent.GetChild(i).gameObject.name == t.gameObject.name) n++;
-            path = "/" + t.gameObject.name + "#" + n + path;
-        }
-        return t.gameObject.name + path;
-    }
-
     static string StageIconPath(int stageId)
     {
-        return PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[stageId]);
+        return Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[stageId]);
     }
 
     [Fact]
@@ -94,9 +69,9 @@ public class MapTests
         // Hero 11010's contract drops in stage 700000: refused (931) before it is cleared, its info after.
         Play.Tap("MainUIManager", "OnHeroBtnClick");
         Play.Until(() => MainUIManager.I.heroListDlg.IsActive() && MainUIManager.I.heroListDlg.heroInfoBoxList.Any(b => b.heroId == 11010));
-        Play.Tap(PathOf(MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == 11010)), "OnBtnClick");
+        Play.Tap(Play.PathOf(MainUIManager.I.heroListDlg.heroInfoBoxList.First(b => b.heroId == 11010)), "OnBtnClick");
         Play.Until(() => MainUIManager.I.heroInfoDlg.IsActive());
-        string route = PathOf(MainUIManager.I.heroInfoDlg.contractObtainRouteBox[0]);
+        string route = Play.PathOf(MainUIManager.I.heroInfoDlg.contractObtainRouteBox[0]);
         Assert.Equal(700000, MainUIManager.I.heroInfoDlg.contractObtainRouteBox[0].stageId);
         Play.Tap(route, "OnContractObtainRouteBtnClick");
         Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
@@ -105,7 +80,7 @@ public class MapTests
         Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
 
         Account.stages[700000] = new GameServer.StageRecord { id = 700000, star = 2 };
-        Command("get user info");
+        Play.Command("get user info");
         Play.Tap(route, "OnContractObtainRouteBtnClick");
         Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive());
         Assert.Equal(700000, UIStageInfoDlg.stageId);
@@ -193,7 +168,7 @@ public class MapTests
         EnterMap("map-j47-lv15");
         Account.Hero(10000).level = 15;
         Account.clientOption = "!1!700!100!100";
-        Command("get user info");
+        Play.Command("get user info");
         Next(400029, 400031);
         Assert.Equal(102, User.clientOption.levelTutorialStep);
         Play.Tap("MainUIManager", "OnQuestBtnClick");
@@ -202,7 +177,7 @@ public class MapTests
         Play.Tap("MainUIManager/questDlg/tabToggle_1", "set_isOn", "true");
         Play.Tap("MainUIManager/questDlg", "OnTabChange", "1");
         Play.Until(() => User.clientOption.levelTutorialStep == 104);
-        Play.Tap(PathOf(MainUIManager.I.questDlg.quest.questBoxList.dic[QuestType.LEADER_LEVEL]), "OnAcceptBtnClick");
+        Play.Tap(Play.PathOf(MainUIManager.I.questDlg.quest.questBoxList.dic[QuestType.LEADER_LEVEL]), "OnAcceptBtnClick");
         Play.Until(() => MainUIManager.I.rewardDlg.IsActive() && !MainUIManager.I.rewardDlg.isAnimation);
         Assert.Equal(7, User.userQuestDataList.dic[QuestType.LEADER_LEVEL].id);
         Play.Tap("MainUIManager/rewardDlg", "OnOkBtnClick");
@@ -221,7 +196,7 @@ public class MapTests
         leader.exp = Main.I.heroTable.dic[10000].statDic[4].exp - 1;
         Account.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
         Account.items[830000] = 1;
-        Command("get user info");
+        Play.Command("get user info");
 
         Play.Tap(StageIconPath(700000), "OnMouseUpAsButton");
         Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
