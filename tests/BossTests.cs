@@ -9,29 +9,8 @@ public class BossTests
     // A veteran whose account has reached `stageId` (its leader at that level) starts it from the world map with the saved team (the leader).
     static void PlayStage(string deviceId, int stageId, int leaderLevel = 1)
     {
-        EscapeKeyProcess.enableEscapeKey = true;
-        StageIcon.enableButton = true;
-        Play.EnterMain(deviceId);
-        GameServer.Account account = Play.Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId);
-        account.progressNormal = stageId;
-        account.Hero(10000).level = leaderLevel;
-        Play.Start(deviceId, true);
-        Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
-        Play.Tap("TitleUIManager", "OnStartBtnClick");
-        Play.Until(() => Application.loadedLevelName == "Main");
-        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
-        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-        Play.Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
-        EngineLoop.Key(KeyCode.Escape);
-        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
-        StageIcon icon = MainManager.I.mainMap.chapter.stageIconList.dic[stageId];
-        icon.gameObject.name = "StageIcon-" + stageId;
-        Play.Tap(icon.transform.parent.gameObject.name + "/" + icon.gameObject.name, "OnMouseUpAsButton");
-        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
-        Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
-        Play.Until(() => MainUIManager.I.stageStartDlg.IsActive() && !MainUIManager.I.stageStartDlg.isAnimation);
-        Play.Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
-        Play.Until(() => Application.loadedLevelName == "Stage" && GameManager.I.gameState == GameManager.GameState.PLAY, 60);
+        Play.EnterMap(deviceId, account => { account.progressNormal = stageId; account.Hero(10000).level = leaderLevel; });
+        Play.StartStage(stageId);
     }
 
     static T Boss<T>() where T : Component
@@ -84,7 +63,7 @@ public class BossTests
     [Fact]
     public void J14_GhostsOfBoss40001AreTappedAway()
     {
-        PlayStage("boss-ghost", 702130);
+        PlayStage("boss-ghost", 702130, 10);
         Play.Until(() => Skill("BossSkill_GhostAttack") != null, 120);
         BossSkill_GhostAttack skill = Skill("BossSkill_GhostAttack").GetComponent<BossSkill_GhostAttack>();
         Play.Until(() => skill.ghostAttackObjectList.Count == 3, 1);

@@ -9,26 +9,10 @@ public class MapTests
     static UserInfo User { get { return Main.I.userInfo; } }
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
-    // A veteran on the world map in Main's idle step, the first day's sign-in reward dialog closed.
-    static void EnterMap(string deviceId)
-    {
-        Play.EnterMain(deviceId);
-        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
-        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-        Play.Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
-        EngineLoop.Key(KeyCode.Escape);
-        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
-    }
-
-    static string StageIconPath(int stageId)
-    {
-        return Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[stageId]);
-    }
-
     [Fact]
     public void J09_ChaptersBrowseNextRefusedOnLastOpenChapterEliteRefusedBeforeOpen()
     {
-        EnterMap("map-j09");
+        Play.EnterMap("map-j09");
         Assert.Equal(600000, Main.I.currentChapterId);
 
         Play.Tap("MainUIManager", "OnEliteBtnClick");
@@ -54,13 +38,13 @@ public class MapTests
     [Fact]
     public void J10_StageIconAndContractSourceOpenStageInfo()
     {
-        EnterMap("map-j10");
+        Play.EnterMap("map-j10");
         StageIcon locked = MainManager.I.mainMap.chapter.stageIconList.dic[700010];
         Assert.False(locked.enablePlay);
-        Play.Tap(StageIconPath(700010), "OnMouseUpAsButton");
+        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700010]), "OnMouseUpAsButton");
         Assert.False(MainUIManager.I.stageInfoDlg.IsActive());
 
-        Play.Tap(StageIconPath(700000), "OnMouseUpAsButton");
+        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
         Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
         Assert.Equal(700000, UIStageInfoDlg.stageId);
         EngineLoop.Key(KeyCode.Escape);
@@ -103,7 +87,7 @@ public class MapTests
 
         // The finger points at the first stage, then at the info's next button, then at the start button.
         Play.Until(() => User.clientOption.basicTutorialStep == 3 && TutorialManager.I.tutorialFinger.activeSelf);
-        Play.Tap(StageIconPath(700000), "OnMouseUpAsButton");
+        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
         Play.Until(() => User.clientOption.basicTutorialStep == 4);
         Assert.True(TutorialManager.I.uiTutorialFinger.activeSelf);
         Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
@@ -165,7 +149,7 @@ public class MapTests
     [Fact]
     public void J47_LevelTutorialLeadsALevel15LeaderToClaimTheLeaderLevelQuest()
     {
-        EnterMap("map-j47-lv15");
+        Play.EnterMap("map-j47-lv15");
         Account.Hero(10000).level = 15;
         Account.clientOption = "!1!700!100!100";
         Play.Command("get user info");
@@ -190,7 +174,7 @@ public class MapTests
     [Fact]
     public void J48_SweepRaisingTheLeaderToLevel5ShowsLevelUpThenSkillUpgradeUnlock()
     {
-        EnterMap("map-j48");
+        Play.EnterMap("map-j48");
         GameServer.HeroRecord leader = Account.Hero(10000);
         leader.level = 4;
         leader.exp = Main.I.heroTable.dic[10000].statDic[4].exp - 1;
@@ -198,7 +182,7 @@ public class MapTests
         Account.items[830000] = 1;
         Play.Command("get user info");
 
-        Play.Tap(StageIconPath(700000), "OnMouseUpAsButton");
+        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
         Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
         Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
         Play.Until(() => MainUIManager.I.sweepResultDlg.IsActive() && MainUIManager.I.sweepResultDlg.okButton.interactable);

@@ -44,6 +44,8 @@ public static class Play
         Environment.SetEnvironmentVariable("PLAYER_PREFS_PATH", prefs);
         Environment.SetEnvironmentVariable("DEVICE_ID", deviceId);
         Environment.SetEnvironmentVariable("GOOGLE_PLAYER_ID", "google-" + deviceId);
+        Environment.SetEnvironmentVariable("RANDOM_SEED", "1");   // runs repeat
+        server.random = new System.Random(1);
         EngineLoop.Reset();
         RestartGameStatics();
         EngineLoop.LoadScene("Title");
@@ -75,7 +77,8 @@ public static class Play
 
     // A new player: signs up as a guest on that device, then taps start and waits for Main. A veteran's account
     // (nickname set, tutorials done) skips the first-visit dialogs, so Main reaches its idle step.
-    public static void EnterMain(string deviceId, bool veteran = true)
+    // A veteran's server state may be set further by `setup`, read by a restart of the program.
+    public static void EnterMain(string deviceId, bool veteran = true, Action<GameServer.Account> setup = null)
     {
         Start(deviceId);
         Until(() => TitleUIManager.I.signUpDlg.IsActive());
@@ -83,11 +86,46 @@ public static class Play
         Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
         if (veteran)
         {
-            Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId).clientOption = "!1!700!300!100";
+            GameServer.Account account = Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId);
+            account.clientOption = "!1!700!300!100";
             Main.I.userInfo.clientOption.SetOption("!1!700!300!100");
+            if (setup != null)
+            {
+                setup(account);
+                Start(deviceId, true);
+                Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
+            }
         }
         Tap("TitleUIManager", "OnStartBtnClick");
         Until(() => Application.loadedLevelName == "Main");
+    }
+
+    // A veteran on the world map at Main's idle step: the sign-in reward's notice closed, then the reward dialog.
+    public static void EnterMap(string deviceId, Action<GameServer.Account> setup = null)
+    {
+        EnterMain(deviceId, true, setup);
+        Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
+        Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
+        EngineLoop.Key(KeyCode.Escape);
+        Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
+    }
+
+    // Taps a stage's icon on the map and waits for its info dialog.
+    public static void OpenStageInfo(int stageId)
+    {
+        Tap(PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[stageId]), "OnMouseUpAsButton");
+        Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+    }
+
+    // Stage info → next → the team dialog (the saved team) → start; waits for the battle to be played.
+    public static void StartStage(int stageId)
+    {
+        OpenStageInfo(stageId);
+        Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
+        Until(() => MainUIManager.I.stageStartDlg.IsActive() && !MainUIManager.I.stageStartDlg.isAnimation);
+        Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
+        Until(() => Application.loadedLevelName == "Stage" && GameManager.I.gameState == GameManager.GameState.PLAY, 60);
     }
 
     public static void Until(Func<bool> condition, float seconds = 30f)

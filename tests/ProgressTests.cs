@@ -8,23 +8,6 @@ public class ProgressTests
     static UserInfo User { get { return Main.I.userInfo; } }
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
-    // A veteran on the world map in Main's idle step, with the stage-info dialog of 700000 open.
-    static void OpenStage700000(string deviceId)
-    {
-        EscapeKeyProcess.enableEscapeKey = true;
-        StageIcon.enableButton = true;
-        Play.EnterMain(deviceId);
-        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
-        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-        Play.Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
-        EngineLoop.Key(KeyCode.Escape);
-        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
-        StageIcon icon = MainManager.I.mainMap.chapter.stageIconList.dic[700000];
-        icon.gameObject.name = "StageIcon-700000";
-        Play.Tap(icon.transform.parent.gameObject.name + "/" + icon.gameObject.name, "OnMouseUpAsButton");
-        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
-    }
-
     // The program's state now and after a restart (user info read again from the server) are the same.
     static void AssertKeptOverRestart(string deviceId)
     {
@@ -39,7 +22,8 @@ public class ProgressTests
     [Fact]
     public void StageClearIsKeptOverARestart()
     {
-        OpenStage700000("progress-clear");
+        Play.EnterMap("progress-clear");
+        Play.OpenStageInfo(700000);
         int gold = User.gold.value;
         Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
         Play.Until(() => MainUIManager.I.stageStartDlg.IsActive() && !MainUIManager.I.stageStartDlg.isAnimation);
@@ -56,7 +40,8 @@ public class ProgressTests
     [Fact]
     public void SweepIsKeptOverARestart()
     {
-        OpenStage700000("progress-sweep");
+        Play.EnterMap("progress-sweep");
+        Play.OpenStageInfo(700000);
         Account.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
         Account.items[830000] = 1;
         User.userStageDataList.dic[700000].SetStar(3);

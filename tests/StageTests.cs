@@ -8,43 +8,13 @@ public class StageTests
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
     static StageManager Stage { get { return GameManager.I.GetComponent<StageManager>(); } }
 
-    // A veteran on the world map in Main's idle step (the sign-in reward notice and the chapter name closed), after the
-    // server's state for the account is set by `setup` and read again through the console's "get user info".
+    // A veteran on the world map, the server's state for the account set by `setup` and read again through the console.
     static void EnterMap(string deviceId, System.Action<GameServer.Account> setup = null)
     {
-        EscapeKeyProcess.enableEscapeKey = true;
-        StageIcon.enableButton = true;
-        Play.EnterMain(deviceId);
-        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
-        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-        Play.Until(() => !MainUIManager.I.messageBoxDlg.IsActive());
-        EngineLoop.Key(KeyCode.Escape);
-        Play.Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
+        Play.EnterMap(deviceId);
         if (setup == null) return;
         setup(Account);
-        Play.Tap("MainUIManager", "OnCommandBtnClick");
-        Play.Until(() => MainUIManager.I.commandDlg.IsActive());
-        MainUIManager.I.commandDlg.inputField.text = "get user info";
-        Play.Tap("MainUIManager/commandDlg", "OnEnterBtnClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.commandDlg.IsActive());
-    }
-
-    static void OpenStageInfo(int stageId)
-    {
-        StageIcon icon = MainManager.I.mainMap.chapter.stageIconList.dic[stageId];
-        icon.gameObject.name = "StageIcon-" + stageId;
-        Play.Tap(icon.transform.parent.gameObject.name + "/" + icon.gameObject.name, "OnMouseUpAsButton");
-        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
-    }
-
-    // Stage info → next → the team dialog (the saved team: the leader) → start; waits for the battle to be played.
-    static void PlayStage(int stageId)
-    {
-        OpenStageInfo(stageId);
-        Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
-        Play.Until(() => MainUIManager.I.stageStartDlg.IsActive() && !MainUIManager.I.stageStartDlg.isAnimation);
-        Play.Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
-        Play.Until(() => Application.loadedLevelName == "Stage" && GameManager.I.gameState == GameManager.GameState.PLAY, 60);
+        Play.Command("get user info");
     }
 
     [Fact]
@@ -52,7 +22,7 @@ public class StageTests
     {
         EnterMap("stage-clear");
         int gold = User.gold.value, meat = User.meat.value, exp = User.userHeroDataList.dic[10000].exp.value;
-        PlayStage(700000);
+        Play.StartStage(700000);
         Assert.Equal(700000, Main.I.playStageId);
         Assert.True(StageManager.battleId > 0);
         Assert.Equal(meat - 1, User.meat.value);
@@ -70,7 +40,7 @@ public class StageTests
         Play.Tap("GameUIManager/stageClearDlg", "OnExitButtonClick");
         Play.Until(() => Application.loadedLevelName == "Main" && MainManager.I.mainMap.chapter != null, 30);
         Assert.Equal(700010, Account.progressNormal);
-        OpenStageInfo(700010);
+        Play.OpenStageInfo(700010);
         Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
     }
 
@@ -78,7 +48,7 @@ public class StageTests
     public void J16_StageLostShowsTheFailDialog()
     {
         EnterMap("stage-fail");
-        PlayStage(700000);
+        Play.StartStage(700000);
         Stage.userData.hp = 0;
         Play.Until(() => Stage.stageUIManager.stageFailDlg.IsActive(), 30);
         Assert.Equal(GameManager.GameState.LOSE, Stage.gameState);
@@ -91,7 +61,7 @@ public class StageTests
     public void J12_J13_J15_TouchSkillPotionPauseResumeAndExit()
     {
         EnterMap("stage-user", a => a.items[800000] = 3);
-        PlayStage(700000);
+        Play.StartStage(700000);
         HeroBase leader = Stage.userData.leader;
 
         // A finger on the field makes the leader's touch attack; the skill button casts the leader's skill.
@@ -134,7 +104,7 @@ public class StageTests
             a.items[830000] = 1;
         });
         int gold = User.gold.value, meat = User.meat.value;
-        OpenStageInfo(700000);
+        Play.OpenStageInfo(700000);
         Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
         Play.Until(() => MainUIManager.I.sweepResultDlg.IsActive() && MainUIManager.I.sweepResultDlg.okButton.interactable, 30);
         Assert.Equal(0, User.GetItemCount(830000));
@@ -159,7 +129,7 @@ public class StageTests
             a.stages[700000] = new GameServer.StageRecord { id = 700000, star = 2 };
             a.items[830000] = 1;
         });
-        OpenStageInfo(700000);
+        Play.OpenStageInfo(700000);
         Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
         Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive() && !MainUIManager.I.messageBoxDlg.isAnimation);
         Assert.Equal(Main.I.stringTable.dic[643].text, MainUIManager.I.messageBoxDlg.messageText.text);

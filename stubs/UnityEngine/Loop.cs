@@ -47,6 +47,7 @@ namespace UnityEngine
             Prefabs.Reset();
             PlayerPrefs.Reload();
             Physics2D.Reset();
+            Random.Reset();
         }
 
         // Drops the scene's objects (not DontDestroyOnLoad ones) and builds the scene at once.

@@ -139,6 +139,7 @@ namespace UnityEngine
             string setting = Environment.GetEnvironmentVariable("RANDOM_SEED");
             return int.TryParse(setting, out seed) ? new System.Random(seed) : new System.Random();
         }
+        internal static void Reset() { _random = CreateRandom(); }
         public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : _random.Next(min, max); }
     }
