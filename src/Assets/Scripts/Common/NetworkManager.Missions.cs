@@ -122,19 +122,7 @@ public partial class NetworkManager
     private void OnSetQuestComplete(JsonElement reply_)
     {
         QuestTable.QuestData tableData = Main.I.questTable.dic[GetInt(reply_, "quest_id")];
-        List<RewardInfo> rewardList = new List<RewardInfo>();
-
-        if (tableData.exp > 0)
-            rewardList.Add(new RewardInfo(ItemType.EXP, 0, 870005, tableData.exp));
-        if (tableData.gold > 0)
-            rewardList.Add(new RewardInfo(ItemType.GOLD, 0, 850000, tableData.gold));
-        if (tableData.diamond > 0)
-            rewardList.Add(new RewardInfo(ItemType.DIAMOND, 0, 860000, tableData.diamond));
-        for (int i = 0; i < tableData.itemId.Length; i++)
-        {
-            if (Main.I.itemTable.dic.ContainsKey(tableData.itemId[i]))
-                rewardList.Add(new RewardInfo(Main.I.GetItemType(tableData.itemId[i]), 0, tableData.itemId[i], tableData.itemValue[i]));
-        }
+        List<RewardInfo> rewardList = TableRewards(tableData.exp, tableData.gold, tableData.diamond, 0, tableData.itemId, tableData.itemValue);
         if (Main.I.runeTable.dic.ContainsKey(tableData.runeId))
             rewardList.Add(new RewardInfo(ItemType.RUNE, GetInt(reply_, "rune_unique_id"), tableData.runeId, 1));
 
