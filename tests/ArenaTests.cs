@@ -98,6 +98,7 @@ public class ArenaTests
     [Fact]
     public void BattleWonInTheArenaSwapsTheRanks()
     {
+        Play.Server.accounts.Clear();   // other tests' players would be its opponents and change the battle's random draws
         GameServer.Account[] players = OpenArena("battle", 30);
         int rank = Main.I.userInfo.userArenaInfo.rank;
         Play.Tap(OpponentBox(players[1].userUniqueId), "OnBattleBtnClick");
