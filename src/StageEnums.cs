@@ -1,5 +1,3 @@
-// The chapter and stage kinds of ChapterTable and StageTable (parsed as numbers: data.md §3).
-
 public enum ChapterType
 {
     NORMAL = 0,

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// One digit of a GraphicNumberText: shows the sprite of its digit on its own SpriteRenderer.
 [RequireComponent(typeof(SpriteRenderer))]
 public class GraphicNumber : MonoBehaviour {
 	public Sprite[] numberSprite = new Sprite[10];

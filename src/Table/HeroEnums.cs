@@ -1,5 +1,3 @@
-// The hero table's kinds (HeroTable, HeroSkillTable, MonsterSkillTable parse them as numbers: data.md §3).
-
 public enum ClassType
 {
     LEADER = 0,

@@ -1,5 +1,3 @@
-// The item and rune kinds of ItemTable and RuneTable (parsed as numbers: data.md §3).
-
 public enum ItemType
 {
     NONE = 0,

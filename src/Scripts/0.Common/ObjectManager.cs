@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Creates the battle field's loose objects: rubble and debris (Prefabs/Object/<name>) and the gold, diamonds,
-// potions and items that fly into the counters when picked up (GainItemObject).
 public class ObjectManager : MonoBehaviour
 {
 	private static ObjectManager _instance;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Hero 13090's skill: a shell flying in an arc to the target point, exploding there.
 public class HeroSkill_23090 : MonoBehaviour {
     public Vector3 targetPos;
     public float moveTime = 0.5f;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Hero 14080's skill: an ice meteor falling slantwise from the sky, breaking on the ground.
 public class HeroSkill_24080 : MonoBehaviour {
     public Vector3 direction;
     public float speed = 1000f;

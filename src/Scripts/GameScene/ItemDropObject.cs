@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A breakable object on the stage (its row in Xml/Object is id): tapped while it may drop, it breaks into
-// gold, a touch bonus, potions and diamonds.
 public class ItemDropObject : MonoBehaviour {
     public int id;
 

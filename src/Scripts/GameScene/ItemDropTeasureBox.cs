@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// The treasure box at the end of a stage: it holds the stage's reward (gold, diamonds, items) and opens when
-// the leader reaches it after the victory.
 public class ItemDropTeasureBox : ItemDropObject {
     private int[] _itemIds = new int[0];
 

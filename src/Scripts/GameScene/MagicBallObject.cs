@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A magic ball (ice bolt) flying straight ahead until it hits or leaves the screen.
 public class MagicBallObject : MonoBehaviour {
     public Vector3 direction;
     public float speed = 800f;

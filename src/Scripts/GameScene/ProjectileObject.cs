@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A shot (arrow, shuriken, bullet, bomb) flying in a straight line until it hits or leaves the screen.
 public class ProjectileObject : MonoBehaviour {
     public Vector2 direction;
     public float speed = 1000f;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A stone of the boss skill RollingStone: thrown by force, it rolls over the heroes until it leaves the field.
 public class RollingStoneObject : MonoBehaviour {
     public SkillAttackInfo skillAttackInfo;
 

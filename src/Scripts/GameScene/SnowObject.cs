@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Snow lying on the field while the boss skill Frost lasts; it melts away when the skill ends.
 public class SnowObject : MonoBehaviour {
     public float fadeTime = 1f;
 

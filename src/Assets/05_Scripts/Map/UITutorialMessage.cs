@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The tutorial's message box: shows its messages one after another, a tap on it goes to the next; after the
-// last it closes and hands the next tutorial step to its callback.
 public class UITutorialMessage : MonoBehaviour
 {
 	public Text messageText;

@@ -1,5 +1,3 @@
-// The kinds the server requests carry: a reply's error code (NetworkManager.lastErrorCode), log categories, arena info requests.
-
 public enum ErrorCode
 {
     NONE = 0,

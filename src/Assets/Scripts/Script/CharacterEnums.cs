@@ -1,5 +1,3 @@
-// Which side a character fights on, what kind of monster it is, and the leader hero's id.
-
 public enum CharacterType
 {
     USER,

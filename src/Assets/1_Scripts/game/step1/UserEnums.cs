@@ -1,5 +1,3 @@
-// The kinds UserInfo keeps: quests, daily missions (the value is the DailyEvent row id), ad rewards, sign-in.
-
 public enum QuestType
 {
     NONE = 0,

@@ -1,5 +1,3 @@
-// The skill kinds of HeroSkillTable and MonsterSkillTable (parsed as numbers: data.md §3).
-
 public enum SkillType
 {
     NONE = 0,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// A short notice (a locked feature, a full inventory) shown at a point of the screen until it is tapped.
 public class UIInfoWindow : MonoBehaviour
 {
     public Text messageText;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The user's account (nickname, id, nickname change, account reset) and the game options (music, sound,
-// alarms, language), each on its tab.
 public class UIUserInfoDlg : UIDialogBase
 {
     public enum Tab
