@@ -63,16 +63,8 @@ public enum RuneEffectType
 
 public class Rune
 {
-    // A hero's rune slots (UserInfo.UserHeroData.equipRuneDataArray).
     public enum Type
     {
-        BRAVE_1,
-        BRAVE_2,
-        DEFEND_1,
-        DEFEND_2,
-        WISDOM_1,
-        WISDOM_2,
-        KING,
-        END
+        END = 7
     }
 }

@@ -208,7 +208,7 @@ public class Main : MonoBehaviour
 
             for (i = 0; i < heroTable.list.Count; i++)
             {
-                if (heroIconDic.ContainsKey(heroTable.list[i].id) == false)
+                if (runeIconDic.ContainsKey(heroTable.list[i].id) == false)
                 {
                     sprite = Resources.Load("Texture/HeroIcon/" + "icon_" + heroTable.list[i].id, typeof(Sprite)) as Sprite;
                     heroIconDic.Add(heroTable.list[i].id, sprite);

@@ -18,7 +18,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 	public UIStringTableText infoText;
 	public UIStringTableText heroNameText;
     public UIStringTableText skillNameText;
-    public UIStatInfoBox[] statInfoBox = new UIStatInfoBox[ 10 ];
+    public UIStatInfoBox[] statInfoBox = new UIStatInfoBox[ 9 ];
 	public ScrollRect statScrollRect;
     public GameObject[] starArray = new GameObject[5];
 	public Button[] runeButton = new Button[7];
