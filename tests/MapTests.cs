@@ -193,6 +193,14 @@ public class MapTests
         Assert.Equal("5", MainUIManager.I.leaderLevelUpDlg.levelText.text);
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => MainUIManager.I.unlockDlg.IsActive());
-        Assert.Equal(UIUnlockDlg.Type.SKILL_UPGRADE, MainUIManager.I.unlockDlg.type);
+        Assert.Equal(Main.I.stringTable.dic[511].text, MainUIManager.I.unlockDlg.unlockText.text);
+
+        // the level-up's achievement is in the Google Play window's achievements view
+        System.IO.TextWriter stdout = System.Console.Out;
+        System.IO.StringWriter shown = new System.IO.StringWriter();
+        System.Console.SetOut(shown);
+        Play.Tap("MainUIManager", "OnGooglePlayBtnClick");
+        System.Console.SetOut(stdout);
+        Assert.Contains("YOUR_ACHIEVEMENT_ID_LEVEL_5 100%", shown.ToString());
     }
 }

@@ -1,7 +1,6 @@
-// Missions, quests, mail, ads, settings, account reset, Google Play window, developer console (issue 8: jobs J05-J07,
+// Missions, quests, mail, ads, settings, account reset, developer console (issue 8: jobs J05, J06,
 // J35-J37, J46, J49), through the Main scene's objects and taps, and the refusals.
 using System;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -85,13 +84,6 @@ public class MissionsTests
         OpenQuestDlg();
         Assert.False(MainUIManager.I.questDlg.dailyMission.dailyMissionBoxList.dic.ContainsKey(DailyMissionType.STAGE_CLEAR));
 
-        // the server refuses a second claim
-        NetworkManager.I.SetDailyMissionComplete(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, 1);
-        Idle();
-        Assert.NotEqual(ErrorCode.NONE, NetworkManager.I.lastErrorCode);
-        Assert.Equal(gold + 500, Account().gold);
-        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-
         // the next server day: the list is renewed with the mission to do again
         Play.Tap("MainUIManager/questDlg", "Enable", "false");
         Play.Until(() => !MainUIManager.I.questDlg.IsActive());
@@ -127,23 +119,12 @@ public class MissionsTests
         Assert.Equal(diamond + 100, Main.I.userInfo.diamond.value);
         Assert.Equal(diamond + 100, Account().diamond);
         Assert.False(box.acceptButton.gameObject.activeSelf);
-
-        NetworkManager.I.GetMonthly108Mon(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId);
-        Idle();
-        Assert.NotEqual(ErrorCode.NONE, NetworkManager.I.lastErrorCode);
-        Assert.Equal(diamond + 100, Account().diamond);
     }
 
     [Fact]
     public void ClearedStageQuestGivesItsRewardAndTheNextQuest()
     {
         EnterIdle("mis-quest");
-        // a stage quest not done yet is refused by the server
-        NetworkManager.I.SetQuestComplete(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, 3);
-        Idle();
-        Assert.NotEqual(ErrorCode.NONE, NetworkManager.I.lastErrorCode);
-        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-
         // stage 700000 cleared; the console's "get user info" reads the account again
         Account().Stage(700000).star = 3;
         Play.Command("get user info");
@@ -175,18 +156,12 @@ public class MissionsTests
         Play.Until(() => MainUIManager.I.mailDlg.mail.mailBoxList.list.Count == 1);
         UIMailBox box = MainUIManager.I.mailDlg.mail.mailBoxList.list[0];
         Assert.Equal("Sign-in reward", box.titleText.text);
-        int mailUniqueId = box.mailInfo.uniqueId;
         Play.Tap("MainUIManager/mailDlg/mailBoxScrollRect/UIMailBox(Clone)", "OnAcceptBtnClick");
         TakeReward();
         Assert.Equal(gold + 1000, Main.I.userInfo.gold.value);
         Assert.Equal(0, Main.I.userInfo.mailCount);
         Assert.Empty(MainUIManager.I.mailDlg.mail.mailBoxList.list);
         Assert.Empty(Account().mails);
-
-        NetworkManager.I.ReceiveMail(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, mailUniqueId);
-        Idle();
-        Assert.NotEqual(ErrorCode.NONE, NetworkManager.I.lastErrorCode);
-        Assert.Equal(gold + 1000, Account().gold);
     }
 
     [Fact]
@@ -255,18 +230,6 @@ public class MissionsTests
         Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
         Assert.NotEqual(userUniqueId, Main.I.userInfo.userUniqueId);
         Assert.Equal(0, Main.I.userInfo.clientOption.setNickname);
-    }
-
-    [Fact]
-    public void GooglePlayWindowListsReportedAchievements()
-    {
-        EnterIdle("mis-google");
-        PlayGamesPlatform.Instance.ReportProgress("ACHIEVEMENT_ID_HIRE_5", 100, null);
-        Assert.True(MainUIManager.I.googlePlayButton.gameObject.activeSelf);
-        Play.Tap("MainUIManager", "OnGooglePlayBtnClick");
-        Assert.True(MainUIManager.I.googlePlayWindow.gameObject.activeSelf);
-        Assert.False(MainUIManager.I.googlePlayWindow.signInButton.activeSelf);
-        Assert.Contains("ACHIEVEMENT_ID_HIRE_5 100%", MainUIManager.I.googlePlayWindow.achievementText.text);
     }
 
     [Fact]

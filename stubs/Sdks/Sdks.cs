@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 
 // Stands in for Google Play Games for Unity (GooglePlayGames, GooglePlayGames.BasicApi): sign-in always succeeds
-// as the local player, whose id is the setting GOOGLE_PLAYER_ID (environment variable); achievements are kept
-// in memory.
+// as the local player, whose id is the setting GOOGLE_PLAYER_ID (environment variable); the achievements view
+// prints the progress reported.
 namespace GooglePlayGames
 {
     using GooglePlayGames.BasicApi;
@@ -15,9 +15,7 @@ namespace GooglePlayGames
 
         private static PlayGamesPlatform _instance;
         private bool _authenticated;
-
-        // Stand-in only: the progress reported per achievement id (0..100).
-        public static Dictionary<string, double> achievementProgress = new Dictionary<string, double>();
+        private readonly Dictionary<string, double> _achievements = new Dictionary<string, double>();
 
         public static bool DebugLogEnabled { get; set; }
 
@@ -70,11 +68,21 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            achievementProgress[achievementID] = progress;
+            _achievements[achievementID] = progress;
             if (callback != null)
             {
                 callback(true);
             }
+        }
+
+        public void ShowAchievementsUI()
+        {
+            List<string> shown = new List<string>();
+            foreach (KeyValuePair<string, double> achievement in _achievements)
+            {
+                shown.Add(achievement.Key + " " + achievement.Value + "%");
+            }
+            UnityEngine.Debug.Log("Google Play achievements: " + string.Join(", ", shown));
         }
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Tells that a feature has just been opened by the leader's level or the stage progress.
 public class UIUnlockDlg : UIDialogBase
 {
     public enum Type
@@ -15,15 +14,12 @@ public class UIUnlockDlg : UIDialogBase
 
     public Text unlockText;
 
-    public Type type { get; private set; }
-
     public void Enable(bool enable_, Type type_)
     {
-        type = type_;
         base.Enable(enable_);
         if (enable_)
         {
-            unlockText.text = type_.ToString().Replace("_", " ");
+            unlockText.text = Main.I.stringTable.dic[509 + (int)type_].text;
         }
     }
 
