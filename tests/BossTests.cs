@@ -93,6 +93,6 @@ public class BossTests
         EngineLoop.Run(0.5f);
         Assert.False(GameUIManager.I.rubSign.activeSelf);
         // eight strokes of 50 px take 0.1 s of the poison each, beside the 0.5 s that passed
-        Assert.True(!poison.enable || poison.GetProgress() >= progress + 1.3f / poison.durationTime - 0.001f);
+        Assert.True(poison.enable && poison.GetProgress() >= progress + 1.3f / poison.durationTime - 0.001f);
     }
 }

@@ -125,6 +125,7 @@ public class HeroesTests
             Play.Until(() => !enhance.isEnhance);
             Assert.Equal("+" + level, enhance.enhanceLevelText.text);
         }
+        Play.Server.enhanceOutcome = -1;
         int spent = (int)(Main.I.baseValueTable.dic[219].value[1].value + Main.I.baseValueTable.dic[219].value[2].value);
         Assert.Equal(2000 - spent, User.gold.value);
         Assert.Equal((2000 - spent).ToString("#,##0"), UI.goldText.text);
