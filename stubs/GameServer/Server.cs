@@ -120,11 +120,6 @@ namespace GameServer
             Task.Run(Listen);
         }
 
-        public void Stop()
-        {
-            _listener.Close();
-        }
-
         private async Task Listen()
         {
             while (_listener.IsListening)

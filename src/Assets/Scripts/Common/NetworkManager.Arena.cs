@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Text.Json;
 
-// Arena (jobs J39-J45): the user's arena state and opponents, the defence team, cooldown and play-count resets, the
-// battle's start and end, the ranking and the battle records. Each reply fills what the arena dialogs and the Arena
-// scene read and calls the method that waits for it.
 public partial class NetworkManager
 {
     // ---------------- arena info, opponents, defence team ----------------

@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text.Json;
 
-// Heroes, runes and items: hire, evolution, skill level-up, rune enhance, equip, unequip, change, combine, and the
-// sale of runes and items (jobs J22-J24, J27-J30). Each request reports the costs from the game's tables, so the
-// server keeps the account as the client has it; the server decides what is random (enhance success, the rune a
-// combine makes) and hands out unique ids. Each reply pays, applies and refreshes the dialogs that wait for it.
 public partial class NetworkManager
 {
     // ---------------- heroes ----------------

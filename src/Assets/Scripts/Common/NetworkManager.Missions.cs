@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine.Advertisements;
 
-// Missions, quests, mail, ads, account reset and the developer console: the requests and their replies.
 public partial class NetworkManager
 {
     // ---------------- daily missions ----------------
@@ -238,7 +237,7 @@ public partial class NetworkManager
         });
     }
 
-    public void ShowAdEnd(int user_key, int user_unique_id, AdRewardType ad_reward_type)
+    private void ShowAdEnd(int user_key, int user_unique_id, AdRewardType ad_reward_type)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("ad_reward_type", (int)ad_reward_type);

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text.Json;
 
-// Shop and stamina: hero treasures, gold for diamonds, meat, sweep tickets, elite play-count resets and the store's
-// diamonds (jobs J18-J20, J32-J34). Each request reports the price and amount from the game's tables; each reply
-// pays, gives, counts the purchase and refreshes the dialogs that wait for it.
 public partial class NetworkManager
 {
     // ---------------- stamina, sweep tickets, elite resets ----------------

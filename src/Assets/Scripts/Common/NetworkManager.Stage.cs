@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text.Json;
 
-// Stage requests: start a battle, report its end, sweep a cleared stage (jobs J11, J15-J17).
 public partial class NetworkManager
 {
     public void StageStart(int user_key, int user_unique_id, int stage_id, int[] hero_ids)

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Text.Json;
 
-// The start-up (Title to Main) and the account: version check, sign-up and sign-in, the user's state, nickname and
-// client option, server time, logs, leader's lines and the daily sign-in reward: the requests and their replies.
 public partial class NetworkManager
 {
     // ---------------- account ----------------

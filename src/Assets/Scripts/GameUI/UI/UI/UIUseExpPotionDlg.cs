@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-// Use an EXP potion: lists the hired heroes as UIHeroInfoBox rows of type EXP_POTION; pressing a row gives
-// that hero the potion (UIHeroInfoBox.AddExp reads itemId).
 public class UIUseExpPotionDlg : UIDialogBase
 {
     public GameObject heroInfoBoxPrefab;
