@@ -248,18 +248,26 @@ public class HeroesTests
     {
         EnterMain("heroes-potion", 2);
         Hired(11010);
+        Hired(11050);
         Play.Command("insert item -820000 -3");
         OpenInventory(3);
         Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
         UIUseExpPotionDlg potion = UI.useExpPotionDlg;
-        Play.Until(() => potion.IsActive() && potion.heroInfoBoxList.Count == 1);
+        Play.Until(() => potion.IsActive() && potion.heroInfoBoxList.Count == 2);
         TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
+        TapOn(potion.heroInfoBoxList[1], "OnBtnClick");
         Assert.Equal(2, User.userHeroDataList.dic[11010].level.value);
-        Assert.Equal(2, User.GetItemCount(820000));
+        Assert.Equal(1, User.GetItemCount(820000));
 
         TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
         Assert.Equal(Text(1381), Message());
-        Assert.Equal(2, User.GetItemCount(820000));
+        Assert.Equal(1, User.GetItemCount(820000));
+
+        // closed, the dialog reports the potions used
+        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
+        Play.Tap("MainUIManager/useExpPotionDlg", "OnEscapeClick");
+        Play.Until(() => !potion.IsActive());
+        Play.AssertKeptOverRestart("heroes-potion");
     }
 
     [Fact]

@@ -110,6 +110,7 @@ public class MissionsTests
         {
             Play.Server.clock = () => DateTime.Now;
         }
+        Play.AssertKeptOverRestart("mis-daily");
     }
 
     [Fact]
@@ -164,6 +165,7 @@ public class MissionsTests
         Assert.Equal(4, Main.I.userInfo.userQuestDataList.dic[QuestType.NORMAL_STAGE_CLEAR].id);
         Assert.Equal(4, Account().quests[3]);
         Assert.False(box.acceptButton.gameObject.activeSelf);
+        Play.AssertKeptOverRestart("mis-quest");
     }
 
     [Fact]
@@ -276,13 +278,14 @@ public class MissionsTests
         int gold = Main.I.userInfo.gold.value;
         int potions = Main.I.userInfo.GetItemCount(800000);
         Play.Server.announcement = "Maintenance at noon";
-        foreach (string command in new[] { "insert gold -500", "insert item -800000 -3", "get announcement" })
+        foreach (string command in new[] { "insert gold -500", "insert item -800000 -3", "stage end -700000 -3", "get user info", "get announcement" })
             Play.Command(command);
         Play.Server.announcement = "";
         EngineLoop.Run(0.5f);
-        Assert.Equal((gold + 500).ToString("#,##0"), MainUIManager.I.goldText.text);
-        Assert.Equal(gold + 500, Account().gold);
-        Assert.Equal(potions + 3, Main.I.userInfo.GetItemCount(800000));
+        Assert.Equal((gold + 501).ToString("#,##0"), MainUIManager.I.goldText.text);
+        Assert.Equal(gold + 501, Account().gold);
+        Assert.Equal(potions + 4, Main.I.userInfo.GetItemCount(800000));
+        Assert.Equal(3, Main.I.userInfo.userStageDataList.dic[700000].star);
         Assert.Equal("Maintenance at noon", MainUIManager.I.messageBoxDlg.messageText.text);
     }
 }

@@ -2,6 +2,7 @@
 // program (engine stand-in reset, its own PlayerPrefs file and device id) loaded at the Title scene.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Collections;
@@ -49,6 +50,25 @@ public static class Play
         EngineLoop.Reset();
         RestartGameStatics();
         EngineLoop.LoadScene("Title");
+    }
+
+    // The user's state now and after a restart (read again from the server) are the same: meat and its charge time,
+    // gold, diamonds, the heroes' levels and exp, the items.
+    public static void AssertKeptOverRestart(string deviceId)
+    {
+        Until(() => !NetworkManager.I.IsWaitingReply());
+        string before = Kept();
+        Start(deviceId, true);
+        Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
+        Assert.Equal(before, Kept());
+    }
+
+    static string Kept()
+    {
+        UserInfo user = Main.I.userInfo;
+        return user.meat.value + " " + user.meatChargeTime.ToString("yyyy-MM-dd HH:mm:ss") + " " + user.gold.value + " " + user.diamond.value
+            + string.Concat(user.userHeroDataList.list.OrderBy(h => h.id).Select(h => " " + h.level.value + "/" + h.exp.value))
+            + string.Concat(user.userItemDataList.list.OrderBy(i => i.id).Select(i => " " + i.id + ":" + i.count.value));
     }
 
     // A new process starts the game's static fields anew: their first values, taken before any game code ran.

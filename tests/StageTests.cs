@@ -42,6 +42,7 @@ public class StageTests
         Assert.Equal(700010, Account.progressNormal);
         Play.OpenStageInfo(700010);
         Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
+        Play.AssertKeptOverRestart("stage-clear");
     }
 
     [Fact]
@@ -119,6 +120,7 @@ public class StageTests
         Assert.Equal(Main.I.stringTable.dic[644].text, MainUIManager.I.messageBoxDlg.messageText.text);
         Play.Tap("MainUIManager/messageBoxDlg", "OnYesBtnClick");
         Play.Until(() => MainUIManager.I.sweepTicketShopDlg.IsActive());
+        Play.AssertKeptOverRestart("stage-sweep");
     }
 
     [Fact]

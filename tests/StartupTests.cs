@@ -111,6 +111,15 @@ public class StartupTests
         // A new account's basic tutorial comes next (MainManager step 1), before the sign-in reward.
         Play.Until(() => TutorialManager.I.tutorialMessage.IsActive());
         Assert.False(MainUIManager.I.signInRewardDlg.IsActive());
+
+        // renamed from the open account tab, which shows the new name
+        Play.Tap("MainUIManager", "OnUserInfoBtnClick");
+        Play.Tap("MainUIManager/userInfoDlg", "OnNicknameBtnClick");
+        Play.Until(() => MainUIManager.I.nicknameDlg.IsActive() && !MainUIManager.I.nicknameDlg.isAnimation);
+        Play.Tap("MainUIManager/nicknameDlg/inputField", "set_text", "Renamed");
+        Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");
+        Play.Until(() => !MainUIManager.I.nicknameDlg.IsActive());
+        Assert.Equal("Renamed", MainUIManager.I.userInfoDlg.nicknameText.text);
     }
 
     [Fact]

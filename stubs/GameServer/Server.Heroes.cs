@@ -51,6 +51,13 @@ namespace GameServer
             return Ok("hero_id", hero.id, "skill_level", hero.skillLevel);
         }
 
+        private Dictionary<string, object> UseExpPotion(Account a, Form form)
+        {
+            a.AddItem(form.Int("item_id"), -form.Ints("counts").Sum());
+            StoreTeam(a, form);
+            return Ok();
+        }
+
         private Dictionary<string, object> RuneEnhance(Account a, Form form)
         {
             RuneRecord rune = a.runes.FirstOrDefault(r => r.uniqueId == form.Int("rune_unique_id"));

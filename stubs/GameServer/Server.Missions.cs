@@ -80,6 +80,7 @@ namespace GameServer
             else
                 mission.acceptFlag = 1;
             mission.updateTime = now;
+            StoreTeam(a, form);
             a.gold += row[1];
             a.diamond += row[2];
             a.meat += row[3];
@@ -126,6 +127,7 @@ namespace GameServer
             if (row[6] != 0 && a.Stage(row[6]).star == 0)
                 return Error("This quest is not complete yet.");
 
+            StoreTeam(a, form);
             a.gold += row[1];
             a.diamond += row[2];
             if (row[3] != 0)

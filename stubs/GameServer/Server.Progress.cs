@@ -1,7 +1,8 @@
 // The game's server stand-in: what a stage clear and a sweep give. The treasure box is rolled with the randoms the
 // server answers against the stage table's values the request brings (the server has no stage table); a battle's box
-// is kept until its StageEnd credits it on a clear. The team's level and exp are stored as the client reports them
-// (it levels heroes from its own tables).
+// is kept until its StageEnd credits it on a clear. The heroes' level and exp and the meat are stored as the client
+// reports them (it levels heroes from its own tables).
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -37,6 +38,8 @@ namespace GameServer
                 a.Hero(ids[i]).level = levels[i];
                 a.Hero(ids[i]).exp = exps[i];
             }
+            a.meat = form.Int("meat");
+            a.meatChargeTime = DateTime.ParseExact(form.Str("meat_charge_time"), TimeFormat, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

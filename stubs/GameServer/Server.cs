@@ -23,7 +23,8 @@ namespace GameServer
         // The server's clock; tests may replace it.
         public Func<DateTime> clock = () => DateTime.Now;
         public Random random = new Random();
-        public string announcement = "";
+        // The announcement's text (setting ANNOUNCEMENT).
+        public string announcement = Environment.GetEnvironmentVariable("ANNOUNCEMENT") ?? "";
         public readonly List<Account> accounts = new List<Account>();
 
         private readonly object _lock = new object();
@@ -67,6 +68,7 @@ namespace GameServer
                 ["HireHero"] = HireHero,
                 ["EvolutionHero"] = EvolutionHero,
                 ["HeroSkillLevelUp"] = HeroSkillLevelUp,
+                ["UseExpPotion"] = UseExpPotion,
                 ["RuneEnhance"] = RuneEnhance,
                 ["RuneEquip"] = RuneEquip,
                 ["RuneChange"] = RuneChange,
@@ -277,6 +279,7 @@ namespace GameServer
         {
             int battleId = _nextBattleId++;
             a.battles[battleId] = form.Int("stage_id");
+            StoreTeam(a, form);
             List<int> randoms = Enumerable.Range(0, 21).Select(i => random.Next(100)).ToList();
             _battleRewards[battleId] = RollReward(form, randoms);
             return Ok("battle_id", battleId, "stage_id", form.Int("stage_id"), "randoms", randoms);
@@ -284,9 +287,10 @@ namespace GameServer
 
         private Dictionary<string, object> StageEnd(Account a, Form form)
         {
+            // the developer console names the stage where a battle would be
             int stageId;
             if (!a.battles.TryGetValue(form.Int("battle_id"), out stageId))
-                return Error("unknown battle");
+                stageId = form.Int("battle_id");
             a.battles.Remove(form.Int("battle_id"));
             a.gold += form.Int("gold");
             a.diamond += form.Int("diamond");

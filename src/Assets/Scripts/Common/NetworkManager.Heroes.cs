@@ -274,4 +274,14 @@ public partial class NetworkManager
         if (MainUIManager.I.runeEquipDlg.IsActive())
             MainUIManager.I.runeEquipDlg.UpdateSelectItemIcon();
     }
+
+    // The potions each hero was given (already applied on the phone) and the heroes' level and exp since.
+    public void UseExpPotion(int user_key, int user_unique_id, int item_id, int[] hero_ids, int[] counts)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("item_id", item_id);
+        form.AddField("counts", Join(counts));
+        AddTeamFields(form, hero_ids, 0, 0);
+        Send("UseExpPotion", form, null);
+    }
 }

@@ -9,6 +9,7 @@ public partial class NetworkManager
         form.AddField("stage_id", stage_id);
         form.AddField("hero_ids", Join(hero_ids));
         AddRewardFields(form, stage_id, true);
+        AddTeamFields(form, new int[0], 0, 1);
         Send("StageStart", form, OnStageStart);
     }
 
@@ -49,7 +50,7 @@ public partial class NetworkManager
         form.AddField("star", star);
         form.AddField("progress_normal", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.NORMAL]);
         form.AddField("progress_elite", Main.I.userInfo.userStageInfo.progressStageId[ChapterType.ELITE]);
-        AddTeamFields(form, 0);
+        AddTeamFields(form, Main.I.userInfo.userStageInfo.selectHeroId.ToArray(), 0, 0);
         Send("StageEnd", form, null);
     }
 
@@ -59,7 +60,7 @@ public partial class NetworkManager
         form.AddField("stage_id", stage_id);
         form.AddField("count", count);
         AddRewardFields(form, stage_id, false);
-        AddTeamFields(form, Main.I.stageTable.dic[stage_id].exp);
+        AddTeamFields(form, Main.I.userInfo.userStageInfo.selectHeroId.ToArray(), Main.I.stageTable.dic[stage_id].exp, Main.I.stageTable.dic[stage_id].meat * count);
         Send("StartSweep", form, OnStartSweep);
     }
 
@@ -130,20 +131,24 @@ public partial class NetworkManager
         form_.AddField("reward_rates", Join(rates));
     }
 
-    // The saved team's level and exp once each has gained exp_ (added as OnStartSweep adds it, then undone with the
-    // leader's meat bonus), for the server to store: it has no hero tables to level heroes itself.
-    private static void AddTeamFields(WWWForm form_, int exp_)
+    // The heroes' level and exp once each has gained exp_, the meat and its charge time once meat_ is spent (spent and
+    // added as the replies do, then undone), for the server to store: it has no tables to level heroes itself.
+    private static void AddTeamFields(WWWForm form_, int[] ids, int exp_, int meat_)
     {
         UserInfo userInfo = Main.I.userInfo;
-        int[] ids = userInfo.userStageInfo.selectHeroId.ToArray(), levels = new int[ids.Length], exps = new int[ids.Length];
+        int[] levels = new int[ids.Length], exps = new int[ids.Length];
         int meat = userInfo.meat.value, maxMeat = userInfo.maxMeat.value;
+        System.DateTime meatChargeTime = userInfo.meatChargeTime;
         for (int i = 0; i < ids.Length; i++)
         {
             levels[i] = userInfo.userHeroDataList.dic[ids[i]].level.value;
             exps[i] = userInfo.userHeroDataList.dic[ids[i]].exp.value;
         }
+        userInfo.AddMeat(-meat_, false);
         for (int i = 0; exp_ > 0 && i < ids.Length; i++)
             userInfo.userHeroDataList.dic[ids[i]].AddExp(exp_);
+        form_.AddField("meat", userInfo.meat.value);
+        form_.AddField("meat_charge_time", userInfo.meatChargeTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         form_.AddField("team_ids", Join(ids));
         form_.AddField("team_levels", string.Join(",", System.Array.ConvertAll(ids, id => userInfo.userHeroDataList.dic[id].level.value)));
         form_.AddField("team_exps", string.Join(",", System.Array.ConvertAll(ids, id => userInfo.userHeroDataList.dic[id].exp.value)));
@@ -154,5 +159,6 @@ public partial class NetworkManager
         }
         userInfo.meat.value = meat;
         userInfo.maxMeat.value = maxMeat;
+        userInfo.meatChargeTime = meatChargeTime;
     }
 }

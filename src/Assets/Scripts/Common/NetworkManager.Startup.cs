@@ -179,6 +179,8 @@ public partial class NetworkManager
     private void OnSetNickname(JsonElement reply_)
     {
         Main.I.userInfo.nickname = GetString(reply_, "nickname");
+        if (MainUIManager.I.userInfoDlg.IsActive())
+            MainUIManager.I.userInfoDlg.SetTab(MainUIManager.I.userInfoDlg.tab);
         MainUIManager.I.nicknameDlg.Enable(false);
     }
 

@@ -56,6 +56,18 @@ public class UIUseExpPotionDlg : UIDialogBase
 
     protected override void DisableEndEvent()
     {
+        List<int> hero_ids = new List<int>(), counts = new List<int>();
+        for (int i = 0; i < heroInfoBoxList.Count; i++)
+        {
+            if (heroInfoBoxList[i].addExpCount > 0)
+            {
+                hero_ids.Add(heroInfoBoxList[i].heroId);
+                counts.Add(heroInfoBoxList[i].addExpCount);
+            }
+        }
+        if (hero_ids.Count > 0)
+            NetworkManager.I.UseExpPotion(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, itemId, hero_ids.ToArray(), counts.ToArray());
+
         ClearHeroInfo();
         base.DisableEndEvent();
     }
