@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text.Json;
 
-// Heroes, runes and items: hire, evolution, skill level-up, rune enhance, equip, unequip, change, combine, and the
-// sale of runes and items (jobs J22-J24, J27-J30). Each request reports the costs from the game's tables, so the
-// server keeps the account as the client has it; the server decides what is random (enhance success, the rune a
-// combine makes) and hands out unique ids. Each reply pays, applies and refreshes the dialogs that wait for it.
 public partial class NetworkManager
 {
     // ---------------- heroes ----------------
@@ -277,5 +273,15 @@ public partial class NetworkManager
             MainUIManager.I.inventoryDlg.UpdateSelectItemIcon();
         if (MainUIManager.I.runeEquipDlg.IsActive())
             MainUIManager.I.runeEquipDlg.UpdateSelectItemIcon();
+    }
+
+    // The potions each hero was given (already applied on the phone) and the heroes' level and exp since.
+    public void UseExpPotion(int user_key, int user_unique_id, int item_id, int[] hero_ids, int[] counts)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("item_id", item_id);
+        form.AddField("counts", Join(counts));
+        AddTeamFields(form, hero_ids, 0, 0);
+        Send("UseExpPotion", form, null);
     }
 }

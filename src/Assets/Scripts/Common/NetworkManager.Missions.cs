@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine.Advertisements;
 
-// Missions, quests, mail, ads, account reset and the developer console: the requests and their replies.
 public partial class NetworkManager
 {
     // ---------------- daily missions ----------------
@@ -12,6 +11,7 @@ public partial class NetworkManager
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("mission_id", mission_id);
+        AddTeamFields(form, new int[] { 10000 }, Main.I.dailyMissionTable.dic[mission_id].exp, 0);
         Send("SetDailyMissionComplete", form, OnSetDailyMissionComplete);
     }
 
@@ -115,6 +115,7 @@ public partial class NetworkManager
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("quest_id", quest_id);
+        AddTeamFields(form, new int[] { 10000 }, Main.I.questTable.dic[quest_id].exp, 0);
         Send("SetQuestComplete", form, OnSetQuestComplete);
     }
 
@@ -238,7 +239,7 @@ public partial class NetworkManager
         });
     }
 
-    public void ShowAdEnd(int user_key, int user_unique_id, AdRewardType ad_reward_type)
+    private void ShowAdEnd(int user_key, int user_unique_id, AdRewardType ad_reward_type)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("ad_reward_type", (int)ad_reward_type);

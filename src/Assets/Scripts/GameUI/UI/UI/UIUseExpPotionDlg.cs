@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-// Use an EXP potion: lists the hired heroes as UIHeroInfoBox rows of type EXP_POTION; pressing a row gives
-// that hero the potion (UIHeroInfoBox.AddExp reads itemId).
 public class UIUseExpPotionDlg : UIDialogBase
 {
     public GameObject heroInfoBoxPrefab;
@@ -58,6 +56,18 @@ public class UIUseExpPotionDlg : UIDialogBase
 
     protected override void DisableEndEvent()
     {
+        List<int> hero_ids = new List<int>(), counts = new List<int>();
+        for (int i = 0; i < heroInfoBoxList.Count; i++)
+        {
+            if (heroInfoBoxList[i].addExpCount > 0)
+            {
+                hero_ids.Add(heroInfoBoxList[i].heroId);
+                counts.Add(heroInfoBoxList[i].addExpCount);
+            }
+        }
+        if (hero_ids.Count > 0)
+            NetworkManager.I.UseExpPotion(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, itemId, hero_ids.ToArray(), counts.ToArray());
+
         ClearHeroInfo();
         base.DisableEndEvent();
     }
