@@ -10,7 +10,7 @@ public class MapTests
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
     [Fact]
-    public void J09_ChaptersBrowseNextRefusedOnLastOpenChapterEliteRefusedBeforeOpen()
+    public void J09_ChaptersBrowseNextRefusedOnLastOpenChapterEliteRefusedBeforeChapter1IsCleared()
     {
         Play.EnterMap("map-j09");
         Assert.Equal(600000, Main.I.currentChapterId);
@@ -33,6 +33,13 @@ public class MapTests
         Play.Until(() => !MainManager.I.mainMap.IsScroll());
         Assert.Equal(Util.SCREEN_WIDTH / 2f, Camera.main.transform.position.x);
         Assert.Equal(600000, MainManager.I.mainMap.chapter.chapterId);
+
+        // Chapter 1's last stage cleared, the progress is in chapter 2: the elite chapter opens.
+        Account.progressNormal = Main.I.stageTable.dic[702130].nextStageId;
+        Play.Command("get user info");
+        Play.Tap("MainUIManager", "OnEliteBtnClick");
+        Assert.Equal(600001, MainManager.I.mainMap.chapter.chapterId);
+        Assert.True(MainManager.I.mainMap.chapter.stageIconList.dic[700011].enablePlay);
     }
 
     [Fact]
