@@ -179,14 +179,14 @@ public class MapTests
     }
 
     [Fact]
-    public void J48_SweepRaisingTheLeaderToLevel5ShowsLevelUpThenSkillUpgradeUnlock()
+    public void J48_SweepsRaisingTheLeaderToLevel5And10ShowLevelUpThenSkillUpgradeAndArenaUnlocks()
     {
         Play.EnterMap("map-j48");
         GameServer.HeroRecord leader = Account.Hero(10000);
         leader.level = 4;
         leader.exp = Main.I.heroTable.dic[10000].statDic[4].exp - 1;
         Account.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
-        Account.items[830000] = 1;
+        Account.items[830000] = 2;
         Play.Command("get user info");
 
         Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
@@ -201,5 +201,19 @@ public class MapTests
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => MainUIManager.I.unlockDlg.IsActive());
         Assert.Equal(UIUnlockDlg.Type.SKILL_UPGRADE, MainUIManager.I.unlockDlg.type);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => !MainUIManager.I.unlockDlg.IsActive());
+
+        // Level 9 a point short of 10: the next sweep shows the level-up, then the arena's unlock.
+        leader.level = 9;
+        leader.exp = Main.I.heroTable.dic[10000].statDic[9].exp - 1;
+        Play.Command("get user info");
+        Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
+        Play.Until(() => MainUIManager.I.leaderLevelUpDlg.IsActive() && !MainUIManager.I.leaderLevelUpDlg.isAnimation);
+        Assert.Equal("10", MainUIManager.I.leaderLevelUpDlg.levelText.text);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => MainUIManager.I.unlockDlg.IsActive());
+        Assert.Equal(UIUnlockDlg.Type.ARENA, MainUIManager.I.unlockDlg.type);
+        Assert.True(MainUIManager.I.arenaButton.interactable);
     }
 }

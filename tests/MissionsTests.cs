@@ -75,7 +75,7 @@ public class MissionsTests
         Play.Tap("MainUIManager/questDlg/dailyMissionBoxScrollRect/UIDailyMissionBox(Clone)", "OnAcceptBtnClick");
         TakeReward();
         Assert.Equal(gold + 500, Main.I.userInfo.gold.value);
-        Assert.Equal(2, leader.level.value);   // the mission's 30 exp: level 1's 30
+        Assert.Equal(2, leader.level.value);   // the mission's 30 exp: past level 1's 15
         Assert.Equal(gold + 500, Account().gold);
         Assert.False(MainUIManager.I.questDlg.dailyMission.dailyMissionBoxList.dic.ContainsKey(DailyMissionType.STAGE_CLEAR));
 
