@@ -10,7 +10,7 @@ public class MapTests
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
     [Fact]
-    public void J09_ChaptersBrowseNextRefusedOnLastOpenChapterEliteRefusedBeforeOpen()
+    public void J09_ChaptersBrowseNextRefusedOnLastOpenChapterEliteRefusedBeforeChapter1IsCleared()
     {
         Play.EnterMap("map-j09");
         Assert.Equal(600000, Main.I.currentChapterId);
@@ -33,6 +33,13 @@ public class MapTests
         Play.Until(() => !MainManager.I.mainMap.IsScroll());
         Assert.Equal(Util.SCREEN_WIDTH / 2f, Camera.main.transform.position.x);
         Assert.Equal(600000, MainManager.I.mainMap.chapter.chapterId);
+
+        // Chapter 1's last stage cleared, the progress is in chapter 2: the elite chapter opens.
+        Account.progressNormal = Main.I.stageTable.dic[702130].nextStageId;
+        Play.Command("get user info");
+        Play.Tap("MainUIManager", "OnEliteBtnClick");
+        Assert.Equal(600001, MainManager.I.mainMap.chapter.chapterId);
+        Assert.True(MainManager.I.mainMap.chapter.stageIconList.dic[700011].enablePlay);
     }
 
     [Fact]
@@ -172,14 +179,14 @@ public class MapTests
     }
 
     [Fact]
-    public void J48_SweepRaisingTheLeaderToLevel5ShowsLevelUpThenSkillUpgradeUnlock()
+    public void J48_SweepsRaisingTheLeaderToLevel5And10ShowLevelUpThenSkillUpgradeAndArenaUnlocks()
     {
         Play.EnterMap("map-j48");
         GameServer.HeroRecord leader = Account.Hero(10000);
         leader.level = 4;
         leader.exp = Main.I.heroTable.dic[10000].statDic[4].exp - 1;
         Account.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
-        Account.items[830000] = 1;
+        Account.items[830000] = 2;
         Play.Command("get user info");
 
         Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
@@ -194,6 +201,20 @@ public class MapTests
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => MainUIManager.I.unlockDlg.IsActive());
         Assert.Equal(Main.I.stringTable.dic[511].text, MainUIManager.I.unlockDlg.unlockText.text);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => !MainUIManager.I.unlockDlg.IsActive());
+
+        // Level 9 a point short of 10: the next sweep shows the level-up, then the arena's unlock.
+        leader.level = 9;
+        leader.exp = Main.I.heroTable.dic[10000].statDic[9].exp - 1;
+        Play.Command("get user info");
+        Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
+        Play.Until(() => MainUIManager.I.leaderLevelUpDlg.IsActive() && !MainUIManager.I.leaderLevelUpDlg.isAnimation);
+        Assert.Equal("10", MainUIManager.I.leaderLevelUpDlg.levelText.text);
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => MainUIManager.I.unlockDlg.IsActive());
+        Assert.Equal(Main.I.stringTable.dic[512].text, MainUIManager.I.unlockDlg.unlockText.text);
+        Assert.True(MainUIManager.I.arenaButton.interactable);
 
         // the level-up's achievement is in the Google Play window's achievements view
         System.IO.TextWriter stdout = System.Console.Out;
