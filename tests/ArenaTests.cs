@@ -99,10 +99,16 @@ public class ArenaTests
     public void BattleWonInTheArenaSwapsTheRanks()
     {
         Play.Server.accounts.Clear();   // other tests' players would be its opponents and change the battle's random draws
-        GameServer.Account[] players = OpenArena("battle", 30);
+        GameServer.Account[] players = OpenArena("battle");
+        // a Swordsman on each side (his skill shakes the field), the defender's leading
+        players[1].Hero(11010).hire = 1;
+        players[1].defenceHeroIds = new[] { 11010, 10000, 0, 0, 0 };
+        players[0].Hero(11010).hire = 1;
+        Main.I.userInfo.userHeroDataList.dic[11010].hire = true;
         int rank = Main.I.userInfo.userArenaInfo.rank;
         Play.Tap(OpponentBox(players[1].userUniqueId), "OnBattleBtnClick");
-        Play.Until(() => MainUIManager.I.arenaStartDlg.selectHeroIconList.Count == 1);
+        Play.Until(() => MainUIManager.I.arenaStartDlg.selectHeroIconList.Count == 1 && MainUIManager.I.arenaStartDlg.heroIconList.Count == 2);
+        Play.Tap(Play.PathOf(MainUIManager.I.arenaStartDlg.heroIconList.First(icon => icon.heroId == 11010)), "Select");
         Play.Tap(Ui + "/arenaStartDlg", "OnStartButtonClick");
         Play.Until(() => Application.loadedLevelName == "Arena");
         Play.Until(() => GameManager.I.gameState == GameManager.GameState.PLAY, 15);
@@ -117,6 +123,7 @@ public class ArenaTests
         Play.Until(() => Application.loadedLevelName == "Main" && MainUIManager.I.arenaInfoDlg.IsActive(), 40);
         Play.Until(() => MainUIManager.I.arenaInfoDlg.arena.myRankText.text == (rank - 1).ToString());
         Assert.Equal(Main.I.stringTable.dic[1416].text, MainUIManager.I.arenaInfoDlg.arena.dailyPlayLabelText.text);
+        Assert.DoesNotContain("Exception", Play.Errors.ToString());
     }
 
     [Fact]

@@ -35,9 +35,13 @@ public static class Play
         }
     }
 
+    // What the program wrote to standard error since its start (the engine's "Exception in ..." lines).
+    public static StringWriter Errors { get; private set; }
+
     // Starts the program as a new install on a device with that id (or restarts it, keeping its PlayerPrefs).
     public static void Start(string deviceId, bool keepPrefs = false)
     {
+        Console.SetError(Errors = new StringWriter());
         GameServer.Server server = Server;
         string prefs = Path.Combine(Path.GetTempPath(), "108monsters-test-" + deviceId + ".prefs");
         if (!keepPrefs && File.Exists(prefs)) File.Delete(prefs);
