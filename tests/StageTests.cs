@@ -20,28 +20,30 @@ public class StageTests
     [Fact]
     public void J11_J16_StageStartedPlaysItselfToTheClearWithRewardsAndOpensTheNextStage()
     {
-        EnterMap("stage-clear");
+        // the first boss's stage (its hp bar, its death), for a leader of level 10
+        Play.EnterMap("stage-clear", a => { a.progressNormal = 700010; a.Hero(10000).level = 10; });
         int gold = User.gold.value, meat = User.meat.value, exp = User.userHeroDataList.dic[10000].exp.value;
-        Play.StartStage(700000);
-        Assert.Equal(700000, Main.I.playStageId);
+        Play.StartStage(700010);
+        Assert.Equal(700010, Main.I.playStageId);
         Assert.True(StageManager.battleId > 0);
         Assert.Equal(meat - 1, User.meat.value);
 
         Play.Until(() => Stage.stageUIManager.stageClearDlg.IsActive(), 240);
         Assert.InRange(Stage.star, 1, 3);
-        Assert.Equal(Stage.star, User.userStageDataList.dic[700000].star);
+        Assert.Equal(Stage.star, User.userStageDataList.dic[700010].star);
         Assert.True(User.gold.value > gold);
-        Assert.True(User.userHeroDataList.dic[10000].exp.value > exp || User.userHeroDataList.dic[10000].level.value > 1);
-        Assert.Equal(meat - Main.I.stageTable.dic[700000].meat, User.meat.value);
-        Assert.Equal(700010, User.userStageInfo.progressStageId[ChapterType.NORMAL]);
-        Assert.Equal(Stage.star, Account.Stage(700000).star);
+        Assert.True(User.userHeroDataList.dic[10000].exp.value > exp || User.userHeroDataList.dic[10000].level.value > 10);
+        Assert.Equal(meat - Main.I.stageTable.dic[700010].meat, User.meat.value);
+        Assert.Equal(700020, User.userStageInfo.progressStageId[ChapterType.NORMAL]);
+        Assert.Equal(Stage.star, Account.Stage(700010).star);
 
         Play.Until(() => Stage.stageUIManager.stageClearDlg.exitButton.interactable, 30);
         Play.Tap("GameUIManager/stageClearDlg", "OnExitButtonClick");
         Play.Until(() => Application.loadedLevelName == "Main" && MainManager.I.mainMap.chapter != null, 30);
-        Assert.Equal(700010, Account.progressNormal);
-        Play.OpenStageInfo(700010);
+        Assert.Equal(700020, Account.progressNormal);
+        Play.OpenStageInfo(700020);
         Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
+        Assert.DoesNotContain("Exception", Play.Errors.ToString());
     }
 
     [Fact]
