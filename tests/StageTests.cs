@@ -107,12 +107,17 @@ public class StageTests
         });
         int gold = User.gold.value, meat = User.meat.value;
         Play.OpenStageInfo(700000);
+        Play.Server.random = new System.Random(1);   // rolls a potion
         Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
         Play.Until(() => MainUIManager.I.sweepResultDlg.IsActive() && MainUIManager.I.sweepResultDlg.okButton.interactable, 30);
         Assert.Equal(0, User.GetItemCount(830000));
         Assert.Equal(gold + Main.I.stageTable.dic[700000].gold, User.gold.value);
         Assert.Equal(meat - Main.I.stageTable.dic[700000].meat, User.meat.value);
         Assert.Equal(0, Account.items.ContainsKey(830000) ? Account.items[830000] : 0);
+        UIItemRewardIcon icon = null;
+        Play.Until(() => (icon = MainUIManager.I.sweepResultDlg.itemListScrollRect.content.GetComponentInChildren<UIItemRewardIcon>()) != null, 1);
+        Play.Tap(Play.PathOf(icon), "OnPointerDown");
+        Assert.Equal(Main.I.stringTable.dic[Main.I.itemTable.dic[800000].nameId].text, MainUIManager.I.itemInfoWindow.itemNameText.text);
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => !MainUIManager.I.sweepResultDlg.IsActive());
 
