@@ -234,6 +234,8 @@ public class HeroesTests
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnSkillUpBtnClick");
         Play.Until(() => User.userHeroDataList.dic[10000].skillLevelArray[0].value == 20 && !NetworkManager.I.IsWaitingReply());
         Assert.Equal("20", UI.heroStateInfoDlg.skillLevelText.text);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnShowSkillTooltip", "0");
+        Assert.StartsWith(Text(822), UI.heroStateInfoDlg.heroSkillInfoWindow.statText.text);
         Assert.Equal(100000 - price, User.gold.value);
         Assert.Equal(20, Account.Hero(10000).skillLevel);
         Play.Until(() => Account.dailyMissions.Single(m => m.id == 4).value == 1);
