@@ -158,7 +158,16 @@ public class HeroesTests
         Assert.True(state.runeButton[0].gameObject.activeSelf);
         Assert.Equal(101001, state.runeButton[0].GetComponentInChildren<UIRuneIcon>().runeId);
 
-        Play.Until(() => equip.itemSelectIconList.Count == 1);
+        // After a restart the hero list opens with the rune on the leader.
+        Play.Start("heroes-equip", true);
+        Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
+        Play.Tap("TitleUIManager", "OnStartBtnClick");
+        Play.Until(() => Application.loadedLevelName == "Main" && !NetworkManager.I.IsWaitingReply());
+        state = UI.heroStateInfoDlg;
+        equip = UI.runeEquipDlg;
+        OpenHero(10000);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
+        Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 1);
         TapOn(equip.itemSelectIconList[0], "OnClick");
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
         Yes();
@@ -176,6 +185,7 @@ public class HeroesTests
         Assert.False(state.runeButton[0].gameObject.activeSelf);
         Assert.Equal(10000 - price - User.userRuneDataList.dic[second].unequipPrice, User.gold.value);
         Assert.All(Account.Hero(10000).runes, r => Assert.Equal(0, r));
+        Assert.DoesNotContain("Exception", Play.Errors.ToString());
     }
 
     [Fact]
