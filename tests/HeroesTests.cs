@@ -159,7 +159,16 @@ public class HeroesTests
         Assert.True(state.runeButton[0].gameObject.activeSelf);
         Assert.Equal(101001, state.runeButton[0].GetComponentInChildren<UIRuneIcon>().runeId);
 
-        Play.Until(() => equip.itemSelectIconList.Count == 1);
+        // After a restart the hero list opens with the rune on the leader.
+        Play.Start("heroes-equip", true);
+        Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
+        Play.Tap("TitleUIManager", "OnStartBtnClick");
+        Play.Until(() => Application.loadedLevelName == "Main" && !NetworkManager.I.IsWaitingReply());
+        state = UI.heroStateInfoDlg;
+        equip = UI.runeEquipDlg;
+        OpenHero(10000);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
+        Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 1);
         TapOn(equip.itemSelectIconList[0], "OnClick");
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
         Yes();
@@ -177,6 +186,7 @@ public class HeroesTests
         Assert.False(state.runeButton[0].gameObject.activeSelf);
         Assert.Equal(10000 - price - User.userRuneDataList.dic[second].unequipPrice, User.gold.value);
         Assert.All(Account.Hero(10000).runes, r => Assert.Equal(0, r));
+        Assert.DoesNotContain("Exception", Play.Errors.ToString());
     }
 
     [Fact]
@@ -235,6 +245,8 @@ public class HeroesTests
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnSkillUpBtnClick");
         Play.Until(() => User.userHeroDataList.dic[10000].skillLevelArray[0].value == 20 && !NetworkManager.I.IsWaitingReply());
         Assert.Equal("20", UI.heroStateInfoDlg.skillLevelText.text);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnShowSkillTooltip", "0");
+        Assert.StartsWith(Text(822), UI.heroStateInfoDlg.heroSkillInfoWindow.statText.text);
         Assert.Equal(100000 - price, User.gold.value);
         Assert.Equal(20, Account.Hero(10000).skillLevel);
         Play.Until(() => Account.dailyMissions.Single(m => m.id == 4).value == 1);

@@ -20,28 +20,30 @@ public class StageTests
     [Fact]
     public void J11_J16_StageStartedPlaysItselfToTheClearWithRewardsAndOpensTheNextStage()
     {
-        EnterMap("stage-clear");
+        // the first boss's stage (its hp bar, its death), for a leader of level 10
+        Play.EnterMap("stage-clear", a => { a.progressNormal = 700010; a.Hero(10000).level = 10; });
         int gold = User.gold.value, meat = User.meat.value, exp = User.userHeroDataList.dic[10000].exp.value;
-        Play.StartStage(700000);
-        Assert.Equal(700000, Main.I.playStageId);
+        Play.StartStage(700010);
+        Assert.Equal(700010, Main.I.playStageId);
         Assert.True(StageManager.battleId > 0);
         Assert.Equal(meat - 1, User.meat.value);
 
         Play.Until(() => Stage.stageUIManager.stageClearDlg.IsActive(), 240);
         Assert.InRange(Stage.star, 1, 3);
-        Assert.Equal(Stage.star, User.userStageDataList.dic[700000].star);
+        Assert.Equal(Stage.star, User.userStageDataList.dic[700010].star);
         Assert.True(User.gold.value > gold);
-        Assert.True(User.userHeroDataList.dic[10000].exp.value > exp || User.userHeroDataList.dic[10000].level.value > 1);
-        Assert.Equal(meat - Main.I.stageTable.dic[700000].meat, User.meat.value);
-        Assert.Equal(700010, User.userStageInfo.progressStageId[ChapterType.NORMAL]);
-        Assert.Equal(Stage.star, Account.Stage(700000).star);
+        Assert.True(User.userHeroDataList.dic[10000].exp.value > exp || User.userHeroDataList.dic[10000].level.value > 10);
+        Assert.Equal(meat - Main.I.stageTable.dic[700010].meat, User.meat.value);
+        Assert.Equal(700020, User.userStageInfo.progressStageId[ChapterType.NORMAL]);
+        Assert.Equal(Stage.star, Account.Stage(700010).star);
 
         Play.Until(() => Stage.stageUIManager.stageClearDlg.exitButton.interactable, 30);
         Play.Tap("GameUIManager/stageClearDlg", "OnExitButtonClick");
         Play.Until(() => Application.loadedLevelName == "Main" && MainManager.I.mainMap.chapter != null, 30);
-        Assert.Equal(700010, Account.progressNormal);
-        Play.OpenStageInfo(700010);
+        Assert.Equal(700020, Account.progressNormal);
+        Play.OpenStageInfo(700020);
         Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
+        Assert.DoesNotContain("Exception", Play.Errors.ToString());
         Play.AssertKeptOverRestart("stage-clear");
     }
 
@@ -106,12 +108,17 @@ public class StageTests
         });
         int gold = User.gold.value, meat = User.meat.value;
         Play.OpenStageInfo(700000);
+        Play.Server.random = new System.Random(1);   // rolls a potion
         Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
         Play.Until(() => MainUIManager.I.sweepResultDlg.IsActive() && MainUIManager.I.sweepResultDlg.okButton.interactable, 30);
         Assert.Equal(0, User.GetItemCount(830000));
         Assert.Equal(gold + Main.I.stageTable.dic[700000].gold, User.gold.value);
         Assert.Equal(meat - Main.I.stageTable.dic[700000].meat, User.meat.value);
         Assert.Equal(0, Account.items.ContainsKey(830000) ? Account.items[830000] : 0);
+        UIItemRewardIcon icon = null;
+        Play.Until(() => (icon = MainUIManager.I.sweepResultDlg.itemListScrollRect.content.GetComponentInChildren<UIItemRewardIcon>()) != null, 1);
+        Play.Tap(Play.PathOf(icon), "OnPointerDown");
+        Assert.Equal(Main.I.stringTable.dic[Main.I.itemTable.dic[800000].nameId].text, MainUIManager.I.itemInfoWindow.itemNameText.text);
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => !MainUIManager.I.sweepResultDlg.IsActive());
 
