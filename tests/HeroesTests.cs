@@ -82,9 +82,15 @@ public class HeroesTests
     public void HireOpensTheNewHeroDialog()
     {
         EnterMain("heroes-hire");
-        Play.Command("insert gold -3000");
         Play.Command("insert item -110100 -10");
         Play.Tap("MainUIManager", "OnHeroBtnClick");
+        TapOn(HeroBox(11010), "OnHireBtnClick");
+        Yes();
+        // Too little gold: the same box zooms out and back in with 863.
+        Play.Until(() => UI.messageBoxDlg.IsActive() && !UI.messageBoxDlg.isAnimation);
+        Assert.Equal(Main.I.stringTable.dic[863].text, UI.messageBoxDlg.messageText.text);
+        Play.Tap("MainUIManager/messageBoxDlg", "OnNoBtnClick");
+        Play.Command("insert gold -3000");
         TapOn(HeroBox(11010), "OnHireBtnClick");
         Yes();
         Play.Until(() => UI.newHeroDlg.IsActive());

@@ -31,7 +31,7 @@ namespace UnityEngine
     //                                                     <state> plays between <from> and <to> seconds
     //   include <controller>                              the statements of another controller file
     // A transition is taken when all its conditions hold (and, with 'exit', once the clip has played to its end);
-    // the triggers it tests are consumed. 'any' does not re-enter the current state unless it tests a trigger.
+    // the triggers it tests are consumed. 'any' does not re-enter the current state; a trigger stays set till taken.
     internal sealed class AnimatorController
     {
         internal sealed class State
@@ -282,8 +282,7 @@ namespace UnityEngine
             {
                 if (transition.from != null && transition.from != _state.name) continue;
                 if (transition.exit && _time < _state.length) continue;
-                bool hasTrigger = transition.conditions.Exists(c => c.kind == "trigger");
-                if (transition.from == null && transition.to == _state.name && !hasTrigger) continue;
+                if (transition.from == null && transition.to == _state.name) continue;
                 if (!transition.conditions.TrueForAll(Holds)) continue;
                 foreach (AnimatorController.Condition condition in transition.conditions)
                 {
