@@ -11,14 +11,7 @@ public class ShopTests
     // A veteran in Main's idle step, holding that much gold and diamonds (on the server and on the client).
     static GameServer.Account EnterShop(string deviceId, int gold, int diamond)
     {
-        Play.EnterMain("shop-" + deviceId);
-        Play.Until(() => MainManager.I.mainMap.chapter != null && !NetworkManager.I.IsWaitingReply());
-        EngineLoop.Run(2);
-        if (MainUIManager.I.messageBoxDlg.IsActive())
-            Play.Tap(Ui + "/messageBoxDlg", "OnOkBtnClick");
-        if (MainUIManager.I.signInRewardDlg.IsActive())
-            Play.Tap(Ui + "/signInRewardDlg", "OnEscapeClick");
-        Play.Until(() => !NetworkManager.I.IsWaitingReply() && !MainUIManager.I.messageBoxDlg.IsActive());
+        Play.EnterMap("shop-" + deviceId);
         GameServer.Account account = Play.Server.accounts.Find(a => a.userUniqueId == Main.I.userInfo.userUniqueId);
         account.gold = gold;
         account.diamond = diamond;

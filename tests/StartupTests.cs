@@ -1,6 +1,7 @@
 // Start-up jobs (issue 5): policy (J01), sign-up/sign-in (J02), Title to Main (J03), nickname (J04), exit (J08),
 // the daily sign-in reward (J38) and the server day's change (J50), through the scenes' objects and taps.
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -118,10 +119,38 @@ public class StartupTests
     {
         SignUpGuest("su-exit");
         EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => TitleUIManager.I.gameExitDlg.IsActive() && !TitleUIManager.I.gameExitDlg.isAnimation);
+        Play.Tap("TitleUIManager/gameExitDlg", "Enable", "false");
+        Play.Until(() => !TitleUIManager.I.gameExitDlg.IsActive());
+        EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => TitleUIManager.I.gameExitDlg.IsActive());
         Assert.False(EngineLoop.quitRequested);
         Play.Tap("TitleManager", "GameExit");
         Assert.True(EngineLoop.quitRequested);
+    }
+
+    // The server expects another version: its message's OK ends the program, which then opens the store page.
+    [Fact]
+    public void AnotherVersionOnTheServerForcesTheUpdateThroughTheStore()
+    {
+        Play.Server.bundleVersion = "1.0.1";
+        var printed = new StringWriter();
+        TextWriter console = Console.Out;
+        try
+        {
+            Play.Start("su-update");
+            Play.Until(() => TitleUIManager.I.messageBoxDlg.IsActive());
+            Play.Tap("TitleUIManager/messageBoxDlg", "OnOkBtnClick");
+            Assert.True(EngineLoop.quitRequested);
+            Console.SetOut(printed);
+            EngineLoop.Quit();
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Play.Server.bundleVersion = "1.0.0";
+        }
+        Assert.Contains("OpenURL: http://market.android.com/details?id=com.tallenix.onehundredeightmonsters", printed.ToString());
     }
 
     [Fact]

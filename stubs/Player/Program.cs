@@ -31,6 +31,7 @@ public static class Program
             }
             EngineLoop.Step();
         }
+        EngineLoop.Quit();
         return 0;
     }
 
@@ -59,7 +60,7 @@ public static class Program
                 Console.WriteLine(EngineLoop.Show());
                 break;
             case "quit":
-                Environment.Exit(0);
+                Application.Quit();
                 break;
             default:
                 throw new ArgumentException("unknown command " + words[0]);

@@ -167,6 +167,9 @@ namespace UnityEngine
             _activeFields = new Dictionary<string, GameObject>();
         }
 
+        // As Unity's, a disabled Animator forgets its parameters (a trigger left untaken too).
+        internal override void OnEngineDisabled() { _bools.Clear(); _ints.Clear(); }
+
         public bool GetBool(string name) { bool value; return _bools.TryGetValue(name, out value) && value; }
         public void SetBool(string name, bool value) { _bools[name] = value; }
         public void SetInteger(string name, int value) { _ints[name] = value; }

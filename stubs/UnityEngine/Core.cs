@@ -82,6 +82,7 @@ namespace UnityEngine
         internal virtual void OnEngineAdded() { }
         internal virtual void OnEngineFrame(float deltaTime) { }
         internal virtual void OnEngineDestroyed() { }
+        internal virtual void OnEngineDisabled() { }
     }
     public class Behaviour : Component
     {
@@ -266,13 +267,13 @@ namespace UnityEngine
         {
             get { return activeSelfFlag && inScene && !destroyed && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
         }
-        internal bool SendMessageToScripts(string methodName, object argument)
+        internal bool SendMessageToScripts(string methodName, object argument, bool asButton = false)
         {
             bool received = false;
             foreach (Component c in components.ToArray())
             {
                 var script = c as MonoBehaviour;
-                if (script != null && !script.destroyed && Messages.Send(script, methodName, argument)) received = true;
+                if (script != null && !script.destroyed && Messages.Send(script, methodName, argument, asButton)) received = true;
             }
             return received;
         }
@@ -378,6 +379,14 @@ namespace UnityEngine
             return found;
         }
 
+        // What a button calls: a public method taking the argument given, or none without one.
+        internal static MethodInfo FindPublic(Type type, string name, object argument)
+        {
+            foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                if (m.Name == name && m.GetParameters().Length == (argument == null ? 0 : 1)) return m;
+            return null;
+        }
+
         internal static object[] Arguments(MethodInfo method, object argument)
         {
             ParameterInfo[] parameters = method.GetParameters();
@@ -391,9 +400,9 @@ namespace UnityEngine
         }
 
         // Calls the message if the script has it; exceptions are printed and swallowed, as Unity does.
-        internal static bool Send(MonoBehaviour script, string name, object argument)
+        internal static bool Send(MonoBehaviour script, string name, object argument, bool asButton = false)
         {
-            MethodInfo method = Find(script.GetType(), name);
+            MethodInfo method = asButton ? FindPublic(script.GetType(), name, argument) : Find(script.GetType(), name);
             if (method == null) return false;
             try { method.Invoke(script, Arguments(method, argument)); }
             catch (TargetInvocationException e) { EngineLoop.LogException(e.InnerException ?? e, script, name); }

@@ -34,7 +34,7 @@ namespace UnityEngine
         // Destroys everything (DontDestroyOnLoad objects too) and resets time, input and the stand-in's state.
         public static void Reset()
         {
-            foreach (GameObject root in roots.ToArray()) DestroyNow(root);
+            Quit();
             roots.Clear(); components.Clear(); scripts.Clear(); pendingDestroy.Clear(); invokes.Clear();
             coroutines.Clear(); webRequests.Clear(); nextFrame.Clear();
             pendingScene = null; pendingSceneOperation = null;
@@ -48,6 +48,12 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Physics2D.Reset();
             Random.Reset();
+        }
+
+        // As Unity when the application quits: every object is destroyed.
+        public static void Quit()
+        {
+            foreach (GameObject root in roots.ToArray()) DestroyNow(root);
         }
 
         // Drops the scene's objects (not DontDestroyOnLoad ones) and builds the scene at once.
@@ -114,8 +120,8 @@ namespace UnityEngine
         {
             GameObject target = FindPath(objectPath);
             if (target == null) throw new InvalidOperationException("Tap: no active object '" + objectPath + "'");
-            if (!target.SendMessageToScripts(handler, argument))
-                throw new InvalidOperationException("Tap: no script on '" + target.path + "' has a method '" + handler + "'");
+            if (!target.SendMessageToScripts(handler, argument, true))
+                throw new InvalidOperationException("Tap: no script on '" + target.path + "' has a public method '" + handler + "'" + (argument == null ? "" : " taking an argument"));
         }
 
         public static void Touch(float x, float y) { Input.pendingTouches.Enqueue(new UnityEngine.Touch { position = new Vector2(x, y), phase = TouchPhase.Began }); }
@@ -224,6 +230,7 @@ namespace UnityEngine
         {
             if (!behaviour.enabledSent) return;
             behaviour.enabledSent = false;
+            behaviour.OnEngineDisabled();
             var script = behaviour as MonoBehaviour;
             if (script != null) Messages.Send(script, "OnDisable", null);
         }
