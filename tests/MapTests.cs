@@ -33,6 +33,11 @@ public class MapTests
         Play.Until(() => !MainManager.I.mainMap.IsScroll());
         Assert.Equal(Util.SCREEN_WIDTH / 2f, Camera.main.transform.position.x);
         Assert.Equal(600000, MainManager.I.mainMap.chapter.chapterId);
+
+        // A finger dragged to the left across the map scrolls it to the right.
+        EngineLoop.Drag(1000, 600, 400, 600);
+        EngineLoop.Run(2);
+        Assert.True(Camera.main.transform.position.x > Util.SCREEN_WIDTH / 2f + 300f);
     }
 
     [Fact]
@@ -41,11 +46,11 @@ public class MapTests
         Play.EnterMap("map-j10");
         StageIcon locked = MainManager.I.mainMap.chapter.stageIconList.dic[700010];
         Assert.False(locked.enablePlay);
-        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700010]), "OnMouseUpAsButton");
+        Play.Touch(locked.gameObject);
+        EngineLoop.Run(1);
         Assert.False(MainUIManager.I.stageInfoDlg.IsActive());
 
-        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
-        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+        Play.OpenStageInfo(700000);
         Assert.Equal(700000, UIStageInfoDlg.stageId);
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => !MainUIManager.I.stageInfoDlg.IsActive());
@@ -87,7 +92,7 @@ public class MapTests
 
         // The finger points at the first stage, then at the info's next button, then at the start button.
         Play.Until(() => User.clientOption.basicTutorialStep == 3 && TutorialManager.I.tutorialFinger.activeSelf);
-        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
+        Play.Touch(MainManager.I.mainMap.chapter.stageIconList.dic[700000].gameObject);
         Play.Until(() => User.clientOption.basicTutorialStep == 4);
         Assert.True(TutorialManager.I.uiTutorialFinger.activeSelf);
         Assert.True(MainUIManager.I.stageInfoDlg.nextButton.interactable);
@@ -98,20 +103,20 @@ public class MapTests
         Next(400001, 400002);
         Next(400003);
         Assert.Equal(8, User.clientOption.basicTutorialStep);
-        Touch(GameManager.I.GetComponent<StageManager>().touchRect.gameObject);
+        Play.Touch(GameManager.I.GetComponent<StageManager>().touchRect.gameObject);
         Play.Until(() => User.clientOption.basicTutorialStep == 9);
         Next(400005);
         Play.Tap("GameUIManager/skillButton_0", "OnClick");
         Play.Until(() => User.clientOption.basicTutorialStep == 11);
         Next(400006);
         Next(400007);
-        Touch(GameObject.Find("Object_60000(Clone)"));
+        Play.Touch(GameObject.Find("Object_60000(Clone)"));
         Play.Until(() => User.clientOption.basicTutorialStep == 14);
         Next(400008);
-        Touch(GameObject.Find("Object_60002(Clone)"));
+        Play.Touch(GameObject.Find("Object_60002(Clone)"));
         Play.Until(() => User.clientOption.basicTutorialStep == 16);
         Next(400009, 400010);
-        Touch(GameObject.Find("Object_60001(Clone)"));
+        Play.Touch(GameObject.Find("Object_60001(Clone)"));
         Play.Until(() => User.clientOption.basicTutorialStep == 18);
         Next(400011);
         Play.Until(() => User.clientOption.basicTutorialStep == 19 && GameUIManager.I.potionButton.interactable);
@@ -135,14 +140,6 @@ public class MapTests
             Play.Until(() => TutorialManager.I.tutorialMessage.IsActive() && TutorialManager.I.tutorialMessage.messageText.text == Main.I.stringTable.dic[id].text, 60f);
             Play.Tap("TutorialManager/tutorialMessage", "OnNextBtnClick");
         }
-    }
-
-    // A finger on the battle field where the object shows on screen.
-    static void Touch(GameObject target)
-    {
-        Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
-        EngineLoop.Touch(screen.x, screen.y);
-        EngineLoop.Step();
     }
 
     // The level-15 tutorial: the quest button, the quest tab, the leader-level quest claimed (its next one follows).
@@ -182,8 +179,7 @@ public class MapTests
         Account.items[830000] = 1;
         Play.Command("get user info");
 
-        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
-        Play.Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+        Play.OpenStageInfo(700000);
         Play.Tap("MainUIManager/stageInfoDlg", "OnSweepBtnClick");
         Play.Until(() => MainUIManager.I.sweepResultDlg.IsActive() && MainUIManager.I.sweepResultDlg.okButton.interactable);
         Assert.Equal(5, User.userHeroDataList.dic[10000].level.value);

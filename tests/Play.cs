@@ -111,11 +111,27 @@ public static class Play
         Until(() => MainUIManager.I.chapterName.gameObject.activeSelf && !NetworkManager.I.IsWaitingReply());
     }
 
-    // Taps a stage's icon on the map and waits for its info dialog.
+    // Drags the map till the stage's icon shows, touches it and waits for its info dialog.
     public static void OpenStageInfo(int stageId)
     {
-        Tap(PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[stageId]), "OnMouseUpAsButton");
+        GameObject icon = MainManager.I.mainMap.chapter.stageIconList.dic[stageId].gameObject;
+        while (Camera.main.WorldToScreenPoint(icon.transform.position).x > Screen.width - 100)
+        {
+            EngineLoop.Drag(900, 600, 600, 600);
+            EngineLoop.Run(2);
+        }
+        Touch(icon);
         Until(() => MainUIManager.I.stageInfoDlg.IsActive() && !MainUIManager.I.stageInfoDlg.isAnimation);
+    }
+
+    // A finger on the screen where the object shows; it must show inside the screen.
+    public static void Touch(GameObject target)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+        Assert.InRange(screen.x, 0, Screen.width);
+        Assert.InRange(screen.y, 0, Screen.height);
+        EngineLoop.Touch(screen.x, screen.y);
+        EngineLoop.Step();
     }
 
     // Stage info → next → the team dialog (the saved team) → start; waits for the battle to be played.

@@ -169,8 +169,7 @@ public class ShopTests
     {
         GameServer.Account account = EnterShop("sweep", 0, 100);
 
-        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700000]), "OnMouseUpAsButton");
-        Open(MainUIManager.I.stageInfoDlg);
+        Play.OpenStageInfo(700000);
         Play.Tap(Ui + "/stageInfoDlg", "OnPurchaseSweepTicketBtnClick");
         Open(MainUIManager.I.sweepTicketShopDlg);
         Play.Tap(Ui + "/sweepTicketShopDlg", "OnBuyButtonClick");

@@ -78,6 +78,7 @@ namespace UnityEngine
             foreach (MonoBehaviour s in all)
                 if (Runs(s) && !s.started) { s.started = true; Messages.Send(s, "Start", null); }
             SendAll(all, "FixedUpdate");
+            Input.SendMouseEvents();
             SendAll(all, "Update");
             RunInvokes();
             foreach (Coroutine c in coroutines.ToArray())
@@ -146,6 +147,7 @@ namespace UnityEngine
         {
             var text = new StringBuilder();
             text.Append("scene: ").Append(Application.loadedLevelName).Append('\n');
+            if (Camera.main != null) text.Append("camera: ").Append(Camera.main.transform.position).Append('\n');
             var dialogs = new List<string>();
             var texts = new List<string>();
             foreach (GameObject go in ActiveObjects())

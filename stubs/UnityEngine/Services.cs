@@ -110,6 +110,7 @@ namespace UnityEngine
         private static readonly List<KeyCode> _keysDown = new List<KeyCode>();
         private static Touch? _touch;
         private static Vector3 _mousePosition;
+        private static GameObject _pressed;   // the object under the first touch when it began
 
         internal static void BeginFrame()
         {
@@ -126,7 +127,26 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            pendingTouches.Clear(); pendingKeys.Clear(); _keysDown.Clear(); _touch = null; _mousePosition = default(Vector3);
+            pendingTouches.Clear(); pendingKeys.Clear(); _keysDown.Clear(); _touch = null; _mousePosition = default(Vector3); _pressed = null;
+        }
+        // As Unity's mouse from the first touch: OnMouseDown to the collider under it, OnMouseUp to that one at the end,
+        // and OnMouseUpAsButton when it ends over the same one.
+        internal static void SendMouseEvents()
+        {
+            if (!_touch.HasValue || Camera.main == null) return;
+            Collider2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(_mousePosition), Vector2.zero, 0, -1).collider;
+            GameObject under = hit != null ? hit.gameObject : null, pressed = _pressed;
+            if (_touch.Value.phase == TouchPhase.Began && under != null)
+            {
+                _pressed = under;
+                under.SendMessageToScripts("OnMouseDown", null);
+            }
+            else if (_touch.Value.phase == TouchPhase.Ended && pressed != null)
+            {
+                _pressed = null;
+                pressed.SendMessageToScripts("OnMouseUp", null);
+                if (under == pressed) pressed.SendMessageToScripts("OnMouseUpAsButton", null);
+            }
         }
         public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
         public static Vector3 mousePosition { get { return _mousePosition; } }
