@@ -1,11 +1,11 @@
 // Stand-in of the host program (the Unity player on the phone): loads the first scene, "Title", runs frames,
 // and takes the user's input from standard input, a command a line:
 //   tap <object path> <handler> [argument]   what a button wired in a scene does: calls that handler
-//   touch <x> <y>                            a finger on the battle field
+//   touch <x> <y>                            a finger on the screen (on a collider: its OnMouseDown/Up)
 //   drag <x1> <y1> <x2> <y2>                 a finger rubbed across it
 //   key escape                               the back key
 //   wait <seconds>                           lets the game run
-//   show                                     what the screen shows: the open dialogs and every active Text
+//   show                                     what the screen shows: the camera, the open dialogs and every active Text
 //   quit
 using System;
 using System.Globalization;
