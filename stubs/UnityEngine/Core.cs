@@ -379,12 +379,16 @@ namespace UnityEngine
             return found;
         }
 
-        // What a button calls: a public method taking the argument given, or none without one.
+        // What a button calls: a public method taking the argument given; without one, one taking none (else its default).
         internal static MethodInfo FindPublic(Type type, string name, object argument)
         {
+            MethodInfo found = null;
             foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public))
-                if (m.Name == name && m.GetParameters().Length == (argument == null ? 0 : 1)) return m;
-            return null;
+            {
+                int count = m.GetParameters().Length;
+                if (m.Name == name && (count == 1 || count == 0 && argument == null) && (found == null || count == 0)) found = m;
+            }
+            return found;
         }
 
         internal static object[] Arguments(MethodInfo method, object argument)
