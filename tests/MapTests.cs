@@ -85,7 +85,8 @@ public class MapTests
     [Fact]
     public void J47_BasicTutorialLeadsANewPlayerThroughTheFirstStageBackToMain()
     {
-        Play.EnterMain("map-j47", false);
+        // seed 2 rolls the leader a pace the camera could not follow when he kept his distance to himself
+        Play.EnterMain("map-j47", false, null, 2);
         Play.Until(() => MainUIManager.I.nicknameDlg.IsActive() && !MainUIManager.I.nicknameDlg.isAnimation);
         MainUIManager.I.nicknameDlg.inputField.text = "MapTutee";
         Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");

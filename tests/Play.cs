@@ -40,7 +40,7 @@ public static class Play
     public static StringWriter Errors { get; private set; }
 
     // Starts the program as a new install on a device with that id (or restarts it, keeping its PlayerPrefs).
-    public static void Start(string deviceId, bool keepPrefs = false)
+    public static void Start(string deviceId, bool keepPrefs = false, int seed = 1)
     {
         Console.SetError(Errors = new StringWriter());
         GameServer.Server server = Server;
@@ -49,8 +49,8 @@ public static class Play
         Environment.SetEnvironmentVariable("PLAYER_PREFS_PATH", prefs);
         Environment.SetEnvironmentVariable("DEVICE_ID", deviceId);
         Environment.SetEnvironmentVariable("GOOGLE_PLAYER_ID", "google-" + deviceId);
-        Environment.SetEnvironmentVariable("RANDOM_SEED", "1");   // runs repeat
-        server.random = new System.Random(1);
+        Environment.SetEnvironmentVariable("RANDOM_SEED", seed.ToString());   // runs repeat
+        server.random = new System.Random(seed);
         EngineLoop.Reset();
         RestartGameStatics();
         EngineLoop.LoadScene("Title");
@@ -102,9 +102,9 @@ public static class Play
     // A new player: signs up as a guest on that device, then taps start and waits for Main. A veteran's account
     // (nickname set, tutorials done) skips the first-visit dialogs, so Main reaches its idle step.
     // A veteran's server state may be set further by `setup`, read by a restart of the program.
-    public static void EnterMain(string deviceId, bool veteran = true, Action<GameServer.Account> setup = null)
+    public static void EnterMain(string deviceId, bool veteran = true, Action<GameServer.Account> setup = null, int seed = 1)
     {
-        Start(deviceId);
+        Start(deviceId, false, seed);
         Until(() => TitleUIManager.I.signUpDlg.IsActive());
         Tap("TitleUIManager/signUpDlg", "OnGuestBtnClick");
         Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());

@@ -572,7 +572,7 @@ public class HeroBase : Character {
 						SetTargetAttackRange();
 					}
 				}
-				else
+				else if(GetLeader() != this)
 				{
 					HeroBase leader = GetLeader();
 
