@@ -100,9 +100,9 @@ public class ArenaTests
     {
         Play.Server.accounts.Clear();   // other tests' players would be its opponents and change the battle's random draws
         GameServer.Account[] players = OpenArena("battle");
-        // a Swordsman on each side (his skill shakes the field), the defender's leading
+        // a Swordsman on each side (his skill shakes the field), behind the leaders
         players[1].Hero(11010).hire = 1;
-        players[1].defenceHeroIds = new[] { 11010, 10000, 0, 0, 0 };
+        players[1].defenceHeroIds = new[] { 10000, 11010, 0, 0, 0 };
         players[0].Hero(11010).hire = 1;
         Main.I.userInfo.userHeroDataList.dic[11010].hire = true;
         int rank = Main.I.userInfo.userArenaInfo.rank;
