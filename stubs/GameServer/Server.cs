@@ -135,7 +135,14 @@ namespace GameServer
                 {
                     return;
                 }
-                Answer(context);
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception)
+                {
+                    // the client went away: the next one is still answered
+                }
             }
         }
 
