@@ -198,7 +198,8 @@ namespace UnityEngine
     // Real HTTP: GET, or POST with the form's fields url-encoded. The frame loop waits (in real time) for requests in flight.
     public sealed class WWW
     {
-        private static readonly HttpClient _http = new HttpClient();
+        // a kept-alive connection is dropped before the server (HttpListener) closes it, 15 s after its last answer
+        private static readonly HttpClient _http = new HttpClient(new SocketsHttpHandler { PooledConnectionIdleTimeout = TimeSpan.FromSeconds(10) });
         internal readonly Task task;
         private string _text, _error;
 
