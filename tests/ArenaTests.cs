@@ -19,7 +19,6 @@ public class ArenaTests
         GameServer.Account account = Account(Main.I.userInfo.userUniqueId);
         account.nickname = deviceId;
         account.Hero(10000).level = level;
-        account.Hero(10000).hire = 1;
         Play.Start(deviceId, true);
         Play.Until(() => TitleUIManager.I.startButton.interactable && !NetworkManager.I.IsWaitingReply());
         Play.Tap("TitleUIManager", "OnStartBtnClick");

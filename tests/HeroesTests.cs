@@ -231,6 +231,11 @@ public class HeroesTests
         Assert.Equal(0, User.gold.value);
         Assert.Equal(0, User.GetItemCount(110100));
         Assert.Equal(2, Account.Hero(11010).star);
+
+        // the next hired hero is the leader
+        Play.Tap("MainUIManager/heroStateInfoDlg/heroEvolutionDlg", "OnOkBtnClick");
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnNextBtnClick");
+        Assert.Equal(10000, UIHeroStateInfoDlg.heroId);
     }
 
     [Fact]

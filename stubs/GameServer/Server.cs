@@ -220,6 +220,7 @@ namespace GameServer
                     meatChargeTime = clock(),
                     arenaRewardTime = clock().Date.AddDays(1),
                 };
+                Hire(account.Hero(10000));
                 accounts.Add(account);
                 StartMissions(account);
             }
