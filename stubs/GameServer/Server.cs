@@ -135,7 +135,14 @@ namespace GameServer
                 {
                     return;
                 }
-                Answer(context);
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception)
+                {
+                    // the client went away: the next one is still answered
+                }
             }
         }
 
@@ -213,6 +220,7 @@ namespace GameServer
                     meatChargeTime = clock(),
                     arenaRewardTime = clock().Date.AddDays(1),
                 };
+                Hire(account.Hero(10000));
                 accounts.Add(account);
                 StartMissions(account);
             }
