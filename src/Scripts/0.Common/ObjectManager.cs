@@ -34,7 +34,7 @@ public class ObjectManager : MonoBehaviour
 		return Instantiate( prefab ) as GameObject;
 	}
 
-	// The gold of a beaten monster, in up to five coins.
+	// 골드 (최대 5개)
 	public void CreateGold( GameObject owner_, Vector3 position_, int gold_ )
 	{
 		int count = Mathf.Min( gold_, 5 );

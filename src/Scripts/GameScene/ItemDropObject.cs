@@ -52,7 +52,7 @@ public class ItemDropObject : MonoBehaviour {
         }
     }
 
-    // Drops what the object holds; touch_ = broken by the player's finger (gold touch bonus).
+    // touch_ = 손가락으로 부쉈다 (골드 보너스)
     public virtual void ItemDrop(bool touch_)
     {
         if (enableDrop == false)

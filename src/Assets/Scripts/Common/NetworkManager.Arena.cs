@@ -41,7 +41,7 @@ public partial class NetworkManager
         MainUIManager.I.arenaInfoDlg.UpdateOpponent();
     }
 
-    // Another player as the server shows it: name, rank, power and, when sent, the heroes and their runes.
+    // 다른 플레이어 (영웅, 룬 포함)
     private OpponentInfo ReadOpponentInfo(JsonElement player_)
     {
         OpponentInfo opponentInfo = new OpponentInfo(GetInt(player_, "unique_id"));
@@ -160,7 +160,7 @@ public partial class NetworkManager
     {
         UserInfo.UserArenaInfo arenaInfo = Main.I.userInfo.userArenaInfo;
 
-        // The clear and new-rank dialogs compare the ranks before the battle with the new ones.
+        // 전투 전 랭크 (결과 창에서 비교)
         ArenaManager.arenaRank = arenaInfo.rank;
         ArenaManager.arenaHighRank = arenaInfo.highRank;
         ArenaManager.rewardDiamond = GetInt(reply_, "reward_diamond");

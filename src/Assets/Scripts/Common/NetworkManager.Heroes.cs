@@ -73,7 +73,7 @@ public partial class NetworkManager
         MainUIManager.I.heroStateInfoDlg.SkillLevelUp();
     }
 
-    // As the stage's end counts its daily missions: one more toward the day's mission of that type.
+    // 일일 미션 진행 +1
     private void AddDailyMissionProgress(DailyMissionType mission_type)
     {
         UserInfo.UserDailyMissionData missionData;
@@ -86,7 +86,7 @@ public partial class NetworkManager
 
     // ---------------- runes ----------------
 
-    // The server rolls against the rate the dialog shows and answers success; the dialog pays and plays the clip.
+    // 성공 여부는 서버가 정한다
     public void RuneEnhance(int user_key, int user_unique_id, int rune_unique_id)
     {
         UserInfo.UserRuneData runeData = Main.I.userInfo.userRuneDataList.dic[rune_unique_id];
@@ -103,7 +103,7 @@ public partial class NetworkManager
         MainUIManager.I.runeEnhanceDlg.StartEnhance(GetInt(reply_, "success") == 1);
     }
 
-    // slot 1..7 equips the rune there; slot 0 takes it off its hero for the unequip price.
+    // slot 0 = 해제
     public void RuneEquip(int user_key, int user_unique_id, int rune_unique_id, int hero_id, int slot)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -175,8 +175,7 @@ public partial class NetworkManager
             MainUIManager.I.heroListDlg.UpdateHeroInfo();
     }
 
-    // The piece names the rune's type (Value/1000) and grade (Class); the server picks one of the table's runes
-    // of that type and grade and gives it a unique id.
+    // 조각의 타입, 등급의 룬 (서버가 고른다)
     public void RuneCombine(int user_key, int user_unique_id, int rune_piece_id)
     {
         ItemTable.ItemData pieceData = Main.I.itemTable.dic[rune_piece_id];
@@ -275,7 +274,7 @@ public partial class NetworkManager
             MainUIManager.I.runeEquipDlg.UpdateSelectItemIcon();
     }
 
-    // The potions each hero was given (already applied on the phone) and the heroes' level and exp since.
+    // 영웅별 사용한 경험치 포션
     public void UseExpPotion(int user_key, int user_unique_id, int item_id, int[] hero_ids, int[] counts)
     {
         WWWForm form = UserForm(user_key, user_unique_id);

@@ -25,7 +25,7 @@ public partial class NetworkManager
         UpdateDailyMissionBox(missionData);
     }
 
-    // A mission's or quest's table rewards in the reward dialog's order: exp, gold, diamonds, meat, then its items.
+    // 보상 순서: 경험치, 골드, 다이아, 고기, 아이템
     private List<RewardInfo> TableRewards(int exp, int gold, int diamond, int meat, int[] item_ids, int[] item_values)
     {
         List<RewardInfo> rewardList = new List<RewardInfo>();
@@ -60,7 +60,7 @@ public partial class NetworkManager
         Send("GetDailyMissionInfo", form, OnGetDailyMissionInfo);
     }
 
-    // The day's renewal: the server's list replaces the old one, and an open quest dialog rebuilds its boxes.
+    // 일일 미션 갱신
     private void OnGetDailyMissionInfo(JsonElement reply_)
     {
         Main.I.userInfo.userDailyMissionDataList.Clear();
@@ -89,7 +89,7 @@ public partial class NetworkManager
         UpdateDailyMissionBox(Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.MONTHLY_108MON]);
     }
 
-    // A claimed mission leaves the list (as the list is built); the free meat and the monthly pass stay, redrawn.
+    // 완료한 미션은 목록에서 빠진다
     private void UpdateDailyMissionBox(UserInfo.UserDailyMissionData mission_data)
     {
         UIQuestDlg questDlg = MainUIManager.I.questDlg;
@@ -119,7 +119,7 @@ public partial class NetworkManager
         Send("SetQuestComplete", form, OnSetQuestComplete);
     }
 
-    // The quest's rewards, then the next quest of its type (none: the type's last quest is done and leaves the list).
+    // 퀘스트 보상, 다음 퀘스트
     private void OnSetQuestComplete(JsonElement reply_)
     {
         QuestTable.QuestData tableData = Main.I.questTable.dic[GetInt(reply_, "quest_id")];
@@ -266,7 +266,7 @@ public partial class NetworkManager
         Send("DeleteAccount", form, OnDeleteAccount);
     }
 
-    // Back to Title, where Main.Init rebuilds the user and the sign-up starts again.
+    // 타이틀로 (다시 가입)
     private void OnDeleteAccount(JsonElement reply_)
     {
         Main.I.LoadLevel("Title");

@@ -77,8 +77,7 @@ public partial class NetworkManager
         Send("HeroTreasureOpen", form, OnHeroTreasureOpen);
     }
 
-    // Pays (free time, ticket, gold or diamonds), counts, then shows the hero the server picked: a new hero is hired
-    // (newHeroDlg); contracts of a hired one go to heroTreasureResultDlg, whose OK gives them.
+    // 새 영웅은 고용, 이미 고용한 영웅이면 계약서
     private void OnHeroTreasureOpen(JsonElement reply_)
     {
         UserInfo userInfo = Main.I.userInfo;
@@ -175,7 +174,7 @@ public partial class NetworkManager
         MainUIManager.I.shopDlg.UpdateGoldBox();
     }
 
-    // The store's purchases, sent by Main.PurchaseDiamond only after Main.OnConsumeFinished has checked the receipt.
+    // 영수증 확인 후 (Main.OnConsumeFinished)
     public void PurchaseDiamond(int user_key, int user_unique_id, int price, string order_id, string in_app_id, int flag)
     {
         Send("PurchaseDiamond", InAppForm(user_key, user_unique_id, price, order_id, in_app_id, flag), OnPurchaseDiamond);

@@ -13,7 +13,7 @@ public partial class NetworkManager
         Send("StageStart", form, OnStageStart);
     }
 
-    // The treasure box's contents are rolled with the server's random numbers (0..99) against the stage table's rates.
+    // 보물 상자는 서버의 난수로 정한다
     private void OnStageStart(JsonElement reply_)
     {
         StageTable.StageData stageData = Main.I.stageTable.dic[GetInt(reply_, "stage_id")];
@@ -36,8 +36,7 @@ public partial class NetworkManager
         Main.I.LoadLevelBridge("Stage");
     }
 
-    // The reply has nothing to apply: the clear was counted locally; lastErrorCode stays NONE so StageManager and
-    // UIGamePauseDlg go on.
+    // 클리어는 이미 반영됨
     public void StageEnd(int user_key, int user_unique_id, int battle_id, int clear, int gold, int diamond, int gain_potion, int use_potion, int star)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -64,8 +63,7 @@ public partial class NetworkManager
         Send("StartSweep", form, OnStartSweep);
     }
 
-    // A sweep gives what a clear gives (the stage's gold, the rolled diamonds and treasure-box items, the stage's exp to
-    // the saved team) for a ticket and the stage's meat, then shows the result from the leader's old level and exp.
+    // 소탕 = 클리어 보상 (티켓, 고기 소모)
     private void OnStartSweep(JsonElement reply_)
     {
         UserInfo userInfo = Main.I.userInfo;
@@ -109,9 +107,7 @@ public partial class NetworkManager
         MainUIManager.I.stageInfoDlg.UpdateValue();
     }
 
-    // The stage table's treasure box (gold, diamonds and their rate, item ids and rates; runes as 0, which the client
-    // doesn't add, and in a battle potions, which StageEnd reports as gain_potion): the server rolls it with the randoms
-    // it answers and credits it on the clear or the sweep.
+    // 보물 상자 (룬은 0)
     private static void AddRewardFields(WWWForm form_, int stage_id, bool battle_)
     {
         StageTable.StageData stageData = Main.I.stageTable.dic[stage_id];
@@ -131,8 +127,7 @@ public partial class NetworkManager
         form_.AddField("reward_rates", Join(rates));
     }
 
-    // The heroes' level and exp once each has gained exp_, the meat and its charge time once meat_ is spent (spent and
-    // added as the replies do, then undone), for the server to store: it has no tables to level heroes itself.
+    // 서버에 저장할 영웅 레벨, 경험치와 고기
     private static void AddTeamFields(WWWForm form_, int[] ids, int exp_, int meat_)
     {
         UserInfo userInfo = Main.I.userInfo;

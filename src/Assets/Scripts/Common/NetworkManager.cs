@@ -171,7 +171,7 @@ public partial class NetworkManager : MonoBehaviour
 
     // ---------------- reply parts read by several partials ----------------
 
-    // A hero as the server sends it (the user's or another player's), wearing runes of that rune list.
+    // 서버가 보내는 영웅 (룬 포함)
     private void SetHeroData(JsonElement hero_, UserInfo.UserHeroData hero_data, ListEx<int, UserInfo.UserRuneData> rune_data_list)
     {
         hero_data.SetUniqueId(GetInt(hero_, "unique_id"));

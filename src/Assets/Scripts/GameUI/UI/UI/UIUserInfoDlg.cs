@@ -94,7 +94,7 @@ public class UIUserInfoDlg : UIDialogBase
         SaveOption();
     }
 
-    // The language takes effect at the next start, when the string table is read.
+    // 다음 실행부터 적용
     public void OnLanguageToggle()
     {
         Main.I.languageCode = (Main.I.languageCode == "ko") ? "en" : "ko";
