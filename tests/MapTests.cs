@@ -178,6 +178,75 @@ public class MapTests
         Assert.Equal("!1!700!200!100", Account.clientOption);
     }
 
+    // After the shop: the second stage with three heroes, where a touch on the boss's stroke goes on and blocks it; the quest
+    // claimed gives a rune, which the next chapter equips on the leader.
+    [Fact]
+    public void J47_SecondStageQuestAndRuneTutorialsFollowTheShop()
+    {
+        Play.EnterMain("map-j47-later", true, a =>
+        {
+            a.clientOption = "!1!200!0!0";
+            a.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
+            a.progressNormal = 700010;
+            a.Hero(11010).hire = a.Hero(12010).hire = 1;
+        });
+        Next(400014);
+        Play.Tap(Play.PathOf(MainManager.I.mainMap.chapter.stageIconList.dic[700010]), "OnMouseUpAsButton");
+        Play.Until(() => User.clientOption.basicTutorialStep == 203);
+        Play.Tap("MainUIManager/stageInfoDlg", "OnNextBtnClick");
+        EngineLoop.Run(1);  // the team dialog's hero icons come one a frame
+        Next(400015);
+        Play.Tap(Play.PathOf(MainUIManager.I.stageStartDlg.heroIconList[1]), "Select");
+        Play.Until(() => User.clientOption.basicTutorialStep == 205);
+        Play.Tap(Play.PathOf(MainUIManager.I.stageStartDlg.heroIconList[2]), "Select");
+        Play.Until(() => User.clientOption.basicTutorialStep == 206);
+        Play.Tap("MainUIManager/stageStartDlg", "OnStartButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Stage" && User.clientOption.basicTutorialStep == 211, 60);
+        Next(400016, 400017, 400018);
+        GameObject stroke = GameManager.I.GetComponent<StageManager>().nearMonster.GetComponent<BossBase_StrokeAttack>().skillObject;
+        Assert.Equal(stroke.transform.position, TutorialManager.I.tutorialFinger.transform.position);
+        Vector3 at = Camera.main.WorldToScreenPoint(stroke.transform.position);
+        EngineLoop.Touch(at.x, at.y);
+        EngineLoop.Run(0.1f);
+        Assert.Equal(213, User.clientOption.basicTutorialStep);
+        // then taps on the field, and on each stroke that comes
+        for (int i = 0; i < 3000 && GameManager.I.gameState == GameManager.GameState.PLAY; i++)
+        {
+            at = GameUIManager.I.touchSign.activeSelf ? Camera.main.WorldToScreenPoint(stroke.transform.position) : new Vector3(640, 300);
+            EngineLoop.Touch(at.x, at.y);
+            EngineLoop.Run(0.1f);
+        }
+        Play.Until(() => User.clientOption.basicTutorialStep == 300 && !NetworkManager.I.IsWaitingReply(), 60);
+        Play.Tap("GameUIManager/stageClearDlg", "OnExitButtonClick");
+
+        Play.Until(() => Application.loadedLevelName == "Main" && User.clientOption.basicTutorialStep == 301, 60);
+        Next(400019);
+        Play.Tap("MainUIManager", "OnQuestBtnClick");
+        Play.Until(() => User.clientOption.basicTutorialStep == 303);
+        EngineLoop.Run(1);
+        Play.Tap("MainUIManager/questDlg/tabToggle_1", "set_isOn", "true");
+        Play.Tap("MainUIManager/questDlg", "OnTabChange", "1");
+        Play.Until(() => User.clientOption.basicTutorialStep == 304);
+        Play.Tap(Play.PathOf(MainUIManager.I.questDlg.quest.questBoxList.dic[QuestType.NORMAL_STAGE_CLEAR]), "OnAcceptBtnClick");
+        Play.Until(() => MainUIManager.I.rewardDlg.IsActive() && !MainUIManager.I.rewardDlg.isAnimation);
+        Play.Tap("MainUIManager/rewardDlg", "OnOkBtnClick");
+        Play.Until(() => User.clientOption.basicTutorialStep == 306);
+        Play.Tap("MainUIManager/questDlg", "Enable", "false");
+
+        Next(400020);
+        Play.Tap("MainUIManager", "OnHeroBtnClick");
+        Next(400021);
+        Play.Tap("MainUIManager/heroListDlg/leaderInfoBox", "ShowHeroInfo");
+        Play.Until(() => User.clientOption.basicTutorialStep == 404);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
+        Play.Until(() => User.clientOption.basicTutorialStep == 405 && MainUIManager.I.runeEquipDlg.itemSelectIconList.Count == 1);
+        Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
+        Play.Until(() => User.clientOption.basicTutorialStep == 406 && !NetworkManager.I.IsWaitingReply());
+        Assert.Equal(101001, Account.runes.Single(r => r.uniqueId == Account.Hero(10000).runes[0]).runeId);
+        Assert.Equal("!1!500!0!0", Account.clientOption);
+        Assert.DoesNotContain("Exception", Play.Errors.ToString());
+    }
+
     [Fact]
     public void J48_SweepsRaisingTheLeaderToLevel5And10ShowLevelUpThenSkillUpgradeAndArenaUnlocks()
     {
