@@ -264,6 +264,7 @@ public class MapTests
 
         Play.Until(() => MainUIManager.I.leaderLevelUpDlg.IsActive() && !MainUIManager.I.leaderLevelUpDlg.isAnimation);
         Assert.Equal("5", MainUIManager.I.leaderLevelUpDlg.levelText.text);
+        Assert.Equal("4", MainUIManager.I.leaderLevelUpDlg.leaderLevelInfo.oldValueText.text);
         EngineLoop.Key(KeyCode.Escape);
         Play.Until(() => MainUIManager.I.unlockDlg.IsActive());
         Assert.Equal(Main.I.stringTable.dic[511].text, MainUIManager.I.unlockDlg.unlockText.text);
