@@ -10,7 +10,7 @@ public class MapTests
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
     [Fact]
-    public void J09_ChaptersBrowseNextRefusedOnLastOpenChapterEliteRefusedBeforeChapter1IsCleared()
+    public void J09_ChaptersBrowseInPairsEliteOpensAfterChapter1AndTheSecondChapterPlays()
     {
         Play.EnterMap("map-j09");
         Assert.Equal(600000, Main.I.currentChapterId);
@@ -20,24 +20,14 @@ public class MapTests
         Assert.Equal(Main.I.stringTable.dic[507].text, MainUIManager.I.infoWindow.messageText.text);
         Assert.Equal(600000, Main.I.currentChapterId);
 
-        // The first tap scrolls to the chapter's end; on the last open chapter the next one is refused.
-        Play.Tap("MainUIManager", "OnNextChapterBtnClick");
-        Play.Until(() => !MainManager.I.mainMap.IsScroll());
-        Assert.True(Camera.main.transform.position.x > 1000f);
-        Play.Tap("MainUIManager", "OnNextChapterBtnClick");
-        EngineLoop.Run(1);
-        Assert.Equal(600000, Main.I.currentChapterId);
-        Assert.False(MainUIManager.I.nextChapterButton.interactable);
-
+        // A finger dragged to the left across the map scrolls it to the right; prev scrolls back to its start.
+        EngineLoop.Drag(1000, 600, 400, 600);
+        EngineLoop.Run(2);
+        Assert.True(Camera.main.transform.position.x > Util.SCREEN_WIDTH / 2f + 300f);
         Play.Tap("MainUIManager", "OnPrevChapterBtnClick");
         Play.Until(() => !MainManager.I.mainMap.IsScroll());
         Assert.Equal(Util.SCREEN_WIDTH / 2f, Camera.main.transform.position.x);
         Assert.Equal(600000, MainManager.I.mainMap.chapter.chapterId);
-
-        // A finger dragged to the left across the map scrolls it to the right.
-        EngineLoop.Drag(1000, 600, 400, 600);
-        EngineLoop.Run(2);
-        Assert.True(Camera.main.transform.position.x > Util.SCREEN_WIDTH / 2f + 300f);
 
         // Chapter 1's last stage cleared, the progress is in chapter 2: the elite chapter opens.
         Account.progressNormal = Main.I.stageTable.dic[702130].nextStageId;
@@ -45,6 +35,38 @@ public class MapTests
         Play.Tap("MainUIManager", "OnEliteBtnClick");
         Assert.Equal(600001, MainManager.I.mainMap.chapter.chapterId);
         Assert.True(MainManager.I.mainMap.chapter.stageIconList.dic[700011].enablePlay);
+        Turn("OnNextChapterBtnClick", 601001);
+        Assert.False(MainManager.I.mainMap.chapter.stageIconList.dic[702141].enablePlay);
+        Play.Tap("MainUIManager", "OnNormalBtnClick");
+        Assert.Equal(601000, MainManager.I.mainMap.chapter.chapterId);
+        Turn("OnPrevChapterBtnClick", 600000);
+        Turn("OnNextChapterBtnClick", 601000);
+
+        // The last chapter: next scrolls to its end, then is refused.
+        Turn("OnNextChapterBtnClick", 601000);
+        Play.Tap("MainUIManager", "OnNextChapterBtnClick");
+        EngineLoop.Run(1);
+        Assert.Equal(601000, Main.I.currentChapterId);
+        Assert.False(MainUIManager.I.nextChapterButton.interactable);
+        Play.Tap("MainUIManager", "OnEliteBtnClick");
+        Assert.Equal(601001, MainManager.I.mainMap.chapter.chapterId);
+        Play.Tap("MainUIManager", "OnNormalBtnClick");
+        Assert.True(MainManager.I.mainMap.chapter.stageIconList.dic[702140].enablePlay);
+        Play.Tap("MainUIManager", "OnPrevChapterBtnClick");
+        Play.Until(() => !MainManager.I.mainMap.IsScroll());
+        Play.StartStage(702140);
+        Assert.DoesNotContain("Exception", Play.Errors.ToString());
+    }
+
+    // Taps a chapter arrow (the first tap may only scroll to the chapter's end) till that chapter shows.
+    static void Turn(string handler, int chapterId)
+    {
+        for (int i = 0; i < 2 && MainManager.I.mainMap.chapter.chapterId != chapterId; i++)
+        {
+            Play.Tap("MainUIManager", handler);
+            Play.Until(() => !MainManager.I.mainMap.IsScroll());
+        }
+        Assert.Equal(chapterId, MainManager.I.mainMap.chapter.chapterId);
     }
 
     [Fact]
