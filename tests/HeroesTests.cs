@@ -345,6 +345,7 @@ public class HeroesTests
         Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
         Assert.Equal(meat + 10, User.meat.value);
         Assert.Equal(1, User.GetItemCount(871000));
+        Play.AssertKeptOverRestart("heroes-meat");
     }
 
     [Fact]

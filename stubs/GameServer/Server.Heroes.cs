@@ -58,6 +58,13 @@ namespace GameServer
             return Ok();
         }
 
+        private Dictionary<string, object> UseMeatItem(Account a, Form form)
+        {
+            a.AddItem(form.Int("item_id"), -1);
+            StoreTeam(a, form);
+            return Ok();
+        }
+
         private Dictionary<string, object> RuneEnhance(Account a, Form form)
         {
             RuneRecord rune = a.runes.FirstOrDefault(r => r.uniqueId == form.Int("rune_unique_id"));

@@ -69,6 +69,7 @@ namespace GameServer
                 ["EvolutionHero"] = EvolutionHero,
                 ["HeroSkillLevelUp"] = HeroSkillLevelUp,
                 ["UseExpPotion"] = UseExpPotion,
+                ["UseMeatItem"] = UseMeatItem,
                 ["RuneEnhance"] = RuneEnhance,
                 ["RuneEquip"] = RuneEquip,
                 ["RuneChange"] = RuneChange,

@@ -267,7 +267,8 @@ namespace UnityEngine
             switch (methodName)
             {
                 case "GetCountry":
-                    result = Setting("COUNTRY_CODE", () => new RegionInfo(CultureInfo.CurrentCulture.Name).TwoLetterISORegionName, "US");
+                    // COUNTRY_CODE set to empty: a phone that answers no country
+                    result = Environment.GetEnvironmentVariable("COUNTRY_CODE") ?? Setting("COUNTRY_CODE", () => new RegionInfo(CultureInfo.CurrentCulture.Name).TwoLetterISORegionName, "US");
                     break;
                 case "GetLanguage":
                     result = Setting("LANGUAGE_CODE", () => CultureInfo.CurrentCulture.Name.Length == 0 ? null : CultureInfo.CurrentCulture.TwoLetterISOLanguageName, "en");

@@ -283,4 +283,13 @@ public partial class NetworkManager
         AddTeamFields(form, hero_ids, 0, 0);
         Send("UseExpPotion", form, null);
     }
+
+    // 사용한 고기 아이템
+    public void UseMeatItem(int user_key, int user_unique_id, int item_id)
+    {
+        WWWForm form = UserForm(user_key, user_unique_id);
+        form.AddField("item_id", item_id);
+        AddTeamFields(form, new int[0], 0, 0);
+        Send("UseMeatItem", form, null);
+    }
 }

@@ -142,6 +142,7 @@ public class UIInventoryDlg : UIDialogBase {
 		if ( itemType == ItemType.MEAT_ITEM ) {
 			ItemTable.ItemData itemData = Main.I.itemTable.dic[ userItemData.id ];
 			Main.I.userInfo.AddMeat( (int)itemData.itemValue, false );
+			NetworkManager.I.UseMeatItem( Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, userItemData.id );
 		}
 		else if ( itemType == ItemType.EXP_POTION ) {
 			MainUIManager.I.useExpPotionDlg.Enable( true, userItemData.id );
