@@ -8,5 +8,5 @@ public enum StageType
 {
     NORMAL = 0,
     NAMED = 1,
-    BEGINNER = NORMAL   // a stage whose MonsterID is a Monster row
+    BEGINNER = NORMAL   // 몬스터 테이블의 몬스터가 나오는 스테이지
 }

@@ -62,6 +62,16 @@ public class ArenaTests
         EngineLoop.Run(1);
     }
 
+    // A request to the game's server as another player's program sends it: form fields in, JSON out.
+    static string Request(GameServer.Account a, string name, string fields)
+    {
+        using (var http = new System.Net.Http.HttpClient())
+        {
+            var form = new System.Net.Http.StringContent("user_key=" + a.userKey + "&user_unique_id=" + a.userUniqueId + "&" + fields, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
+            return http.PostAsync("http://127.0.0.1:" + Play.Server.port + "/" + name, form).Result.Content.ReadAsStringAsync().Result;
+        }
+    }
+
     static string Message()
     {
         Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
@@ -97,7 +107,6 @@ public class ArenaTests
     [Fact]
     public void BattleWonInTheArenaSwapsTheRanks()
     {
-        Play.Server.accounts.Clear();   // other tests' players would be its opponents and change the battle's random draws
         GameServer.Account[] players = OpenArena("battle");
         // a Swordsman on each side (his skill shakes the field), behind the leaders
         players[1].Hero(11010).hire = 1;
@@ -203,13 +212,17 @@ public class ArenaTests
     {
         GameServer.Account[] players = OpenArena("record");
         GameServer.Account attacker = players[0], defender = players[1];
-        // The defender was attacked and beaten by the attacker earlier (the server's record of that battle).
-        Func<GameServer.Account, System.Collections.Generic.Dictionary<string, object>> side = p => new System.Collections.Generic.Dictionary<string, object>
+        // Two and a half hours ago the defender attacked the attacker and won, through the server's own requests.
+        Play.Server.clock = () => DateTime.Now.AddHours(-2.5);
+        try
         {
-            ["unique_id"] = p.userUniqueId, ["rank"] = 2, ["level"] = 10, ["nickname"] = p.nickname, ["photo_url"] = "", ["hp"] = 100, ["max_hp"] = 500,
-            ["heroes"] = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> { new System.Collections.Generic.Dictionary<string, object> { ["id"] = 10000, ["level"] = 10, ["star"] = 0, ["atk_point"] = 400 } },
-        };
-        Play.Server.arenaBattles.Add(new GameServer.Server.ArenaBattle { uniqueId = 9000 + attacker.userUniqueId, attacker = defender, defender = attacker, attackerJson = side(defender), defenderJson = side(attacker), win = 1, ended = true, startTime = Play.Server.clock().AddHours(-2.5), endTime = Play.Server.clock().AddHours(-2.5) });
+            string battle = Request(defender, "ArenaStart", "opponent_unique_id=" + attacker.userUniqueId + "&hero_ids=10000");
+            Request(defender, "ArenaEnd", "battle_id=" + System.Text.Json.JsonDocument.Parse(battle).RootElement.GetProperty("battle_id") + "&win=1&user_hp=100&user_max_hp=500&user_atk_points=400&opponent_hp=0&opponent_max_hp=500&opponent_atk_points=300");
+        }
+        finally
+        {
+            Play.Server.clock = () => DateTime.Now;
+        }
         Tab(3);
         UIArenaRecordInfoBox record = MainUIManager.I.arenaInfoDlg.record.arenaRecordInfoBoxList.list.Single();
         Assert.Equal(defender.nickname, record.nicknameText.text);

@@ -114,30 +114,39 @@ public class HeroesTests
     }
 
     [Fact]
-    public void EnhancedTwiceShowsTheLevelAndTheGoldSpentAndTooLittleGoldShows1271()
+    public void EnhanceShowsTheLevelAFailedRollTakesThePriceAndTooLittleGoldShows1271()
     {
         EnterMain("heroes-enhance");
-        Play.Server.enhanceOutcome = 1;
-        Play.Command("insert gold -2000");
+        Play.Command("insert gold -3000");
         Play.Command("insert rune -101001");
         OpenInventory(0);
         Play.Tap("MainUIManager/inventoryDlg", "OnEnhanceBtnClick");
         UIRuneEnhanceDlg enhance = UI.runeEnhanceDlg;
-        for (int level = 1; level <= 2; level++)
+        // a success, a failed roll (the level stays, its price is taken), a success
+        int[] outcomes = { 1, 0, 1 }, levels = { 1, 1, 2 };
+        try
         {
-            Play.Until(() => enhance.IsActive() && !enhance.isAnimation);
-            Play.Tap("MainUIManager/runeEnhanceDlg", "OnEnhanceBtnClick");
-            Play.Until(() => enhance.isEnhance);
-            Play.Until(() => !enhance.isEnhance);
-            Assert.Equal("+" + level, enhance.enhanceLevelText.text);
+            for (int i = 0; i < outcomes.Length; i++)
+            {
+                Play.Server.enhanceOutcome = outcomes[i];
+                Play.Until(() => enhance.IsActive() && !enhance.isAnimation);
+                Play.Tap("MainUIManager/runeEnhanceDlg", "OnEnhanceBtnClick");
+                Play.Until(() => enhance.isEnhance);
+                Assert.Equal(outcomes[i] == 0, enhance.enhanceResultText.text == Text(1237));
+                Play.Until(() => !enhance.isEnhance);
+                Assert.Equal("+" + levels[i], enhance.enhanceLevelText.text);
+            }
         }
-        Play.Server.enhanceOutcome = -1;
-        int spent = (int)(Main.I.baseValueTable.dic[219].value[1].value + Main.I.baseValueTable.dic[219].value[2].value);
-        Assert.Equal(2000 - spent, User.gold.value);
-        Assert.Equal((2000 - spent).ToString("#,##0"), UI.goldText.text);
+        finally
+        {
+            Play.Server.enhanceOutcome = -1;
+        }
+        int spent = (int)(Main.I.baseValueTable.dic[219].value[1].value + 2 * Main.I.baseValueTable.dic[219].value[2].value);
+        Assert.Equal(3000 - spent, User.gold.value);
+        Assert.Equal((3000 - spent).ToString("#,##0"), UI.goldText.text);
         Assert.Equal(2, Account.runes[0].enhanceLevel);
         Assert.Equal(1, Account.dailyMissions.Single(m => m.id == 5).value);
-        Assert.Equal(2000 - spent, Account.gold);
+        Assert.Equal(3000 - spent, Account.gold);
 
         Play.Tap("MainUIManager/runeEnhanceDlg", "OnEnhanceBtnClick");
         Assert.Equal(Text(1271), Message());

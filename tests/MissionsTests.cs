@@ -40,15 +40,6 @@ public class MissionsTests
         Play.Tap(inputPath, "set_text", text);
     }
 
-    // What the stage's victory reports (StageManager step 4), the battle itself being the stage's issue.
-    static void ReportStageClear()
-    {
-        UserInfo.UserDailyMissionData mission = Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.STAGE_CLEAR];
-        mission.value++;
-        NetworkManager.I.SetDailyMissionProgress(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, mission.id, 1);
-        Idle();
-    }
-
     static void OpenQuestDlg()
     {
         Play.Tap("MainUIManager", "OnQuestBtnClick");
@@ -60,8 +51,10 @@ public class MissionsTests
     public void ClearedStageMissionIsClaimedOnceAndRenewedNextDay()
     {
         EnterIdle("mis-daily");
-        ReportStageClear();
-        Assert.Equal(1, Account().dailyMissions.Find(m => m.id == 1).value);
+        // a stage cleared (the battle itself being the stage's test), read from the server
+        Account().DailyMission(1, Play.Server.clock()).value++;
+        Play.Command("get user info");
+        Assert.Equal(1, Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.STAGE_CLEAR].value);
         int gold = Main.I.userInfo.gold.value;
         UserInfo.UserHeroData leader = Main.I.userInfo.userHeroDataList.dic[10000];
         Assert.Equal(1, leader.level.value);
@@ -241,9 +234,15 @@ public class MissionsTests
         int gold = Main.I.userInfo.gold.value;
         int potions = Main.I.userInfo.GetItemCount(800000);
         Play.Server.announcement = "Maintenance at noon";
-        foreach (string command in new[] { "insert gold -500", "insert item -800000 -3", "stage end -700000 -3", "get user info", "get announcement" })
-            Play.Command(command);
-        Play.Server.announcement = "";
+        try
+        {
+            foreach (string command in new[] { "insert gold -500", "insert item -800000 -3", "stage end -700000 -3", "get user info", "get announcement" })
+                Play.Command(command);
+        }
+        finally
+        {
+            Play.Server.announcement = "";
+        }
         EngineLoop.Run(0.5f);
         Assert.Equal((gold + 501).ToString("#,##0"), MainUIManager.I.goldText.text);
         Assert.Equal(gold + 501, Account().gold);

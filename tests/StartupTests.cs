@@ -76,20 +76,6 @@ public class StartupTests
     }
 
     [Fact]
-    public void StartEntersMainAndReachesItsIdleStep()
-    {
-        Play.EnterMain("su-enter");
-        Assert.False(MainUIManager.I.nicknameDlg.IsActive());
-        Play.Until(() => MainUIManager.I.signInRewardDlg.IsActive());
-        Play.Until(() => MainUIManager.I.messageBoxDlg.IsActive());
-        Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
-        Play.Tap("MainUIManager/signInRewardDlg", "Enable", "false");
-        UntilIdle();
-        // The sign-in reward went to the mailbox: the mail badge (steps 3-4, then the idle step's refresh).
-        Play.Until(() => MainUIManager.I.newIcon[4].enabled);
-    }
-
-    [Fact]
     public void NicknameWithASpaceIsRefusedAndAPlainOneIsKept()
     {
         Play.EnterMain("su-nick", false);
@@ -176,6 +162,8 @@ public class StartupTests
         Play.Tap("MainUIManager/messageBoxDlg", "OnOkBtnClick");
         Play.Tap("MainUIManager/signInRewardDlg", "Enable", "false");
         UntilIdle();
+        // The sign-in reward went to the mailbox: the mail badge (steps 3-4, then the idle step's refresh).
+        Play.Until(() => MainUIManager.I.newIcon[4].enabled);
 
         // The same server day again: no reward dialog.
         Play.Start("su-signin", true);

@@ -5,7 +5,7 @@ public enum ClassType
     WARDEN = 2,
     RANGE = 3,
     MAGIC = 4,
-    NONE = LEADER   // the class no party goes without (UIHeroSelectIcon.Select)
+    NONE = LEADER   // 리더는 항상 파티에 있음
 }
 
 public enum Weight

@@ -1,4 +1,4 @@
-// The game's server stand-in, heroes, runes and items (jobs J22-J24, J27-J30): it stores what the requests report
+// The game's server stand-in, heroes, runes and items: it stores what the requests report
 // (the costs and gains the client reads from its tables), hands out unique ids, and decides what is random: whether
 // an enhance succeeds (against the rate the client shows) and which of the piece's runes a combine makes.
 using System;

@@ -1,3 +1,4 @@
+// Stand-in for Unity's Animator (a tiny state machine read from a plain controller file), ParticleSystem and audio.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -5,8 +6,6 @@ using System.Globalization;
 using System.Reflection;
 namespace UnityEngine
 {
-    // ---------------- animation / particles / audio ----------------
-    // Stand-in for Unity's Animator (a tiny state machine read from a plain controller file), ParticleSystem and audio.
     public struct AnimatorStateInfo
     {
         private string _name, _tag;

@@ -1,3 +1,4 @@
+// Stand-in for the host program that runs Unity's player: scenes, frames on simulated time and the user's input.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,10 +1,9 @@
+// Stand-in for Unity's value types (Vector2/3, Quaternion, Color, Rect, Bounds), Mathf, Random and LayerMask.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 namespace UnityEngine
 {
-    // ---------------- math ----------------
-    // Stand-in for Unity's value types (Vector2/3, Quaternion, Color, Rect, Bounds), Mathf, Random and LayerMask.
     public struct Vector2
     {
         public float x, y;

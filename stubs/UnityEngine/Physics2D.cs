@@ -1,12 +1,11 @@
+// Stand-in for Unity's 2D physics: axis-aligned boxes overlap-tested each frame, bodies moved by velocity,
+// gravity and forces, collision/trigger messages, the layer matrix and per-pair ignores, and Raycast.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
-    // ---------------- 2D physics ----------------
-    // Stand-in for Unity's 2D physics: axis-aligned boxes overlap-tested each frame, bodies moved by velocity,
-    // gravity and forces, collision/trigger messages, the layer matrix and per-pair ignores, and Raycast.
     public class Collider2D : Behaviour
     {
         private bool _isTrigger;

@@ -1,10 +1,9 @@
+// Stand-in for Unity's textures, sprites, materials and renderers: plain state, nothing is drawn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 namespace UnityEngine
 {
-    // ---------------- rendering ----------------
-    // Stand-in for Unity's textures, sprites, materials and renderers: plain state, nothing is drawn.
     public class Texture : Object
     {
         private int _width, _height;

@@ -1,3 +1,4 @@
+// Stand-in for Unity's UI modules: uGUI, the event system and Unity Ads' result type, plain state.
 using System;
 using System.Collections.Generic;
 namespace UnityEngine

@@ -70,7 +70,7 @@ public class UIContractObtainRouteBox : MonoBehaviour
 
 		stageIcon.SetImage(t_stage_data.bossId);
 		stageInfoText.text = t_chapter_data.number.ToString() + "-" + t_stage_data.number.ToString() + " : ";
-		stageInfoText.text += t_chapter_data.type == ChapterType.NORMAL ? Main.I.stringTable.dic[401].text : Main.I.stringTable.dic[402].text;
+		stageInfoText.text += t_chapter_data.type == ChapterType.ELITE ? Main.I.stringTable.dic[402].text : Main.I.stringTable.dic[401].text;
 		if(Main.I.userInfo.userStageDataList.dic[stageId].clear == true)
 			stageInfoText.text += "(" + t_play_count.ToString() + "/" + 3.ToString() + ")";
 		else

@@ -3,8 +3,6 @@ using System.Text.Json;
 
 public partial class NetworkManager
 {
-    // ---------------- arena info, opponents, defence team ----------------
-
     public void GetArenaUserInfo(int user_key, int user_unique_id, ArenaInfoType info_type)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -92,8 +90,6 @@ public partial class NetworkManager
             MainUIManager.I.arenaInfoDlg.UpdateDefenceInfo();
     }
 
-    // ---------------- cooldown and play-count resets ----------------
-
     public void InitArenaTime(int user_key, int user_unique_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -115,8 +111,6 @@ public partial class NetworkManager
             Main.I.userInfo.userArenaInfo.playCount.value = 0;
         });
     }
-
-    // ---------------- battle ----------------
 
     public void ArenaStart(int user_key, int user_unique_id, int opponent_unique_id, int[] hero_ids)
     {
@@ -170,8 +164,6 @@ public partial class NetworkManager
         arenaInfo.winCount.value = GetInt(reply_, "win_count");
         Main.I.userInfo.diamond.value += ArenaManager.rewardDiamond;
     }
-
-    // ---------------- ranking, records ----------------
 
     public void GetArenaTopRankList(int user_key, int user_unique_id, int flag)
     {

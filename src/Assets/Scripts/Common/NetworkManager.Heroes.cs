@@ -4,8 +4,6 @@ using System.Text.Json;
 
 public partial class NetworkManager
 {
-    // ---------------- heroes ----------------
-
     public void HireHero(int user_key, int user_unique_id, int hero_id)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
@@ -83,8 +81,6 @@ public partial class NetworkManager
             SetDailyMissionProgress(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, missionData.id, 1);
         }
     }
-
-    // ---------------- runes ----------------
 
     // 성공 여부는 서버가 정한다
     public void RuneEnhance(int user_key, int user_unique_id, int rune_unique_id)
@@ -211,8 +207,6 @@ public partial class NetworkManager
             MainUIManager.I.runeEquipDlg.SetItemIcon();
         MainUIManager.I.runeCombineResultDlg.Enable(true, uniqueId);
     }
-
-    // ---------------- selling ----------------
 
     public void RuneSell(int user_key, int user_unique_id, int rune_unique_id)
     {

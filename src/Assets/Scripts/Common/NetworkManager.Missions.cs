@@ -5,8 +5,6 @@ using UnityEngine.Advertisements;
 
 public partial class NetworkManager
 {
-    // ---------------- daily missions ----------------
-
     public void SetDailyMissionComplete(int user_key, int user_unique_id, int mission_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -109,8 +107,6 @@ public partial class NetworkManager
         questDlg.SortDailyMissionBoxList();
     }
 
-    // ---------------- quests ----------------
-
     public void SetQuestComplete(int user_key, int user_unique_id, int quest_id)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -152,8 +148,6 @@ public partial class NetworkManager
         }
         questDlg.SortQuestBoxList();
     }
-
-    // ---------------- mail ----------------
 
     public void GetMailList(int user_key, int user_unique_id, int flag)
     {
@@ -217,8 +211,6 @@ public partial class NetworkManager
         }
     }
 
-    // ---------------- ads ----------------
-
     public void ShowAdStart(int user_key, int user_unique_id, AdRewardType ad_reward_type)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -257,8 +249,6 @@ public partial class NetworkManager
         MainUIManager.I.rewardDlg.Enable(true, new RewardInfo[] { rewardInfo }, null);
     }
 
-    // ---------------- account ----------------
-
     public void DeleteAccount(int user_key, int user_unique_id, string reason)
     {
         WWWForm form = UserForm(user_key, user_unique_id);
@@ -282,8 +272,6 @@ public partial class NetworkManager
         if (GetString(reply_, "announcement").Length > 0)
             Main.I.MessageBox(Main.I.stringTable.dic[39].text, GetString(reply_, "announcement"), null);
     }
-
-    // ---------------- developer console ----------------
 
     public void InsertGold(int user_unique_id, int gold, int diamond)
     {

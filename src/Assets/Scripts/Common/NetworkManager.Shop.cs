@@ -4,8 +4,6 @@ using System.Text.Json;
 
 public partial class NetworkManager
 {
-    // ---------------- stamina, sweep tickets, elite resets ----------------
-
     public void PurchaseSweepTicket(int user_key, int user_unique_id)
     {
         int price = (int)Main.I.baseValueTable.dic[302].value[Main.I.userInfo.sweepTicketPurchaseData.purchaseCount].value;
@@ -64,8 +62,6 @@ public partial class NetworkManager
         userInfo.meatPurchaseData.Purchase(Main.I.serverTime);
         MainUIManager.I.meatShopDlg.UpdateValue();
     }
-
-    // ---------------- hero treasure ----------------
 
     public void HeroTreasureOpen(int user_key, int user_unique_id, int open_type, int price_type, int tutorial_flag)
     {
@@ -153,8 +149,6 @@ public partial class NetworkManager
         }
         MainUIManager.I.heroTreasureResultDlg.Enable(true, rewards.ToArray());
     }
-
-    // ---------------- gold and diamonds ----------------
 
     public void PurchaseGold(int user_key, int user_unique_id, int price, int index)
     {

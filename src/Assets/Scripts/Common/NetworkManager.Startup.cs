@@ -4,8 +4,6 @@ using System.Text.Json;
 
 public partial class NetworkManager
 {
-    // ---------------- account ----------------
-
     public void CheckVersion(int os_type)
     {
         WWWForm form = new WWWForm();
@@ -236,8 +234,6 @@ public partial class NetworkManager
         form.AddField("message", message);
         Send("SaveLog", form, null);
     }
-
-    // ---------------- daily sign-in reward ----------------
 
     public void CheckSignInReward(int user_key, int user_unique_id)
     {

@@ -169,8 +169,6 @@ public partial class NetworkManager : MonoBehaviour
         return string.Join(",", values_);
     }
 
-    // ---------------- reply parts read by several partials ----------------
-
     // 서버가 보내는 영웅 (룬 포함)
     private void SetHeroData(JsonElement hero_, UserInfo.UserHeroData hero_data, ListEx<int, UserInfo.UserRuneData> rune_data_list)
     {
