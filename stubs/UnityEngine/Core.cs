@@ -58,9 +58,7 @@ namespace UnityEngine
         {
             var go = target as GameObject ?? (target as Component != null ? ((Component)target).gameObject : null);
             if (go == null) return;
-            Transform root = go.transform;
-            while (root.parent != null) root = root.parent;
-            root.gameObject.dontDestroyOnLoad = true;
+            go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
     }
     public class Component : Object
@@ -318,6 +316,7 @@ namespace UnityEngine
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
         // Setting the parent keeps the world position and scale (worldPositionStays).
         public Transform parent { get { return _parent; } set { SetParent(value); } }
+        public Transform root { get { return _parent == null ? this : _parent.root; } }
         public void SetParent(Transform parent)
         {
             if (parent == _parent) return;

@@ -123,9 +123,7 @@ namespace UnityEngine
             GameObject target = FindPath(objectPath);
             if (target == null) throw new InvalidOperationException("Tap: no active object '" + objectPath + "'");
             // a button is part of a scene: what is kept across scenes (Main, NetworkManager, ...) has none
-            Transform root = target.transform;
-            while (root.parent != null) root = root.parent;
-            if (root.gameObject.dontDestroyOnLoad) throw new InvalidOperationException("Tap: '" + objectPath + "' is not on the screen");
+            if (target.transform.root.gameObject.dontDestroyOnLoad) throw new InvalidOperationException("Tap: '" + objectPath + "' is not on the screen");
             if (!target.SendMessageToScripts(handler, argument, true))
                 throw new InvalidOperationException("Tap: no script on '" + target.path + "' has a public method '" + handler + "'" + (argument == null ? "" : " taking an argument"));
         }
