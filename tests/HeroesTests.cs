@@ -168,6 +168,7 @@ public class HeroesTests
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
         Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 2);
         TapOn(equip.itemSelectIconList.First(i => i.id == first), "OnClick");
+        Assert.Equal("Sell price", equip.currentItemindow.priceNameText.stringText.text);
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
         Play.Until(() => !NetworkManager.I.IsWaitingReply());
         Assert.Equal(first, Slot0());
@@ -185,9 +186,10 @@ public class HeroesTests
         Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
         Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 1);
         TapOn(equip.itemSelectIconList[0], "OnClick");
+        int price = User.userRuneDataList.dic[first].unequipPrice;
+        Assert.Equal("Unequip cost " + price.ToString("#,##0"), equip.currentItemindow.priceNameText.stringText.text + " " + equip.currentItemindow.priceText.text);
         Play.Tap("MainUIManager/runeEquipDlg", "OnEquipBtnClick");
         Yes();
-        int price = User.userRuneDataList.dic[first].unequipPrice;
         Assert.Equal(second, Slot0());
         Assert.Equal(102001, state.runeButton[0].GetComponentInChildren<UIRuneIcon>().runeId);
         Assert.Equal(0, User.userRuneDataList.dic[first].equipHeroId);

@@ -35,10 +35,18 @@ public class MapTests
         Play.Tap("MainUIManager", "OnEliteBtnClick");
         Assert.Equal(600001, MainManager.I.mainMap.chapter.chapterId);
         Assert.True(MainManager.I.mainMap.chapter.stageIconList.dic[700011].enablePlay);
+        Play.OpenStageInfo(700011);
+        Assert.Contains("playCountText: Plays left today : 3/3", EngineLoop.Show());
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => !MainUIManager.I.stageInfoDlg.IsActive());
         Turn("OnNextChapterBtnClick", 601001);
         Assert.False(MainManager.I.mainMap.chapter.stageIconList.dic[702141].enablePlay);
         Play.Tap("MainUIManager", "OnNormalBtnClick");
         Assert.Equal(601000, MainManager.I.mainMap.chapter.chapterId);
+        Play.OpenStageInfo(702140);
+        Assert.DoesNotContain("playCountText", EngineLoop.Show());  // an elite stage's only
+        EngineLoop.Key(KeyCode.Escape);
+        Play.Until(() => !MainUIManager.I.stageInfoDlg.IsActive());
         Turn("OnPrevChapterBtnClick", 600000);
         Turn("OnNextChapterBtnClick", 601000);
 
