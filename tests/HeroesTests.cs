@@ -119,6 +119,8 @@ public class HeroesTests
         EnterMain("heroes-enhance");
         Play.Command("insert gold -3000");
         Play.Command("insert rune -101001");
+        // a normal rune's rate is its own grade's row (214)
+        Assert.Equal(Main.I.baseValueTable.dic[214].value[1].value, User.userRuneDataList.list.Single().enhanceRate);
         OpenInventory(0);
         Play.Tap("MainUIManager/inventoryDlg", "OnEnhanceBtnClick");
         UIRuneEnhanceDlg enhance = UI.runeEnhanceDlg;

@@ -887,7 +887,7 @@ public class UserInfo
 				{
 				case GradeType.NORMAL:
 					{
-						result_rate = Main.I.baseValueTable.dic[216].value[enhanceLevel.value + 1].value;
+						result_rate = Main.I.baseValueTable.dic[214].value[enhanceLevel.value + 1].value;
 					}
 					break;
 				case GradeType.MAGIC:
