@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 public class StageSectionTable
 {
@@ -112,13 +113,13 @@ public class StageSectionTable
 
                     case "SectionRange" :
                     {
-                        data.range  = float.Parse(reader.ReadString());
+                        data.range  = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
                     case "Interval" :
                     {
-                        data.interval  = float.Parse(reader.ReadString());
+                        data.interval  = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -154,7 +155,7 @@ public class StageSectionTable
 
                     case "Rate1" :
                     {
-                        data.objectData[0].rate = float.Parse(reader.ReadString());
+                        data.objectData[0].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -172,7 +173,7 @@ public class StageSectionTable
 
                     case "Rate2" :
                     {
-                        data.objectData[1].rate = float.Parse(reader.ReadString());
+                        data.objectData[1].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -190,7 +191,7 @@ public class StageSectionTable
 
                     case "Rate3" :
                     {
-                        data.objectData[2].rate = float.Parse(reader.ReadString());
+                        data.objectData[2].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -208,7 +209,7 @@ public class StageSectionTable
 
                     case "Rate4" :
                     {
-                        data.objectData[3].rate = float.Parse(reader.ReadString());
+                        data.objectData[3].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -226,7 +227,7 @@ public class StageSectionTable
 
                     case "Rate5" :
                     {
-                        data.objectData[4].rate = float.Parse(reader.ReadString());
+                        data.objectData[4].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
                 }

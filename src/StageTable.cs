@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 public class StageTable
 {
@@ -354,7 +355,7 @@ public class StageTable
 
                     case "DiamondRate" :
                     {
-                        data.diamondRate = float.Parse(reader.ReadString());
+                        data.diamondRate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -366,7 +367,7 @@ public class StageTable
 
                     case "Reward1Rate" :
                     {
-                        data.reward[0].rate = float.Parse(reader.ReadString());
+                        data.reward[0].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -378,7 +379,7 @@ public class StageTable
 
                     case "Reward2Rate" :
                     {
-                        data.reward[1].rate = float.Parse(reader.ReadString());
+                        data.reward[1].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -390,7 +391,7 @@ public class StageTable
 
                     case "Reward3Rate" :
                     {
-                        data.reward[2].rate = float.Parse(reader.ReadString());
+                        data.reward[2].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -402,7 +403,7 @@ public class StageTable
 
                     case "Reward4Rate" :
                     {
-                        data.reward[3].rate = float.Parse(reader.ReadString());
+                        data.reward[3].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -414,7 +415,7 @@ public class StageTable
 
                     case "Reward5Rate" :
                     {
-                        data.reward[4].rate = float.Parse(reader.ReadString());
+                        data.reward[4].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -426,7 +427,7 @@ public class StageTable
 
                     case "Reward6Rate" :
                     {
-                        data.reward[5].rate = float.Parse(reader.ReadString());
+                        data.reward[5].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -438,7 +439,7 @@ public class StageTable
 
                     case "Reward7Rate" :
                     {
-                        data.reward[6].rate = float.Parse(reader.ReadString());
+                        data.reward[6].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -450,7 +451,7 @@ public class StageTable
 
                     case "Reward8Rate" :
                     {
-                        data.reward[7].rate = float.Parse(reader.ReadString());
+                        data.reward[7].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -462,7 +463,7 @@ public class StageTable
 
                     case "Reward9Rate" :
                     {
-                        data.reward[8].rate = float.Parse(reader.ReadString());
+                        data.reward[8].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -474,7 +475,7 @@ public class StageTable
 
                     case "Reward10Rate" :
                     {
-                        data.reward[9].rate = float.Parse(reader.ReadString());
+                        data.reward[9].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -486,7 +487,7 @@ public class StageTable
 
                     case "Reward11Rate" :
                     {
-                        data.reward[10].rate = float.Parse(reader.ReadString());
+                        data.reward[10].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -498,7 +499,7 @@ public class StageTable
 
                     case "Reward12Rate" :
                     {
-                        data.reward[11].rate = float.Parse(reader.ReadString());
+                        data.reward[11].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -510,7 +511,7 @@ public class StageTable
 
                     case "Reward13Rate" :
                     {
-                        data.reward[12].rate = float.Parse(reader.ReadString());
+                        data.reward[12].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -522,7 +523,7 @@ public class StageTable
 
                     case "Reward14Rate" :
                     {
-                        data.reward[13].rate = float.Parse(reader.ReadString());
+                        data.reward[13].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -534,7 +535,7 @@ public class StageTable
 
                     case "Reward15Rate" :
                     {
-                        data.reward[14].rate = float.Parse(reader.ReadString());
+                        data.reward[14].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -546,7 +547,7 @@ public class StageTable
 
                     case "Reward16Rate" :
                     {
-                        data.reward[15].rate = float.Parse(reader.ReadString());
+                        data.reward[15].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -558,7 +559,7 @@ public class StageTable
 
                     case "Reward17Rate" :
                     {
-                        data.reward[16].rate = float.Parse(reader.ReadString());
+                        data.reward[16].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -570,7 +571,7 @@ public class StageTable
 
                     case "Reward18Rate" :
                     {
-                        data.reward[17].rate = float.Parse(reader.ReadString());
+                        data.reward[17].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -582,7 +583,7 @@ public class StageTable
 
                     case "Reward19Rate" :
                     {
-                        data.reward[18].rate = float.Parse(reader.ReadString());
+                        data.reward[18].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
 
@@ -594,7 +595,7 @@ public class StageTable
 
                     case "Reward20Rate" :
                     {
-                        data.reward[19].rate = float.Parse(reader.ReadString());
+                        data.reward[19].rate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                     }
                     break;
                 }

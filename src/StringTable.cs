@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 public class StringTable
 {
@@ -67,7 +68,7 @@ public class StringTable
                         break;
                     case "FontSize":
                         {
-                            data.fontSize = float.Parse(reader.ReadString());
+                            data.fontSize = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         }
                         break;
                 }

@@ -1,6 +1,7 @@
 // Start-up jobs (issue 5): policy (J01), sign-up/sign-in (J02), Title to Main (J03), nickname (J04), exit (J08),
 // the daily sign-in reward (J38) and the server day's change (J50), through the scenes' objects and taps.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -107,6 +108,30 @@ public class StartupTests
         Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");
         Play.Until(() => !MainUIManager.I.nicknameDlg.IsActive());
         Assert.Equal("Renamed", MainUIManager.I.userInfoDlg.nicknameText.text);
+    }
+
+    // A phone that writes numbers as 1.234,5: the tables' dot decimals are read as written.
+    [Fact]
+    public void TablesKeepTheirDecimalsOnAPhoneWithADecimalComma()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        try
+        {
+            CultureInfo.CurrentCulture = comma;
+            Play.Start("su-comma");
+            Play.Until(() => TitleUIManager.I.signUpDlg.IsActive());
+            Assert.Equal(0.2f, Main.I.baseValueTable.dic[401].value[1].value);
+            Assert.Equal(1.2f, Main.I.monsterTable.dic[30010].moveSpeed);
+            Assert.Equal(0.5f, Main.I.heroTable.dic[10000].statDic[1].critical);
+            Assert.DoesNotContain("Exception", Play.Errors.ToString());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

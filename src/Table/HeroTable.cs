@@ -3,6 +3,7 @@ using System;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class HeroTable
 {
@@ -85,7 +86,7 @@ public class HeroTable
                         break;
 
                     case "AtkRange":
-                        f.atkRange = float.Parse(reader.ReadString());
+                        f.atkRange = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "StartStar":
@@ -97,35 +98,35 @@ public class HeroTable
                         break;
 
                     case "Star2Atk":
-                        f.starData[1].atk = float.Parse(reader.ReadString());
+                        f.starData[1].atk = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Star2Hp":
-                        f.starData[1].hp = float.Parse(reader.ReadString());
+                        f.starData[1].hp = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Star3Atk":
-                        f.starData[2].atk = float.Parse(reader.ReadString());
+                        f.starData[2].atk = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Star3Hp":
-                        f.starData[2].hp = float.Parse(reader.ReadString());
+                        f.starData[2].hp = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Star4Atk":
-                        f.starData[3].atk = float.Parse(reader.ReadString());
+                        f.starData[3].atk = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Star4Hp":
-                        f.starData[3].hp = float.Parse(reader.ReadString());
+                        f.starData[3].hp = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Star5Atk":
-                        f.starData[4].atk = float.Parse(reader.ReadString());
+                        f.starData[4].atk = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Star5Hp":
-                        f.starData[4].hp = float.Parse(reader.ReadString());
+                        f.starData[4].hp = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Skill1":
@@ -177,47 +178,47 @@ public class HeroTable
                         break;
 
                     case "AtkMin":
-                        f.atkMin = float.Parse(reader.ReadString());
+                        f.atkMin = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "AtkMax":
-                        f.atkMax = float.Parse(reader.ReadString());
+                        f.atkMax = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "AtkSpeed":
-                        f.atkSpeed = float.Parse(reader.ReadString());
+                        f.atkSpeed = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Heal":
-                        f.heal = float.Parse(reader.ReadString());
+                        f.heal = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Critical":
-                        f.critical = float.Parse(reader.ReadString());
+                        f.critical = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "CriticalRate":
-                        f.criticalRate = float.Parse(reader.ReadString());
+                        f.criticalRate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "VampireR":
-                        f.bleedingResistance = float.Parse(reader.ReadString());
+                        f.bleedingResistance = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "IceR":
-                        f.iceResistance = float.Parse(reader.ReadString());
+                        f.iceResistance = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "FireR":
-                        f.fireResistance = float.Parse(reader.ReadString());
+                        f.fireResistance = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "PoisonR":
-                        f.poisonResistance = float.Parse(reader.ReadString());
+                        f.poisonResistance = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "LightningR":
-                        f.lightningResistance = float.Parse(reader.ReadString());
+                        f.lightningResistance = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Hp":

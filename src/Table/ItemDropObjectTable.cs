@@ -3,6 +3,7 @@ using System;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ItemDropObjectTable
 {
@@ -58,7 +59,7 @@ public class ItemDropObjectTable
                         break;
 
                     case "GoldTouchBonus":
-                        f.goldTouchBonus = float.Parse(reader.ReadString());
+                        f.goldTouchBonus = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "PotionMin":
@@ -70,7 +71,7 @@ public class ItemDropObjectTable
                         break;
 
                     case "PotionRate":
-                        f.potionRate = float.Parse(reader.ReadString());
+                        f.potionRate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "DiamondMin":
@@ -82,11 +83,11 @@ public class ItemDropObjectTable
                         break;
 
                     case "DiamondDropRate":
-                        f.diamondRate = float.Parse(reader.ReadString());
+                        f.diamondRate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "UpValue":
-                        f.upValue = float.Parse(reader.ReadString());
+                        f.upValue = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                 }
             }

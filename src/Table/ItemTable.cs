@@ -3,6 +3,7 @@ using System;
 using System.Xml;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ItemTable
 {
@@ -58,7 +59,7 @@ public class ItemTable
                         break;
 
                     case "Value":
-                        f.itemValue = float.Parse(reader.ReadString());
+                        f.itemValue = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
 
                     case "Sell":

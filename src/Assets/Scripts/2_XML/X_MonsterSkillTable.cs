@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class MonsterSkillTable
 {
@@ -125,46 +126,46 @@ public class MonsterSkillTable
                         data.height = int.Parse(reader.ReadString());
                         break;
                     case "DotTime":
-                        data.dotTime = float.Parse(reader.ReadString());
+                        data.dotTime = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "DotValue":
-                        data.dotValue = float.Parse(reader.ReadString());
+                        data.dotValue = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "DotLevelUpValue":
-                        data.dotUpValue = float.Parse(reader.ReadString());
+                        data.dotUpValue = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "StunCount":
-                        data.stunTime = float.Parse(reader.ReadString());
+                        data.stunTime = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "StunRate":
-                        data.stunRate = float.Parse(reader.ReadString());
+                        data.stunRate = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "Knockback":
                         data.knockbackType = (KnockbackType)int.Parse(reader.ReadString());
                         break;
                     case "SkillCount":
-                        data.skillCount = float.Parse(reader.ReadString());
+                        data.skillCount = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "SkillValue":
-                        data.skillValue = float.Parse(reader.ReadString());
+                        data.skillValue = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "LevelUpValue":
-                        data.skillUpValue = float.Parse(reader.ReadString());
+                        data.skillUpValue = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "StunImmune":
                         data.stunImmune = int.Parse(reader.ReadString());
                         break;
                     case "TargetValue":
-                        data.skillDistance = float.Parse(reader.ReadString());
+                        data.skillDistance = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "CoolDownTime":
-                        data.coolDownTime = float.Parse(reader.ReadString());
+                        data.coolDownTime = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "TimeLimit":
-                        data.blockLimitTime = float.Parse(reader.ReadString());
+                        data.blockLimitTime = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "ChildHP":
-                        data.childHp = float.Parse(reader.ReadString());
+                        data.childHp = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "ChildCount":
                         data.childCount = int.Parse(reader.ReadString());

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class MonsterTable
 {
@@ -86,7 +87,7 @@ public class MonsterTable
                         data.nameId = int.Parse(reader.ReadString());
                         break;
                     case "MoveSpeed":
-                        data.moveSpeed = float.Parse(reader.ReadString());
+                        data.moveSpeed = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "High":
                         data.high = int.Parse(reader.ReadString());
@@ -95,13 +96,13 @@ public class MonsterTable
                         data.weight = (Weight)int.Parse(reader.ReadString());
                         break;
                     case "AtkMin":
-                        data.attackMin = float.Parse(reader.ReadString());
+                        data.attackMin = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "AtkMax":
-                        data.attackMax = float.Parse(reader.ReadString());
+                        data.attackMax = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "Hp":
-                        data.hp = float.Parse(reader.ReadString());
+                        data.hp = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "Point":
                         data.point = int.Parse(reader.ReadString());
@@ -113,7 +114,7 @@ public class MonsterTable
                         data.goldMax = int.Parse(reader.ReadString());
                         break;
                     case "UpValue":
-                        data.upValue = float.Parse(reader.ReadString());
+                        data.upValue = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                 }
             }

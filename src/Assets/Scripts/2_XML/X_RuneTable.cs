@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class RuneTable
 {
@@ -100,31 +101,31 @@ public class RuneTable
                         data.effectData[0].type = (RuneEffectType)int.Parse(reader.ReadString());
                         break;
                     case "MainValue":
-                        data.effectData[0].value = float.Parse(reader.ReadString());
+                        data.effectData[0].value = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "Sub1":
                         data.effectData[1].type = (RuneEffectType)int.Parse(reader.ReadString());
                         break;
                     case "SubValue1":
-                        data.effectData[1].value = float.Parse(reader.ReadString());
+                        data.effectData[1].value = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "Sub2":
                         data.effectData[2].type = (RuneEffectType)int.Parse(reader.ReadString());
                         break;
                     case "SubValue2":
-                        data.effectData[2].value = float.Parse(reader.ReadString());
+                        data.effectData[2].value = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "Sub3":
                         data.effectData[3].type = (RuneEffectType)int.Parse(reader.ReadString());
                         break;
                     case "SubValue3":
-                        data.effectData[3].value = float.Parse(reader.ReadString());
+                        data.effectData[3].value = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                     case "Sub4":
                         data.effectData[4].type = (RuneEffectType)int.Parse(reader.ReadString());
                         break;
                     case "SubValue4":
-                        data.effectData[4].value = float.Parse(reader.ReadString());
+                        data.effectData[4].value = float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);
                         break;
                 }
             }

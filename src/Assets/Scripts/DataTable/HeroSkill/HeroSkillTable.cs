@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 public class HeroSkillTable
 {
@@ -304,40 +305,40 @@ public class HeroSkillTable
 							skillData.height = int.Parse(xmlTextReader.ReadString());
 							continue;
 						case 8:
-							skillData.dotTime = float.Parse(xmlTextReader.ReadString());
+							skillData.dotTime = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 9:
-							skillData.dotValue = float.Parse(xmlTextReader.ReadString());
+							skillData.dotValue = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 10:
-							skillData.dotUpValue = float.Parse(xmlTextReader.ReadString());
+							skillData.dotUpValue = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 11:
-							skillData.stunTime = float.Parse(xmlTextReader.ReadString());
+							skillData.stunTime = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 12:
-							skillData.stunRate = float.Parse(xmlTextReader.ReadString());
+							skillData.stunRate = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 13:
 							skillData.knockbackType = (KnockbackType)int.Parse(xmlTextReader.ReadString());
 							continue;
 						case 14:
-							skillData.skillCount = float.Parse(xmlTextReader.ReadString());
+							skillData.skillCount = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 15:
-							skillData.skillValue = float.Parse(xmlTextReader.ReadString());
+							skillData.skillValue = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 16:
-							skillData.skillUpValue = float.Parse(xmlTextReader.ReadString());
+							skillData.skillUpValue = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 17:
 							skillData.stunImmune = int.Parse(xmlTextReader.ReadString());
 							continue;
 						case 18:
-							skillData.skillDistance = float.Parse(xmlTextReader.ReadString());
+							skillData.skillDistance = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 19:
-							skillData.coolDownTime = float.Parse(xmlTextReader.ReadString());
+							skillData.coolDownTime = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						}
 					}

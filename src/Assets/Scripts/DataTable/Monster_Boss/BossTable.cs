@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using UnityEngine;
+using System.Globalization;
 
 public class BossTable
 {
@@ -260,10 +261,10 @@ public class BossTable
 							bossData.bossNumber = int.Parse(xmlTextReader.ReadString());
 							continue;
 						case 4:
-							bossData.atkMin = float.Parse(xmlTextReader.ReadString());
+							bossData.atkMin = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 5:
-							bossData.atkMax = float.Parse(xmlTextReader.ReadString());
+							bossData.atkMax = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 6:
 						{
@@ -273,7 +274,7 @@ public class BossTable
 							});
 							for (int i = 0; i < array.Length; i++)
 							{
-								bossData.atkSynastry[i] = float.Parse(array[i]);
+								bossData.atkSynastry[i] = float.Parse(array[i], CultureInfo.InvariantCulture);
 							}
 							continue;
 						}
@@ -285,12 +286,12 @@ public class BossTable
 							});
 							for (int j = 0; j < array2.Length; j++)
 							{
-								bossData.defSynastry[j] = float.Parse(array2[j]);
+								bossData.defSynastry[j] = float.Parse(array2[j], CultureInfo.InvariantCulture);
 							}
 							continue;
 						}
 						case 8:
-							bossData.hp = float.Parse(xmlTextReader.ReadString());
+							bossData.hp = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						case 9:
 							bossData.skillId[0] = int.Parse(xmlTextReader.ReadString());
@@ -305,7 +306,7 @@ public class BossTable
 							bossData.point = int.Parse(xmlTextReader.ReadString());
 							continue;
 						case 13:
-							bossData.upValue = float.Parse(xmlTextReader.ReadString());
+							bossData.upValue = float.Parse(xmlTextReader.ReadString(), CultureInfo.InvariantCulture);
 							continue;
 						}
 					}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class BaseValueTable
 {
@@ -125,22 +126,22 @@ public class BaseValueTable
                 switch(name)
                 {
 				case "ID":    obj = new BaseValueData();	obj.id=int.Parse(reader.ReadString());dic.Add(obj.id,obj);list.Add(obj);break;
-				case "Value0":     obj.value[0].value=float.Parse(reader.ReadString());break;
-				case "Value1":     obj.value[1].value=float.Parse(reader.ReadString());break;
-				case "Value2":     obj.value[2].value=float.Parse(reader.ReadString());break;
-				case "Value3":     obj.value[3].value=float.Parse(reader.ReadString());break;
-				case "Value4":     obj.value[4].value=float.Parse(reader.ReadString());break;
-				case "Value5":     obj.value[5].value=float.Parse(reader.ReadString());break;
-				case "Value6":     obj.value[6].value=float.Parse(reader.ReadString());break;
-				case "Value7":     obj.value[7].value=float.Parse(reader.ReadString());break;
-				case "Value8":     obj.value[8].value=float.Parse(reader.ReadString());break;
-				case "Value9":     obj.value[9].value=float.Parse(reader.ReadString());break;
-				case "Value10":     obj.value[10].value=float.Parse(reader.ReadString());break;
-				case "Value11":     obj.value[11].value=float.Parse(reader.ReadString());break;
-				case "Value12":     obj.value[12].value=float.Parse(reader.ReadString());break;
-				case "Value13":     obj.value[13].value=float.Parse(reader.ReadString());break;
-				case "Value14":     obj.value[14].value=float.Parse(reader.ReadString());break;
-				case "Value15":     obj.value[15].value=float.Parse(reader.ReadString());break;
+				case "Value0":     obj.value[0].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value1":     obj.value[1].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value2":     obj.value[2].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value3":     obj.value[3].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value4":     obj.value[4].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value5":     obj.value[5].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value6":     obj.value[6].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value7":     obj.value[7].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value8":     obj.value[8].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value9":     obj.value[9].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value10":     obj.value[10].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value11":     obj.value[11].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value12":     obj.value[12].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value13":     obj.value[13].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value14":     obj.value[14].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
+				case "Value15":     obj.value[15].value=float.Parse(reader.ReadString(), CultureInfo.InvariantCulture);break;
                 }
             }
             catch(System.Exception e)
