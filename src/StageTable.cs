@@ -119,11 +119,11 @@ public class StageTable
                 {
                     return 1;
                 }
-                else if (type1 == ItemType.POTION)
+                else if (type1 == ItemType.POTION && type2 != ItemType.POTION)
                 {
                     return 1;
                 }
-                else if (type2 == ItemType.POTION)
+                else if (type2 == ItemType.POTION && type1 != ItemType.POTION)
                 {
                     return -1;
                 }
