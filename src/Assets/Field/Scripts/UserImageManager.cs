@@ -15,23 +15,31 @@ public class UserImageManager : MonoBehaviour
 
         public Sprite sprite { get; private set; }
         public bool isLoadingSprite { get; private set; }
+        private Texture2D _texture;
 
         public void ClearImage() {
             if(sprite != null) {
                 Destroy(sprite);
                 sprite = null;
             }
+            if(_texture != null) {
+                Destroy(_texture);
+                _texture = null;
+            }
 
             isLoadingSprite = false;
         }
 
-        public void SetSprite(Texture2D texture_) {
+        public void SetSprite(Texture2D texture_, bool own_texture = false) {
             if (texture_ == null) {
                 return;
             }
 
             this.ClearImage();
             this.sprite = Sprite.Create(texture_, new Rect(0f, 0f, texture_.width, texture_.height), new Vector2(0.5f, 0.5f), 1.0f);
+            if (own_texture) {
+                _texture = texture_;
+            }
         }
 
         public void SetLoadingSprite(bool is_loading_sprite) {
@@ -131,12 +139,14 @@ public class UserImageManager : MonoBehaviour
         yield return www;
         
         if( null != www ) {
-            if(www.error == null && www.texture != null) {
+            Texture2D texture = www.error == null ? www.texture : null;
+            if(texture != null) {
                 Texture2D texture2D = new Texture2D(94, 94, TextureFormat.RGB24, false, true);
-                texture2D.SetPixels32(Util.ResizeTexture(www.texture, texture2D.width, texture2D.height));
+                texture2D.SetPixels32(Util.ResizeTexture(texture, texture2D.width, texture2D.height));
                 texture2D.Apply();
+                Destroy(texture);
 
-                user_image_info.SetSprite(texture2D);
+                user_image_info.SetSprite(texture2D, true);
             }
 
             www.Dispose();
