@@ -71,6 +71,9 @@ public class WebManager : MonoBehaviour
         error = false;
         yield return www;
 
+        if (www != this.www)
+            yield break;
+
         if (null != www)
         {
             try
@@ -88,7 +91,8 @@ public class WebManager : MonoBehaviour
             }
             catch (Exception e)
             {
-                on_failure("Exception Error : " + e.ToString());
+                if (null != on_failure)
+                    on_failure("Exception Error : " + e.ToString());
             }
             finally
             {
