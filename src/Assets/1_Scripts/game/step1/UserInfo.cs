@@ -1678,7 +1678,7 @@ public class UserInfo
 		
 		public bool IsEnableGetReward()
 		{
-			if(lastSignInTime.Day == Main.I.serverTime.Day)
+			if(lastSignInTime.Date == Main.I.serverTime.Date)
 			{
 				return false;
 			}
@@ -1718,7 +1718,7 @@ public class UserInfo
 			{
 				return false;
 			}
-			if(getTime.Day == Main.I.serverTime.Day)
+			if(getTime.Date == Main.I.serverTime.Date)
 			{
 				return false;
 			}

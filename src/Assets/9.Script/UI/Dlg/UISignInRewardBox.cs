@@ -29,7 +29,7 @@ public class UISignInRewardBox : MonoBehaviour
     {
         day = sign_in_reward_info.id;
         rewardIcon.SetReward(sign_in_reward_info.itemId, sign_in_reward_info.count);
-        if (Main.I.userInfo.signInRewardData.lastSignInTime.Day == Main.I.serverTime.Day)
+        if (Main.I.userInfo.signInRewardData.lastSignInTime.Date == Main.I.serverTime.Date)
         {
             int current_day = Main.I.userInfo.signInRewardData.signInDays - 1;
             if (current_day < 1)
