@@ -335,6 +335,7 @@ public class HeroesTests
     {
         EnterMain("heroes-item-sell");
         Play.Command("insert item -110100 -3");
+        Play.Command("insert item -110500 -1");
         OpenInventory(2);
         Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
         Play.Until(() => UI.itemSellDlg.IsActive());
@@ -344,6 +345,12 @@ public class HeroesTests
         Assert.Equal(300, User.gold.value);
         Assert.Equal(300, Account.gold);
         Assert.Equal(0, Account.items[110100]);
+
+        // the other contract's icon, moved up to the sold one's place, selects it
+        Play.Until(() => UI.inventoryDlg.itemSelectIconList.Count == 1);
+        TapOn(UI.inventoryDlg.itemSelectIconList[0], "OnClick");
+        Assert.Equal(0, UI.inventoryDlg.selectItemIndex);
+        Assert.Equal(110500, UI.inventoryDlg.itemIcon.itemId);
     }
 
     [Fact]
@@ -357,6 +364,28 @@ public class HeroesTests
         Assert.Equal(meat + 10, User.meat.value);
         Assert.Equal(1, User.GetItemCount(871000));
         Play.AssertKeptOverRestart("heroes-meat");
+    }
+
+    [Fact]
+    public void PieceSoldInTheRuneWindowLeavesTheOtherPieceSelectable()
+    {
+        EnterMain("heroes-equip-pieces");
+        Play.Command("insert item -811100 -10");
+        Play.Command("insert item -811200 -10");
+        UIRuneEquipDlg equip = UI.runeEquipDlg;
+        OpenHero(10000);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
+        Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 2);
+        Assert.Equal(UIRuneEquipDlg.Tab.RUNE_PIECE, equip.currentTab);
+        TapOn(equip.itemSelectIconList[0], "OnClick");
+        Play.Tap("MainUIManager/runeEquipDlg", "OnSellBtnClick");
+        Play.Until(() => UI.itemSellDlg.IsActive());
+        Play.Tap("MainUIManager/itemSellDlg", "OnMaxBtnClick");
+        Play.Tap("MainUIManager/itemSellDlg", "SellBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && equip.itemSelectIconList.Count == 1);
+        TapOn(equip.itemSelectIconList[0], "OnClick");
+        Assert.Equal(0, equip.selectItemIndex);
+        Assert.Equal(811200, equip.currentItemindow.itemIcon.itemId);
     }
 
     [Fact]

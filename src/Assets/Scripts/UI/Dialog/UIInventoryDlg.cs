@@ -539,6 +539,9 @@ public class UIInventoryDlg : UIDialogBase {
 		else {
 			Destroy( selectIcon.gameObject );
 			itemSelectIconList.Remove( selectIcon );
+			for ( int i = 0; i < itemSelectIconList.Count; i++ ) {
+				itemSelectIconList[ i ].SetIndex( i );
+			}
 			CreateEmptyIcon();
 		}
 		SelectItem( selectItemIndex );

@@ -879,6 +879,10 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			Destroy(itemSelectIcon.gameObject);
 			itemSelectIconList.Remove(itemSelectIcon);
+			for (int i = 0; i < itemSelectIconList.Count; i++)
+			{
+				itemSelectIconList[i].SetIndex(i);
+			}
 			CreateEmptyIcon();
 		}
 
