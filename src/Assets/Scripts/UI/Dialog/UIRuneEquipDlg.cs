@@ -282,17 +282,17 @@ public class UIRuneEquipDlg : UIDialogBase
 			if (userHeroData.equipRuneDataArray[slot_index].uniqueId == 0)
 			{
 				priceNameText.SetString(1230);
-				equipButton.gameObject.SetActive(true);
+				equipButton.gameObject.SetActive(unique_id != 0);
 				changeButton.gameObject.SetActive(false);
 			}
 			else
 			{
 				priceNameText.SetString(1282);
 				equipButton.gameObject.SetActive(false);
-				changeButton.gameObject.SetActive(true);
+				changeButton.gameObject.SetActive(unique_id != 0);
 			}
 
-			enhanceButton.gameObject.SetActive(true);
+			enhanceButton.gameObject.SetActive(unique_id != 0);
 			if (heroKingPepel.level.value >= 15)
 			{
 				enhanceButton.interactable = true;
@@ -301,7 +301,7 @@ public class UIRuneEquipDlg : UIDialogBase
 			else
 			{
 				enhanceButton.interactable = false;
-				enhanceLockButton.gameObject.SetActive(true);
+				enhanceLockButton.gameObject.SetActive(unique_id != 0);
 			}
 
 			sellButton.gameObject.SetActive(false);
@@ -320,8 +320,8 @@ public class UIRuneEquipDlg : UIDialogBase
 			enhanceButton.gameObject.SetActive(false);
 			enhanceLockButton.gameObject.SetActive(false);
 
-			sellButton.gameObject.SetActive(true);
-			combineButton.gameObject.SetActive(true);
+			sellButton.gameObject.SetActive(item_id != 0);
+			combineButton.gameObject.SetActive(item_id != 0);
 		}
 	}
 
