@@ -490,7 +490,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[1241].text);
 		}
-		else if (is_unavailable)
+		else if (is_unavailable && equipRuneData.uniqueId == 0)
 		{
 			Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[1242].text, OnEquipRune);
 		}
@@ -511,7 +511,7 @@ public class UIRuneEquipDlg : UIDialogBase
 				}
 				else
 				{
-					Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[1287].text.Replace("[aa]", price.ToString("#,##0")), OnChangeRune);
+					Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[is_unavailable ? 1242 : 1287].text.Replace("[aa]", price.ToString("#,##0")), OnChangeRune);
 				}
 			}
 		}
