@@ -125,7 +125,20 @@ public class MissionsTests
         int gold = Main.I.userInfo.gold.value;
         int potions = Main.I.userInfo.GetItemCount(820000);
 
+        // the quest tab opened while the daily boxes are still being made: both lists come out whole
+        UIQuestDlg quest = MainUIManager.I.questDlg;
+        Play.Tap("MainUIManager", "OnQuestBtnClick");
+        Play.Until(() => quest.dailyMission.dailyMissionBoxList.list.Count == 1);
+        Play.Tap("MainUIManager/questDlg/tabToggle_1", "set_isOn", "true");
+        Play.Tap("MainUIManager/questDlg", "OnTabChange", "1");
+        EngineLoop.Run(1);
+        Assert.Equal(Main.I.userInfo.userQuestDataList.list.Count, quest.quest.questBoxList.list.Count);
+        string daily = string.Join(",", quest.dailyMission.dailyMissionBoxList.dic.Keys);
+        Play.Tap("MainUIManager/questDlg", "Enable", "false");
+        Play.Until(() => !quest.IsActive());
         OpenQuestDlg();
+        Assert.Equal(string.Join(",", quest.dailyMission.dailyMissionBoxList.dic.Keys), daily);
+
         Play.Tap("MainUIManager/questDlg/tabToggle_1", "set_isOn", "true");
         Play.Tap("MainUIManager/questDlg", "OnTabChange", "1");
         Play.Until(() => MainUIManager.I.questDlg.quest.questBoxList.list.Count == Main.I.userInfo.userQuestDataList.list.Count);

@@ -46,6 +46,7 @@ public class UIQuestDlg : UIDialogBase
     bool[] _tabInit = new bool[2];
 
     int _index;
+    int _questIndex;
 
     protected override void Start()
     {
@@ -157,7 +158,7 @@ public class UIQuestDlg : UIDialogBase
             return;
         }
         quest.questBoxScrollRect.verticalNormalizedPosition = 1;
-        _index = 0;
+        _questIndex = 0;
         CreateQuestBoxList();
         _tabInit[1] = true;
     }
@@ -281,11 +282,11 @@ public class UIQuestDlg : UIDialogBase
 
     public void CreateQuestBoxList()
     {
-        if (_index < Main.I.userInfo.userQuestDataList.list.Count)
+        if (_questIndex < Main.I.userInfo.userQuestDataList.list.Count)
         {
-            UserInfo.UserQuestData user_quest_data = Main.I.userInfo.userQuestDataList.list[_index];
+            UserInfo.UserQuestData user_quest_data = Main.I.userInfo.userQuestDataList.list[_questIndex];
             CreateQuestBox(user_quest_data);
-            _index++;
+            _questIndex++;
             Invoke("CreateQuestBoxList", 0);
         }
     }
