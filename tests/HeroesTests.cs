@@ -306,6 +306,26 @@ public class HeroesTests
     }
 
     [Fact]
+    public void HeldPotionReleasedUsesNoMoreThanTheHold()
+    {
+        EnterMain("heroes-potion-hold");
+        Hired(11010);
+        Play.Command("insert item -820000 -5");
+        OpenInventory(3);
+        Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
+        UIUseExpPotionDlg potion = UI.useExpPotionDlg;
+        Play.Until(() => potion.IsActive() && potion.heroInfoBoxList.Count == 1);
+        // held past the repeat delay, then released: the button's click comes after the release
+        TapOn(potion.heroInfoBoxList[0], "OnPointerDown");
+        EngineLoop.Run(0.3f);
+        int held = User.GetItemCount(820000);
+        Assert.Equal(4, held);
+        TapOn(potion.heroInfoBoxList[0], "OnPointerUp");
+        TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
+        Assert.Equal(held, User.GetItemCount(820000));
+    }
+
+    [Fact]
     public void CombineMakesTheRuneWithTheServersIdAndTooFewPiecesShow1292()
     {
         EnterMain("heroes-combine");

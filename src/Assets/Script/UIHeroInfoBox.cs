@@ -235,7 +235,6 @@ public class UIHeroInfoBox : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
 		_enableAddExp = false;
 
-		_startAddExp = false;
 		_addExpTime = 0;
 		SetStep(0);
 	}
