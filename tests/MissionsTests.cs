@@ -164,6 +164,15 @@ public class MissionsTests
         Play.Until(() => MainUIManager.I.mailDlg.mail.mailBoxList.list.Count == 1);
         UIMailBox box = MainUIManager.I.mailDlg.mail.mailBoxList.list[0];
         Assert.Equal("Sign-in reward", box.titleText.text);
+        // a canvas scaled twice (a screen not of the reference size): a box just inside the list's edge (both 100 high) shows
+        MainUIManager.I.transform.localScale = new Vector3(2, 2, 1);
+        Vector3 list = MainUIManager.I.mailDlg.mail.mailBoxScrollRect.transform.position;
+        box.transform.position = list + new Vector3(0, -160, 0);
+        Play.Tap("MainUIManager/mailDlg", "OnMailListValueChanged");
+        Assert.True(box.bg.gameObject.activeSelf);
+        box.transform.position = list + new Vector3(0, -240, 0);
+        Play.Tap("MainUIManager/mailDlg", "OnMailListValueChanged");
+        Assert.False(box.bg.gameObject.activeSelf);
         Play.Tap("MainUIManager/mailDlg/mailBoxScrollRect/UIMailBox(Clone)", "OnAcceptBtnClick");
         TakeReward();
         Assert.Equal(gold + 1000, Main.I.userInfo.gold.value);

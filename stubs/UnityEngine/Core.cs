@@ -286,7 +286,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         internal static Vector3 Make(float x, float y, float z) { Vector3 v; v.x = x; v.y = y; v.z = z; return v; }
-        internal Vector3 lossyScale
+        public Vector3 lossyScale
         {
             get
             {

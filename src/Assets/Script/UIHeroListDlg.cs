@@ -42,12 +42,12 @@ public class UIHeroListDlg : UIDialogBase
 	public void OnValueChanged()
     {
 		RectTransform list_re_tr = heroInfoListScrollRect.GetComponent<RectTransform>();
-		Rect list_rect = new Rect(0, list_re_tr.position.y - list_re_tr.sizeDelta.y / 2, list_re_tr.sizeDelta.x, list_re_tr.sizeDelta.y);
+		Rect list_rect = new Rect(0, list_re_tr.position.y - list_re_tr.sizeDelta.y * list_re_tr.lossyScale.y / 2, list_re_tr.sizeDelta.x, list_re_tr.sizeDelta.y * list_re_tr.lossyScale.y);
 
 		for (int i = 0; i < heroInfoBoxList.Count; ++i)
         {
 			RectTransform re_tr = heroInfoBoxList[i].GetComponent<RectTransform>();
-			Rect rect = new Rect(0, re_tr.position.y - re_tr.sizeDelta.y, re_tr.sizeDelta.x, re_tr.sizeDelta.y);
+			Rect rect = new Rect(0, re_tr.position.y - re_tr.sizeDelta.y * re_tr.lossyScale.y, re_tr.sizeDelta.x, re_tr.sizeDelta.y * re_tr.lossyScale.y);
 			
 			heroInfoBoxList[i].gameObject.SetActive(list_rect.Overlaps(rect));
 		}

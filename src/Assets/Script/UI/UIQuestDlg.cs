@@ -115,12 +115,12 @@ public class UIQuestDlg : UIDialogBase
     public void OnDailyMissionBoxListValueChanged()
     {
         RectTransform scroll_rect = dailyMission.dailyMissionBoxScrollRect.GetComponent<RectTransform>();
-        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y);
+        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y);
         for (int i = 0; i < dailyMission.dailyMissionBoxList.list.Count; i++)
         {
             UIDailyMissionBox obj = dailyMission.dailyMissionBoxList.list[i];
             RectTransform r = obj.GetComponent<RectTransform>();
-            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y / 2, r.sizeDelta.x, r.sizeDelta.y);
+            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y * r.lossyScale.y / 2, r.sizeDelta.x, r.sizeDelta.y * r.lossyScale.y);
             obj.Enable(viewport.Overlaps(daily_mission_box));
         }
     }
@@ -128,12 +128,12 @@ public class UIQuestDlg : UIDialogBase
     public void OnQuestBoxListValueChanged()
     {
         RectTransform scroll_rect = quest.questBoxScrollRect.GetComponent<RectTransform>();
-        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y);
+        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y);
         for (int i = 0; i < quest.questBoxList.list.Count; i++)
         {
             UIQuestBox obj = quest.questBoxList.list[i];
             RectTransform r = obj.GetComponent<RectTransform>();
-            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y / 2, r.sizeDelta.x, r.sizeDelta.y);
+            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y * r.lossyScale.y / 2, r.sizeDelta.x, r.sizeDelta.y * r.lossyScale.y);
             obj.Enable(viewport.Overlaps(daily_mission_box));
         }
     }

@@ -148,7 +148,7 @@ public class UIArenaInfoDlg : UIDialogBase
     {
         // 스크롤뷰 영역의 사각형
         RectTransform scrollViewTransform = ranking.arenaRankInfoBoxScrollRect.GetComponent<RectTransform>();
-        Rect scrollViewRect = new Rect(0, scrollViewTransform.position.y - scrollViewTransform.sizeDelta.y / 2, scrollViewTransform.sizeDelta.x, scrollViewTransform.sizeDelta.y);
+        Rect scrollViewRect = new Rect(0, scrollViewTransform.position.y - scrollViewTransform.sizeDelta.y * scrollViewTransform.lossyScale.y / 2, scrollViewTransform.sizeDelta.x, scrollViewTransform.sizeDelta.y * scrollViewTransform.lossyScale.y);
 
         for (int i = 0; i < ranking.arenaRankInfoBoxList.list.Count; ++i)
         {
@@ -156,7 +156,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
             // 랭킹 정보 UI 영역의 사각형
             RectTransform UITransform = rankInfoBox.GetComponent<RectTransform>();
-            Rect UIRect = new Rect(0, UITransform.position.y - UITransform.sizeDelta.y / 2, UITransform.sizeDelta.x, UITransform.sizeDelta.y);
+            Rect UIRect = new Rect(0, UITransform.position.y - UITransform.sizeDelta.y * UITransform.lossyScale.y / 2, UITransform.sizeDelta.x, UITransform.sizeDelta.y * UITransform.lossyScale.y);
 
             // 스크롤뷰 영역에 겹치는 UI만 그리도록 한다
             rankInfoBox.Enable(scrollViewRect.Overlaps(UIRect));
@@ -167,7 +167,7 @@ public class UIArenaInfoDlg : UIDialogBase
     {
         // 스크롤뷰 영역의 사각형
         RectTransform scrollViewTransform = reward.arenaRewardInfoBoxScrollRect.GetComponent<RectTransform>();
-        Rect scrollViewRect = new Rect(0, scrollViewTransform.position.y - scrollViewTransform.sizeDelta.y / 2, scrollViewTransform.sizeDelta.x, scrollViewTransform.sizeDelta.y);
+        Rect scrollViewRect = new Rect(0, scrollViewTransform.position.y - scrollViewTransform.sizeDelta.y * scrollViewTransform.lossyScale.y / 2, scrollViewTransform.sizeDelta.x, scrollViewTransform.sizeDelta.y * scrollViewTransform.lossyScale.y);
 
         for (int i = 0; i < reward.arenaRewardInfoBoxList.Count; ++i)
         {
@@ -175,7 +175,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
             // 보상 정보 UI 영역의 사각형
             RectTransform UITransform = rewardInfoBox.GetComponent<RectTransform>();
-            Rect UIRect = new Rect(0, UITransform.position.y - UITransform.sizeDelta.y / 2, UITransform.sizeDelta.x, UITransform.sizeDelta.y);
+            Rect UIRect = new Rect(0, UITransform.position.y - UITransform.sizeDelta.y * UITransform.lossyScale.y / 2, UITransform.sizeDelta.x, UITransform.sizeDelta.y * UITransform.lossyScale.y);
 
             // 스크롤뷰 영역에 겹치는 UI만 그리도록 한다
             rewardInfoBox.Enable(scrollViewRect.Overlaps(UIRect));
@@ -186,7 +186,7 @@ public class UIArenaInfoDlg : UIDialogBase
     {
         // 스크롤뷰 영역의 사각형
         RectTransform scrollViewTransform = record.arenaRecordInfoBoxScrollRect.GetComponent<RectTransform>();
-        Rect scrollViewRect = new Rect(0, scrollViewTransform.position.y - scrollViewTransform.sizeDelta.y / 2, scrollViewTransform.sizeDelta.x, scrollViewTransform.sizeDelta.y);
+        Rect scrollViewRect = new Rect(0, scrollViewTransform.position.y - scrollViewTransform.sizeDelta.y * scrollViewTransform.lossyScale.y / 2, scrollViewTransform.sizeDelta.x, scrollViewTransform.sizeDelta.y * scrollViewTransform.lossyScale.y);
 
         for (int i = 0; i < record.arenaRecordInfoBoxList.list.Count; ++i)
         {
@@ -194,7 +194,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
             // 기록 정보 UI 영역의 사각형
             RectTransform UITransform = recordInfoBox.GetComponent<RectTransform>();
-            Rect UIRect = new Rect(0, UITransform.position.y - UITransform.sizeDelta.y / 2, UITransform.sizeDelta.x, UITransform.sizeDelta.y);
+            Rect UIRect = new Rect(0, UITransform.position.y - UITransform.sizeDelta.y * UITransform.lossyScale.y / 2, UITransform.sizeDelta.x, UITransform.sizeDelta.y * UITransform.lossyScale.y);
 
             // 스크롤뷰 영역에 겹치는 UI만 그리도록 한다
             recordInfoBox.Enable(scrollViewRect.Overlaps(UIRect));

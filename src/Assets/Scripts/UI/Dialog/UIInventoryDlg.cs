@@ -98,17 +98,17 @@ public class UIInventoryDlg : UIDialogBase {
 
 	public void OnValueChanged() {
 		RectTransform contentRectTransform = itemIconListScrollRect.GetComponent<RectTransform>();
-		Rect contentRect = new Rect( 0, contentRectTransform.position.y - (contentRectTransform.sizeDelta.y / 2f), contentRectTransform.sizeDelta.x, contentRectTransform.sizeDelta.y );
+		Rect contentRect = new Rect( 0, contentRectTransform.position.y - (contentRectTransform.sizeDelta.y * contentRectTransform.lossyScale.y / 2f), contentRectTransform.sizeDelta.x, contentRectTransform.sizeDelta.y * contentRectTransform.lossyScale.y );
 		for ( int i = 0; i < itemSelectIconList.Count; i++ ) {
 			RectTransform rectTransform = itemSelectIconList[ i ].GetComponent<RectTransform>();
-			Rect iconRect = new Rect( 0, rectTransform.position.y - (rectTransform.sizeDelta.y / 2f), rectTransform.sizeDelta.x, rectTransform.sizeDelta.y );
+			Rect iconRect = new Rect( 0, rectTransform.position.y - (rectTransform.sizeDelta.y * rectTransform.lossyScale.y / 2f), rectTransform.sizeDelta.x, rectTransform.sizeDelta.y * rectTransform.lossyScale.y );
 			bool inRange = contentRect.Overlaps( iconRect );
 			itemSelectIconList[ i ].SetVisible( inRange );
 		}
 
 		for ( int i = 0; i < _emptyIconList.Count; i++ ) {
 			RectTransform rectTransform = _emptyIconList[ i ].GetComponent<RectTransform>();
-			Rect iconRect = new Rect( 0, rectTransform.position.y - (rectTransform.sizeDelta.y / 2f), rectTransform.sizeDelta.x, rectTransform.sizeDelta.y );
+			Rect iconRect = new Rect( 0, rectTransform.position.y - (rectTransform.sizeDelta.y * rectTransform.lossyScale.y / 2f), rectTransform.sizeDelta.x, rectTransform.sizeDelta.y * rectTransform.lossyScale.y );
 			bool inRange = contentRect.Overlaps( iconRect );
 			_emptyIconList[ i ].SetVisible( inRange );
 		}

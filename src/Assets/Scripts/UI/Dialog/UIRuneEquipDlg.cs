@@ -380,17 +380,17 @@ public class UIRuneEquipDlg : UIDialogBase
 	{
 		RectTransform scrollviewRect = itemIconListScrollRect.GetComponent<RectTransform>();
 		Rect scollviewWorldRect = new Rect(0.0f,
-			scrollviewRect.position.y - scrollviewRect.sizeDelta.y / 2.0f,
+			scrollviewRect.position.y - scrollviewRect.sizeDelta.y * scrollviewRect.lossyScale.y / 2.0f,
 			scrollviewRect.sizeDelta.x,
-			scrollviewRect.sizeDelta.y);
+			scrollviewRect.sizeDelta.y * scrollviewRect.lossyScale.y);
 
 		for (int i = 0; i < itemSelectIconList.Count; i++)
 		{
 			RectTransform itemIconRect = itemSelectIconList[i].GetComponent<RectTransform>();
 			Rect itemWorldRect = new Rect(0.0f,
-				itemIconRect.position.y - itemIconRect.sizeDelta.y / 2.0f,
+				itemIconRect.position.y - itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y / 2.0f,
 				itemIconRect.sizeDelta.x,
-				itemIconRect.sizeDelta.y);
+				itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y);
 
 			itemSelectIconList[i].SetVisible(scollviewWorldRect.Overlaps(itemWorldRect));
 		}
@@ -399,9 +399,9 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			RectTransform itemIconRect = _emptyIconList[i].GetComponent<RectTransform>();
 			Rect itemWorldRect = new Rect(0.0f,
-				itemIconRect.position.y - itemIconRect.sizeDelta.y / 2.0f,
+				itemIconRect.position.y - itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y / 2.0f,
 				itemIconRect.sizeDelta.x,
-				itemIconRect.sizeDelta.y);
+				itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y);
 
 			_emptyIconList[i].SetVisible(scollviewWorldRect.Overlaps(itemWorldRect));
 		}

@@ -98,13 +98,13 @@ public class UIMailDlg : UIDialogBase
     public void OnMailListValueChanged()
     {
         RectTransform contentRt = mail.mailBoxScrollRect.GetComponent<RectTransform>();
-        Rect contentRect = new Rect(0, contentRt.position.y - contentRt.sizeDelta.y / 2f, contentRt.sizeDelta.x, contentRt.sizeDelta.y);
+        Rect contentRect = new Rect(0, contentRt.position.y - contentRt.sizeDelta.y * contentRt.lossyScale.y / 2f, contentRt.sizeDelta.x, contentRt.sizeDelta.y * contentRt.lossyScale.y);
 
         for (int i = 0; i < mail.mailBoxList.list.Count; i++)
         {
             UIMailBox mailBox = mail.mailBoxList.list[i];
             RectTransform mailBoxRt = mailBox.GetComponent<RectTransform>();
-            Rect mailBoxRect = new Rect(0, mailBoxRt.position.y - mailBoxRt.sizeDelta.y / 2f, mailBoxRt.sizeDelta.x, mailBoxRt.sizeDelta.y);
+            Rect mailBoxRect = new Rect(0, mailBoxRt.position.y - mailBoxRt.sizeDelta.y * mailBoxRt.lossyScale.y / 2f, mailBoxRt.sizeDelta.x, mailBoxRt.sizeDelta.y * mailBoxRt.lossyScale.y);
 
             mailBox.Enable(contentRect.Overlaps(mailBoxRect));
         }
