@@ -43,6 +43,8 @@ public class UIDailyMissionBox : MonoBehaviour
 
             if (userDailyMissionData.IsComplete())
             {
+                infoText.text = Main.I.stringTable.dic[321].text;
+
                 if (!acceptButton.gameObject.activeSelf)
                 {
                     acceptButton.gameObject.SetActive(true);

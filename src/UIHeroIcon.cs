@@ -59,6 +59,7 @@ public class UIHeroIcon : MonoBehaviour
         {
             heroFrame.SetImage(1);
             classFrame.SetImage(1);
+            leaderMark.gameObject.SetActive(false);
 
             heroIcon.gameObject.GetComponent<Image>().material = grayScaleMaterial;
             starPivot.SetActive(false);

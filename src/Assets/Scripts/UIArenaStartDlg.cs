@@ -166,7 +166,7 @@ public class UIArenaStartDlg : UIDialogBase
 	private void CreateEmptyIcon()
 	{
 		// empty 개수
-		int t_empty_count = Mathf.Max(15, heroIconList.Count + (5 - (heroIconList.Count % 5)));
+		int t_empty_count = Mathf.Max(15, heroIconList.Count + (5 - (heroIconList.Count % 5)) % 5);
 
 		int t_count = heroIconList.Count + _emptyIconIconList.Count;
 		if(t_count < t_empty_count)

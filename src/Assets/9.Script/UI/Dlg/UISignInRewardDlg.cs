@@ -45,7 +45,7 @@ public class UISignInRewardDlg : UIDialogBase
                 break;
 
             case 2:
-                if (_stepTime < 1.0f)
+                if (_stepTime >= 1.0f)
                 {
                     closeButton.interactable = true;
                     Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[255].text);

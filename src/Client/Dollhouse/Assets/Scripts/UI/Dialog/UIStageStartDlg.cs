@@ -138,7 +138,7 @@ public class UIStageStartDlg : UIDialogBase
     {
         const int lineCount = 5;
 
-        int minIconCount = Mathf.Max(3 * lineCount, heroIconList.Count + (lineCount - heroIconList.Count % lineCount));
+        int minIconCount = Mathf.Max(3 * lineCount, heroIconList.Count + (lineCount - heroIconList.Count % lineCount) % lineCount);
         int count = heroIconList.Count + _emptyIconIconList.Count;
 
         if (count < minIconCount)

@@ -142,7 +142,7 @@ public class UIArenaDefenceDlg : UIDialogBase
 
     private void CreateEmptyIcon()
     {
-        int minCount_ = Mathf.Max(15, (heroIconList.Count + (5 - (heroIconList.Count % 5))));
+        int minCount_ = Mathf.Max(15, (heroIconList.Count + (5 - (heroIconList.Count % 5)) % 5));
         int maxCount_ = heroIconList.Count + _emptyIconIconList.Count;
 
         if (maxCount_ < minCount_)

@@ -26,6 +26,8 @@ public class UIAdvertisingButton : MonoBehaviour
     {
         if (isReady == false)
         {
+            isReady = UnityAdsHelper.isReady("rewardedVideoZone") || VungleAdsHelper.IsReady();
+
             if ( timeInfo.activeSelf == true )
             {
                 timeInfo.SetActive(false);
