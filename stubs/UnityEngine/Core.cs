@@ -150,6 +150,10 @@ namespace UnityEngine
         {
             EngineLoop.invokes.Add(new EngineLoop.InvokeEntry { target = this, method = methodName, due = Time.time + time });
         }
+        public void CancelInvoke(string methodName)
+        {
+            EngineLoop.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+        }
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var coroutine = new Coroutine { owner = this };

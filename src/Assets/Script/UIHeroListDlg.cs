@@ -154,6 +154,7 @@ public class UIHeroListDlg : UIDialogBase
 
 	public void ClearHeroInfo()
     {
+		CancelInvoke("CreateHeroInfo");
 		for(int i = 0; i < heroInfoBoxList.Count; ++i)
         {
 			var info_box = heroInfoBoxList[i];

@@ -172,6 +172,8 @@ public class UIArenaDefenceDlg : UIDialogBase
 
     public void ClearHeroIcon()
     {
+        CancelInvoke("SetHireHeroIcon");
+        CancelInvoke("CreateEmptyIcon");
         for (int i = 0; i < heroIconList.Count; i++)
         {
             UIHeroSelectIcon uiIcon = heroIconList[i];
