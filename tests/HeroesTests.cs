@@ -308,6 +308,26 @@ public class HeroesTests
     }
 
     [Fact]
+    public void HeldPotionReleasedUsesNoMoreThanTheHold()
+    {
+        EnterMain("heroes-potion-hold");
+        Hired(11010);
+        Play.Command("insert item -820000 -5");
+        OpenInventory(3);
+        Play.Tap("MainUIManager/inventoryDlg", "OnUseBtnClick");
+        UIUseExpPotionDlg potion = UI.useExpPotionDlg;
+        Play.Until(() => potion.IsActive() && potion.heroInfoBoxList.Count == 1);
+        // held past the repeat delay, then released: the button's click comes after the release
+        TapOn(potion.heroInfoBoxList[0], "OnPointerDown");
+        EngineLoop.Run(0.3f);
+        int held = User.GetItemCount(820000);
+        Assert.Equal(4, held);
+        TapOn(potion.heroInfoBoxList[0], "OnPointerUp");
+        TapOn(potion.heroInfoBoxList[0], "OnBtnClick");
+        Assert.Equal(held, User.GetItemCount(820000));
+    }
+
+    [Fact]
     public void CombineMakesTheRuneWithTheServersIdAndTooFewPiecesShow1292()
     {
         EnterMain("heroes-combine");
@@ -337,6 +357,7 @@ public class HeroesTests
     {
         EnterMain("heroes-item-sell");
         Play.Command("insert item -110100 -3");
+        Play.Command("insert item -110500 -1");
         OpenInventory(2);
         Play.Tap("MainUIManager/inventoryDlg", "OnSellBtnClick");
         Play.Until(() => UI.itemSellDlg.IsActive());
@@ -346,6 +367,12 @@ public class HeroesTests
         Assert.Equal(300, User.gold.value);
         Assert.Equal(300, Account.gold);
         Assert.Equal(0, Account.items[110100]);
+
+        // the other contract's icon, moved up to the sold one's place, selects it
+        Play.Until(() => UI.inventoryDlg.itemSelectIconList.Count == 1);
+        TapOn(UI.inventoryDlg.itemSelectIconList[0], "OnClick");
+        Assert.Equal(0, UI.inventoryDlg.selectItemIndex);
+        Assert.Equal(110500, UI.inventoryDlg.itemIcon.itemId);
     }
 
     [Fact]
@@ -359,6 +386,28 @@ public class HeroesTests
         Assert.Equal(meat + 10, User.meat.value);
         Assert.Equal(1, User.GetItemCount(871000));
         Play.AssertKeptOverRestart("heroes-meat");
+    }
+
+    [Fact]
+    public void PieceSoldInTheRuneWindowLeavesTheOtherPieceSelectable()
+    {
+        EnterMain("heroes-equip-pieces");
+        Play.Command("insert item -811100 -10");
+        Play.Command("insert item -811200 -10");
+        UIRuneEquipDlg equip = UI.runeEquipDlg;
+        OpenHero(10000);
+        Play.Tap("MainUIManager/heroStateInfoDlg", "OnEquipRuneBtnClick", "0");
+        Play.Until(() => equip.IsActive() && equip.itemSelectIconList.Count == 2);
+        Assert.Equal(UIRuneEquipDlg.Tab.RUNE_PIECE, equip.currentTab);
+        TapOn(equip.itemSelectIconList[0], "OnClick");
+        Play.Tap("MainUIManager/runeEquipDlg", "OnSellBtnClick");
+        Play.Until(() => UI.itemSellDlg.IsActive());
+        Play.Tap("MainUIManager/itemSellDlg", "OnMaxBtnClick");
+        Play.Tap("MainUIManager/itemSellDlg", "SellBtnClick");
+        Play.Until(() => !NetworkManager.I.IsWaitingReply() && equip.itemSelectIconList.Count == 1);
+        TapOn(equip.itemSelectIconList[0], "OnClick");
+        Assert.Equal(0, equip.selectItemIndex);
+        Assert.Equal(811200, equip.currentItemindow.itemIcon.itemId);
     }
 
     [Fact]

@@ -125,7 +125,20 @@ public class MissionsTests
         int gold = Main.I.userInfo.gold.value;
         int potions = Main.I.userInfo.GetItemCount(820000);
 
+        // the quest tab opened while the daily boxes are still being made: both lists come out whole
+        UIQuestDlg quest = MainUIManager.I.questDlg;
+        Play.Tap("MainUIManager", "OnQuestBtnClick");
+        Play.Until(() => quest.dailyMission.dailyMissionBoxList.list.Count == 1);
+        Play.Tap("MainUIManager/questDlg/tabToggle_1", "set_isOn", "true");
+        Play.Tap("MainUIManager/questDlg", "OnTabChange", "1");
+        EngineLoop.Run(1);
+        Assert.Equal(Main.I.userInfo.userQuestDataList.list.Count, quest.quest.questBoxList.list.Count);
+        string daily = string.Join(",", quest.dailyMission.dailyMissionBoxList.dic.Keys);
+        Play.Tap("MainUIManager/questDlg", "Enable", "false");
+        Play.Until(() => !quest.IsActive());
         OpenQuestDlg();
+        Assert.Equal(string.Join(",", quest.dailyMission.dailyMissionBoxList.dic.Keys), daily);
+
         Play.Tap("MainUIManager/questDlg/tabToggle_1", "set_isOn", "true");
         Play.Tap("MainUIManager/questDlg", "OnTabChange", "1");
         Play.Until(() => MainUIManager.I.questDlg.quest.questBoxList.list.Count == Main.I.userInfo.userQuestDataList.list.Count);
@@ -151,6 +164,15 @@ public class MissionsTests
         Play.Until(() => MainUIManager.I.mailDlg.mail.mailBoxList.list.Count == 1);
         UIMailBox box = MainUIManager.I.mailDlg.mail.mailBoxList.list[0];
         Assert.Equal("Sign-in reward", box.titleText.text);
+        // a canvas scaled twice (a screen not of the reference size): a box just inside the list's edge (both 100 high) shows
+        MainUIManager.I.transform.localScale = new Vector3(2, 2, 1);
+        Vector3 list = MainUIManager.I.mailDlg.mail.mailBoxScrollRect.transform.position;
+        box.transform.position = list + new Vector3(0, -160, 0);
+        Play.Tap("MainUIManager/mailDlg", "OnMailListValueChanged");
+        Assert.True(box.bg.gameObject.activeSelf);
+        box.transform.position = list + new Vector3(0, -240, 0);
+        Play.Tap("MainUIManager/mailDlg", "OnMailListValueChanged");
+        Assert.False(box.bg.gameObject.activeSelf);
         Play.Tap("MainUIManager/mailDlg/mailBoxScrollRect/UIMailBox(Clone)", "OnAcceptBtnClick");
         TakeReward();
         Assert.Equal(gold + 1000, Main.I.userInfo.gold.value);

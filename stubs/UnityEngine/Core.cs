@@ -150,6 +150,10 @@ namespace UnityEngine
         {
             EngineLoop.invokes.Add(new EngineLoop.InvokeEntry { target = this, method = methodName, due = Time.time + time });
         }
+        public void CancelInvoke(string methodName)
+        {
+            EngineLoop.invokes.RemoveAll(i => i.target == this && i.method == methodName);
+        }
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var coroutine = new Coroutine { owner = this };
@@ -286,7 +290,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         internal static Vector3 Make(float x, float y, float z) { Vector3 v; v.x = x; v.y = y; v.z = z; return v; }
-        internal Vector3 lossyScale
+        public Vector3 lossyScale
         {
             get
             {

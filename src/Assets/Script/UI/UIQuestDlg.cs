@@ -46,6 +46,7 @@ public class UIQuestDlg : UIDialogBase
     bool[] _tabInit = new bool[2];
 
     int _index;
+    int _questIndex;
 
     protected override void Start()
     {
@@ -114,12 +115,12 @@ public class UIQuestDlg : UIDialogBase
     public void OnDailyMissionBoxListValueChanged()
     {
         RectTransform scroll_rect = dailyMission.dailyMissionBoxScrollRect.GetComponent<RectTransform>();
-        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y);
+        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y);
         for (int i = 0; i < dailyMission.dailyMissionBoxList.list.Count; i++)
         {
             UIDailyMissionBox obj = dailyMission.dailyMissionBoxList.list[i];
             RectTransform r = obj.GetComponent<RectTransform>();
-            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y / 2, r.sizeDelta.x, r.sizeDelta.y);
+            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y * r.lossyScale.y / 2, r.sizeDelta.x, r.sizeDelta.y * r.lossyScale.y);
             obj.Enable(viewport.Overlaps(daily_mission_box));
         }
     }
@@ -127,12 +128,12 @@ public class UIQuestDlg : UIDialogBase
     public void OnQuestBoxListValueChanged()
     {
         RectTransform scroll_rect = quest.questBoxScrollRect.GetComponent<RectTransform>();
-        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y);
+        Rect viewport = new Rect(0, scroll_rect.position.y - scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y / 2, scroll_rect.sizeDelta.x, scroll_rect.sizeDelta.y * scroll_rect.lossyScale.y);
         for (int i = 0; i < quest.questBoxList.list.Count; i++)
         {
             UIQuestBox obj = quest.questBoxList.list[i];
             RectTransform r = obj.GetComponent<RectTransform>();
-            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y / 2, r.sizeDelta.x, r.sizeDelta.y);
+            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y * r.lossyScale.y / 2, r.sizeDelta.x, r.sizeDelta.y * r.lossyScale.y);
             obj.Enable(viewport.Overlaps(daily_mission_box));
         }
     }
@@ -157,7 +158,7 @@ public class UIQuestDlg : UIDialogBase
             return;
         }
         quest.questBoxScrollRect.verticalNormalizedPosition = 1;
-        _index = 0;
+        _questIndex = 0;
         CreateQuestBoxList();
         _tabInit[1] = true;
     }
@@ -281,11 +282,11 @@ public class UIQuestDlg : UIDialogBase
 
     public void CreateQuestBoxList()
     {
-        if (_index < Main.I.userInfo.userQuestDataList.list.Count)
+        if (_questIndex < Main.I.userInfo.userQuestDataList.list.Count)
         {
-            UserInfo.UserQuestData user_quest_data = Main.I.userInfo.userQuestDataList.list[_index];
+            UserInfo.UserQuestData user_quest_data = Main.I.userInfo.userQuestDataList.list[_questIndex];
             CreateQuestBox(user_quest_data);
-            _index++;
+            _questIndex++;
             Invoke("CreateQuestBoxList", 0);
         }
     }

@@ -282,17 +282,17 @@ public class UIRuneEquipDlg : UIDialogBase
 			if (userHeroData.equipRuneDataArray[slot_index].uniqueId == 0)
 			{
 				priceNameText.SetString(1230);
-				equipButton.gameObject.SetActive(true);
+				equipButton.gameObject.SetActive(unique_id != 0);
 				changeButton.gameObject.SetActive(false);
 			}
 			else
 			{
 				priceNameText.SetString(1282);
 				equipButton.gameObject.SetActive(false);
-				changeButton.gameObject.SetActive(true);
+				changeButton.gameObject.SetActive(unique_id != 0);
 			}
 
-			enhanceButton.gameObject.SetActive(true);
+			enhanceButton.gameObject.SetActive(unique_id != 0);
 			if (heroKingPepel.level.value >= 15)
 			{
 				enhanceButton.interactable = true;
@@ -301,7 +301,7 @@ public class UIRuneEquipDlg : UIDialogBase
 			else
 			{
 				enhanceButton.interactable = false;
-				enhanceLockButton.gameObject.SetActive(true);
+				enhanceLockButton.gameObject.SetActive(unique_id != 0);
 			}
 
 			sellButton.gameObject.SetActive(false);
@@ -320,8 +320,8 @@ public class UIRuneEquipDlg : UIDialogBase
 			enhanceButton.gameObject.SetActive(false);
 			enhanceLockButton.gameObject.SetActive(false);
 
-			sellButton.gameObject.SetActive(true);
-			combineButton.gameObject.SetActive(true);
+			sellButton.gameObject.SetActive(item_id != 0);
+			combineButton.gameObject.SetActive(item_id != 0);
 		}
 	}
 
@@ -380,17 +380,17 @@ public class UIRuneEquipDlg : UIDialogBase
 	{
 		RectTransform scrollviewRect = itemIconListScrollRect.GetComponent<RectTransform>();
 		Rect scollviewWorldRect = new Rect(0.0f,
-			scrollviewRect.position.y - scrollviewRect.sizeDelta.y / 2.0f,
+			scrollviewRect.position.y - scrollviewRect.sizeDelta.y * scrollviewRect.lossyScale.y / 2.0f,
 			scrollviewRect.sizeDelta.x,
-			scrollviewRect.sizeDelta.y);
+			scrollviewRect.sizeDelta.y * scrollviewRect.lossyScale.y);
 
 		for (int i = 0; i < itemSelectIconList.Count; i++)
 		{
 			RectTransform itemIconRect = itemSelectIconList[i].GetComponent<RectTransform>();
 			Rect itemWorldRect = new Rect(0.0f,
-				itemIconRect.position.y - itemIconRect.sizeDelta.y / 2.0f,
+				itemIconRect.position.y - itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y / 2.0f,
 				itemIconRect.sizeDelta.x,
-				itemIconRect.sizeDelta.y);
+				itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y);
 
 			itemSelectIconList[i].SetVisible(scollviewWorldRect.Overlaps(itemWorldRect));
 		}
@@ -399,9 +399,9 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			RectTransform itemIconRect = _emptyIconList[i].GetComponent<RectTransform>();
 			Rect itemWorldRect = new Rect(0.0f,
-				itemIconRect.position.y - itemIconRect.sizeDelta.y / 2.0f,
+				itemIconRect.position.y - itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y / 2.0f,
 				itemIconRect.sizeDelta.x,
-				itemIconRect.sizeDelta.y);
+				itemIconRect.sizeDelta.y * itemIconRect.lossyScale.y);
 
 			_emptyIconList[i].SetVisible(scollviewWorldRect.Overlaps(itemWorldRect));
 		}
@@ -490,7 +490,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[1241].text);
 		}
-		else if (is_unavailable)
+		else if (is_unavailable && equipRuneData.uniqueId == 0)
 		{
 			Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[1242].text, OnEquipRune);
 		}
@@ -511,7 +511,7 @@ public class UIRuneEquipDlg : UIDialogBase
 				}
 				else
 				{
-					Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[1287].text.Replace("[aa]", price.ToString("#,##0")), OnChangeRune);
+					Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[is_unavailable ? 1242 : 1287].text.Replace("[aa]", price.ToString("#,##0")), OnChangeRune);
 				}
 			}
 		}
@@ -879,6 +879,10 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			Destroy(itemSelectIcon.gameObject);
 			itemSelectIconList.Remove(itemSelectIcon);
+			for (int i = 0; i < itemSelectIconList.Count; i++)
+			{
+				itemSelectIconList[i].SetIndex(i);
+			}
 			CreateEmptyIcon();
 		}
 
