@@ -84,6 +84,22 @@ public class StageTests
         Assert.Equal(2, Stage.potion.value);
         Assert.Equal(Stage.userData.maxHp * 0.55f, Stage.userData.hp, 2);
 
+        // An invincible buff (no effect of its own) is kept; a heal that ends leaves the other heals of its side.
+        leader.SetBuff(SkillType.INVINCIBLE, 1, 0);
+        Assert.Equal(BuffInfo.Type.INVINCIBLE, leader.buffInfoList[leader.buffInfoList.Count - 1].type);
+        HealInfo[] heals = { new HealInfo { durationTime = 0.5f }, new HealInfo { durationTime = 2 }, new HealInfo { durationTime = 0.5f }, new HealInfo { durationTime = 2 } };
+        foreach (HealInfo heal in heals) leader.SetHeal(heal);
+        Stage.UserHeal(heals[0]);
+        Stage.UserHeal(heals[1]);
+        Stage.OpponentHeal(heals[2]);
+        Stage.OpponentHeal(heals[3]);
+        EngineLoop.Run(1);
+        Assert.Equal(new[] { heals[1] }, Stage.userData.healInfoList);
+        Assert.Equal(new[] { heals[3] }, Stage.opponentData.healInfoList);
+        EngineLoop.Run(1.5f);
+        Assert.Empty(Stage.userData.healInfoList);
+        Assert.True(heals[1].effectObjectList[0] == null && heals[3].effectObjectList[0] == null);
+
         Play.Tap("GameUIManager", "OnPauseBtnClick");
         Play.Until(() => Stage.isPause && !Stage.stageUIManager.gamePauseDlg.isAnimation);
         Vector3 position = leader.transform.position;

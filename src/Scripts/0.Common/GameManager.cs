@@ -163,7 +163,8 @@ public class GameManager : MonoBehaviour
 					Destroy( healInfo.effectObjectList[j] );
 				}
 				
-				userData.healInfoList.Clear();
+				userData.healInfoList.Remove( healInfo );
+				i--;
 			}
 		}
 		
@@ -194,7 +195,8 @@ public class GameManager : MonoBehaviour
 					Destroy( healInfo.effectObjectList[j] );
 				}
 				
-				opponentData.healInfoList.Clear();
+				opponentData.healInfoList.Remove( healInfo );
+				i--;
 			}
 		}
 	}

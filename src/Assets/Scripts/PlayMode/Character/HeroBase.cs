@@ -379,6 +379,11 @@ public class HeroBase : Character {
 					float resistance = atk_min * GetResistanceValue(dot_attack_info.type);			// 데미지 계산
 					atk_min += atk_synastry_damage - buff_damage - resistance;					// 상성으로 데미지 적용
 
+					if(atk_min < 0)
+					{
+						atk_min = 0;
+					}
+
 					// 데미지 처리
 					if(characterType == CharacterType.USER)
 					{
@@ -1805,7 +1810,10 @@ public class HeroBase : Character {
 			buff_info.effectObject.transform.position = transform.position + new Vector3(0, collider.center.y - collider.size.y/2 + 40, 0);
 		}
 
-		buff_info.effectObject.transform.parent = transform;
+		if(buff_info.effectObject != null)
+		{
+			buff_info.effectObject.transform.parent = transform;
+		}
 
 		buffInfoList.Add(buff_info);
 
