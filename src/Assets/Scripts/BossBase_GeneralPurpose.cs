@@ -91,10 +91,10 @@ public class BossBase_GeneralPurpose : BossBase
 						skillObject.transform.localPosition -= moveDistance * 1f * Time.deltaTime;
 						
 						Vector3 pos_ = skillObject.transform.localPosition;
-						if( (moveDistance.x > 0 && pos_.x <= 0)
-						   || (moveDistance.x < 0 && pos_.x >= 0)
-						   || (moveDistance.y > 0 && pos_.y <= 0)
-						   || (moveDistance.y < 0 && pos_.y >= 0))
+						if( (moveDistance.x > 0 && pos_.x <= _skillObjectPos.x)
+						   || (moveDistance.x < 0 && pos_.x >= _skillObjectPos.x)
+						   || (moveDistance.y > 0 && pos_.y <= _skillObjectPos.y)
+						   || (moveDistance.y < 0 && pos_.y >= _skillObjectPos.y))
 						{
 							skillObject.transform.localPosition = _skillObjectPos;
 						}

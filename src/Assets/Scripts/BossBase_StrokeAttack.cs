@@ -75,10 +75,10 @@ public class BossBase_StrokeAttack : BossBase
 					skillObject.transform.localPosition -= moveDistance * 1f * Time.deltaTime;
 					
 					Vector3 pos = skillObject.transform.localPosition;
-					if( (moveDistance.x > 0 && pos.x <= 0)
-					   || (moveDistance.x < 0 && pos.x >= 0)
-					   || (moveDistance.y > 0 && pos.y <= 0)
-					   || (moveDistance.y < 0 && pos.y >= 0))
+					if( (moveDistance.x > 0 && pos.x <= _skillObjectPos.x)
+					   || (moveDistance.x < 0 && pos.x >= _skillObjectPos.x)
+					   || (moveDistance.y > 0 && pos.y <= _skillObjectPos.y)
+					   || (moveDistance.y < 0 && pos.y >= _skillObjectPos.y))
 					{
 						skillObject.transform.localPosition = _skillObjectPos;
 					}
