@@ -159,10 +159,10 @@ public class ArenaManager : GameManager
 				float nearX;
 				BoxCollider2D nearCollider;
 				nearCollider = nearOpponentHero.GetComponent<BoxCollider2D>();
-				nearX = nearOpponentHero.transform.position.x + nearCollider.center.x + nearCollider.size.x/2f;
+				nearX = nearOpponentHero.transform.position.x + nearCollider.center.x - nearCollider.size.x/2f;
 				float x;
 				BoxCollider2D collider = go.GetComponent<BoxCollider2D>();
-				x = go.transform.position.x + collider.center.x + collider.size.x/2f;
+				x = go.transform.position.x + collider.center.x - collider.size.x/2f;
 				if(nearX>x)
 				{
 					nearOpponentHero = go;
