@@ -181,6 +181,8 @@ public class StageManager : GameManager
             _warningEffectDistance = distance - 1500f;
             
             totalStageDistance = distance;
+
+            currentStageDistance = Util.SCREEN_WIDTH / 2;
         }
         else
         {

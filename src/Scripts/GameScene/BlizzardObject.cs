@@ -16,6 +16,11 @@ public class BlizzardObject : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
     {
+        if (GameManager.I.isPause)
+        {
+            return;
+        }
+
         Vector3 pos = transform.position;
         pos.y += Time.deltaTime * _speed;
         transform.position = pos;

@@ -89,7 +89,7 @@ public class GainItemObject : MonoBehaviour {
                 transform.position = Vector3.Lerp(_gainPos, targetPos, t);
                 if (t >= 0.6f)
                 {
-                    spriteRenderer.color = Color.Lerp(Color.white, new Color(1, 1, 1, 0), (t - 0.6f) / 0.6f);
+                    spriteRenderer.color = Color.Lerp(Color.white, new Color(1, 1, 1, 0), (t - 0.6f) / 0.4f);
                 }
             }
             else

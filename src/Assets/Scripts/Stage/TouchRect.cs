@@ -134,7 +134,7 @@ public class TouchRect : MonoBehaviour
 					_rubbingEffect.transform.parent = GameManager.I.userData.leader.transform.parent;
 				}
 				
-				_rubbingEffect.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				_rubbingEffect.transform.position = Camera.main.ScreenToWorldPoint(touch.position);
 				_rubbingEffect.transform.position = new Vector3(_rubbingEffect.transform.position.x, _rubbingEffect.transform.position.y, 0f);
 			}					
 		}
