@@ -16,7 +16,7 @@ public class GraphicNumberText : MonoBehaviour {
 	private System.Collections.Generic.List<GameObject> _numberList = new System.Collections.Generic.List<GameObject>();
 
 
-	void Awalk() {
+	void Awake() {
 		SetNumber( 0, numberGap );
 		SetColor( color );
 	}

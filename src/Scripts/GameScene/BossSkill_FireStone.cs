@@ -29,8 +29,8 @@ public class BossSkill_FireStone : BossSkillBase
         float startPos = 0;
         for (int i = 0; i < effectCount / 2; i++)
         {
-            _createXPosList.Add(startPos - i * moveRange);
-            _createXPosList.Add(startPos + i * moveRange);
+            _createXPosList.Add(startPos - (i + 1) * moveRange);
+            _createXPosList.Add(startPos + (i + 1) * moveRange);
         }
 
         SetStep(0);

@@ -82,7 +82,7 @@ public class AutoDisableObject : MonoBehaviour
 			break;
 		case Type.SCREEN:
 			var posScreen = Camera.main.WorldToScreenPoint(transform.position);
-			var rectScreen = new Rect(-100, -100, Screen.width + 100, Screen.height + 100);
+			var rectScreen = new Rect(-100, -100, Screen.width + 200, Screen.height + 200);
 			if (!rectScreen.Contains(posScreen))
 			{
 				Disable();
