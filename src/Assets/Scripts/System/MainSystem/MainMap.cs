@@ -105,6 +105,7 @@ public class MainMap : MonoBehaviour
                 RemoveChapter();            // 뒤쪽 챕터 제거
                 oldChapterId = Main.I.currentChapterId;
                 MainUIManager.I.chapterName.Enable(true);
+                camera_pos.x = 2048.0f - center_x;
                 camera_pos.x = center_x;
                 _chapterList[0].transform.position = Vector3.zero;
                 SetStep(0);
