@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The arena (jobs J39-J45), played by two guests on one server: the defender signs up first, then the attacker, whose
+// The arena, played by two guests on one server: the defender signs up first, then the attacker, whose
 // leader has the level the arena asks for (10) in the server's account before the program reads it at start.
 public class ArenaTests
 {

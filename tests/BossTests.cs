@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The bosses' skills and the user's counters to them (job J14), through the taps and touches a user sends.
+// The bosses' skills and the user's counters to them, through the taps and touches a user sends.
 public class BossTests
 {
     static StageManager Stage { get { return GameManager.I.GetComponent<StageManager>(); } }
@@ -38,7 +38,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J14_StrokeOfBoss40000HitsUnlessTheUserTapsItBack()
+    public void StrokeOfBoss40000HitsUnlessTheUserTapsItBack()
     {
         PlayStage("boss-stroke", 700010);
         Play.Until(() => Boss<BossBase_StrokeAttack>() != null, 120);
@@ -61,7 +61,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J14_GhostsOfBoss40001AreTappedAway()
+    public void GhostsOfBoss40001AreTappedAway()
     {
         PlayStage("boss-ghost", 702130, 10);
         Play.Until(() => Skill("BossSkill_GhostAttack") != null, 120);
@@ -80,7 +80,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J14_PoisonOfBoss40002IsRubbedOff()
+    public void PoisonOfBoss40002IsRubbedOff()
     {
         PlayStage("boss-poison", 700040, 10);
         Play.Until(() => Boss<BossBase_MagicAttack>() != null, 120);

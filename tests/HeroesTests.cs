@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Heroes, runes and items (jobs J21-J31), driven by the taps a user sends; gold, items and runes come from the
+// Heroes, runes and items, driven by the taps a user sends; gold, items and runes come from the
 // game's own developer console.
 public class HeroesTests
 {
@@ -55,7 +55,7 @@ public class HeroesTests
         return UI.heroListDlg.heroInfoBoxList.First(b => b.heroId == heroId);
     }
 
-    // Hero list, then the hired hero's state info (J21).
+    // Hero list, then the hired hero's state info.
     static void OpenHero(int heroId)
     {
         Play.Tap("MainUIManager", "OnHeroBtnClick");
@@ -66,7 +66,7 @@ public class HeroesTests
         Play.Until(() => UI.heroStateInfoDlg.IsActive() && !UI.heroStateInfoDlg.isAnimation);
     }
 
-    // Inventory on a tab (0 rune, 1 piece, 2 contract, 3 item), its first icon selected (J26).
+    // Inventory on a tab (0 rune, 1 piece, 2 contract, 3 item), its first icon selected.
     static void OpenInventory(int tab)
     {
         Play.Tap("MainUIManager", "OnInventoryBtnClick");

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// World map, stage info, tutorials, level-up and unlock notices (jobs J09, J10, J47, J48), driven by the taps a user
+// World map, stage info, tutorials, level-up and unlock notices, driven by the taps a user
 // sends on the Main scene's objects.
 public class MapTests
 {
@@ -10,9 +10,9 @@ public class MapTests
     static GameServer.Account Account { get { return Play.Server.accounts.Find(a => a.userUniqueId == User.userUniqueId); } }
 
     [Fact]
-    public void J09_ChaptersBrowseInPairsEliteOpensAfterChapter1AndTheSecondChapterPlays()
+    public void ChaptersBrowseInPairsEliteOpensAfterChapter1AndTheSecondChapterPlays()
     {
-        Play.EnterMap("map-j09");
+        Play.EnterMap("map-chapters");
         Assert.Equal(600000, Main.I.currentChapterId);
 
         Play.Tap("MainUIManager", "OnEliteBtnClick");
@@ -78,9 +78,9 @@ public class MapTests
     }
 
     [Fact]
-    public void J10_StageIconAndContractSourceOpenStageInfo()
+    public void StageIconAndContractSourceOpenStageInfo()
     {
-        Play.EnterMap("map-j10");
+        Play.EnterMap("map-stage-info");
         StageIcon locked = MainManager.I.mainMap.chapter.stageIconList.dic[700010];
         Assert.False(locked.enablePlay);
         Play.Touch(locked.gameObject);
@@ -113,10 +113,10 @@ public class MapTests
     }
 
     [Fact]
-    public void J47_BasicTutorialLeadsANewPlayerThroughTheFirstStageBackToMain()
+    public void BasicTutorialLeadsANewPlayerThroughTheFirstStageBackToMain()
     {
         // seed 2 rolls the leader a pace the camera could not follow when he kept his distance to himself
-        Play.EnterMain("map-j47", false, null, 2);
+        Play.EnterMain("map-basic-tutorial", false, null, 2);
         Play.Until(() => MainUIManager.I.nicknameDlg.IsActive() && !MainUIManager.I.nicknameDlg.isAnimation);
         MainUIManager.I.nicknameDlg.inputField.text = "MapTutee";
         Play.Tap("MainUIManager/nicknameDlg", "OnOkBtnClick");
@@ -182,9 +182,9 @@ public class MapTests
 
     // The level-15 tutorial: the quest button, the quest tab, the leader-level quest claimed (its next one follows).
     [Fact]
-    public void J47_LevelTutorialLeadsALevel15LeaderToClaimTheLeaderLevelQuest()
+    public void LevelTutorialLeadsALevel15LeaderToClaimTheLeaderLevelQuest()
     {
-        Play.EnterMap("map-j47-lv15");
+        Play.EnterMap("map-level-tutorial");
         Account.Hero(10000).level = 15;
         Account.clientOption = "!1!700!100!100";
         Play.Command("get user info");
@@ -209,9 +209,9 @@ public class MapTests
     // After the shop: the second stage with three heroes, where a touch on the boss's stroke goes on and blocks it; the quest
     // claimed gives a rune, which the next chapter equips on the leader.
     [Fact]
-    public void J47_SecondStageQuestAndRuneTutorialsFollowTheShop()
+    public void SecondStageQuestAndRuneTutorialsFollowTheShop()
     {
-        Play.EnterMain("map-j47-later", true, a =>
+        Play.EnterMain("map-later-tutorials", true, a =>
         {
             a.clientOption = "!1!200!0!0";
             a.stages[700000] = new GameServer.StageRecord { id = 700000, star = 3 };
@@ -276,9 +276,9 @@ public class MapTests
     }
 
     [Fact]
-    public void J48_SweepsRaisingTheLeaderToLevel5And10ShowLevelUpThenSkillUpgradeAndArenaUnlocks()
+    public void SweepsRaisingTheLeaderToLevel5And10ShowLevelUpThenSkillUpgradeAndArenaUnlocks()
     {
-        Play.EnterMap("map-j48");
+        Play.EnterMap("map-unlocks");
         GameServer.HeroRecord leader = Account.Hero(10000);
         leader.level = 4;
         leader.exp = Main.I.heroTable.dic[10000].statDic[4].exp - 1;

@@ -1,5 +1,5 @@
-// Missions, quests, mail, ads, settings, account reset, developer console (issue 8: jobs J05, J06,
-// J35-J37, J46, J49), through the Main scene's objects and taps, and the refusals.
+// Missions, quests, mail, ads, settings, account reset, developer console, through the Main scene's objects and
+// taps, and the refusals.
 using System;
 using UnityEngine;
 using Xunit;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Shop and stamina (jobs J18-J20, J32-J34): the taps of the shop's, meat's, sweep ticket's and elite reset's dialogs.
+// Shop and stamina: the taps of the shop's, meat's, sweep ticket's and elite reset's dialogs.
 public class ShopTests
 {
     const string Ui = "MainUIManager";

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Stage battle, pause, results and sweep (jobs J11-J17), driven by the taps and touches a user sends.
+// Stage battle, pause, results and sweep, driven by the taps and touches a user sends.
 public class StageTests
 {
     static UserInfo User { get { return Main.I.userInfo; } }
@@ -18,7 +18,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J11_J16_StageStartedPlaysItselfToTheClearWithRewardsAndOpensTheNextStage()
+    public void StageStartedPlaysItselfToTheClearWithRewardsAndOpensTheNextStage()
     {
         // the first boss's stage (its hp bar, its death), for a leader of level 10
         Play.EnterMap("stage-clear", a => { a.progressNormal = 700010; a.Hero(10000).level = 10; });
@@ -48,7 +48,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J16_StageLostShowsTheFailDialog()
+    public void StageLostShowsTheFailDialog()
     {
         EnterMap("stage-fail");
         Play.StartStage(700000);
@@ -61,7 +61,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J12_J13_J15_TouchSkillPotionPauseResumeAndExit()
+    public void TouchSkillPotionPauseResumeAndExit()
     {
         EnterMap("stage-user", a => a.items[800000] = 3);
         Play.StartStage(700000);
@@ -115,7 +115,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J17_SweepWithATicketShowsTheResultWithoutOneOpensTheTicketShop()
+    public void SweepWithATicketShowsTheResultWithoutOneOpensTheTicketShop()
     {
         EnterMap("stage-sweep", a =>
         {
@@ -147,7 +147,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J17_SweepRefusedBelowThreeStars()
+    public void SweepRefusedBelowThreeStars()
     {
         EnterMap("stage-sweep-stars", a =>
         {

@@ -1,5 +1,5 @@
-// Start-up jobs (issue 5): policy (J01), sign-up/sign-in (J02), Title to Main (J03), nickname (J04), exit (J08),
-// the daily sign-in reward (J38) and the server day's change (J50), through the scenes' objects and taps.
+// Start-up: policy, sign-up/sign-in, Title to Main, nickname, exit, the daily sign-in reward and the server day's
+// change, through the scenes' objects and taps.
 using System;
 using System.Globalization;
 using System.IO;
