@@ -25,7 +25,7 @@ public class UIRewardDlg : UIDialogBase
         for (int i = 0; i < rewardInfoList.list.Count; ++i)
         {
             RewardInfo reward_info = rewardInfoList.list[i];
-            Main.I.GerReward(reward_info);
+            Main.I.GetReward(reward_info);
         }
 
         if (_okAction != null)

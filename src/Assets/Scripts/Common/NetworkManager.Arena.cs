@@ -126,7 +126,7 @@ public partial class NetworkManager
         OpponentInfo opponentInfo = ReadOpponentInfo(reply_.GetProperty("opponent"));
 
         arenaInfo.battleId = GetInt(reply_, "battle_id");
-        arenaInfo.battleOpponenUniquetId = opponentInfo.uniqueId;
+        arenaInfo.battleOpponentUniqueId = opponentInfo.uniqueId;
         arenaInfo.opponentInfoList.Remove(opponentInfo.uniqueId);
         arenaInfo.opponentInfoList.Add(opponentInfo.uniqueId, opponentInfo);
         arenaInfo.playCount.value = GetInt(reply_, "play_count");

@@ -395,7 +395,7 @@ public class Main : MonoBehaviour
         return cost;
     }
 
-    public void GerReward(RewardInfo reward_info)
+    public void GetReward(RewardInfo reward_info)
     {
         if (reward_info.type == ItemType.RUNE)
         {

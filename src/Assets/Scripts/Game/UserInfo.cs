@@ -1420,7 +1420,7 @@ public class UserInfo
 		public int oldDefenceHp = 0;
 		public int oldDefenceAttack = 0;
 		public int battleId = 0;
-		public int battleOpponenUniquetId = 0;
+		public int battleOpponentUniqueId = 0;
 		
 		public UserArenaInfo()
 		{
@@ -1613,7 +1613,7 @@ public class UserInfo
 			defenceSelectHeroId.Clear();
 			opponentInfoList.Clear();
 			battleId = 0;
-			battleOpponenUniquetId = 0;
+			battleOpponentUniqueId = 0;
 			PlayerPrefs.SetInt(Main.I.userInfo.userUniqueId + ":" + "arena_offence_hero_id_count", 0);
 			PlayerPrefs.Save();
 		}

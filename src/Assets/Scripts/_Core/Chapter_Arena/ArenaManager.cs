@@ -472,7 +472,7 @@ public class ArenaManager : GameManager
 		float interval = 120;
 		float x = Camera.main.transform.position.x + 700;
 		float y = 300;
-		OpponentInfo opponentInfo = Main.I.userInfo.userArenaInfo.opponentInfoList.dic[Main.I.userInfo.userArenaInfo.battleOpponenUniquetId];
+		OpponentInfo opponentInfo = Main.I.userInfo.userArenaInfo.opponentInfoList.dic[Main.I.userInfo.userArenaInfo.battleOpponentUniqueId];
 		for(int i=0; i<opponentInfo.heroDataList.list.Count; i++)
 		{
 			UserInfo.UserHeroData heroData = opponentInfo.heroDataList.list[i];

@@ -26,7 +26,7 @@ public class ArenaUIManager : GameUIManager
 	{
 		base.Start();
 
-		opponentInfo = Main.I.userInfo.userArenaInfo.opponentInfoList.dic[Main.I.userInfo.userArenaInfo.battleOpponenUniquetId];
+		opponentInfo = Main.I.userInfo.userArenaInfo.opponentInfoList.dic[Main.I.userInfo.userArenaInfo.battleOpponentUniqueId];
 		userNickname.text = Main.I.userInfo.nickname;
 		opponentNickname.text = opponentInfo.nickname;
 		

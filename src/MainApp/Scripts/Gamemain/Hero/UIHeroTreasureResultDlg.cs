@@ -27,7 +27,7 @@ public class UIHeroTreasureResultDlg : UIDialogBase
         {
             RewardInfo reward_info = rewardInfoList.list[i];
             
-            Main.I.GerReward(reward_info);
+            Main.I.GetReward(reward_info);
         }
         
         Enable(false);
