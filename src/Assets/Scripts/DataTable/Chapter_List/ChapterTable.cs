@@ -69,28 +69,27 @@ public class ChapterTable
 
 	public bool Init()
 	{
-		string empty = string.Empty;
+		string xml = string.Empty;
 		TextAsset textAsset = (TextAsset)Resources.Load("Xml/Chapter_List");
 		if (textAsset == null)
 		{
 			return false;
 		}
-		empty = textAsset.text;
-		if (empty.Length == 0)
+		xml = textAsset.text;
+		if (xml.Length == 0)
 		{
 			return false;
 		}
 		this.dic.Clear();
 		this.list.Clear();
-		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(empty));
+		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(xml));
 		ChapterTable.ChapterData chapterData = null;
 		while (xmlTextReader.Read())
 		{
 			string name = xmlTextReader.Name;
 			try
 			{
-				string text = name;
-				if (text != null)
+				if (name != null)
 				{
 					if (ChapterTable.tagIndexMap == null)
 					{
@@ -114,10 +113,10 @@ public class ChapterTable
 							}
 						};
 					}
-					int num;
-					if (ChapterTable.tagIndexMap.TryGetValue(text, out num))
+					int tagIndex;
+					if (ChapterTable.tagIndexMap.TryGetValue(name, out tagIndex))
 					{
-						switch (num)
+						switch (tagIndex)
 						{
 						case 0:
 							chapterData = new ChapterTable.ChapterData();

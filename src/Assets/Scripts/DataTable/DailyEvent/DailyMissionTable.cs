@@ -98,28 +98,27 @@ public class DailyMissionTable
 
 	public bool Init()
 	{
-		string empty = string.Empty;
+		string xml = string.Empty;
 		TextAsset textAsset = (TextAsset)Resources.Load("Xml/DailyEvent");
 		if (textAsset == null)
 		{
 			return false;
 		}
-		empty = textAsset.text;
-		if (empty.Length == 0)
+		xml = textAsset.text;
+		if (xml.Length == 0)
 		{
 			return false;
 		}
 		this.dic.Clear();
 		this.list.Clear();
-		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(empty));
+		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(xml));
 		DailyMissionTable.DailyMissionData dailyMissionData = null;
 		while (xmlTextReader.Read())
 		{
 			string name = xmlTextReader.Name;
 			try
 			{
-				string text = name;
-				if (text != null)
+				if (name != null)
 				{
 					if (DailyMissionTable.tagIndexMap == null)
 					{
@@ -175,10 +174,10 @@ public class DailyMissionTable
 							}
 						};
 					}
-					int num;
-					if (DailyMissionTable.tagIndexMap.TryGetValue(text, out num))
+					int tagIndex;
+					if (DailyMissionTable.tagIndexMap.TryGetValue(name, out tagIndex))
 					{
-						switch (num)
+						switch (tagIndex)
 						{
 						case 0:
 							dailyMissionData = new DailyMissionTable.DailyMissionData();

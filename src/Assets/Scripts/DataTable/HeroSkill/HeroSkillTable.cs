@@ -163,28 +163,27 @@ public class HeroSkillTable
 
 	public bool Init()
 	{
-		string empty = string.Empty;
+		string xml = string.Empty;
 		TextAsset textAsset = (TextAsset)Resources.Load("Xml/PC_Skill");
 		if (textAsset == null)
 		{
 			return false;
 		}
-		empty = textAsset.text;
-		if (empty.Length == 0)
+		xml = textAsset.text;
+		if (xml.Length == 0)
 		{
 			return false;
 		}
 		this.dic.Clear();
 		this.list.Clear();
-		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(empty));
+		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(xml));
 		HeroSkillTable.SkillData skillData = null;
 		while (xmlTextReader.Read())
 		{
 			string name = xmlTextReader.Name;
 			try
 			{
-				string text = name;
-				if (text != null)
+				if (name != null)
 				{
 					if (HeroSkillTable.tagIndexMap == null)
 					{
@@ -272,10 +271,10 @@ public class HeroSkillTable
 							}
 						};
 					}
-					int num;
-					if (HeroSkillTable.tagIndexMap.TryGetValue(text, out num))
+					int tagIndex;
+					if (HeroSkillTable.tagIndexMap.TryGetValue(name, out tagIndex))
 					{
-						switch (num)
+						switch (tagIndex)
 						{
 						case 0:
 							skillData = new HeroSkillTable.SkillData();

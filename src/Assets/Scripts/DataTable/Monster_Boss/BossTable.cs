@@ -155,28 +155,27 @@ public class BossTable
 
 	public bool Init()
 	{
-		string empty = string.Empty;
+		string xml = string.Empty;
 		TextAsset textAsset = (TextAsset)Resources.Load("Xml/Boss_Monster");
 		if (textAsset == null)
 		{
 			return false;
 		}
-		empty = textAsset.text;
-		if (empty.Length == 0)
+		xml = textAsset.text;
+		if (xml.Length == 0)
 		{
 			return false;
 		}
 		this.dic.Clear();
 		this.list.Clear();
-		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(empty));
+		XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(xml));
 		BossTable.BossData bossData = null;
 		while (xmlTextReader.Read())
 		{
 			string name = xmlTextReader.Name;
 			try
 			{
-				string text = name;
-				if (text != null)
+				if (name != null)
 				{
 					if (BossTable.tagIndexMap == null)
 					{
@@ -240,10 +239,10 @@ public class BossTable
 							}
 						};
 					}
-					int num;
-					if (BossTable.tagIndexMap.TryGetValue(text, out num))
+					int tagIndex;
+					if (BossTable.tagIndexMap.TryGetValue(name, out tagIndex))
 					{
-						switch (num)
+						switch (tagIndex)
 						{
 						case 0:
 							bossData = new BossTable.BossData();

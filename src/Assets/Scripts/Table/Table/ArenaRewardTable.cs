@@ -39,13 +39,13 @@ public class ArenaRewardTable
     {
         string	text	= string.Empty;
 
-        UnityEngine.TextAsset kk = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Xml/ArenaReward");
-        if(kk == null)
+        UnityEngine.TextAsset textAsset = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Xml/ArenaReward");
+        if(textAsset == null)
         {
             return false;
         }
 
-        text = kk.text;
+        text = textAsset.text;
         if(text.Length == 0) 
         {
             return false;

@@ -98,13 +98,13 @@ public class BaseValueTable
     {
         string	text	= string.Empty;
 
-        UnityEngine.TextAsset kk = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Xml/Base_Value");
-        if(kk == null)
+        UnityEngine.TextAsset textAsset = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Xml/Base_Value");
+        if(textAsset == null)
         {
             return false;
         }
 
-        text = kk.text;
+        text = textAsset.text;
         if(text.Length == 0) 
         {
             return false;
