@@ -7,8 +7,8 @@ public partial class NetworkManager
     public void HireHero(int user_key, int user_unique_id, int hero_id)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
-        int gold = (int)Main.I.baseValueTable.dic[101].value[heroData.star.value - 1].value;
-        int contractCount = (int)Main.I.baseValueTable.dic[100].value[heroData.star.value - 1].value;
+        int gold = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.HIRE_PRICE].value[heroData.star.value - 1].value;
+        int contractCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.HIRE_CONTRACT].value[heroData.star.value - 1].value;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
         form.AddField("gold", gold);
@@ -32,8 +32,8 @@ public partial class NetworkManager
     public void EvolutionHero(int user_key, int user_unique_id, int hero_id)
     {
         UserInfo.UserHeroData heroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
-        int gold = (int)Main.I.baseValueTable.dic[103].value[heroData.star.value].value;
-        int contractCount = (int)Main.I.baseValueTable.dic[102].value[heroData.star.value].value;
+        int gold = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_PRICE].value[heroData.star.value].value;
+        int contractCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_CONTRACT].value[heroData.star.value].value;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("hero_id", hero_id);
         form.AddField("star", heroData.star.value);
@@ -182,8 +182,8 @@ public partial class NetworkManager
                 runeIds.Add(runeData.id);
         }
 
-        int pieceCount = (int)Main.I.baseValueTable.dic[201].value[pieceData.itemClass - 1].value;
-        int gold = (int)Main.I.baseValueTable.dic[203].value[pieceData.itemClass - 1].value;
+        int pieceCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[pieceData.itemClass - 1].value;
+        int gold = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PRICE].value[pieceData.itemClass - 1].value;
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("rune_piece_id", rune_piece_id);
         form.AddField("piece_count", pieceCount);

@@ -9,7 +9,7 @@ public partial class NetworkManager
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("mission_id", mission_id);
-        AddTeamFields(form, new int[] { 10000 }, Main.I.dailyMissionTable.dic[mission_id].exp, 0);
+        AddTeamFields(form, new int[] { (int)CharacterIndex.HERO }, Main.I.dailyMissionTable.dic[mission_id].exp, 0);
         Send("SetDailyMissionComplete", form, OnSetDailyMissionComplete);
     }
 
@@ -111,7 +111,7 @@ public partial class NetworkManager
     {
         WWWForm form = UserForm(user_key, user_unique_id);
         form.AddField("quest_id", quest_id);
-        AddTeamFields(form, new int[] { 10000 }, Main.I.questTable.dic[quest_id].exp, 0);
+        AddTeamFields(form, new int[] { (int)CharacterIndex.HERO }, Main.I.questTable.dic[quest_id].exp, 0);
         Send("SetQuestComplete", form, OnSetQuestComplete);
     }
 

@@ -71,7 +71,7 @@ public partial class NetworkManager
         JsonElement randoms = reply_.GetProperty("randoms");
         int count = GetInt(reply_, "count");
 
-        UserInfo.UserHeroData leader = userInfo.userHeroDataList.dic[10000];
+        UserInfo.UserHeroData leader = userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
         int oldLevel = leader.level.value;
         int oldExp = leader.exp.value;
 

@@ -99,8 +99,8 @@ public partial class NetworkManager
             SetHeroData(hero, heroData, userInfo.userRuneDataList);
         }
 
-        UserInfo.UserHeroData leaderData = userInfo.userHeroDataList.dic[10000];
-        userInfo.maxMeat.value = (int)Main.I.baseValueTable.dic[701].value[0].value + (leaderData.level.value - 1);
+        UserInfo.UserHeroData leaderData = userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
+        userInfo.maxMeat.value = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.MEAT_BASE_MAX_COUNT].value[0].value + (leaderData.level.value - 1);
 
         foreach (JsonElement item in reply_.GetProperty("items").EnumerateArray())
         {

@@ -376,19 +376,19 @@ public class Main : MonoBehaviour
         switch (runeData.gradeType)
         {
             case GradeType.NORMAL:
-                cost = (int)baseValueTable.dic[204].value[enhance_level].value;
+                cost = (int)baseValueTable.dic[(int)BaseValueTable.Type.RUNE_NORMAL_SELL_PRICE].value[enhance_level].value;
                 break;
             case GradeType.MAGIC:
-                cost = (int)baseValueTable.dic[205].value[enhance_level].value;
+                cost = (int)baseValueTable.dic[(int)BaseValueTable.Type.RUNE_MAGIC_SELL_PRICE].value[enhance_level].value;
                 break;
             case GradeType.RARE:
-                cost = (int)baseValueTable.dic[206].value[enhance_level].value;
+                cost = (int)baseValueTable.dic[(int)BaseValueTable.Type.RUNE_RARE_SELL_PRICE].value[enhance_level].value;
                 break;
             case GradeType.HERO:
-                cost = (int)baseValueTable.dic[207].value[enhance_level].value;
+                cost = (int)baseValueTable.dic[(int)BaseValueTable.Type.RUNE_HERO_SELL_PRICE].value[enhance_level].value;
                 break;
             case GradeType.LEGEND:
-                cost = (int)baseValueTable.dic[208].value[enhance_level].value;
+                cost = (int)baseValueTable.dic[(int)BaseValueTable.Type.RUNE_LEGEND_SELL_PRICE].value[enhance_level].value;
                 break;
         }
 
@@ -428,7 +428,7 @@ public class Main : MonoBehaviour
         }
         else if (reward_info.type == ItemType.EXP)
         {
-            UserInfo.UserHeroData leaderData = userInfo.userHeroDataList.dic[10000];
+            UserInfo.UserHeroData leaderData = userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 
             int oldLevel = leaderData.level.value;
 

@@ -131,7 +131,7 @@ public class UserInfo
 		{
 			UserInfo.UserHeroData userHeroData = userHeroDataList.list[i];
 			
-			if(userHeroData.id == 10000)
+			if(userHeroData.id == (int)CharacterIndex.HERO)
 			{
 				continue;
 			}
@@ -229,7 +229,7 @@ public class UserInfo
 		{
 			UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.list[i];
 			RuneTable.RuneData runeData = Main.I.runeTable.dic[userRuneData.runeId];
-			int needLevel = (int)Main.I.baseValueTable.dic[200].value[(int)runeData.gradeType - 1].value;
+			int needLevel = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)runeData.gradeType - 1].value;
 			if(userRuneData.equipHeroId == 0 && runeData.runeType == rune_type && level_ >= needLevel)
 			{
 				return ItemType.RUNE;
@@ -245,8 +245,8 @@ public class UserInfo
 			}
 			GradeType gradeType = (GradeType)itemData.itemClass;
 			RuneType runeType = (RuneType)((int)(itemData.itemValue / 1000f));
-			int needLevel = (int)Main.I.baseValueTable.dic[200].value[(int)gradeType - 1].value;
-			int needCount = (int)Main.I.baseValueTable.dic[201].value[itemData.itemClass - 1].value;
+			int needLevel = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)gradeType - 1].value;
+			int needCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[itemData.itemClass - 1].value;
 			if(runeType == rune_type && level_ >= needLevel && userItemData.count.value >= needCount)
 			{
 				return ItemType.RUNE_PIECE;
@@ -521,7 +521,7 @@ public class UserInfo
 				return -1;
 			}
 			HeroTable.HeroData heroData = Main.I.heroTable.dic[id];
-			int necessaryContractItemCount = (int)Main.I.baseValueTable.dic[100].value[star.value - 1].value;
+			int necessaryContractItemCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.HIRE_CONTRACT].value[star.value - 1].value;
 			int count = Main.I.userInfo.GetItemCount(heroData.contractId);
 			if(count >= necessaryContractItemCount)
 			{
@@ -537,7 +537,7 @@ public class UserInfo
 				return false;
 			}
 			HeroTable.HeroData heroData = Main.I.heroTable.dic[id];
-			int necessaryContractItemCount = (int)Main.I.baseValueTable.dic[102].value[star.value].value;
+			int necessaryContractItemCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_CONTRACT].value[star.value].value;
 			if(Main.I.userInfo.GetItemCount(heroData.contractId) < necessaryContractItemCount)
 			{
 				return false;
@@ -556,15 +556,15 @@ public class UserInfo
 			exp.value += add_exp;
 			while(exp.value >= statData.exp)
 			{
-				if(id == 10000 && level.value < 30)
+				if(id == (int)CharacterIndex.HERO && level.value < 30)
 				{
 					level.value += 1;
 					exp.value -= statData.exp;
 					statData = Main.I.heroTable.dic[id].statDic[level.value];
-					Main.I.userInfo.maxMeat.value = (int)(Main.I.baseValueTable.dic[701].value[0].value) + (level.value - 1);
-					Main.I.userInfo.meat.value += (int)(Main.I.baseValueTable.dic[702].value[(int)(level.value / 10)].value);
+					Main.I.userInfo.maxMeat.value = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.MEAT_BASE_MAX_COUNT].value[0].value) + (level.value - 1);
+					Main.I.userInfo.meat.value += (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.LEVELUP_MEAT_BONUS_COUNT].value[(int)(level.value / 10)].value);
 				}
-				else if(level.value < Main.I.userInfo.userHeroDataList.dic[10000].level.value)
+				else if(level.value < Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value)
 				{
 					level.value += 1;
 					exp.value -= statData.exp;
@@ -811,27 +811,27 @@ public class UserInfo
 			{
 			case GradeType.NORMAL:
 				{
-					result_price = (int)(Main.I.baseValueTable.dic[209].value[enhanceLevel.value].value);
+					result_price = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_NORMAL_UNEQUIP_PRICE].value[enhanceLevel.value].value);
 				}
 				break;
 			case GradeType.MAGIC:
 				{
-					result_price = (int)(Main.I.baseValueTable.dic[210].value[enhanceLevel.value].value);
+					result_price = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_MAGIC_UNEQUIP_PRICE].value[enhanceLevel.value].value);
 				}
 				break;
 			case GradeType.RARE:
 				{
-					result_price = (int)(Main.I.baseValueTable.dic[211].value[enhanceLevel.value].value);
+					result_price = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_RARE_UNEQUIP_PRICE].value[enhanceLevel.value].value);
 				}
 				break;
 			case GradeType.HERO:
 				{
-					result_price = (int)(Main.I.baseValueTable.dic[212].value[enhanceLevel.value].value);
+					result_price = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_HERO_UNEQUIP_PRICE].value[enhanceLevel.value].value);
 				}
 				break;
 			case GradeType.LEGEND:
 				{
-					result_price = (int)(Main.I.baseValueTable.dic[213].value[enhanceLevel.value].value);
+					result_price = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_LEGEND_UNEQUIP_PRICE].value[enhanceLevel.value].value);
 				}
 				break;
 			}
@@ -849,27 +849,27 @@ public class UserInfo
 				{
 				case GradeType.NORMAL:
 					{
-						result_gold = (int)(Main.I.baseValueTable.dic[219].value[next_level].value);
+						result_gold = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_NORMAL_ENHANCE_GOLD_PRICE].value[next_level].value);
 					}
 					break;
 				case GradeType.MAGIC:
 					{
-						result_gold = (int)(Main.I.baseValueTable.dic[220].value[next_level].value);
+						result_gold = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_MAGIC_ENHANCE_GOLD_PRICE].value[next_level].value);
 					}
 					break;
 				case GradeType.RARE:
 					{
-						result_gold = (int)(Main.I.baseValueTable.dic[221].value[next_level].value);
+						result_gold = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_RARE_ENHANCE_GOLD_PRICE].value[next_level].value);
 					}
 					break;
 				case GradeType.HERO:
 					{
-						result_gold = (int)(Main.I.baseValueTable.dic[222].value[next_level].value);
+						result_gold = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_HERO_ENHANCE_GOLD_PRICE].value[next_level].value);
 					}
 					break;
 				case GradeType.LEGEND:
 					{
-						result_gold = (int)(Main.I.baseValueTable.dic[223].value[next_level].value);
+						result_gold = (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_LEGEND_ENHANCE_GOLD_PRICE].value[next_level].value);
 					}
 					break;
 				}
@@ -887,27 +887,27 @@ public class UserInfo
 				{
 				case GradeType.NORMAL:
 					{
-						result_rate = Main.I.baseValueTable.dic[214].value[enhanceLevel.value + 1].value;
+						result_rate = Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_NORMAL_ENHANCE_RATE].value[enhanceLevel.value + 1].value;
 					}
 					break;
 				case GradeType.MAGIC:
 					{
-						result_rate = Main.I.baseValueTable.dic[215].value[enhanceLevel.value + 1].value;
+						result_rate = Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_MAGIC_ENHANCE_RATE].value[enhanceLevel.value + 1].value;
 					}
 					break;
 				case GradeType.RARE:
 					{
-						result_rate = Main.I.baseValueTable.dic[216].value[enhanceLevel.value + 1].value;
+						result_rate = Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_RARE_ENHANCE_RATE].value[enhanceLevel.value + 1].value;
 					}
 					break;
 				case GradeType.HERO:
 					{
-						result_rate = Main.I.baseValueTable.dic[217].value[enhanceLevel.value + 1].value;
+						result_rate = Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_HERO_ENHANCE_RATE].value[enhanceLevel.value + 1].value;
 					}
 					break;
 				case GradeType.LEGEND:
 					{
-						result_rate = Main.I.baseValueTable.dic[218].value[enhanceLevel.value + 1].value;
+						result_rate = Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_LEGEND_ENHANCE_RATE].value[enhanceLevel.value + 1].value;
 					}
 					break;
 				}
@@ -928,7 +928,7 @@ public class UserInfo
 			float result_value = 0;
 			if(rune_effect_type != RuneEffectType.NONE)
 			{
-				int base_value_id = 5000 + ((int)rune_effect_type * 10) + (main_effect ? 0 : 1);
+				int base_value_id = (int)BaseValueTable.Type.RUNE_ENHANCE_VALUE + ((int)rune_effect_type * 10) + (main_effect ? 0 : 1);
 				BaseValueTable.BaseValueData baseValueData = Main.I.baseValueTable.dic[base_value_id];
 				for(int i = 0; i <= enhance_level; i++)
 				{
@@ -1179,7 +1179,7 @@ public class UserInfo
 			{
 			case QuestType.LEADER_LEVEL:
 				{
-					result_value = Main.I.userInfo.userHeroDataList.dic[10000].level.value;
+					result_value = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value;
 				}
 				break;
 			case QuestType.HERO_HIRE:
@@ -1203,7 +1203,7 @@ public class UserInfo
 			{
 			case QuestType.LEADER_LEVEL:
 				{
-					if(Main.I.userInfo.userHeroDataList.dic[10000].level.value >= questData.questValue)
+					if(Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value >= questData.questValue)
 					{
 						return true;
 					}
@@ -1378,7 +1378,7 @@ public class UserInfo
 			int herocount = PlayerPrefs.GetInt(Main.I.userInfo.userUniqueId + ":" + "stage_hero_id_count", selectHeroId.Count);
 			if(herocount == 0)
 			{
-				SelectHero(10000);
+				SelectHero((int)CharacterIndex.HERO);
 			}
 			else
 			{
@@ -1591,7 +1591,7 @@ public class UserInfo
 			int herocount = PlayerPrefs.GetInt(Main.I.userInfo.userUniqueId + ":" + "arena_offence_hero_id_count", offenceSelectHeroId.Count);
 			if(herocount == 0)
 			{
-				SelectOffenceHero(10000);
+				SelectOffenceHero((int)CharacterIndex.HERO);
 			}
 			else
 			{

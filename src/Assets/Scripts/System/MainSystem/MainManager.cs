@@ -240,21 +240,21 @@ public class MainManager : MonoBehaviour
                 return true;
             }
             else if (Main.I.userInfo.clientOption.levelTutorialStep == 0 &&
-                     Main.I.userInfo.userHeroDataList.dic[10000].level.value >= 5) // 레벨 튜토리얼 시작
+                     Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value >= 5) // 레벨 튜토리얼 시작
             {
                 Main.I.userInfo.clientOption.levelTutorialStep = 1;
                 SetStep(100);
                 return true;
             }
             else if (Main.I.userInfo.clientOption.levelTutorialStep == 100 &&
-                     Main.I.userInfo.userHeroDataList.dic[10000].level.value >= 15) // 레벨 튜토리얼 시작
+                     Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value >= 15) // 레벨 튜토리얼 시작
             {
                 Main.I.userInfo.clientOption.levelTutorialStep = 101;
                 SetStep(100);
                 return true;
             }
             else if (Main.I.userInfo.clientOption.levelTutorialStep == 200 &&
-                     Main.I.userInfo.userHeroDataList.dic[10000].level.value >= 15) // 레벨 튜토리얼 시작
+                     Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value >= 15) // 레벨 튜토리얼 시작
             {
                 Main.I.userInfo.clientOption.levelTutorialStep = 201;
                 SetStep(100);

@@ -152,8 +152,8 @@ public class MainUIManager : EscapeKeyProcess
         ChapterTable.ChapterData chapter_data = Main.I.chapterTable.dic[MainManager.I.mainMap.chapter.chapterId];
 
         // 레벨 정보
-        HeroTable.HeroData hero_data                = Main.I.heroTable.dic[10000];
-        UserInfo.UserHeroData user_hero_data        = Main.I.userInfo.userHeroDataList.dic[10000];
+        HeroTable.HeroData hero_data                = Main.I.heroTable.dic[(int)CharacterIndex.HERO];
+        UserInfo.UserHeroData user_hero_data        = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 
         // UI 업데이트
         comingSoon.SetActive((chapter_data.open == 0) ? true : false);
