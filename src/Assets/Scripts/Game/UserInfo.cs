@@ -799,8 +799,7 @@ public class UserInfo
 		
 		private int GetPrice()
 		{
-			int result_price = Main.I.GetRunePrice(runeId, enhanceLevel.value);
-			return result_price;
+			return Main.I.GetRunePrice(runeId, enhanceLevel.value);
 		}
 		
 		private int GetUnequipPrice()
@@ -919,7 +918,7 @@ public class UserInfo
 		{
 			RuneTable.RuneData runeData = Main.I.runeTable.dic[runeId];
 			float result_value = runeData.effectData[index_].value;
-			result_value += GetEnhanceEffectValue(runeData.effectData[index_].type, enhanceLevel.value, (index_ == 0 ? true : false));
+			result_value += GetEnhanceEffectValue(runeData.effectData[index_].type, enhanceLevel.value, index_ == 0);
 			return result_value;
 		}
 		
@@ -1780,19 +1779,19 @@ public class UserInfo
 			string[] optionStr = text_.Split('!');
 			if(optionStr.Length > 1)
 			{
-				setNickname = int.Parse(optionStr[1].ToString());
+				setNickname = int.Parse(optionStr[1]);
 			}
 			if(optionStr.Length > 2)
 			{
-				basicTutorialStep = int.Parse(optionStr[2].ToString());
+				basicTutorialStep = int.Parse(optionStr[2]);
 			}
 			if(optionStr.Length > 3)
 			{
-				levelTutorialStep = int.Parse(optionStr[3].ToString());
+				levelTutorialStep = int.Parse(optionStr[3]);
 			}
 			if(optionStr.Length > 4)
 			{
-				heroHireTutorialStep = int.Parse(optionStr[4].ToString());
+				heroHireTutorialStep = int.Parse(optionStr[4]);
 			}
 		}
 		

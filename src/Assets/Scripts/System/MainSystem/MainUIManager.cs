@@ -156,7 +156,7 @@ public class MainUIManager : EscapeKeyProcess
         UserInfo.UserHeroData user_hero_data        = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 
         // UI 업데이트
-        comingSoon.SetActive((chapter_data.open == 0) ? true : false);
+        comingSoon.SetActive(chapter_data.open == 0);
         prevChapterButton.interactable  = (!MainManager.I.mainMap.IsScroll() && (!MainManager.I.mainMap.IsFirstChapter() && Main.I.userInfo.clientOption.basicTutorialStep >= 500 || Mathf.Abs(camera_pos.x - half) > 5.0f));
         nextChapterButton.interactable  = (!MainManager.I.mainMap.IsScroll() && (!MainManager.I.mainMap.IsLastChapter() && Main.I.userInfo.clientOption.basicTutorialStep >= 500 || Mathf.Abs(camera_pos.x - (2048.0f - half)) > 5.0f));
 
