@@ -107,21 +107,21 @@ public class StringTable
 
     public static string GetRuneName(RuneType rune_type)
     {
-        string grade_name = string.Empty;
+        string rune_name = string.Empty;
 
         switch (rune_type)
         {
             case RuneType.BRAVE:
-                grade_name = Main.I.stringTable.dic[850010].text; break;
+                rune_name = Main.I.stringTable.dic[850010].text; break;
             case RuneType.DEFEND:
-                grade_name = Main.I.stringTable.dic[850020].text; break;
+                rune_name = Main.I.stringTable.dic[850020].text; break;
             case RuneType.WISDOM:
-                grade_name = Main.I.stringTable.dic[850030].text; break;
+                rune_name = Main.I.stringTable.dic[850030].text; break;
             case RuneType.KING:
-                grade_name = Main.I.stringTable.dic[850040].text; break;
+                rune_name = Main.I.stringTable.dic[850040].text; break;
         }
 
-        return grade_name;
+        return rune_name;
     }
 
     public static string GetRuneEffectName(RuneEffectType rune_effect_type)
