@@ -18,7 +18,7 @@ public abstract class Character : MonoBehaviour
 	{
 	}
 	
-	public bool IsSturn()
+	public bool IsStun()
 	{
 		return stunInfoList.Count > 0 ? true : false;
 	}

@@ -217,7 +217,7 @@ public class MonsterBase : Monster
         if (monsterData.high == 0)
             return false;
 
-        if (IsSturn())
+        if (IsStun())
             return false;
 
         rigidbody2D.gravityScale = 0;
@@ -254,7 +254,7 @@ public class MonsterBase : Monster
 
         float speed_x = direction.x * this.speed;
 
-        if (speed_x != 0 && !isDeath && !isHit && !IsSturn()
+        if (speed_x != 0 && !isDeath && !isHit && !IsStun()
             && GameManager.I.userData.hp > 0
             && GameManager.I.gameState == GameManager.GameState.PLAY)
         {

@@ -202,7 +202,7 @@ public class HeroBase : Character {
 				return false;
 			}
 
-			if(IsSturn())
+			if(IsStun())
 			{
 				return false;
 			}
@@ -469,7 +469,7 @@ public class HeroBase : Character {
 			return false;
 		}
 
-		if(IsSturn())
+		if(IsStun())
 		{
 			return false;
 		}
@@ -530,7 +530,7 @@ public class HeroBase : Character {
 			return false;
 		}
 
-		if(IsSturn())
+		if(IsStun())
 		{
 			return false;
 		}
@@ -728,7 +728,7 @@ public class HeroBase : Character {
 			return false;
 		}
 
-		if(IsSturn())
+		if(IsStun())
 		{
 			return false;
 		}
@@ -1217,7 +1217,7 @@ public class HeroBase : Character {
 		}
 
 		// 기절 상태 체크
-		if(monster_base.IsSturn())
+		if(monster_base.IsStun())
 		{
 			return;
 		}
@@ -1317,7 +1317,7 @@ public class HeroBase : Character {
 			return;
 		}
 
-		if(IsSturn())
+		if(IsStun())
 		{
 			return;
 		}
@@ -1363,7 +1363,7 @@ public class HeroBase : Character {
 			return false;
 		}
 
-		if(IsSturn())
+		if(IsStun())
 		{
 			return false;
 		}
@@ -1983,7 +1983,7 @@ public class HeroBase : Character {
 			return false;
 		}
 		
-		if(IsSturn())
+		if(IsStun())
 		{
 			return false;
 		}
