@@ -79,7 +79,7 @@ public class StageManager : GameManager
 
     }
     
-    private class IItemDropObjectDataComparer : IComparer<ItemDropObjectData>
+    private class ItemDropObjectDataComparer : IComparer<ItemDropObjectData>
 	{
 		public int Compare( ItemDropObjectData data1, ItemDropObjectData data2 )
 		{
@@ -328,7 +328,7 @@ public class StageManager : GameManager
             item_distance_info_list.Clear();
         }
 
-        itemDropObjectDataList.Sort( new IItemDropObjectDataComparer() );
+        itemDropObjectDataList.Sort( new ItemDropObjectDataComparer() );
 
         _cameraOldPos = Camera.main.transform.position;
 

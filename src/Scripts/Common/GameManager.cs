@@ -368,7 +368,7 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
-	public class IItemDataComparer : IComparer<ItemData>
+	public class ItemDataComparer : IComparer<ItemData>
 	{
 		public int Compare( ItemData data1, ItemData data2 )
 		{
@@ -494,7 +494,7 @@ public class GameManager : MonoBehaviour
 		Main.I.userInfo.diamond.value += diamond.value;
 		Main.I.userInfo.AddItem( 800000, gainPotion.value - usePotion.value );
 		
-		itemList.list.Sort( new IItemDataComparer() );
+		itemList.list.Sort( new ItemDataComparer() );
 		
 		for( int i = 0; i < itemList.list.Count; i++ )
 		{

@@ -303,7 +303,7 @@ public class UISweepResultDlg : UIDialogBase
             _gold = get_gold;
             _diamond = get_diamond;
             _itemDataList = item_data_list;
-            _itemDataList.list.Sort(new GameManager.IItemDataComparer());
+            _itemDataList.list.Sort(new GameManager.ItemDataComparer());
             bool empty = true;
             for (int i = 0; i < _itemDataList.list.Count; i++)
             {
