@@ -421,7 +421,7 @@ public class StageManager : GameManager
         base.LateUpdate();
         LateUpdate_MonsterList();
 	    LateUpdate_GameState();
-        LateUpdate_TextBaloon();
+        LateUpdate_TextBalloon();
 	}
     
     private void LateUpdate_MonsterList()
@@ -791,7 +791,7 @@ public class StageManager : GameManager
         }
     }
 
-    protected virtual void LateUpdate_TextBaloon()
+    protected virtual void LateUpdate_TextBalloon()
     {
         if (gameState != GameState.PLAY) return;
         

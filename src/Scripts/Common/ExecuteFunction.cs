@@ -6,7 +6,7 @@ using System.Reflection;
 public class ExecuteFunction : MonoBehaviour
 {
 	[System.Serializable]
-	public class ExecuteFuctionData
+	public class ExecuteFunctionData
 	{
 		public GameObject		gameObject;
 		public Component		component;
@@ -17,7 +17,7 @@ public class ExecuteFunction : MonoBehaviour
 		public Boolean			boolValue;
 	}
 	
-	public List<ExecuteFuctionData> fuctionDataList = new List<ExecuteFuctionData>();
+	public List<ExecuteFunctionData> fuctionDataList = new List<ExecuteFunctionData>();
 	
 	void Start()
 	{
@@ -49,29 +49,29 @@ public class ExecuteFunction : MonoBehaviour
 		}
 		
 		MethodInfo method = type.GetMethod( fuctionDataList[index_].functionName );
-		ParameterInfo[] paramaterInfo = method.GetParameters();
-		if( paramaterInfo.Length == 0 )
+		ParameterInfo[] parameterInfo = method.GetParameters();
+		if( parameterInfo.Length == 0 )
 		{
 			method.Invoke( obj, new object[]{} );
 		}
 		else
 		{
-			if( paramaterInfo[0].ParameterType == typeof( int ) )
+			if( parameterInfo[0].ParameterType == typeof( int ) )
 			{
 				object[] args = new object[] { fuctionDataList[index_].intValue };
 				method.Invoke( obj, args );
 			}
-			else if( paramaterInfo[0].ParameterType == typeof( float ) )
+			else if( parameterInfo[0].ParameterType == typeof( float ) )
 			{
 				object[] args = new object[] { fuctionDataList[index_].floatValue };
 				method.Invoke( obj, args );
 			}
-			else if( paramaterInfo[0].ParameterType == typeof( string ) )
+			else if( parameterInfo[0].ParameterType == typeof( string ) )
 			{
 				object[] args = new object[] { fuctionDataList[index_].stringValue };
 				method.Invoke( obj, args );
 			}
-			else if( paramaterInfo[0].ParameterType == typeof( bool ) )
+			else if( parameterInfo[0].ParameterType == typeof( bool ) )
 			{
 				object[] args = new object[] { fuctionDataList[index_].boolValue };
 				method.Invoke( obj, args );

@@ -31,8 +31,8 @@ public class BossSkill_Blizzard : BossSkillBase {
             objSkillAttack.transform.parent = transform.parent;
             objSkillAttack.transform.position = transform.position + new Vector3(Util.RandomMinMax(-300, 300), 0, 0);
 
-            BlizzardObject blizardObject = objSkillAttack.GetComponent<BlizzardObject>();
-            SetSkillAttackInfo(ref blizardObject.skillAttackInfo);
+            BlizzardObject blizzardObject = objSkillAttack.GetComponent<BlizzardObject>();
+            SetSkillAttackInfo(ref blizzardObject.skillAttackInfo);
 
             _createCount++;
             if(_createCount >= _targetCount)

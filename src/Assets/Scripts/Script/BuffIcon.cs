@@ -31,15 +31,15 @@ public class BuffIcon : MonoBehaviour {
 			}
 		}
 		
-		Vector3 startInconPosition = Vector3.zero;
-		startInconPosition.x -= (enableIconCount-1) * (gap*0.5f);
+		Vector3 startIconPosition = Vector3.zero;
+		startIconPosition.x -= (enableIconCount-1) * (gap*0.5f);
 		
 		for (int i = 0; i < buffIcon.Length; i++)
 		{
 			if (buffIcon[i].activeSelf)
 			{
-				buffIcon[i].transform.localPosition = startInconPosition;
-				startInconPosition.x += gap;
+				buffIcon[i].transform.localPosition = startIconPosition;
+				startIconPosition.x += gap;
 			}
 		}
 	}
