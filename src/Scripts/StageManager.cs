@@ -315,7 +315,7 @@ public class StageManager : GameManager
                         for (int j = 0; j < randomCount; j++)
                         {
                             int random = Random.Range(0, item_distance_info_list.Count);
-                            float pos_x = distance + (float)item_distance_info_list[random];
+                            float pos_x = distance + item_distance_info_list[random];
                             item_distance_info_list.RemoveAt(random);
 
                             ItemDropObjectData item_data = new ItemDropObjectData(object_id, level, pos_x, true);
@@ -801,7 +801,7 @@ public class StageManager : GameManager
             {
                 stageUIManager.textBaloon.Enable(true, UITextBalloon.Type.HP_15, 3.0f);
 
-                _targetServerTextBalloonTime = (float)Util.RandomMinMax(20, 40);
+                _targetServerTextBalloonTime = Util.RandomMinMax(20, 40);
                 _serverTextBalloonTime = 0.0f;
             }
 
@@ -815,7 +815,7 @@ public class StageManager : GameManager
             {
                 stageUIManager.textBaloon.Enable(true, UITextBalloon.Type.SERVER, 3.0f);
 
-                _targetServerTextBalloonTime = (float)Util.RandomMinMax(20, 40);
+                _targetServerTextBalloonTime = Util.RandomMinMax(20, 40);
                 _serverTextBalloonTime = 0.0f;
             }
         }

@@ -262,7 +262,7 @@ public class GameManager : MonoBehaviour
 				Touch t = Input.GetTouch( i );
 				if( t.phase == TouchPhase.Began )
 				{
-					Vector2 position = (Vector2)Camera.main.ScreenToWorldPoint( t.position );
+					Vector2 position = Camera.main.ScreenToWorldPoint( t.position );
 					Ray2D ray = new Ray2D( position, Vector2.zero );
 					
 					for( int j = 0; j < str.Length; j++ )

@@ -13,7 +13,7 @@ public class BossSkill_Blizzard : BossSkillBase {
         MonsterSkillTable.SkillData skillData = Main.I.monsterSkillTable.dic[50023];
         _targetCount = (int)skillData.skillCount;
         _createCount = 0;
-        _targetTime = (float)activeTime / (float)_targetCount;
+        _targetTime = activeTime / _targetCount;
         _createTime = 0;
     }
 

@@ -13,7 +13,7 @@ public class BossSkill_Lightning : BossSkillBase {
 
         int createCount = (int)(activeTime / createEffectTime);
         float startPos = -Util.SCREEN_WIDTH / 2f;
-        float moveRange = (float)Util.SCREEN_WIDTH / (float)createCount;
+        float moveRange = Util.SCREEN_WIDTH / createCount;
         for (int i = 0; i < createCount; i++)
         {
             float xPos = Util.RandomMinMax(startPos, startPos + moveRange);

@@ -16,7 +16,7 @@ public class BossSkill_RollingStone : BossSkillBase
         skillData = Main.I.monsterSkillTable.dic[50020];
         _targetCount = (int)skillData.skillCount;
         _createCount = 0;
-        _targetTime = (float)activeTime / (float)_targetCount;
+        _targetTime = activeTime / _targetCount;
         _createTime = 0;
     }
 

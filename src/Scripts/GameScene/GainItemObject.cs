@@ -64,7 +64,7 @@ public class GainItemObject : MonoBehaviour {
             }
         }
         
-        _gainTime = (float)Random.Range(120, 160) * 0.01f;
+        _gainTime = Random.Range(120, 160) * 0.01f;
     }
     
     // Update is called once per frame

@@ -16,7 +16,7 @@ public class Hero_11080 : HeroBase
                 BoxCollider2D attackerCollider = GetComponent<BoxCollider2D>();
                 BoxCollider2D targetCollider = target.GetComponent<BoxCollider2D>();
 
-                float attackRange = (float)(target.transform.position.x + targetCollider.center.x - (transform.position.x + attackerCollider.center.x)) * direction.x;
+                float attackRange = (target.transform.position.x + targetCollider.center.x - (transform.position.x + attackerCollider.center.x)) * direction.x;
                 attackRange -= (attackerCollider.size.x + targetCollider.size.x) / 2.0f;
 
                 if (attackRange < 100) // 근처까지 오면

@@ -450,7 +450,7 @@ public class BossBase : Monster {
 		}
 		dot_attack_info.effectObject.transform.parent = pivot.transform;
 		dot_attack_info.effectObject.transform.localScale = Vector3.one;
-		dot_attack_info.effectObject.transform.GetComponent<ParticleSystem>().startSize = (float)Util.RandomMinMax( 96, 128 );
+		dot_attack_info.effectObject.transform.GetComponent<ParticleSystem>().startSize = Util.RandomMinMax( 96, 128 );
 		if( dot_type == DotAttackInfo.Type.BLEEDING ) {
 			dot_attack_info.effectObject.transform.position = transform.position + new Vector3( 0f, collider.center.y + collider.size.y * 0.5f );
 		}
