@@ -631,7 +631,7 @@ public class StageManager : GameManager
                         for (int i = 0; i < userData.heroList.list.Count; i++)
                         {
                             HeroBase hero = userData.heroList.list[i];
-                            if (hero.id == 10000) continue; // 주인공제외
+                            if (hero.id == (int)CharacterIndex.HERO) continue; // 주인공제외
                             
                             hero.Win();
                         }
