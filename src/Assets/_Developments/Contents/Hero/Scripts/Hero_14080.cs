@@ -5,9 +5,6 @@ public class Hero_14080 : HeroBase {
 	public GameObject skillObjectPrefab;
 	private float _createIceBoltTime = 0f;
 
-	public Hero_14080() {
-	}
-
 	protected override bool Update_Skill() {
 		base.Update_Skill();
 		if( isSkill ) {

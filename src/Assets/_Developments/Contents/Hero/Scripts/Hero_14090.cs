@@ -6,9 +6,6 @@ public class Hero_14090 : HeroBase {
 	public GameObject skillObjectPrefab;
 	private Vector3 _skillTargetPos = Vector3.one;
 	
-	public Hero_14090() {
-	}
-
 	public override void Attack() {
 		if( isRun )
 			return;
