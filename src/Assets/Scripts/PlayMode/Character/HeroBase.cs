@@ -1931,7 +1931,7 @@ public class HeroBase : Character {
 
 		HealInfo heal_info = new HealInfo();
 		heal_info.durationTime = skillData[skill_index].skillCount;
-		int val = (int)Mathf.Max(1, heal_info.durationTime / Main.I.baseValueTable.dic[401].value[2].value) / 1;
+		int val = (int)Mathf.Max(1, heal_info.durationTime / Main.I.baseValueTable.dic[401].value[2].value);
 		heal_info.value = GetHealValue(skill_index) / val;
 		heal_info.critical = critical;
 		heal_info.criticalPercent = criticalRate;

@@ -72,7 +72,7 @@ public class StageUIManager : GameUIManager
 
 		
 		pauseButton.interactable 	= !GameManager.I.isPause & GameManager.I.gameState == GameManager.GameState.PLAY;
-		potionButton.interactable = GameManager.I.potion.value > 0 & GameManager.I.gameState == GameManager.GameState.PLAY & GameManager.I.userData.hp > 0;;
+		potionButton.interactable = GameManager.I.potion.value > 0 & GameManager.I.gameState == GameManager.GameState.PLAY & GameManager.I.userData.hp > 0;
 		hpGauge.fillAmount			= Util.Round(GameManager.I.userData.hp / GameManager.I.userData.maxHp, 3);
 		hpText.text					= GameManager.I.userData.hp.ToString("#,##0") + "/" + GameManager.I.userData.maxHp.ToString("#,##0");
 		goldText.text				= GameManager.I.gold.value.ToString("#,##0");
