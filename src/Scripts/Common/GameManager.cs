@@ -255,7 +255,7 @@ public class GameManager : MonoBehaviour
 		
 		if( Input.touchCount > 0 )
 		{
-			string[] str = { "ItemDropObject", "TouchObject" };
+			string[] layer_names = { "ItemDropObject", "TouchObject" };
 			
 			for( int i = 0; i < Input.touchCount; i++ )
 			{
@@ -265,9 +265,9 @@ public class GameManager : MonoBehaviour
 					Vector2 position = Camera.main.ScreenToWorldPoint( t.position );
 					Ray2D ray = new Ray2D( position, Vector2.zero );
 					
-					for( int j = 0; j < str.Length; j++ )
+					for( int j = 0; j < layer_names.Length; j++ )
 					{
-						RaycastHit2D hit = Physics2D.Raycast( ray.origin, ray.direction, Mathf.Infinity, 1 << LayerMask.NameToLayer( str[j] ) );
+						RaycastHit2D hit = Physics2D.Raycast( ray.origin, ray.direction, Mathf.Infinity, 1 << LayerMask.NameToLayer( layer_names[j] ) );
 						if( hit.collider != null )
 						{
 							touchInfoList.Add( new TouchInfo( position, hit.collider ) );

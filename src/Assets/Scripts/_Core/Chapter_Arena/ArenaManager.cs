@@ -69,11 +69,11 @@ public class ArenaManager : GameManager
 		System.GC.Collect();
 		Resources.UnloadUnusedAssets();
 
-		UserInfo.UserDailyMissionData m = Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.ARENA_BATTLE];
-		if(m.IsComplete()==false)
+		UserInfo.UserDailyMissionData dailyMissionData = Main.I.userInfo.userDailyMissionDataList.dic[DailyMissionType.ARENA_BATTLE];
+		if(dailyMissionData.IsComplete()==false)
 		{
-			m.value++;
-			NetworkManager.I.SetDailyMissionProgress(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, m.id, 1);
+			dailyMissionData.value++;
+			NetworkManager.I.SetDailyMissionProgress(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, dailyMissionData.id, 1);
 		}
 	}
 
