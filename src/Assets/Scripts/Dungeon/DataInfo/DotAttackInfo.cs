@@ -50,10 +50,10 @@ public class DotAttackInfo
         else
         {
             _dotTime += Time.deltaTime;
-            if (_dotTime >= Main.I.baseValueTable.dic[401].value[0].value) // 継続ダメージの一定時間
+            if (_dotTime >= Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[0].value) // 継続ダメージの一定時間
             {
                 // 被ダメ用のダメージ値初期化
-                _dotTime -= Main.I.baseValueTable.dic[401].value[0].value;
+                _dotTime -= Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[0].value;
                 return true ;
             }
         }

@@ -39,9 +39,9 @@ public class HealInfo
         }
 
         _healTime += Time.deltaTime;
-        if (_healTime >= Main.I.baseValueTable.dic[401].value[2].value) // 継続回復の一定時間
+        if (_healTime >= Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[2].value) // 継続回復の一定時間
         {          
-            _healTime -= Main.I.baseValueTable.dic[401].value[2].value;
+            _healTime -= Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[2].value;
             return true;
         }
 

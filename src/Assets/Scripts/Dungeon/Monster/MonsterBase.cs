@@ -387,7 +387,7 @@ public class MonsterBase : Monster
             }
             else if (skill_attack_info.skillType == SkillType.DOC)
             {
-                _hitDataList.Add(new HitData(collider_, Main.I.baseValueTable.dic[401].value[1].value));
+                _hitDataList.Add(new HitData(collider_, Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value));
             }
             else
             {
@@ -601,7 +601,7 @@ public class MonsterBase : Monster
         dot_attack_info.type = type;
         dot_attack_info.durationTime = skill_attack_info.dotTime;
 
-        int dot_count = (int)Mathf.Max(1, skill_attack_info.dotTime / Main.I.baseValueTable.dic[401].value[0].value);
+        int dot_count = (int)Mathf.Max(1, skill_attack_info.dotTime / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[0].value);
         dot_attack_info.valueMin = skill_attack_info.dotAtkMin / dot_count;
         dot_attack_info.valueMax = skill_attack_info.dotAtkMax / dot_count;
         dot_attack_info.critical = skill_attack_info.critical;

@@ -1135,7 +1135,7 @@ public class HeroBase : Character {
 			}
 			else if(skill_attack_info.skillType == SkillType.DOC)
 			{
-				_hitDataList.Add(new HitData(collider_, Main.I.baseValueTable.dic[401].value[1].value));
+				_hitDataList.Add(new HitData(collider_, Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value));
 			}
 			else
 			{
@@ -1561,7 +1561,7 @@ public class HeroBase : Character {
 		if(skillData[skill_index].skillType == SkillType.DOC)
 		{
 			// 출혈 데미지 계산식
-			int val = (int)Mathf.Max(1, skillData[skill_index].skillCount / Main.I.baseValueTable.dic[401].value[1].value);
+			int val = (int)Mathf.Max(1, skillData[skill_index].skillCount / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value);
 			skill_attack_info.atkMin = skill_attack_info.atkMin / val;
 			skill_attack_info.atkMax = skill_attack_info.atkMax / val;
 		}
@@ -1667,7 +1667,7 @@ public class HeroBase : Character {
 
 		dot_attack_info.type = type;
 		dot_attack_info.durationTime = skill_attack_info.dotTime;
-		int val = (int)Mathf.Max(1, skill_attack_info.dotTime / Main.I.baseValueTable.dic[401].value[0].value);
+		int val = (int)Mathf.Max(1, skill_attack_info.dotTime / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[0].value);
 		dot_attack_info.valueMin = skill_attack_info.dotAtkMin / val;
 		dot_attack_info.valueMax = skill_attack_info.dotAtkMax / val;
 		dot_attack_info.critical = skill_attack_info.critical;
@@ -1931,7 +1931,7 @@ public class HeroBase : Character {
 
 		HealInfo heal_info = new HealInfo();
 		heal_info.durationTime = skillData[skill_index].skillCount;
-		int val = (int)Mathf.Max(1, heal_info.durationTime / Main.I.baseValueTable.dic[401].value[2].value);
+		int val = (int)Mathf.Max(1, heal_info.durationTime / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[2].value);
 		heal_info.value = GetHealValue(skill_index) / val;
 		heal_info.critical = critical;
 		heal_info.criticalPercent = criticalRate;
@@ -2108,7 +2108,7 @@ public class HeroBase : Character {
 		}
 
 		// 공격 시간 계산
-		attackDelayTime = (atkSpeed != 0) ? (Main.I.baseValueTable.dic[400].value[0].value - atkSpeed)/100 : 0;
+		attackDelayTime = (atkSpeed != 0) ? (Main.I.baseValueTable.dic[(int)BaseValueTable.Type.ATK_SPEED_VALUE].value[0].value - atkSpeed)/100 : 0;
 
 		position			= position_;
 

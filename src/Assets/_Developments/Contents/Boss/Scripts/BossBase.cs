@@ -217,7 +217,7 @@ public class BossBase : Monster {
 				Destroy( collider_.gameObject );
 			}
 			else if( skill_attack_info.skillType == SkillType.DOC ) {
-				_hitDataList.Add( new HitData( collider_, Main.I.baseValueTable.dic[401].value[1].value ) );
+				_hitDataList.Add( new HitData( collider_, Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value ) );
 			}
 			else {
 				Physics2D.IgnoreCollision( rigidbody2D.collider2D, collider_, true );
@@ -459,7 +459,7 @@ public class BossBase : Monster {
 		}
 		dot_attack_info.type = dot_type;
 		dot_attack_info.durationTime = skill_attack_info.dotTime;
-		int interval_count = (int)Mathf.Max( 1f, skill_attack_info.dotTime / Main.I.baseValueTable.dic[401].value[0].value );
+		int interval_count = (int)Mathf.Max( 1f, skill_attack_info.dotTime / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[0].value );
 		dot_attack_info.valueMin = skill_attack_info.dotAtkMin / interval_count;
 		dot_attack_info.valueMax = skill_attack_info.dotAtkMax / interval_count;
 		dot_attack_info.critical = skill_attack_info.critical;
@@ -483,7 +483,7 @@ public class BossBase : Monster {
 		skill_attack_info.atkMin = attack_min;
 		skill_attack_info.atkMax = attack_max;
 		if( skillData[skill_index].skillType == SkillType.DOC ) {
-			int interval_count = (int)Mathf.Max( 1f, skillData[skill_index].skillCount / Main.I.baseValueTable.dic[401].value[1].value );
+			int interval_count = (int)Mathf.Max( 1f, skillData[skill_index].skillCount / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value );
 			skill_attack_info.atkMin = skill_attack_info.atkMin / interval_count;
 			skill_attack_info.atkMax = skill_attack_info.atkMax / interval_count;
 		}
