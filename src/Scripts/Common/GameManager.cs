@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
 			if( healInfo.Update() == true )
 			{
 				float value = healInfo.value;
-				bool is_critical = Util.GetPercent() < healInfo.criticalPercent ? true : false;
+				bool is_critical = Util.GetPercent() < healInfo.criticalPercent;
 				if( is_critical == true )
 				{
 					value += value * healInfo.critical;
@@ -174,7 +174,7 @@ public class GameManager : MonoBehaviour
 			if( healInfo.Update() == true )
 			{
 				float value = healInfo.value;
-				bool is_critical = Util.GetPercent() < healInfo.criticalPercent ? true : false;
+				bool is_critical = Util.GetPercent() < healInfo.criticalPercent;
 				if( is_critical == true )
 				{
 					value += value * healInfo.critical;

@@ -20,7 +20,7 @@ public abstract class Character : MonoBehaviour
 	
 	public bool IsStun()
 	{
-		return stunInfoList.Count > 0 ? true : false;
+		return stunInfoList.Count > 0;
 	}
 	
 	public bool IsSameDot(DotAttackInfo dot_attack_info)

@@ -119,7 +119,7 @@ public class MonsterBase : Monster
                 if (GameManager.I.gameState == GameManager.GameState.PLAY)
                 {
                     float damage = Util.RandomMinMax(dot_attack_info.valueMin, dot_attack_info.valueMax);
-                    bool is_critical = (Util.GetPercent() < dot_attack_info.criticalPercent) ? true : false;
+                    bool is_critical = Util.GetPercent() < dot_attack_info.criticalPercent;
                     if (is_critical)
                         damage += damage * dot_attack_info.critical;
 
@@ -295,7 +295,7 @@ public class MonsterBase : Monster
             var atkinfo = collider_.gameObject.GetComponent<AttackInfo>();
 
             float damage = Util.RandomMinMax(atkinfo.atkMin, atkinfo.atkMax);
-            bool is_critical = (Util.GetPercent() < atkinfo.criticalRate) ? true : false;
+            bool is_critical = Util.GetPercent() < atkinfo.criticalRate;
 
             if (is_critical)
                 damage += (damage * atkinfo.critical);
@@ -364,7 +364,7 @@ public class MonsterBase : Monster
                 || skill_attack_info.skillType == SkillType.DOM)
             {
                 float damage = Util.RandomMinMax(skill_attack_info.atkMin, skill_attack_info.atkMax);
-                bool is_critical = (Util.GetPercent() < skill_attack_info.criticalRate) ? true : false;
+                bool is_critical = Util.GetPercent() < skill_attack_info.criticalRate;
 
                 if (is_critical)
                     damage += (damage * skill_attack_info.critical);

@@ -72,7 +72,7 @@ public class BossBase : Monster {
 			if( dot_attack_info.Update() ) {
 				if( GameManager.I.gameState == GameManager.GameState.PLAY ) {
 					float attack = Util.RandomMinMax( dot_attack_info.valueMin, dot_attack_info.valueMax );
-					bool critical_flag = ( Util.GetPercent() < dot_attack_info.criticalPercent ) ? true : false;
+					bool critical_flag = Util.GetPercent() < dot_attack_info.criticalPercent;
 					if( critical_flag )
 						attack += attack * dot_attack_info.critical;
 
@@ -145,7 +145,7 @@ public class BossBase : Monster {
 		if( collider_.gameObject.tag == "HeroAttack" ) {
 			AttackInfo attack_info = collider_.gameObject.GetComponent<AttackInfo>();
 			float attack = Util.RandomMinMax( attack_info.atkMin, attack_info.atkMax );
-			bool critical_flag = ( Util.GetPercent() < attack_info.criticalRate ) ? true : false;
+			bool critical_flag = Util.GetPercent() < attack_info.criticalRate;
 			if( critical_flag )
 				attack += attack * attack_info.critical;
 
@@ -197,7 +197,7 @@ public class BossBase : Monster {
 			SkillAttackInfo skill_attack_info = collider_.gameObject.GetComponent<SkillAttackInfo>();
 			if( skill_attack_info.skillType == SkillType.STROKE || skill_attack_info.skillType == SkillType.DOC || skill_attack_info.skillType == SkillType.DOM ) {
 				float attack = Util.RandomMinMax( skill_attack_info.atkMin, skill_attack_info.atkMax );
-				bool critical_flag = ( Util.GetPercent() < skill_attack_info.criticalRate ) ? true : false;
+				bool critical_flag = Util.GetPercent() < skill_attack_info.criticalRate;
 				if( critical_flag )
 					attack += attack * skill_attack_info.critical;
 
