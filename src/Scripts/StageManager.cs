@@ -79,7 +79,7 @@ public class StageManager : GameManager
 
     }
     
-    private class IItemDropObjectDataComparer : IComparer<ItemDropObjectData>
+    private class ItemDropObjectDataComparer : IComparer<ItemDropObjectData>
 	{
 		public int Compare( ItemDropObjectData data1, ItemDropObjectData data2 )
 		{
@@ -315,7 +315,7 @@ public class StageManager : GameManager
                         for (int j = 0; j < randomCount; j++)
                         {
                             int random = Random.Range(0, item_distance_info_list.Count);
-                            float pos_x = distance + (float)item_distance_info_list[random];
+                            float pos_x = distance + item_distance_info_list[random];
                             item_distance_info_list.RemoveAt(random);
 
                             ItemDropObjectData item_data = new ItemDropObjectData(object_id, level, pos_x, true);
@@ -328,7 +328,7 @@ public class StageManager : GameManager
             item_distance_info_list.Clear();
         }
 
-        itemDropObjectDataList.Sort( new IItemDropObjectDataComparer() );
+        itemDropObjectDataList.Sort( new ItemDropObjectDataComparer() );
 
         _cameraOldPos = Camera.main.transform.position;
 
@@ -421,7 +421,7 @@ public class StageManager : GameManager
         base.LateUpdate();
         LateUpdate_MonsterList();
 	    LateUpdate_GameState();
-        LateUpdate_TextBaloon();
+        LateUpdate_TextBalloon();
 	}
     
     private void LateUpdate_MonsterList()
@@ -631,7 +631,7 @@ public class StageManager : GameManager
                         for (int i = 0; i < userData.heroList.list.Count; i++)
                         {
                             HeroBase hero = userData.heroList.list[i];
-                            if (hero.id == 10000) continue; // 주인공제외
+                            if (hero.id == (int)CharacterIndex.HERO) continue; // 주인공제외
                             
                             hero.Win();
                         }
@@ -791,7 +791,7 @@ public class StageManager : GameManager
         }
     }
 
-    protected virtual void LateUpdate_TextBaloon()
+    protected virtual void LateUpdate_TextBalloon()
     {
         if (gameState != GameState.PLAY) return;
         
@@ -801,7 +801,7 @@ public class StageManager : GameManager
             {
                 stageUIManager.textBaloon.Enable(true, UITextBalloon.Type.HP_15, 3.0f);
 
-                _targetServerTextBalloonTime = (float)Util.RandomMinMax(20, 40);
+                _targetServerTextBalloonTime = Util.RandomMinMax(20, 40);
                 _serverTextBalloonTime = 0.0f;
             }
 
@@ -815,7 +815,7 @@ public class StageManager : GameManager
             {
                 stageUIManager.textBaloon.Enable(true, UITextBalloon.Type.SERVER, 3.0f);
 
-                _targetServerTextBalloonTime = (float)Util.RandomMinMax(20, 40);
+                _targetServerTextBalloonTime = Util.RandomMinMax(20, 40);
                 _serverTextBalloonTime = 0.0f;
             }
         }

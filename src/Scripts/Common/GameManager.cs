@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
 			if( healInfo.Update() == true )
 			{
 				float value = healInfo.value;
-				bool is_critical = Util.GetPercent() < healInfo.criticalPercent ? true : false;
+				bool is_critical = Util.GetPercent() < healInfo.criticalPercent;
 				if( is_critical == true )
 				{
 					value += value * healInfo.critical;
@@ -174,7 +174,7 @@ public class GameManager : MonoBehaviour
 			if( healInfo.Update() == true )
 			{
 				float value = healInfo.value;
-				bool is_critical = Util.GetPercent() < healInfo.criticalPercent ? true : false;
+				bool is_critical = Util.GetPercent() < healInfo.criticalPercent;
 				if( is_critical == true )
 				{
 					value += value * healInfo.critical;
@@ -255,19 +255,19 @@ public class GameManager : MonoBehaviour
 		
 		if( Input.touchCount > 0 )
 		{
-			string[] str = { "ItemDropObject", "TouchObject" };
+			string[] layer_names = { "ItemDropObject", "TouchObject" };
 			
 			for( int i = 0; i < Input.touchCount; i++ )
 			{
 				Touch t = Input.GetTouch( i );
 				if( t.phase == TouchPhase.Began )
 				{
-					Vector2 position = (Vector2)Camera.main.ScreenToWorldPoint( t.position );
+					Vector2 position = Camera.main.ScreenToWorldPoint( t.position );
 					Ray2D ray = new Ray2D( position, Vector2.zero );
 					
-					for( int j = 0; j < str.Length; j++ )
+					for( int j = 0; j < layer_names.Length; j++ )
 					{
-						RaycastHit2D hit = Physics2D.Raycast( ray.origin, ray.direction, Mathf.Infinity, 1 << LayerMask.NameToLayer( str[j] ) );
+						RaycastHit2D hit = Physics2D.Raycast( ray.origin, ray.direction, Mathf.Infinity, 1 << LayerMask.NameToLayer( layer_names[j] ) );
 						if( hit.collider != null )
 						{
 							touchInfoList.Add( new TouchInfo( position, hit.collider ) );
@@ -368,7 +368,7 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
-	public class IItemDataComparer : IComparer<ItemData>
+	public class ItemDataComparer : IComparer<ItemData>
 	{
 		public int Compare( ItemData data1, ItemData data2 )
 		{
@@ -494,7 +494,7 @@ public class GameManager : MonoBehaviour
 		Main.I.userInfo.diamond.value += diamond.value;
 		Main.I.userInfo.AddItem( 800000, gainPotion.value - usePotion.value );
 		
-		itemList.list.Sort( new IItemDataComparer() );
+		itemList.list.Sort( new ItemDataComparer() );
 		
 		for( int i = 0; i < itemList.list.Count; i++ )
 		{

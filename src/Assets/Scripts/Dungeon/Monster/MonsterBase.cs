@@ -119,7 +119,7 @@ public class MonsterBase : Monster
                 if (GameManager.I.gameState == GameManager.GameState.PLAY)
                 {
                     float damage = Util.RandomMinMax(dot_attack_info.valueMin, dot_attack_info.valueMax);
-                    bool is_critical = (Util.GetPercent() < dot_attack_info.criticalPercent) ? true : false;
+                    bool is_critical = Util.GetPercent() < dot_attack_info.criticalPercent;
                     if (is_critical)
                         damage += damage * dot_attack_info.critical;
 
@@ -217,7 +217,7 @@ public class MonsterBase : Monster
         if (monsterData.high == 0)
             return false;
 
-        if (IsSturn())
+        if (IsStun())
             return false;
 
         rigidbody2D.gravityScale = 0;
@@ -254,7 +254,7 @@ public class MonsterBase : Monster
 
         float speed_x = direction.x * this.speed;
 
-        if (speed_x != 0 && !isDeath && !isHit && !IsSturn()
+        if (speed_x != 0 && !isDeath && !isHit && !IsStun()
             && GameManager.I.userData.hp > 0
             && GameManager.I.gameState == GameManager.GameState.PLAY)
         {
@@ -295,7 +295,7 @@ public class MonsterBase : Monster
             var atkinfo = collider_.gameObject.GetComponent<AttackInfo>();
 
             float damage = Util.RandomMinMax(atkinfo.atkMin, atkinfo.atkMax);
-            bool is_critical = (Util.GetPercent() < atkinfo.criticalRate) ? true : false;
+            bool is_critical = Util.GetPercent() < atkinfo.criticalRate;
 
             if (is_critical)
                 damage += (damage * atkinfo.critical);
@@ -364,7 +364,7 @@ public class MonsterBase : Monster
                 || skill_attack_info.skillType == SkillType.DOM)
             {
                 float damage = Util.RandomMinMax(skill_attack_info.atkMin, skill_attack_info.atkMax);
-                bool is_critical = (Util.GetPercent() < skill_attack_info.criticalRate) ? true : false;
+                bool is_critical = Util.GetPercent() < skill_attack_info.criticalRate;
 
                 if (is_critical)
                     damage += (damage * skill_attack_info.critical);
@@ -387,7 +387,7 @@ public class MonsterBase : Monster
             }
             else if (skill_attack_info.skillType == SkillType.DOC)
             {
-                _hitDataList.Add(new HitData(collider_, Main.I.baseValueTable.dic[401].value[1].value));
+                _hitDataList.Add(new HitData(collider_, Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value));
             }
             else
             {
@@ -601,7 +601,7 @@ public class MonsterBase : Monster
         dot_attack_info.type = type;
         dot_attack_info.durationTime = skill_attack_info.dotTime;
 
-        int dot_count = (int)Mathf.Max(1, skill_attack_info.dotTime / Main.I.baseValueTable.dic[401].value[0].value);
+        int dot_count = (int)Mathf.Max(1, skill_attack_info.dotTime / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[0].value);
         dot_attack_info.valueMin = skill_attack_info.dotAtkMin / dot_count;
         dot_attack_info.valueMax = skill_attack_info.dotAtkMax / dot_count;
         dot_attack_info.critical = skill_attack_info.critical;

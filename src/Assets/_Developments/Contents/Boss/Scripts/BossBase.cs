@@ -72,7 +72,7 @@ public class BossBase : Monster {
 			if( dot_attack_info.Update() ) {
 				if( GameManager.I.gameState == GameManager.GameState.PLAY ) {
 					float attack = Util.RandomMinMax( dot_attack_info.valueMin, dot_attack_info.valueMax );
-					bool critical_flag = ( Util.GetPercent() < dot_attack_info.criticalPercent ) ? true : false;
+					bool critical_flag = Util.GetPercent() < dot_attack_info.criticalPercent;
 					if( critical_flag )
 						attack += attack * dot_attack_info.critical;
 
@@ -145,7 +145,7 @@ public class BossBase : Monster {
 		if( collider_.gameObject.tag == "HeroAttack" ) {
 			AttackInfo attack_info = collider_.gameObject.GetComponent<AttackInfo>();
 			float attack = Util.RandomMinMax( attack_info.atkMin, attack_info.atkMax );
-			bool critical_flag = ( Util.GetPercent() < attack_info.criticalRate ) ? true : false;
+			bool critical_flag = Util.GetPercent() < attack_info.criticalRate;
 			if( critical_flag )
 				attack += attack * attack_info.critical;
 
@@ -197,7 +197,7 @@ public class BossBase : Monster {
 			SkillAttackInfo skill_attack_info = collider_.gameObject.GetComponent<SkillAttackInfo>();
 			if( skill_attack_info.skillType == SkillType.STROKE || skill_attack_info.skillType == SkillType.DOC || skill_attack_info.skillType == SkillType.DOM ) {
 				float attack = Util.RandomMinMax( skill_attack_info.atkMin, skill_attack_info.atkMax );
-				bool critical_flag = ( Util.GetPercent() < skill_attack_info.criticalRate ) ? true : false;
+				bool critical_flag = Util.GetPercent() < skill_attack_info.criticalRate;
 				if( critical_flag )
 					attack += attack * skill_attack_info.critical;
 
@@ -217,7 +217,7 @@ public class BossBase : Monster {
 				Destroy( collider_.gameObject );
 			}
 			else if( skill_attack_info.skillType == SkillType.DOC ) {
-				_hitDataList.Add( new HitData( collider_, Main.I.baseValueTable.dic[401].value[1].value ) );
+				_hitDataList.Add( new HitData( collider_, Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value ) );
 			}
 			else {
 				Physics2D.IgnoreCollision( rigidbody2D.collider2D, collider_, true );
@@ -450,7 +450,7 @@ public class BossBase : Monster {
 		}
 		dot_attack_info.effectObject.transform.parent = pivot.transform;
 		dot_attack_info.effectObject.transform.localScale = Vector3.one;
-		dot_attack_info.effectObject.transform.GetComponent<ParticleSystem>().startSize = (float)Util.RandomMinMax( 96, 128 );
+		dot_attack_info.effectObject.transform.GetComponent<ParticleSystem>().startSize = Util.RandomMinMax( 96, 128 );
 		if( dot_type == DotAttackInfo.Type.BLEEDING ) {
 			dot_attack_info.effectObject.transform.position = transform.position + new Vector3( 0f, collider.center.y + collider.size.y * 0.5f );
 		}
@@ -459,7 +459,7 @@ public class BossBase : Monster {
 		}
 		dot_attack_info.type = dot_type;
 		dot_attack_info.durationTime = skill_attack_info.dotTime;
-		int interval_count = (int)Mathf.Max( 1f, skill_attack_info.dotTime / Main.I.baseValueTable.dic[401].value[0].value );
+		int interval_count = (int)Mathf.Max( 1f, skill_attack_info.dotTime / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[0].value );
 		dot_attack_info.valueMin = skill_attack_info.dotAtkMin / interval_count;
 		dot_attack_info.valueMax = skill_attack_info.dotAtkMax / interval_count;
 		dot_attack_info.critical = skill_attack_info.critical;
@@ -483,7 +483,7 @@ public class BossBase : Monster {
 		skill_attack_info.atkMin = attack_min;
 		skill_attack_info.atkMax = attack_max;
 		if( skillData[skill_index].skillType == SkillType.DOC ) {
-			int interval_count = (int)Mathf.Max( 1f, skillData[skill_index].skillCount / Main.I.baseValueTable.dic[401].value[1].value );
+			int interval_count = (int)Mathf.Max( 1f, skillData[skill_index].skillCount / Main.I.baseValueTable.dic[(int)BaseValueTable.Type.SKILL_ATK_DIVISION_TIME].value[1].value );
 			skill_attack_info.atkMin = skill_attack_info.atkMin / interval_count;
 			skill_attack_info.atkMax = skill_attack_info.atkMax / interval_count;
 		}
