@@ -140,9 +140,9 @@ public class UIRuneEnhanceDlg : UIDialogBase
         if (userData.enhanceLevel.value < 15)
             enhanceLevel++;
 
-        int typeStringId;
-        typeStringId = userData.runeId / 1000;
-        runeImage.sprite = Main.I.runeIconDic[typeStringId];
+        int runeIconIndex;
+        runeIconIndex = userData.runeId / 1000;
+        runeImage.sprite = Main.I.runeIconDic[runeIconIndex];
 
         nameText.text = StringTable.GetGradeName(data.gradeType) + " " + StringTable.GetRuneName(data.runeType);
         enhanceLevelText.text = userData.enhanceLevel.value <= 0 ? string.Empty : "+" + userData.enhanceLevel.value.ToString("#,##0");

@@ -115,14 +115,14 @@ public class UIQuestBox : MonoBehaviour
         }
         if (Main.I.itemTable.dic.ContainsKey(questData.itemId[0]) == true)
         {
-            ItemType item_type1 = Main.I.GetItemType(questData.itemId[0]);
-            RewardInfo reward_info = new RewardInfo(item_type1, 0, questData.itemId[0], questData.itemValue[0]);
+            ItemType item_type = Main.I.GetItemType(questData.itemId[0]);
+            RewardInfo reward_info = new RewardInfo(item_type, 0, questData.itemId[0], questData.itemValue[0]);
             reward_info_list.Add(reward_info);
         }
         if (Main.I.itemTable.dic.ContainsKey(questData.itemId[1]) == true)
         {
-            ItemType item_type1 = Main.I.GetItemType(questData.itemId[1]);
-            RewardInfo reward_info = new RewardInfo(item_type1, 0, questData.itemId[1], questData.itemValue[1]);
+            ItemType item_type = Main.I.GetItemType(questData.itemId[1]);
+            RewardInfo reward_info = new RewardInfo(item_type, 0, questData.itemId[1], questData.itemValue[1]);
             reward_info_list.Add(reward_info);
         }
         if (Main.I.runeTable.dic.ContainsKey(questData.runeId) == true)

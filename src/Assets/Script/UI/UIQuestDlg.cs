@@ -45,7 +45,7 @@ public class UIQuestDlg : UIDialogBase
 
     bool[] _tabInit = new bool[2];
 
-    int _index;
+    int _dailyMissionIndex;
     int _questIndex;
 
     protected override void Start()
@@ -133,8 +133,8 @@ public class UIQuestDlg : UIDialogBase
         {
             UIQuestBox obj = quest.questBoxList.list[i];
             RectTransform r = obj.GetComponent<RectTransform>();
-            Rect daily_mission_box = new Rect(0, r.position.y - r.sizeDelta.y * r.lossyScale.y / 2, r.sizeDelta.x, r.sizeDelta.y * r.lossyScale.y);
-            obj.Enable(viewport.Overlaps(daily_mission_box));
+            Rect quest_box = new Rect(0, r.position.y - r.sizeDelta.y * r.lossyScale.y / 2, r.sizeDelta.x, r.sizeDelta.y * r.lossyScale.y);
+            obj.Enable(viewport.Overlaps(quest_box));
         }
     }
 
@@ -146,7 +146,7 @@ public class UIQuestDlg : UIDialogBase
             return;
         }
         dailyMission.dailyMissionBoxScrollRect.verticalNormalizedPosition = 1;
-        _index = 0;
+        _dailyMissionIndex = 0;
         _tabInit[0] = true;
     }
 
@@ -199,15 +199,15 @@ public class UIQuestDlg : UIDialogBase
         {
             NetworkManager.I.GetDailyMissionInfo(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, 3);
         }
-        else if (_index < Main.I.userInfo.userDailyMissionDataList.list.Count)
+        else if (_dailyMissionIndex < Main.I.userInfo.userDailyMissionDataList.list.Count)
         {
-            UserInfo.UserDailyMissionData daily_mission_data = Main.I.userInfo.userDailyMissionDataList.list[_index];
+            UserInfo.UserDailyMissionData daily_mission_data = Main.I.userInfo.userDailyMissionDataList.list[_dailyMissionIndex];
             if ((daily_mission_data.type == DailyMissionType.MONTHLY_108MON && Main.I.userInfo.monthly108MonData.IsEnable())
                 || (daily_mission_data.type != DailyMissionType.MONTHLY_108MON && daily_mission_data.acceptFlag == 0) || daily_mission_data.type == DailyMissionType.FREE_MEAT)
             {
                 CreateDailyMissionBox(daily_mission_data);
             }
-            _index++;
+            _dailyMissionIndex++;
             Invoke("CreateDailyMissionBoxList", 0);
         }
     }
@@ -274,7 +274,7 @@ public class UIQuestDlg : UIDialogBase
 
     public void RenewalDailyMissionBoxList()
     {
-        _index = 0;
+        _dailyMissionIndex = 0;
         Main.I.userInfo.userDailyMissionDataList.list.Sort(new UserInfo.IUserDailyMissionDataComparer());
         ClearDailyMissionBoxList();
         CreateDailyMissionBoxList();

@@ -50,12 +50,12 @@ public class UIMailBox : MonoBehaviour {
         if (mailInfo.itemId != 0) {
             rewardIconSlot.SetActive(true);
 
-            GameObject rune_icon_prefab_convert = GameObject.Instantiate(rewardIconPrefab);
-            RectTransform rune_icon_rect_transform = rune_icon_prefab_convert.GetComponent<RectTransform>();
-            rune_icon_rect_transform.SetParent(rewardIconSlot.transform);
-            rune_icon_rect_transform.anchoredPosition = new Vector2(0.0f, 0.0f);
-            rune_icon_rect_transform.localScale = Vector3.one;
-            rewardIcon = rune_icon_prefab_convert.GetComponent<UIRewardIcon>();
+            GameObject reward_icon_prefab_convert = GameObject.Instantiate(rewardIconPrefab);
+            RectTransform reward_icon_rect_transform = reward_icon_prefab_convert.GetComponent<RectTransform>();
+            reward_icon_rect_transform.SetParent(rewardIconSlot.transform);
+            reward_icon_rect_transform.anchoredPosition = new Vector2(0.0f, 0.0f);
+            reward_icon_rect_transform.localScale = Vector3.one;
+            rewardIcon = reward_icon_prefab_convert.GetComponent<UIRewardIcon>();
             rewardIcon.SetReward(mailInfo.itemId, mailInfo.itemCount);
         } else {
             rewardIconSlot.SetActive(false);

@@ -71,24 +71,24 @@ public class UIInventoryDlg : UIDialogBase {
 			return;
 		}
 
-		Tab prevTab = currentTab;
+		Tab newTab = currentTab;
 		switch ( index_ ) {
 		case 0:
-			prevTab = Tab.RUNE;
+			newTab = Tab.RUNE;
 			break;
 		case 1:
-			prevTab = Tab.RUNE_PIECE;
+			newTab = Tab.RUNE_PIECE;
 			break;
 		case 2:
-			prevTab = Tab.CONTRACT;
+			newTab = Tab.CONTRACT;
 			break;
 		case 3:
-			prevTab = Tab.ITEM;
+			newTab = Tab.ITEM;
 			break;
 		}
 
-		if ( prevTab != currentTab ) {
-			currentTab = prevTab;
+		if ( newTab != currentTab ) {
+			currentTab = newTab;
 			itemIconListScrollRect.normalizedPosition = Vector2.one;
 			SelectItem( -1 );
 			SetItemIcon();

@@ -462,10 +462,10 @@ public class UIRuneEquipDlg : UIDialogBase
 
 	public void OnEquipBtnClick()
 	{
-		UIItemSelectIcon SelectrunePieceIcon = itemSelectIconList[selectItemIndex];
+		UIItemSelectIcon itemSelectIcon = itemSelectIconList[selectItemIndex];
 		UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[_heroId];
 		HeroTable.HeroData heroData = Main.I.heroTable.dic[_heroId];
-		UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[SelectrunePieceIcon.id];
+		UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[itemSelectIcon.id];
 		UserInfo.UserHeroData.EquipRuneData equipRuneData = Main.I.userInfo.userHeroDataList.dic[_heroId].equipRuneDataArray[_slotIndex];
 		RuneTable.RuneData runeData = Main.I.runeTable.dic[userRuneData.runeId];
 
@@ -502,8 +502,8 @@ public class UIRuneEquipDlg : UIDialogBase
 			}
 			else
 			{
-				UserInfo.UserRuneData equipRuneInfo = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
-				int price = equipRuneInfo.unequipPrice;
+				UserInfo.UserRuneData userEquipRuneData = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
+				int price = userEquipRuneData.unequipPrice;
 
 				if (Main.I.userInfo.gold.value < price)
 				{
@@ -530,9 +530,9 @@ public class UIRuneEquipDlg : UIDialogBase
 		UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[itemSelectIcon.id];
 		UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[_heroId];
 		UserInfo.UserHeroData.EquipRuneData equipRuneData = userHeroData.equipRuneDataArray[_slotIndex];
-		UserInfo.UserRuneData equipRuneInfo = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
+		UserInfo.UserRuneData userEquipRuneData = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
 
-		NetworkManager.I.RuneChange(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, equipRuneInfo.uniqueId, 
+		NetworkManager.I.RuneChange(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, userEquipRuneData.uniqueId, 
 			userRuneData.uniqueId, _heroId, _slotIndex +1);
 	}
 

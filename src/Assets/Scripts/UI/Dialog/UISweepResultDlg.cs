@@ -164,10 +164,10 @@ public class UISweepResultDlg : UIDialogBase
             return;
         }
 
-        HeroTable.HeroData heroTable = Main.I.heroTable.dic[10000];
+        HeroTable.HeroData heroData = Main.I.heroTable.dic[10000];
         UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[10000];
 
-        if (_currentExp == heroTable.statDic[_currentLevel].exp)
+        if (_currentExp == heroData.statDic[_currentLevel].exp)
         {
             if (_currentLevel == userHeroData.level.value)
             {
@@ -200,9 +200,9 @@ public class UISweepResultDlg : UIDialogBase
         {
             _currentExp += _addExp * Time.deltaTime;
 
-            if (_currentExp >= heroTable.statDic[_currentLevel].exp)
+            if (_currentExp >= heroData.statDic[_currentLevel].exp)
             {
-                _currentExp = heroTable.statDic[_currentLevel].exp;
+                _currentExp = heroData.statDic[_currentLevel].exp;
             }
             else if (_currentLevel == userHeroData.level.value && _currentExp >= userHeroData.exp.value)
             {
@@ -210,7 +210,7 @@ public class UISweepResultDlg : UIDialogBase
             }
         }
 
-        newExpGauge.fillAmount = _currentExp / heroTable.statDic[_currentLevel].exp;
+        newExpGauge.fillAmount = _currentExp / heroData.statDic[_currentLevel].exp;
     }
 
     private void SetItemRewardIcon()
@@ -294,7 +294,7 @@ public class UISweepResultDlg : UIDialogBase
 
         if (enable_)
         {
-            HeroTable.HeroData heroTable = Main.I.heroTable.dic[10000];
+            HeroTable.HeroData heroData = Main.I.heroTable.dic[10000];
 
             _oldLevel = old_level;
             _currentLevel = old_level;
@@ -315,7 +315,7 @@ public class UISweepResultDlg : UIDialogBase
             }
 
             newExpGauge.fillAmount = 0f;
-            oldExpGauge.fillAmount = _currentExp / heroTable.statDic[_currentLevel].exp;
+            oldExpGauge.fillAmount = _currentExp / heroData.statDic[_currentLevel].exp;
             levelText.text = "Lv. <color=yellow>" + _currentLevel.ToString() + "</color>";
             expText.text = "EXP +" + _addExp.ToString();
             goldText.text = "0";

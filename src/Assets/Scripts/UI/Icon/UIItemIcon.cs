@@ -42,15 +42,15 @@ public class UIItemIcon : MonoBehaviour {
 		ItemType itemType = Main.I.GetItemType( item_id );
 		Sprite icon = null;
 		if ( itemType == ItemType.RUNE_PIECE ) {
-			int runeId = itemId / 10000;
-			if ( Main.I.runeIconDic.ContainsKey( runeId ) ) {
-				icon = Main.I.runeIconDic[ runeId ];
+			int runeIconId = itemId / 10000;
+			if ( Main.I.runeIconDic.ContainsKey( runeIconId ) ) {
+				icon = Main.I.runeIconDic[ runeIconId ];
 			}
 		}
 		else if ( itemType == ItemType.RUNE ) {
-			int runeId = itemId / 1000;
-			if ( Main.I.runeIconDic.ContainsKey( runeId ) ) {
-				icon = Main.I.runeIconDic[ runeId ];
+			int runeIconId = itemId / 1000;
+			if ( Main.I.runeIconDic.ContainsKey( runeIconId ) ) {
+				icon = Main.I.runeIconDic[ runeIconId ];
 			}
 		}
 		else if ( itemType == ItemType.CONTRACT ) {

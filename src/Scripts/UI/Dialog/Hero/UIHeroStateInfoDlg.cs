@@ -173,8 +173,8 @@ public class UIHeroStateInfoDlg : UIDialogBase
 			if (user_data.id == heroId)
 			{
 				int n = (_hireHeroList.list.Count + i - 1) % _hireHeroList.list.Count;
-				UserInfo.UserHeroData prev_user_date = _hireHeroList.list[n];
-				hero_id = prev_user_date.id;
+				UserInfo.UserHeroData prev_user_data = _hireHeroList.list[n];
+				hero_id = prev_user_data.id;
 				break;
 			}
 		}
@@ -191,8 +191,8 @@ public class UIHeroStateInfoDlg : UIDialogBase
 			if (user_data.id == heroId)
 			{
 				int n = (i + 1) % _hireHeroList.list.Count;
-				UserInfo.UserHeroData next_user_date = _hireHeroList.list[n];
-				hero_id = next_user_date.id;
+				UserInfo.UserHeroData next_user_data = _hireHeroList.list[n];
+				hero_id = next_user_data.id;
 				break;
 			}
 		}

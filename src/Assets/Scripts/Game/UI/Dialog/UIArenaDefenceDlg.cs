@@ -143,9 +143,9 @@ public class UIArenaDefenceDlg : UIDialogBase
     private void CreateEmptyIcon()
     {
         int minCount_ = Mathf.Max(15, (heroIconList.Count + (5 - (heroIconList.Count % 5)) % 5));
-        int maxCount_ = heroIconList.Count + _emptyIconIconList.Count;
+        int count_ = heroIconList.Count + _emptyIconIconList.Count;
 
-        if (maxCount_ < minCount_)
+        if (count_ < minCount_)
         {
             GameObject go = (GameObject)GameObject.Instantiate(emptyIconPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
@@ -160,7 +160,7 @@ public class UIArenaDefenceDlg : UIDialogBase
             _emptyIconIconList.Add(emptyIcon);
         }
 
-        if (maxCount_ < minCount_)
+        if (count_ < minCount_)
         {
             Invoke("CreateEmptyIcon", 0.0f);
         }

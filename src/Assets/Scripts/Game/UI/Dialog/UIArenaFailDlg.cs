@@ -18,9 +18,9 @@ public class UIArenaFailDlg : UIDialogBase
 
         for (int i = 0; i < tipWindow.Length; i++)
         {
-            int it = Random.Range(0, tipList.Count);
-            tipWindow[i].SetTip(tipList[it]);
-            tipList.RemoveAt(it);            
+            int index = Random.Range(0, tipList.Count);
+            tipWindow[i].SetTip(tipList[index]);
+            tipList.RemoveAt(index);            
         }
 
         tipList.Clear();
