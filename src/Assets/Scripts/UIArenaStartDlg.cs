@@ -19,7 +19,7 @@ public class UIArenaStartDlg : UIDialogBase
 	public GameObject						emptyIconPrefab;
 	[HideInInspector]
 	public List<UIHeroSelectIcon>			heroIconList = new List<UIHeroSelectIcon>();
-	private List<UIEmptyIcon>				_emptyIconIconList = new List<UIEmptyIcon>();
+	private List<UIEmptyIcon>				_emptyIconList = new List<UIEmptyIcon>();
 
 	public UIStringTableText				infoText;
 	public GameObject[]						selectHeroSlot = new GameObject[5];
@@ -168,7 +168,7 @@ public class UIArenaStartDlg : UIDialogBase
 		// empty 개수
 		int t_empty_count = Mathf.Max(15, heroIconList.Count + (5 - (heroIconList.Count % 5)) % 5);
 
-		int t_count = heroIconList.Count + _emptyIconIconList.Count;
+		int t_count = heroIconList.Count + _emptyIconList.Count;
 		if(t_count < t_empty_count)
 		{
 			// create
@@ -179,7 +179,7 @@ public class UIArenaStartDlg : UIDialogBase
 
 			UIEmptyIcon t_icon = t_empty_icon_obj.GetComponent<UIEmptyIcon>();
 			t_icon.SetIcon(UIEmptyIcon.Type.HERO);
-			_emptyIconIconList.Add(t_icon);
+			_emptyIconList.Add(t_icon);
 		}
 
 		if(t_count < t_empty_count)
@@ -206,9 +206,9 @@ public class UIArenaStartDlg : UIDialogBase
 		}
 		heroIconList.Clear();
 
-		for(int i=0; i<_emptyIconIconList.Count; ++i)
-			Destroy(_emptyIconIconList[i].gameObject);
-		_emptyIconIconList.Clear();
+		for(int i=0; i<_emptyIconList.Count; ++i)
+			Destroy(_emptyIconList[i].gameObject);
+		_emptyIconList.Clear();
 	}
 
 	//========================================

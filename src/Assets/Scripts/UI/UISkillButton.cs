@@ -127,7 +127,7 @@ public class UISkillButton : MonoBehaviour
 			rt.anchoredPosition = Vector2.zero;
 			rt.localScale = Vector3.one;
 			skillIcon = go.GetComponent<UISkillIcon>();
-			skillIcon.SetSKill(targetHero.id, true);
+			skillIcon.SetSkill(targetHero.id, true);
 
 			cool.enabled = true;
 			coolText.enabled = true;

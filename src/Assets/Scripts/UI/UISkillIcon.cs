@@ -20,7 +20,7 @@ public class UISkillIcon : MonoBehaviour
 
 	}
 
-	public void SetSKill(int id_, bool hero_face)
+	public void SetSkill(int id_, bool hero_face)
 	{
 		heroId = id_;
 

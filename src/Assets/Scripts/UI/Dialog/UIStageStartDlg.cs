@@ -17,7 +17,7 @@ public class UIStageStartDlg : UIDialogBase
     public Text attackText;
     [HideInInspector]
     public List<UIHeroSelectIcon> heroIconList = new List<UIHeroSelectIcon>();
-    private List<UIEmptyIcon> _emptyIconIconList = new List<UIEmptyIcon>();
+    private List<UIEmptyIcon> _emptyIconList = new List<UIEmptyIcon>();
     [HideInInspector]
     public List<UIHeroSelectIcon> selectHeroIconList = new List<UIHeroSelectIcon>();
     private int _userHeroDataListIndex;
@@ -139,7 +139,7 @@ public class UIStageStartDlg : UIDialogBase
         const int lineCount = 5;
 
         int minIconCount = Mathf.Max(3 * lineCount, heroIconList.Count + (lineCount - heroIconList.Count % lineCount) % lineCount);
-        int count = heroIconList.Count + _emptyIconIconList.Count;
+        int count = heroIconList.Count + _emptyIconList.Count;
 
         if (count < minIconCount)
         {
@@ -152,7 +152,7 @@ public class UIStageStartDlg : UIDialogBase
             UIEmptyIcon item = go.GetComponent<UIEmptyIcon>();
             item.SetIcon(UIEmptyIcon.Type.HERO);
 
-            _emptyIconIconList.Add(item);
+            _emptyIconList.Add(item);
         }
 
         if (count < minIconCount)
@@ -174,11 +174,11 @@ public class UIStageStartDlg : UIDialogBase
         }
         heroIconList.Clear();
 
-        for (int i = 0; i < _emptyIconIconList.Count; i++)
+        for (int i = 0; i < _emptyIconList.Count; i++)
         {
-            Destroy(_emptyIconIconList[i].gameObject);
+            Destroy(_emptyIconList[i].gameObject);
         }
-        _emptyIconIconList.Clear();
+        _emptyIconList.Clear();
     }
 
     public void UpdateHeroIcon()

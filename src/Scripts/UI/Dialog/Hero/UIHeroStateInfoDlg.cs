@@ -366,7 +366,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
         r_trans.localScale = Vector3.one;
 
         UISkillIcon sub_icon = _skillIconObject.GetComponent<UISkillIcon>();
-        sub_icon.SetSKill(heroId, false);
+        sub_icon.SetSkill(heroId, false);
 
         if (main_user_data.level.value < 5)
         {

@@ -17,7 +17,7 @@ public class UIArenaDefenceDlg : UIDialogBase
 
     [HideInInspector]
     public List<UIHeroSelectIcon> heroIconList = new List<UIHeroSelectIcon>();
-    private List<UIEmptyIcon> _emptyIconIconList = new List<UIEmptyIcon>();
+    private List<UIEmptyIcon> _emptyIconList = new List<UIEmptyIcon>();
     [HideInInspector]
     public List<UIHeroSelectIcon> selectHeroIconList = new List<UIHeroSelectIcon>();
 
@@ -143,7 +143,7 @@ public class UIArenaDefenceDlg : UIDialogBase
     private void CreateEmptyIcon()
     {
         int minCount_ = Mathf.Max(15, (heroIconList.Count + (5 - (heroIconList.Count % 5)) % 5));
-        int count_ = heroIconList.Count + _emptyIconIconList.Count;
+        int count_ = heroIconList.Count + _emptyIconList.Count;
 
         if (count_ < minCount_)
         {
@@ -157,7 +157,7 @@ public class UIArenaDefenceDlg : UIDialogBase
 
             emptyIcon.SetIcon(UIEmptyIcon.Type.HERO);
 
-            _emptyIconIconList.Add(emptyIcon);
+            _emptyIconList.Add(emptyIcon);
         }
 
         if (count_ < minCount_)
@@ -182,11 +182,11 @@ public class UIArenaDefenceDlg : UIDialogBase
         }
         heroIconList.Clear();
 
-        for (int i = 0; i < _emptyIconIconList.Count; i++)
+        for (int i = 0; i < _emptyIconList.Count; i++)
         {
-            Destroy(_emptyIconIconList[i].gameObject);
+            Destroy(_emptyIconList[i].gameObject);
         }
-        _emptyIconIconList.Clear();
+        _emptyIconList.Clear();
     }
 
     public void UpdateHeroIcon()
