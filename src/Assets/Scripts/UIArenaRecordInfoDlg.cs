@@ -139,9 +139,8 @@ public class UIArenaRecordInfoDlg : UIDialogBase
 						if(t_info.Icon.gameObject.activeSelf == false)
 							continue;
 
-						int t_atk_point = t_info.atkPoint;
 						t_info.atkPointGauge.fillAmount = (float)t_info.atkPoint / (float)t_info.maxAtkPoint;
-						t_info.atkPointText.text = t_atk_point.ToString("#,##0");
+						t_info.atkPointText.text = t_info.atkPoint.ToString("#,##0");
 					}
 
 					SetStep(99);

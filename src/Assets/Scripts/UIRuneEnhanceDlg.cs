@@ -120,7 +120,7 @@ public class UIRuneEnhanceDlg : UIDialogBase
         closeButton.interactable = true;
     }
 
-    public new void Enable(bool enable_, int unique_id)
+    public void Enable(bool enable_, int unique_id)
     {
         base.Enable(enable_);
 

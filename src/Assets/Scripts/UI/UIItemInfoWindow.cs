@@ -104,7 +104,7 @@ public class UIItemInfoWindow : MonoBehaviour {
                 itemDescriptionText.text = Main.I.stringTable.dic[item_data.descriptionId].text;
                 if (item_type == ItemType.CONTRACT) {
 
-                    int hero_id = (int)(item_data.id / 10);
+                    int hero_id = item_data.id / 10;
                     HeroTable.HeroData hero_data = Main.I.heroTable.dic[hero_id];
 
                     int amount = (int)Main.I.baseValueTable.dic[100].value[hero_data.startStar - 1].value;

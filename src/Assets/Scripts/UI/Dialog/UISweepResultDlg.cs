@@ -231,10 +231,8 @@ public class UISweepResultDlg : UIDialogBase
             }
             rectTransform.localScale = Vector3.one;
         
-            int count = itemData.count;
-
             UIItemRewardIcon itemRewardIcon = go.GetComponent<UIItemRewardIcon>();
-            itemRewardIcon.SetItem(itemData.id, count, OnShowItemInfoWindow, OnHideItemInfoWindow);
+            itemRewardIcon.SetItem(itemData.id, itemData.count, OnShowItemInfoWindow, OnHideItemInfoWindow);
             itemRewardIcon.AnimationPlay();
             _itemRewardIconList.Add(go);
         }

@@ -181,7 +181,7 @@ public class UIArenaClearDlg : UIDialogBase
 
             exitButton.interactable = false;
 
-            int arenaUpRank = (int)ArenaManager.arenaRank - (int)Main.I.userInfo.userArenaInfo.rank; //up
+            int arenaUpRank = ArenaManager.arenaRank - Main.I.userInfo.userArenaInfo.rank; //up
 
             prevRankText.text = ArenaManager.arenaRank.ToString("#,##0");
             currentRankText.text = Main.I.userInfo.userArenaInfo.rank.ToString("#,##0");

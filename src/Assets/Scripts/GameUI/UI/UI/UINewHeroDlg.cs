@@ -50,7 +50,7 @@ public class UINewHeroDlg : UIDialogBase
             rt.sizeDelta = new Vector3(rt.sizeDelta.x, skillTypeText.preferredHeight);
             positionY += skillTypeText.preferredHeight + 5f;
 
-            if ((int)heroData.heroType != 0)
+            if (heroData.heroType != 0)
             {
                 rt = heroTypeText.GetComponent<RectTransform>();
                 rt.anchoredPosition3D = new Vector3(0f, -positionY, 0f);
@@ -163,7 +163,7 @@ public class UINewHeroDlg : UIDialogBase
         skillTypeIcon.SetImage((int)skillData.atkSubType);
 
         // 히어로 타입 표시
-        if ((int)heroData.heroType != 0)
+        if (heroData.heroType != 0)
         {
             str = Main.I.stringTable.dic[904].text + " : ";
             heroTypeText.gameObject.SetActive(true);
