@@ -82,7 +82,7 @@ public class UIArenaUserRewardInfoBox : MonoBehaviour
 		rankText.text = Main.I.userInfo.userArenaInfo.rank.ToString("#,##0");
 
 		// 레벨
-		levelText.text = Main.I.userInfo.userHeroDataList.dic[10000].level.value.ToString();
+		levelText.text = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value.ToString();
 
 		// 닉네임
 		nicknameText.text = Main.I.userInfo.nickname;

@@ -130,7 +130,7 @@ public class UICommandDlg : UIDialogBase
 					return;
 
 				int[] t_hero_ids = new int[5];
-				t_hero_ids[0] = Main.I.userInfo.userHeroDataList.dic[10000].uniqueId;
+				t_hero_ids[0] = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].uniqueId;
 				t_hero_ids[1] = 0;
 				t_hero_ids[2] = 0;
 				t_hero_ids[3] = 0;

@@ -214,7 +214,7 @@ public class UIQuestDlg : UIDialogBase
 
     void CreateDailyMissionBox(UserInfo.UserDailyMissionData user_dailyMission_data)
     {
-        UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[10000];
+        UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
         int user_stage_id = Main.I.userInfo.userStageInfo.progressStageId[ChapterType.NORMAL];
 
         bool skill_upgrade_unlock = user_hero_data.level.value >= 5 ? true : false;

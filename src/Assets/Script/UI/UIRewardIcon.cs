@@ -88,7 +88,7 @@ public class UIRewardIcon : MonoBehaviour
             iconMask.enabled = true;
             itemFrame.SetImage(6);
             pieceIcon.gameObject.SetActive(true);
-            if (itemId == Main.I.heroTable.dic[10000].contractId)
+            if (itemId == Main.I.heroTable.dic[(int)CharacterIndex.HERO].contractId)
             {
                 pieceIcon.SetImage(1);
             }

@@ -706,7 +706,7 @@ public class TutorialManager : MonoBehaviour
 				{
 					MainUIManager.I.runeEquipDlg.itemIconListScrollRect.enabled = false;
 					UIItemSelectIcon.enableButton = false;
-					if(Main.I.userInfo.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId != 0)
+					if(Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].equipRuneDataArray[0].uniqueId != 0)
 					{			// 이미 유저가 장착.
 						Main.I.userInfo.clientOption.basicTutorialStep = 405;
 					}
@@ -732,7 +732,7 @@ public class TutorialManager : MonoBehaviour
 			}
 			break;
 		case 405:
-			if(Main.I.userInfo.userHeroDataList.dic[10000].equipRuneDataArray[0].uniqueId != 0)
+			if(Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].equipRuneDataArray[0].uniqueId != 0)
 			{			// 유저가 장착함
 				EnableUIFinger(true, "RuneEquipDlg_CloseButton");
 				EnableSelectable(true, "RuneEquipDlg_CloseButton");
@@ -947,7 +947,7 @@ public class TutorialManager : MonoBehaviour
 			}
 			break;
 		case 4:
-			if(Main.I.userInfo.userHeroDataList.dic[10000].skillLevelArray[0].value >= 2 || MainUIManager.I.messageBoxDlg.IsActive() == true)
+			if(Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].skillLevelArray[0].value >= 2 || MainUIManager.I.messageBoxDlg.IsActive() == true)
 			{
 				EscapeKeyProcess.enableEscapeKey = true;
 				EnableUIFinger(false, string.Empty);

@@ -55,7 +55,7 @@ public class UILeaderLevelUpDlg : UIDialogBase {
         dialogEffect.SetActive(true);
 
         if (PlayGamesPlatform.Instance.IsAuthenticated() == true) {
-            UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[10000];
+            UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
             if (user_hero_data.level.value >= 5) {
                 PlayGamesPlatform.Instance.ReportProgress("YOUR_ACHIEVEMENT_ID_LEVEL_5", 100.0f, null);
             }
@@ -86,7 +86,7 @@ public class UILeaderLevelUpDlg : UIDialogBase {
     public void Enable(bool enable_, int old_level) {
         base.Enable(enable_);
         if (enable_ == true) {
-            UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[10000];
+            UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
             int maxMeat = (int)Main.I.baseValueTable.dic[701].value[0].value + (old_level - 1);
             int meat = Main.I.userInfo.meat.value - (int)(Main.I.baseValueTable.dic[702].value[user_hero_data.level.value / 10].value);
 

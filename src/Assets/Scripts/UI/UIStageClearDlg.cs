@@ -113,8 +113,8 @@ public class UIStageClearDlg : UIDialogBase
 				if(firstHeroResultIcon.isAnimation == false)
 				{
 					// 리더 레벨 업 확인
-					var oldLeaderLv = GameManager.I.userData.heroList.dic[10000].level;
-					var userHeroData = Main.I.userInfo.userHeroDataList.dic[10000];
+					var oldLeaderLv = GameManager.I.userData.heroList.dic[(int)CharacterIndex.HERO].level;
+					var userHeroData = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 					if(oldLeaderLv < userHeroData.level.value)
 					{
 						_leaderLevelUpFlag = true;
@@ -178,7 +178,7 @@ public class UIStageClearDlg : UIDialogBase
 			}
 			else if(_leaderLevelUpFlag)
 			{
-				gameUIManager.leaderLevelUpDlg.Enable(true, GameManager.I.userData.heroList.dic[10000].level);
+				gameUIManager.leaderLevelUpDlg.Enable(true, GameManager.I.userData.heroList.dic[(int)CharacterIndex.HERO].level);
 				_leaderLevelUpFlag = false;
 			}
 			else if(_unlockSkillUpgradeFlag)

@@ -318,7 +318,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
         // 나의 정보를 보여준다.
         OpponentInfo userInfo = new OpponentInfo(Main.I.userInfo.userUniqueId);
-        userInfo.SetOpponentInfo(Main.I.userInfo.nickname, Main.I.userInfo.userHeroDataList.dic[10000].level.value, Main.I.userInfo.userArenaInfo.rank, Main.I.userInfo.userArenaInfo.winCount.value, Main.I.userInfo.userArenaInfo.defenceAttack, Main.I.userInfo.userArenaInfo.defenceHp, Main.I.userInfo.photoUrl);
+        userInfo.SetOpponentInfo(Main.I.userInfo.nickname, Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value, Main.I.userInfo.userArenaInfo.rank, Main.I.userInfo.userArenaInfo.winCount.value, Main.I.userInfo.userArenaInfo.defenceAttack, Main.I.userInfo.userArenaInfo.defenceHp, Main.I.userInfo.photoUrl);
 		ranking.userArenaRankInfoBox.SetUser(userInfo);
 
 		ranking.viewTop100Button.gameObject.SetActive(false);

@@ -67,7 +67,7 @@ public class UIRuneInfoDlg : UIDialogBase
 
     public void UpdateRuneInfo()
     {        
-        UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[10000];
+        UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
         UserInfo.UserHeroData.EquipRuneData equipRuneData = Main.I.userInfo.userHeroDataList.dic[_heroId].equipRuneDataArray[_runeSlotIndex];
         UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
         RuneTable.RuneData runeData = Main.I.runeTable.dic[userRuneData.runeId];

@@ -184,7 +184,7 @@ public class UIInventoryDlg : UIDialogBase {
 				itemType = ItemType.RUNE;
 				RuneTable.RuneData runeData = Main.I.runeTable.dic[ itemIcon.itemId ];
 				UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[ selectIcon.id ];
-				UserInfo.UserHeroData userMainHeroData = Main.I.userInfo.userHeroDataList.dic[ 10000 ];
+				UserInfo.UserHeroData userMainHeroData = Main.I.userInfo.userHeroDataList.dic[ (int)CharacterIndex.HERO ];
 				itemNameText.text = StringTable.GetGradeName( runeData.gradeType ) + " " + StringTable.GetRuneName( runeData.runeType );
 				runeMainNameText.text = StringTable.GetRuneEffectName( runeData.effectData[ 0 ].type );
 				if ( runeData.effectData[ 0 ].type == RuneEffectType.SKILL_COOL ) {

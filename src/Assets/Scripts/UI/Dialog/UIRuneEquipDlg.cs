@@ -245,7 +245,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			base.SetRune(unique_id, hero_id, slot_index);
 
-			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[10000];
+			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 			emptyMessageText.text = Main.I.stringTable.dic[1243].text;
 
 			if (heroKingPepel.level.value >= 15)
@@ -275,7 +275,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			base.SetRune(unique_id, hero_id, slot_index);
 
-			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[10000];
+			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 			UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
 			emptyMessageText.text = Main.I.stringTable.dic[1309].text;
 

@@ -164,8 +164,8 @@ public class UISweepResultDlg : UIDialogBase
             return;
         }
 
-        HeroTable.HeroData heroData = Main.I.heroTable.dic[10000];
-        UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[10000];
+        HeroTable.HeroData heroData = Main.I.heroTable.dic[(int)CharacterIndex.HERO];
+        UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 
         if (_currentExp == heroData.statDic[_currentLevel].exp)
         {
@@ -292,7 +292,7 @@ public class UISweepResultDlg : UIDialogBase
 
         if (enable_)
         {
-            HeroTable.HeroData heroData = Main.I.heroTable.dic[10000];
+            HeroTable.HeroData heroData = Main.I.heroTable.dic[(int)CharacterIndex.HERO];
 
             _oldLevel = old_level;
             _currentLevel = old_level;

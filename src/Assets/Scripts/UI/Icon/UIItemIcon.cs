@@ -91,7 +91,7 @@ public class UIItemIcon : MonoBehaviour {
 			iconMask.enabled = true;
 			itemFrame.SetImage( 6 );
 			pieceIcon.gameObject.SetActive( true );
-			if ( itemId == Main.I.heroTable.dic[ 10000 ].contractId ) {
+			if ( itemId == Main.I.heroTable.dic[ (int)CharacterIndex.HERO ].contractId ) {
 				pieceIcon.SetImage( 1 );
 			}
 			else {

@@ -92,7 +92,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 			int price = (int)Main.I.baseValueTable.dic[103].value[user_data.star.value].value;
             Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[870].text.Replace("[aa]", price.ToString("#,##0")), OnHeroEvolution, null);
 		}
-		else if (heroId == 10000)
+		else if (heroId == (int)CharacterIndex.HERO)
 		{
 			Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[871].text, null);
 		}
@@ -241,7 +241,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 		heroId = hero_id;
 
 		//----------------------- 스탯
-		UserInfo.UserHeroData main_user_data = Main.I.userInfo.userHeroDataList.dic[ 10000 ];
+		UserInfo.UserHeroData main_user_data = Main.I.userInfo.userHeroDataList.dic[ (int)CharacterIndex.HERO ];
 
 		UserInfo.UserHeroData user_data = Main.I.userInfo.userHeroDataList.dic[heroId];
 		HeroTable.HeroData hero_data = Main.I.heroTable.dic[heroId];
@@ -253,11 +253,11 @@ public class UIHeroStateInfoDlg : UIDialogBase
 		heroNameText.SetString(hero_data.nameId);
         heroLevelText.text = user_data.level.value.ToString();
 
-        if (user_data.id == 10000 && user_data.level.value == 30 && user_data.exp.value == stat_data.exp)
+        if (user_data.id == (int)CharacterIndex.HERO && user_data.level.value == 30 && user_data.exp.value == stat_data.exp)
         {
             heroExpText.text = Main.I.stringTable.dic[40].text;
         }
-        else if (user_data.id != 10000 && user_data.level.value == main_user_data.level.value && user_data.exp.value == stat_data.exp)
+        else if (user_data.id != (int)CharacterIndex.HERO && user_data.level.value == main_user_data.level.value && user_data.exp.value == stat_data.exp)
         {
             heroExpText.text = Main.I.stringTable.dic[40].text;
         }

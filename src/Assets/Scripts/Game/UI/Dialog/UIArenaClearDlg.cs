@@ -57,8 +57,8 @@ public class UIArenaClearDlg : UIDialogBase
 
                     if (heroIcon.isAnimation == false)
                     {
-                        int playerBeforeLevel = GameManager.I.userData.heroList.dic[10000].level;
-                        var playerData = Main.I.userInfo.userHeroDataList.dic[10000];
+                        int playerBeforeLevel = GameManager.I.userData.heroList.dic[(int)CharacterIndex.HERO].level;
+                        var playerData = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 
                         if (playerBeforeLevel < playerData.level.value)
                         {
@@ -119,7 +119,7 @@ public class UIArenaClearDlg : UIDialogBase
         {
             if (_leaderLevelUpFlag == true)
             {
-                uiMgr_.leaderLevelUpDlg.Enable(true, GameManager.I.userData.heroList.dic[10000].level);
+                uiMgr_.leaderLevelUpDlg.Enable(true, GameManager.I.userData.heroList.dic[(int)CharacterIndex.HERO].level);
 
                 _leaderLevelUpFlag = false;
             }

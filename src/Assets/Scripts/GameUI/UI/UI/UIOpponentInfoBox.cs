@@ -36,7 +36,7 @@ public class UIOpponentInfoBox : MonoBehaviour
             uniqueId = opponent_info.uniqueId;
             photoUrl = opponent_info.photoUrl;
             nicknameText.text = opponent_info.nickname;
-            levelText.text = opponent_info.heroDataList.dic[10000].level.value.ToString();
+            levelText.text = opponent_info.heroDataList.dic[(int)CharacterIndex.HERO].level.value.ToString();
             rankText.text = opponent_info.rank.ToString("#,##0");
             attackText.text = opponent_info.attack.ToString("#,##0");
         }
