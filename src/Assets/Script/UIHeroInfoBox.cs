@@ -268,7 +268,7 @@ public class UIHeroInfoBox : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 	public void OnHireBtnClick()
     {
 		var hero_data = Main.I.userInfo.userHeroDataList.dic[heroId];
-		int hire_cost = (int)Main.I.baseValueTable.dic[101].value[hero_data.star.value - 1].value;
+		int hire_cost = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.HIRE_PRICE].value[hero_data.star.value - 1].value;
 
 		Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[864].text.Replace("[aa]", hire_cost.ToString("#,##0")), OnHireHero, null);
 	}
@@ -276,7 +276,7 @@ public class UIHeroInfoBox : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 	private void OnHireHero()
     {
 		var hero_data = Main.I.userInfo.userHeroDataList.dic[heroId];
-		int hire_cost = (int)Main.I.baseValueTable.dic[101].value[hero_data.star.value - 1].value;
+		int hire_cost = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.HIRE_PRICE].value[hero_data.star.value - 1].value;
 		if(Main.I.userInfo.gold.value < hire_cost)
         {
 			Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[863].text, OnPurchaseGold, null);
@@ -302,7 +302,7 @@ public class UIHeroInfoBox : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 		var hero_data = Main.I.heroTable.dic[heroId];
 		var stat_data = hero_data.statDic[user_data.level.value];
 		int hire_count = Main.I.userInfo.GetItemCount(hero_data.contractId);
-		int hire_need_count = (int)Main.I.baseValueTable.dic[100].value[user_data.star.value - 1].value;
+		int hire_need_count = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.HIRE_CONTRACT].value[user_data.star.value - 1].value;
 
 		if (heroIcon == null)
 		{

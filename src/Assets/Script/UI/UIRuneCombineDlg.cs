@@ -60,8 +60,8 @@ public class UIRuneCombineDlg : UIDialogBase
         GradeType gradeType = (GradeType)item_data.itemClass;
         RuneType runeType = (RuneType)((int)item_data.itemValue / 1000);
 
-        _combinePieceCount = (int)Main.I.baseValueTable.dic[201].value[(int)item_data.itemClass - 1].value;
-        _combinePrice = (int)Main.I.baseValueTable.dic[203].value[(int)item_data.itemClass - 1].value;
+        _combinePieceCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[(int)item_data.itemClass - 1].value;
+        _combinePrice = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PRICE].value[(int)item_data.itemClass - 1].value;
 
         int icon_id = _runePieceId / 10000;
         runePieceImage.sprite = Main.I.runeIconDic[icon_id];

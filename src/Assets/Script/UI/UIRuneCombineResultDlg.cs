@@ -47,7 +47,7 @@ public class UIRuneCombineResultDlg : UIDialogBase
 
         runeMainNameText.text = StringTable.GetRuneEffectName(rune_data.effectData[0].type);
         runeMainValueText.text = "+" + rune_data.effectData[0].value.ToString("#,##0.#") + "%";
-        runeEquipLevelText.text = Main.I.stringTable.dic[1204].text + " : " + Main.I.baseValueTable.dic[200].value[(int)rune_data.gradeType - 1].value.ToString("#,##0");
+        runeEquipLevelText.text = Main.I.stringTable.dic[1204].text + " : " + Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)rune_data.gradeType - 1].value.ToString("#,##0");
 
         int sub_effect_count = 0;
         for (int i = 1; i < rune_data.effectData.Length; i++)

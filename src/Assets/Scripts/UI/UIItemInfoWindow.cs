@@ -61,7 +61,7 @@ public class UIItemInfoWindow : MonoBehaviour {
                     runeMainValueText.text = "+";
                 }
                 runeMainValueText.text += user_rune_data.GetEffectValue(0).ToString("#,##0.#") + "%";
-                runeEquipLevelText.text = Main.I.stringTable.dic[1204].text + " : " + Main.I.baseValueTable.dic[200].value[(int)rune_data.gradeType - 1].value.ToString("#,##0");
+                runeEquipLevelText.text = Main.I.stringTable.dic[1204].text + " : " + Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)rune_data.gradeType - 1].value.ToString("#,##0");
 
                 int subRuneCount = 0;
                 for (int i = 1; i < rune_data.effectData.Length; i++) {
@@ -107,10 +107,10 @@ public class UIItemInfoWindow : MonoBehaviour {
                     int hero_id = item_data.id / 10;
                     HeroTable.HeroData hero_data = Main.I.heroTable.dic[hero_id];
 
-                    int amount = (int)Main.I.baseValueTable.dic[100].value[hero_data.startStar - 1].value;
+                    int amount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.HIRE_CONTRACT].value[hero_data.startStar - 1].value;
                     itemDescriptionText.text = itemDescriptionText.text.Replace("[aa]", amount.ToString());
                 } else if(item_type == ItemType.RUNE_PIECE) {
-                    int amount = (int)Main.I.baseValueTable.dic[201].value[item_data.itemClass - 1].value;
+                    int amount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[item_data.itemClass - 1].value;
                     string gradeName = StringTable.GetGradeName((GradeType)item_data.itemClass);
                     string runeName = StringTable.GetRuneName((RuneType)((int)item_data.itemValue / 1000));
                     string runeEffectName = StringTable.GetRuneEffectName((RuneEffectType)((int)(item_data.itemValue / 10.0f) % 100));

@@ -87,8 +87,8 @@ public class UILeaderLevelUpDlg : UIDialogBase {
         base.Enable(enable_);
         if (enable_ == true) {
             UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
-            int maxMeat = (int)Main.I.baseValueTable.dic[701].value[0].value + (old_level - 1);
-            int meat = Main.I.userInfo.meat.value - (int)(Main.I.baseValueTable.dic[702].value[user_hero_data.level.value / 10].value);
+            int maxMeat = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.MEAT_BASE_MAX_COUNT].value[0].value + (old_level - 1);
+            int meat = Main.I.userInfo.meat.value - (int)(Main.I.baseValueTable.dic[(int)BaseValueTable.Type.LEVELUP_MEAT_BONUS_COUNT].value[user_hero_data.level.value / 10].value);
 
             leaderLevelInfo.SetValue(Main.I.stringTable.dic[701].text, old_level, user_hero_data.level.value);
             heroMaxLevelInfo.SetValue(Main.I.stringTable.dic[702].text, old_level, user_hero_data.level.value);

@@ -94,7 +94,7 @@ public class UIRuneInfoDlg : UIDialogBase
             runeMainValueText.text = "+";
         }     
         runeMainValueText.text += userRuneData.GetEffectValue(0).ToString("#,##0.#") + "%";
-        runeEquipLevelText.text = Main.I.stringTable.dic[1204].text + " : " + Main.I.baseValueTable.dic[200].value[(int)runeData.gradeType - 1].value.ToString("#,##0");
+        runeEquipLevelText.text = Main.I.stringTable.dic[1204].text + " : " + Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)runeData.gradeType - 1].value.ToString("#,##0");
 
         int sub_description_count = 0;
         for (int i = 1; i < runeData.effectData.Length; i++)

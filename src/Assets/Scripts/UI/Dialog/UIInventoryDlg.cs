@@ -194,7 +194,7 @@ public class UIInventoryDlg : UIDialogBase {
 					runeMainValueText.text = "+";
 				}
 				runeMainValueText.text += userRuneData.GetEffectValue( 0 ).ToString( "#,##0.#" ) + "%";
-				runeEquipLevelText.text = Main.I.stringTable.dic[ 1204 ].text + " : " + Main.I.baseValueTable.dic[ 200 ].value[ (int)runeData.gradeType - 1 ].value.ToString( "#,##0" );
+				runeEquipLevelText.text = Main.I.stringTable.dic[ 1204 ].text + " : " + Main.I.baseValueTable.dic[ (int)BaseValueTable.Type.RUNE_EQUIP_LEVEL ].value[ (int)runeData.gradeType - 1 ].value.ToString( "#,##0" );
 				int showRuneTextCnt = 0;
 				for ( int i = 1; i < runeData.effectData.Length; i++ ) {
 					if ( runeData.effectData[ i ].type == RuneEffectType.NONE ) {
@@ -245,11 +245,11 @@ public class UIInventoryDlg : UIDialogBase {
 				if ( itemType == ItemType.CONTRACT ) {
 					int heroId = itemData.id / 10;
 					HeroTable.HeroData heroData = Main.I.heroTable.dic[ heroId ];
-					int maxHeroGacharCount = (int)Main.I.baseValueTable.dic[ 100 ].value[ heroData.startStar - 1 ].value;
+					int maxHeroGacharCount = (int)Main.I.baseValueTable.dic[ (int)BaseValueTable.Type.HIRE_CONTRACT ].value[ heroData.startStar - 1 ].value;
 					itemDescriptionText.text = itemDescriptionText.text.Replace( "[aa]", maxHeroGacharCount.ToString() );
 				}
 				else if ( itemType == ItemType.RUNE_PIECE ) {
-					int pieceCount = (int)Main.I.baseValueTable.dic[ 201 ].value[ itemData.itemClass - 1 ].value;
+					int pieceCount = (int)Main.I.baseValueTable.dic[ (int)BaseValueTable.Type.RUNE_COMBINE_PIECE ].value[ itemData.itemClass - 1 ].value;
 					string gradeName = StringTable.GetGradeName( (GradeType)itemData.itemClass );
 					string runeName = StringTable.GetRuneName( (RuneType)( (int)itemData.itemValue / 1000 ) );
 					string effectName = StringTable.GetRuneEffectName( (RuneEffectType)( (int)( itemData.itemValue / 10f ) % 100 ) );

@@ -91,7 +91,7 @@ public class UIRuneEquipDlg : UIDialogBase
 					itemIcon.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-80.0f, 130.0f, 0.0f);
 					emptyMessage.gameObject.SetActive(false);
 
-					int equip_level = (int)Main.I.baseValueTable.dic[200].value[(int)runeData.gradeType - 1].value;
+					int equip_level = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)runeData.gradeType - 1].value;
 					itemNameText.text = StringTable.GetGradeName(runeData.gradeType) + " " + StringTable.GetRuneName(runeData.runeType);
 					runeMainNameText.text = StringTable.GetRuneEffectName(runeData.effectData[0].type);
 					if (runeData.effectData[0].type == RuneEffectType.SKILL_COOL)
@@ -191,7 +191,7 @@ public class UIRuneEquipDlg : UIDialogBase
 					itemNameText.text = Main.I.stringTable.dic[itemData.nameId].text;
 					itemDescriptionText.text = Main.I.stringTable.dic[itemData.descriptionId].text;
 
-					int stone_piece_count	= (int)Main.I.baseValueTable.dic[201].value[itemData.itemClass - 1].value;
+					int stone_piece_count	= (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[itemData.itemClass - 1].value;
 					string grade_name		= StringTable.GetGradeName((GradeType)itemData.itemClass);
 					string rune_name		= StringTable.GetRuneName((RuneType)((int)itemData.itemValue / 1000));
 					string effect_name		= StringTable.GetRuneEffectName((RuneEffectType)((int)itemData.itemValue % 100));
@@ -471,7 +471,7 @@ public class UIRuneEquipDlg : UIDialogBase
 
 		HeroSkillTable.SkillData skillData = Main.I.heroSkillTable.dic[heroData.skillId[0]];
 
-		int needLevel = (int)Main.I.baseValueTable.dic[200].value[(int)runeData.gradeType - 1].value;
+		int needLevel = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)runeData.gradeType - 1].value;
 		bool is_unavailable = false;
 
 		for (int i = 0; i < runeData.effectData.Length; i++)
@@ -713,7 +713,7 @@ public class UIRuneEquipDlg : UIDialogBase
 				if (itemData.itemType == ItemType.RUNE_PIECE)
 				{
 					RuneType runeType = (RuneType)(int)(itemData.itemValue / 1000.0f);
-					int needItemCount = (int)Main.I.baseValueTable.dic[201].value[itemData.itemClass - 1].value;
+					int needItemCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[itemData.itemClass - 1].value;
 					if (runeType == _runeType && userItemData.count.value >= needItemCount)
 					{
 						GameObject itemSelectIconObj = (GameObject)Instantiate(itemSelectIconPrefab);

@@ -89,7 +89,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
         }
 		else if (user_data.IsEnableEvolution() == true)
 		{
-			int price = (int)Main.I.baseValueTable.dic[103].value[user_data.star.value].value;
+			int price = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_PRICE].value[user_data.star.value].value;
             Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[870].text.Replace("[aa]", price.ToString("#,##0")), OnHeroEvolution, null);
 		}
 		else if (heroId == (int)CharacterIndex.HERO)
@@ -105,7 +105,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 	public void OnHeroEvolution()
 	{
 		UserInfo.UserHeroData user_data = Main.I.userInfo.userHeroDataList.dic[heroId];
-		int price = (int)Main.I.baseValueTable.dic[103].value[user_data.star.value].value;
+		int price = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_PRICE].value[user_data.star.value].value;
         if (Main.I.userInfo.gold.value < price)
         {
             Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[865].text, OnPurchaseGold, null);
@@ -281,7 +281,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 		}
 		else
 		{
-			int evolution_count = (int)Main.I.baseValueTable.dic[102].value[user_data.star.value].value;
+			int evolution_count = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_CONTRACT].value[user_data.star.value].value;
 			if ( Main.I.userInfo.userItemDataList.dic.ContainsKey(hero_data.contractId) == true)
 			{
 				UserInfo.UserItemData item_data = Main.I.userInfo.userItemDataList.dic[ hero_data.contractId ];
