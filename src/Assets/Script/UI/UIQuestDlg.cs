@@ -217,10 +217,10 @@ public class UIQuestDlg : UIDialogBase
         UserInfo.UserHeroData user_hero_data = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
         int user_stage_id = Main.I.userInfo.userStageInfo.progressStageId[ChapterType.NORMAL];
 
-        bool skill_upgrade_unlock = user_hero_data.level.value >= 5 ? true : false;
-        bool arena_battle_unlock = user_hero_data.level.value >= 10 ? true : false;
-        bool rune_enhance_unlock = user_hero_data.level.value >= 15 ? true : false;
-        bool elite_stage_clear_unlock = Main.I.stageTable.dic[user_stage_id].chapterId > Main.I.stageTable.dic[700011].chapterId ? true : false;
+        bool skill_upgrade_unlock = user_hero_data.level.value >= 5;
+        bool arena_battle_unlock = user_hero_data.level.value >= 10;
+        bool rune_enhance_unlock = user_hero_data.level.value >= 15;
+        bool elite_stage_clear_unlock = Main.I.stageTable.dic[user_stage_id].chapterId > Main.I.stageTable.dic[700011].chapterId;
 
         if (user_dailyMission_data.type == DailyMissionType.SKILL_UPGRADE && skill_upgrade_unlock == false)
         {

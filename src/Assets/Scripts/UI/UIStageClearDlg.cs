@@ -276,7 +276,7 @@ public class UIStageClearDlg : UIDialogBase
 			hpGauge.fillAmount = 0f;
 			goldText.text = "0";
 			diamondText.text = "0";
-			noItemText.gameObject.SetActive(GameManager.I.itemList.list.Count == 0 ? true : false);
+			noItemText.gameObject.SetActive(GameManager.I.itemList.list.Count == 0);
 
 			_currentHp = 0;
 			_currentGold = 0;
