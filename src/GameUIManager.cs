@@ -77,7 +77,7 @@ public class GameUIManager : EscapeKeyProcess {
 
 	public virtual void UserHeal( int heal_point, bool regen_ ) {
 		RectTransform heal_point_rect = userHealPoint.GetComponent<RectTransform>();
-		GameObject heal_go = (GameObject)Instantiate( healNumberTextPrefab );
+		GameObject heal_go = Instantiate( healNumberTextPrefab );
 		RectTransform heal_rect = heal_go.GetComponent<RectTransform>();
 		heal_rect.SetParent( heal_point_rect.parent );
 		heal_rect.anchoredPosition = heal_point_rect.anchoredPosition;
@@ -95,7 +95,7 @@ public class GameUIManager : EscapeKeyProcess {
 
 	public virtual void OpponentHeal( int heal_point, bool regen_ ) {
 		RectTransform heal_point_rect = opponentHealPoint.GetComponent<RectTransform>();
-		GameObject heal_go = (GameObject)Instantiate( healNumberTextPrefab );
+		GameObject heal_go = Instantiate( healNumberTextPrefab );
 		RectTransform heal_rect = heal_go.GetComponent<RectTransform>();
 		heal_rect.SetParent( heal_point_rect.parent );
 		heal_rect.anchoredPosition = heal_point_rect.anchoredPosition;

@@ -234,7 +234,7 @@ public class UIDailyMissionBox : MonoBehaviour
 
     private void CreateRewardIcon(int index_, int item_id, int item_count)
     {
-        GameObject icon_go = (GameObject)Instantiate(rewardIconPrefab);
+        GameObject icon_go = Instantiate(rewardIconPrefab);
         RectTransform icon_trans = icon_go.GetComponent<RectTransform>();
         icon_trans.SetParent(rewardIconSlot[index_].transform);
         icon_trans.anchoredPosition = new Vector2(0.0f, 0.0f);

@@ -140,7 +140,7 @@ public class UIArenaStartDlg : UIDialogBase
 			if(t_data.hire == true)
 			{
 				// create
-				GameObject t_icon_obj = (GameObject)Instantiate(heroSelectIconPrefab);
+				GameObject t_icon_obj = Instantiate(heroSelectIconPrefab);
 				RectTransform t_rt = t_icon_obj.GetComponent<RectTransform>();
 				t_rt.SetParent(heroInfoListScrollRect.content);
 				t_rt.localScale = Vector3.one;
@@ -172,7 +172,7 @@ public class UIArenaStartDlg : UIDialogBase
 		if(t_count < t_empty_count)
 		{
 			// create
-			GameObject t_empty_icon_obj = (GameObject)Instantiate(emptyIconPrefab);
+			GameObject t_empty_icon_obj = Instantiate(emptyIconPrefab);
 			RectTransform t_rt = t_empty_icon_obj.GetComponent<RectTransform>();
 			t_rt.SetParent(heroInfoListScrollRect.content);
 			t_rt.localScale = Vector3.one;
@@ -236,7 +236,7 @@ public class UIArenaStartDlg : UIDialogBase
 			UserInfo.UserHeroData t_data = Main.I.userInfo.userHeroDataList.dic[t_hero_id];
 
 			// create
-			GameObject t_icon_obj = (GameObject)Instantiate(heroSelectIconPrefab);
+			GameObject t_icon_obj = Instantiate(heroSelectIconPrefab);
 			RectTransform t_rt = t_icon_obj.GetComponent<RectTransform>();
 			t_rt.SetParent(selectHeroSlot[i].transform);
 			t_rt.anchoredPosition = new Vector2(0f, 0f);

@@ -164,7 +164,7 @@ public class UIQuestBox : MonoBehaviour
 
     void CreateRewardIcon(int index_, int item_id, int item_count)
     {
-        GameObject obj = (GameObject)Object.Instantiate(rewardIconPrefab);
+        GameObject obj = Object.Instantiate(rewardIconPrefab);
         RectTransform rect = obj.GetComponent<RectTransform>();
         rect.SetParent(rewardIconSlot[index_].transform);
         rect.anchoredPosition = new Vector2(0, 0);

@@ -239,7 +239,7 @@ public class UIQuestDlg : UIDialogBase
             return;
         }
 
-        GameObject obj = (GameObject)Object.Instantiate(dailyMission.dailyMissionBoxPrefab);
+        GameObject obj = Object.Instantiate(dailyMission.dailyMissionBoxPrefab);
         RectTransform rect = obj.GetComponent<RectTransform>();
         rect.SetParent(dailyMission.dailyMissionBoxScrollRect.content.transform);
         rect.localScale = Vector3.one;
@@ -293,7 +293,7 @@ public class UIQuestDlg : UIDialogBase
 
     void CreateQuestBox(UserInfo.UserQuestData user_quest_data)
     {
-        GameObject obj = (GameObject)Object.Instantiate(quest.questBoxPrefab);
+        GameObject obj = Object.Instantiate(quest.questBoxPrefab);
         RectTransform rect = obj.GetComponent<RectTransform>();
         rect.SetParent(quest.questBoxScrollRect.content.transform);
         rect.localScale = Vector3.one;

@@ -63,7 +63,7 @@ public class UIRewardDlg : UIDialogBase
             {
                 RewardInfo reward_info = reward_info_array[i];
                 rewardInfoList.Add(reward_info.id, reward_info);
-                GameObject reward_icon = (GameObject)Object.Instantiate(rewardIconPrefab);
+                GameObject reward_icon = Object.Instantiate(rewardIconPrefab);
                 RectTransform rect = reward_icon.GetComponent<RectTransform>();
                 rect.SetParent(rewardIconGroup.transform);
                 rect.anchoredPosition3D = new Vector3(pos_x, 0, 0);

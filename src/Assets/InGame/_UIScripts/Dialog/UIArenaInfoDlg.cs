@@ -518,7 +518,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
 	private void CreateArenaRankInfoBox(OpponentInfo opponentInfo_)
 	{
-		GameObject arenaRankInfoBoxObj = (GameObject)Instantiate(ranking.arenaRankInfoBoxPrefab);
+		GameObject arenaRankInfoBoxObj = Instantiate(ranking.arenaRankInfoBoxPrefab);
         RectTransform arenaRankInfoBoxTransform = arenaRankInfoBoxObj.GetComponent<RectTransform>();
 		arenaRankInfoBoxTransform.SetParent(ranking.arenaRankInfoBoxScrollRect.content.transform);
 		arenaRankInfoBoxTransform.localScale = Vector3.one;
@@ -551,7 +551,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
     private void CreateArenaRewardInfoBox(int index_)
     {
-        GameObject arenaRewardInfoBoxObj = (GameObject)Instantiate(reward.arenaRewardInfoBoxPrefab);
+        GameObject arenaRewardInfoBoxObj = Instantiate(reward.arenaRewardInfoBoxPrefab);
         RectTransform arenaRewardInfoBoxTransform = arenaRewardInfoBoxObj.GetComponent<RectTransform>();
         arenaRewardInfoBoxTransform.SetParent(reward.arenaRewardInfoBoxScrollRect.content.transform);
         arenaRewardInfoBoxTransform.localScale = Vector3.one;
@@ -584,7 +584,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
     private void CreateArenaRecordInfoBox(ArenaRecordInfo arena_record_info)
     {
-        GameObject arenaRecordInfoObj = (GameObject)Instantiate(record.arenaRecordInfoBoxPrefab);
+        GameObject arenaRecordInfoObj = Instantiate(record.arenaRecordInfoBoxPrefab);
         RectTransform arenaRecordInfoTransform = arenaRecordInfoObj.GetComponent<RectTransform>();
         arenaRecordInfoTransform.SetParent(record.arenaRecordInfoBoxScrollRect.content.transform);
         arenaRecordInfoTransform.localScale = Vector3.one;

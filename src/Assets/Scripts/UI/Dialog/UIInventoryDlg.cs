@@ -367,7 +367,7 @@ public class UIInventoryDlg : UIDialogBase {
 			if ( _userItemListIndex < itemMax ) {
 				UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.list[ _userItemListIndex ];
 				if ( userRuneData.equipHeroId == 0 ) {
-					GameObject instance = (GameObject)GameObject.Instantiate( itemSelectIconPrefab );
+					GameObject instance = GameObject.Instantiate( itemSelectIconPrefab );
 					RectTransform instanceTransform = instance.GetComponent<RectTransform>();
 					instanceTransform.SetParent( itemIconListScrollRect.content );
 					instanceTransform.localScale = Vector3.one;
@@ -387,7 +387,7 @@ public class UIInventoryDlg : UIDialogBase {
 				UserInfo.UserItemData userItemData = Main.I.userInfo.userItemDataList.list[ _userItemListIndex ];
 				ItemType itemType = Main.I.GetItemType( userItemData.id );
 				if ( IsCurrentTabItem( itemType ) ) {
-					GameObject instance = (GameObject)GameObject.Instantiate( itemSelectIconPrefab );
+					GameObject instance = GameObject.Instantiate( itemSelectIconPrefab );
 					RectTransform instanceTransform = instance.GetComponent<RectTransform>();
 					instanceTransform.SetParent( itemIconListScrollRect.content );
 					instanceTransform.localScale = Vector3.one;
@@ -415,7 +415,7 @@ public class UIInventoryDlg : UIDialogBase {
 		int minEmptyItem = Mathf.Max( 16, itemSelectIconList.Count + count );
 		int itemCountWithEmptyItem = itemSelectIconList.Count + _emptyIconList.Count;
 		if ( itemCountWithEmptyItem < minEmptyItem ) {
-			GameObject instance = (GameObject)GameObject.Instantiate( emptyIconPrefab );
+			GameObject instance = GameObject.Instantiate( emptyIconPrefab );
 			RectTransform instanceTransform = instance.GetComponent<RectTransform>();
 			instanceTransform.SetParent( itemIconListScrollRect.content );
 			instanceTransform.localScale = Vector3.one;

@@ -682,7 +682,7 @@ public class UIRuneEquipDlg : UIDialogBase
 				RuneTable.RuneData runeData = Main.I.runeTable.dic[userRuneData.runeId];
 				if (userRuneData.equipHeroId == 0 && runeData.runeType == _runeType) // 영웅 ID 가 0 이면 장착 되지 않는 룬.
 				{
-					GameObject itemSelectIconObj = (GameObject)Instantiate(itemSelectIconPrefab);
+					GameObject itemSelectIconObj = Instantiate(itemSelectIconPrefab);
 					RectTransform itemSelectIconRect = itemSelectIconObj.GetComponent<RectTransform>();
 					itemSelectIconRect.SetParent(itemIconListScrollRect.content);
 					itemSelectIconRect.localScale = Vector3.one;
@@ -716,7 +716,7 @@ public class UIRuneEquipDlg : UIDialogBase
 					int needItemCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[itemData.itemClass - 1].value;
 					if (runeType == _runeType && userItemData.count.value >= needItemCount)
 					{
-						GameObject itemSelectIconObj = (GameObject)Instantiate(itemSelectIconPrefab);
+						GameObject itemSelectIconObj = Instantiate(itemSelectIconPrefab);
 						RectTransform itemSelectIconRect = itemSelectIconObj.GetComponent<RectTransform>();
 						itemSelectIconRect.SetParent(itemIconListScrollRect.content);
 						itemSelectIconRect.localScale = Vector3.one;
@@ -759,7 +759,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		//하나씩 겹치지 않도록 생성한다.
 		if (total_list_count < new_list_count)
 		{
-			GameObject emptyIconObj = (GameObject)Instantiate(emptyIconPrefab);
+			GameObject emptyIconObj = Instantiate(emptyIconPrefab);
 			RectTransform emptyIconRect = emptyIconObj.GetComponent<RectTransform>();
 			emptyIconRect.SetParent(itemIconListScrollRect.content);
 			emptyIconRect.localScale = Vector3.one;

@@ -79,7 +79,7 @@ public class UIHeroTreasureResultDlg : UIDialogBase
                 RewardInfo reward_info = reward_info_array[i];
                 rewardInfoList.Add(reward_info.id, reward_info);
 
-                GameObject new_icon_object = (GameObject)Instantiate(rewardIconPrefab);
+                GameObject new_icon_object = Instantiate(rewardIconPrefab);
                 RectTransform new_icon_rectTransform = new_icon_object.GetComponent<RectTransform>();
                 new_icon_rectTransform.SetParent(rewardIconGroup.transform);
                 new_icon_rectTransform.anchoredPosition3D = new Vector3(reward_positon_x, 0.0f, 0.0f);

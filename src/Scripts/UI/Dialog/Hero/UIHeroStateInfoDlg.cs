@@ -359,7 +359,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 			_skillIconObject = null;
 		}
 
-        _skillIconObject = (GameObject)Instantiate(skillIconPrefab);
+        _skillIconObject = Instantiate(skillIconPrefab);
         RectTransform r_trans = _skillIconObject.GetComponent<RectTransform>();
         r_trans.SetParent(skillIconSlot.transform);
         r_trans.anchoredPosition = Vector2.zero;
@@ -395,7 +395,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
         skillPriceText.text = table_data.price.value.ToString("#,##0");
 
 
-        GameObject go = (GameObject)Instantiate(levelUpTextPrefab);
+        GameObject go = Instantiate(levelUpTextPrefab);
         RectTransform r_trans = go.GetComponent<RectTransform>();
         r_trans.SetParent(skillIconSlot.transform);
         r_trans.anchoredPosition = new Vector2(0, 0);

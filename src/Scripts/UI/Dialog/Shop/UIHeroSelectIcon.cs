@@ -40,7 +40,7 @@ public class UIHeroSelectIcon : MonoBehaviour
 		heroId = id_;
 		showSelectSign = show_select_sign;
 
-		GameObject go = (GameObject)Instantiate(heroIconPrefab);
+		GameObject go = Instantiate(heroIconPrefab);
 		RectTransform rect_transform = go.GetComponent <RectTransform>();
 		rect_transform.SetParent(slot.transform);
 		rect_transform.anchoredPosition = Vector2.zero;

@@ -114,7 +114,7 @@ public class UIArenaDefenceDlg : UIDialogBase
 
             if (userHeroData.hire == true)
             {
-                GameObject go = (GameObject)GameObject.Instantiate(heroSelectIconPrefab);
+                GameObject go = GameObject.Instantiate(heroSelectIconPrefab);
                 RectTransform rt = go.GetComponent<RectTransform>();
 
                 rt.SetParent(heroInfoListScrollRect.content);
@@ -147,7 +147,7 @@ public class UIArenaDefenceDlg : UIDialogBase
 
         if (count_ < minCount_)
         {
-            GameObject go = (GameObject)GameObject.Instantiate(emptyIconPrefab);
+            GameObject go = GameObject.Instantiate(emptyIconPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
 
             rt.SetParent(heroInfoListScrollRect.content);
@@ -208,7 +208,7 @@ public class UIArenaDefenceDlg : UIDialogBase
             int heroId = Main.I.userInfo.userArenaInfo.defenceSelectHeroId[i];
             UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[heroId];
 
-            GameObject go = (GameObject)GameObject.Instantiate(heroSelectIconPrefab);
+            GameObject go = GameObject.Instantiate(heroSelectIconPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
 
             rt.SetParent(selectHeroSlot[i].transform);

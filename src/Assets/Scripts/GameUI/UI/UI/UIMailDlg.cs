@@ -182,7 +182,7 @@ public class UIMailDlg : UIDialogBase
 
     private void CreateMailBox(MailInfo mail_info)
     {
-        GameObject go = (GameObject)Instantiate(mail.mailBoxPrefab);
+        GameObject go = Instantiate(mail.mailBoxPrefab);
         RectTransform rt = go.GetComponent<RectTransform>();
         rt.SetParent(mail.mailBoxScrollRect.content.transform);
         rt.localScale = Vector3.one;

@@ -52,7 +52,7 @@ public class UIOpponentInfoWindow : MonoBehaviour
                 UserInfo.UserHeroData userHeroData = opponent_info.heroDataList.list[i];
 
                 // 용병 HP는 여기서 안 그림. 
-                GameObject go = (GameObject)Instantiate(heroIconPrefab);
+                GameObject go = Instantiate(heroIconPrefab);
                 RectTransform rt = go.GetComponent<RectTransform>();
                 rt.SetParent(heroIconSlot[i].transform);
                 rt.anchoredPosition = Vector2.zero;
