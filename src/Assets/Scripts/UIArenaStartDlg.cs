@@ -19,7 +19,7 @@ public class UIArenaStartDlg : UIDialogBase
 	public GameObject						emptyIconPrefab;
 	[HideInInspector]
 	public List<UIHeroSelectIcon>			heroIconList = new List<UIHeroSelectIcon>();
-	private List<UIEmptyIcon>				_emptyIconIconList = new List<UIEmptyIcon>();
+	private List<UIEmptyIcon>				_emptyIconList = new List<UIEmptyIcon>();
 
 	public UIStringTableText				infoText;
 	public GameObject[]						selectHeroSlot = new GameObject[5];
@@ -140,7 +140,7 @@ public class UIArenaStartDlg : UIDialogBase
 			if(t_data.hire == true)
 			{
 				// create
-				GameObject t_icon_obj = (GameObject)Instantiate(heroSelectIconPrefab);
+				GameObject t_icon_obj = Instantiate(heroSelectIconPrefab);
 				RectTransform t_rt = t_icon_obj.GetComponent<RectTransform>();
 				t_rt.SetParent(heroInfoListScrollRect.content);
 				t_rt.localScale = Vector3.one;
@@ -168,18 +168,18 @@ public class UIArenaStartDlg : UIDialogBase
 		// empty 개수
 		int t_empty_count = Mathf.Max(15, heroIconList.Count + (5 - (heroIconList.Count % 5)) % 5);
 
-		int t_count = heroIconList.Count + _emptyIconIconList.Count;
+		int t_count = heroIconList.Count + _emptyIconList.Count;
 		if(t_count < t_empty_count)
 		{
 			// create
-			GameObject t_empty_icon_obj = (GameObject)Instantiate(emptyIconPrefab);
+			GameObject t_empty_icon_obj = Instantiate(emptyIconPrefab);
 			RectTransform t_rt = t_empty_icon_obj.GetComponent<RectTransform>();
 			t_rt.SetParent(heroInfoListScrollRect.content);
 			t_rt.localScale = Vector3.one;
 
 			UIEmptyIcon t_icon = t_empty_icon_obj.GetComponent<UIEmptyIcon>();
 			t_icon.SetIcon(UIEmptyIcon.Type.HERO);
-			_emptyIconIconList.Add(t_icon);
+			_emptyIconList.Add(t_icon);
 		}
 
 		if(t_count < t_empty_count)
@@ -206,9 +206,9 @@ public class UIArenaStartDlg : UIDialogBase
 		}
 		heroIconList.Clear();
 
-		for(int i=0; i<_emptyIconIconList.Count; ++i)
-			Destroy(_emptyIconIconList[i].gameObject);
-		_emptyIconIconList.Clear();
+		for(int i=0; i<_emptyIconList.Count; ++i)
+			Destroy(_emptyIconList[i].gameObject);
+		_emptyIconList.Clear();
 	}
 
 	//========================================
@@ -236,7 +236,7 @@ public class UIArenaStartDlg : UIDialogBase
 			UserInfo.UserHeroData t_data = Main.I.userInfo.userHeroDataList.dic[t_hero_id];
 
 			// create
-			GameObject t_icon_obj = (GameObject)Instantiate(heroSelectIconPrefab);
+			GameObject t_icon_obj = Instantiate(heroSelectIconPrefab);
 			RectTransform t_rt = t_icon_obj.GetComponent<RectTransform>();
 			t_rt.SetParent(selectHeroSlot[i].transform);
 			t_rt.anchoredPosition = new Vector2(0f, 0f);

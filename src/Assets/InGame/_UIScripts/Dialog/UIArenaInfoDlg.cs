@@ -318,7 +318,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
         // 나의 정보를 보여준다.
         OpponentInfo userInfo = new OpponentInfo(Main.I.userInfo.userUniqueId);
-        userInfo.SetOpponentInfo(Main.I.userInfo.nickname, Main.I.userInfo.userHeroDataList.dic[10000].level.value, Main.I.userInfo.userArenaInfo.rank, Main.I.userInfo.userArenaInfo.winCount.value, Main.I.userInfo.userArenaInfo.defenceAttack, Main.I.userInfo.userArenaInfo.defenceHp, Main.I.userInfo.photoUrl);
+        userInfo.SetOpponentInfo(Main.I.userInfo.nickname, Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO].level.value, Main.I.userInfo.userArenaInfo.rank, Main.I.userInfo.userArenaInfo.winCount.value, Main.I.userInfo.userArenaInfo.defenceAttack, Main.I.userInfo.userArenaInfo.defenceHp, Main.I.userInfo.photoUrl);
 		ranking.userArenaRankInfoBox.SetUser(userInfo);
 
 		ranking.viewTop100Button.gameObject.SetActive(false);
@@ -518,7 +518,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
 	private void CreateArenaRankInfoBox(OpponentInfo opponentInfo_)
 	{
-		GameObject arenaRankInfoBoxObj = (GameObject)Instantiate(ranking.arenaRankInfoBoxPrefab);
+		GameObject arenaRankInfoBoxObj = Instantiate(ranking.arenaRankInfoBoxPrefab);
         RectTransform arenaRankInfoBoxTransform = arenaRankInfoBoxObj.GetComponent<RectTransform>();
 		arenaRankInfoBoxTransform.SetParent(ranking.arenaRankInfoBoxScrollRect.content.transform);
 		arenaRankInfoBoxTransform.localScale = Vector3.one;
@@ -551,7 +551,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
     private void CreateArenaRewardInfoBox(int index_)
     {
-        GameObject arenaRewardInfoBoxObj = (GameObject)Instantiate(reward.arenaRewardInfoBoxPrefab);
+        GameObject arenaRewardInfoBoxObj = Instantiate(reward.arenaRewardInfoBoxPrefab);
         RectTransform arenaRewardInfoBoxTransform = arenaRewardInfoBoxObj.GetComponent<RectTransform>();
         arenaRewardInfoBoxTransform.SetParent(reward.arenaRewardInfoBoxScrollRect.content.transform);
         arenaRewardInfoBoxTransform.localScale = Vector3.one;
@@ -584,7 +584,7 @@ public class UIArenaInfoDlg : UIDialogBase
 
     private void CreateArenaRecordInfoBox(ArenaRecordInfo arena_record_info)
     {
-        GameObject arenaRecordInfoObj = (GameObject)Instantiate(record.arenaRecordInfoBoxPrefab);
+        GameObject arenaRecordInfoObj = Instantiate(record.arenaRecordInfoBoxPrefab);
         RectTransform arenaRecordInfoTransform = arenaRecordInfoObj.GetComponent<RectTransform>();
         arenaRecordInfoTransform.SetParent(record.arenaRecordInfoBoxScrollRect.content.transform);
         arenaRecordInfoTransform.localScale = Vector3.one;

@@ -71,24 +71,24 @@ public class UIInventoryDlg : UIDialogBase {
 			return;
 		}
 
-		Tab prevTab = currentTab;
+		Tab newTab = currentTab;
 		switch ( index_ ) {
 		case 0:
-			prevTab = Tab.RUNE;
+			newTab = Tab.RUNE;
 			break;
 		case 1:
-			prevTab = Tab.RUNE_PIECE;
+			newTab = Tab.RUNE_PIECE;
 			break;
 		case 2:
-			prevTab = Tab.CONTRACT;
+			newTab = Tab.CONTRACT;
 			break;
 		case 3:
-			prevTab = Tab.ITEM;
+			newTab = Tab.ITEM;
 			break;
 		}
 
-		if ( prevTab != currentTab ) {
-			currentTab = prevTab;
+		if ( newTab != currentTab ) {
+			currentTab = newTab;
 			itemIconListScrollRect.normalizedPosition = Vector2.one;
 			SelectItem( -1 );
 			SetItemIcon();
@@ -184,7 +184,7 @@ public class UIInventoryDlg : UIDialogBase {
 				itemType = ItemType.RUNE;
 				RuneTable.RuneData runeData = Main.I.runeTable.dic[ itemIcon.itemId ];
 				UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[ selectIcon.id ];
-				UserInfo.UserHeroData userMainHeroData = Main.I.userInfo.userHeroDataList.dic[ 10000 ];
+				UserInfo.UserHeroData userMainHeroData = Main.I.userInfo.userHeroDataList.dic[ (int)CharacterIndex.HERO ];
 				itemNameText.text = StringTable.GetGradeName( runeData.gradeType ) + " " + StringTable.GetRuneName( runeData.runeType );
 				runeMainNameText.text = StringTable.GetRuneEffectName( runeData.effectData[ 0 ].type );
 				if ( runeData.effectData[ 0 ].type == RuneEffectType.SKILL_COOL ) {
@@ -194,7 +194,7 @@ public class UIInventoryDlg : UIDialogBase {
 					runeMainValueText.text = "+";
 				}
 				runeMainValueText.text += userRuneData.GetEffectValue( 0 ).ToString( "#,##0.#" ) + "%";
-				runeEquipLevelText.text = Main.I.stringTable.dic[ 1204 ].text + " : " + Main.I.baseValueTable.dic[ 200 ].value[ (int)runeData.gradeType - 1 ].value.ToString( "#,##0" );
+				runeEquipLevelText.text = Main.I.stringTable.dic[ 1204 ].text + " : " + Main.I.baseValueTable.dic[ (int)BaseValueTable.Type.RUNE_EQUIP_LEVEL ].value[ (int)runeData.gradeType - 1 ].value.ToString( "#,##0" );
 				int showRuneTextCnt = 0;
 				for ( int i = 1; i < runeData.effectData.Length; i++ ) {
 					if ( runeData.effectData[ i ].type == RuneEffectType.NONE ) {
@@ -245,11 +245,11 @@ public class UIInventoryDlg : UIDialogBase {
 				if ( itemType == ItemType.CONTRACT ) {
 					int heroId = itemData.id / 10;
 					HeroTable.HeroData heroData = Main.I.heroTable.dic[ heroId ];
-					int maxHeroGacharCount = (int)Main.I.baseValueTable.dic[ 100 ].value[ heroData.startStar - 1 ].value;
+					int maxHeroGacharCount = (int)Main.I.baseValueTable.dic[ (int)BaseValueTable.Type.HIRE_CONTRACT ].value[ heroData.startStar - 1 ].value;
 					itemDescriptionText.text = itemDescriptionText.text.Replace( "[aa]", maxHeroGacharCount.ToString() );
 				}
 				else if ( itemType == ItemType.RUNE_PIECE ) {
-					int pieceCount = (int)Main.I.baseValueTable.dic[ 201 ].value[ itemData.itemClass - 1 ].value;
+					int pieceCount = (int)Main.I.baseValueTable.dic[ (int)BaseValueTable.Type.RUNE_COMBINE_PIECE ].value[ itemData.itemClass - 1 ].value;
 					string gradeName = StringTable.GetGradeName( (GradeType)itemData.itemClass );
 					string runeName = StringTable.GetRuneName( (RuneType)( (int)itemData.itemValue / 1000 ) );
 					string effectName = StringTable.GetRuneEffectName( (RuneEffectType)( (int)( itemData.itemValue / 10f ) % 100 ) );
@@ -367,7 +367,7 @@ public class UIInventoryDlg : UIDialogBase {
 			if ( _userItemListIndex < itemMax ) {
 				UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.list[ _userItemListIndex ];
 				if ( userRuneData.equipHeroId == 0 ) {
-					GameObject instance = (GameObject)GameObject.Instantiate( itemSelectIconPrefab );
+					GameObject instance = GameObject.Instantiate( itemSelectIconPrefab );
 					RectTransform instanceTransform = instance.GetComponent<RectTransform>();
 					instanceTransform.SetParent( itemIconListScrollRect.content );
 					instanceTransform.localScale = Vector3.one;
@@ -387,7 +387,7 @@ public class UIInventoryDlg : UIDialogBase {
 				UserInfo.UserItemData userItemData = Main.I.userInfo.userItemDataList.list[ _userItemListIndex ];
 				ItemType itemType = Main.I.GetItemType( userItemData.id );
 				if ( IsCurrentTabItem( itemType ) ) {
-					GameObject instance = (GameObject)GameObject.Instantiate( itemSelectIconPrefab );
+					GameObject instance = GameObject.Instantiate( itemSelectIconPrefab );
 					RectTransform instanceTransform = instance.GetComponent<RectTransform>();
 					instanceTransform.SetParent( itemIconListScrollRect.content );
 					instanceTransform.localScale = Vector3.one;
@@ -415,7 +415,7 @@ public class UIInventoryDlg : UIDialogBase {
 		int minEmptyItem = Mathf.Max( 16, itemSelectIconList.Count + count );
 		int itemCountWithEmptyItem = itemSelectIconList.Count + _emptyIconList.Count;
 		if ( itemCountWithEmptyItem < minEmptyItem ) {
-			GameObject instance = (GameObject)GameObject.Instantiate( emptyIconPrefab );
+			GameObject instance = GameObject.Instantiate( emptyIconPrefab );
 			RectTransform instanceTransform = instance.GetComponent<RectTransform>();
 			instanceTransform.SetParent( itemIconListScrollRect.content );
 			instanceTransform.localScale = Vector3.one;

@@ -91,7 +91,7 @@ public class UIRuneEquipDlg : UIDialogBase
 					itemIcon.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-80.0f, 130.0f, 0.0f);
 					emptyMessage.gameObject.SetActive(false);
 
-					int equip_level = (int)Main.I.baseValueTable.dic[200].value[(int)runeData.gradeType - 1].value;
+					int equip_level = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)runeData.gradeType - 1].value;
 					itemNameText.text = StringTable.GetGradeName(runeData.gradeType) + " " + StringTable.GetRuneName(runeData.runeType);
 					runeMainNameText.text = StringTable.GetRuneEffectName(runeData.effectData[0].type);
 					if (runeData.effectData[0].type == RuneEffectType.SKILL_COOL)
@@ -191,7 +191,7 @@ public class UIRuneEquipDlg : UIDialogBase
 					itemNameText.text = Main.I.stringTable.dic[itemData.nameId].text;
 					itemDescriptionText.text = Main.I.stringTable.dic[itemData.descriptionId].text;
 
-					int stone_piece_count	= (int)Main.I.baseValueTable.dic[201].value[itemData.itemClass - 1].value;
+					int stone_piece_count	= (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[itemData.itemClass - 1].value;
 					string grade_name		= StringTable.GetGradeName((GradeType)itemData.itemClass);
 					string rune_name		= StringTable.GetRuneName((RuneType)((int)itemData.itemValue / 1000));
 					string effect_name		= StringTable.GetRuneEffectName((RuneEffectType)((int)itemData.itemValue % 100));
@@ -245,7 +245,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			base.SetRune(unique_id, hero_id, slot_index);
 
-			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[10000];
+			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 			emptyMessageText.text = Main.I.stringTable.dic[1243].text;
 
 			if (heroKingPepel.level.value >= 15)
@@ -275,7 +275,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		{
 			base.SetRune(unique_id, hero_id, slot_index);
 
-			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[10000];
+			UserInfo.UserHeroData heroKingPepel = Main.I.userInfo.userHeroDataList.dic[(int)CharacterIndex.HERO];
 			UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[hero_id];
 			emptyMessageText.text = Main.I.stringTable.dic[1309].text;
 
@@ -462,16 +462,16 @@ public class UIRuneEquipDlg : UIDialogBase
 
 	public void OnEquipBtnClick()
 	{
-		UIItemSelectIcon SelectrunePieceIcon = itemSelectIconList[selectItemIndex];
+		UIItemSelectIcon itemSelectIcon = itemSelectIconList[selectItemIndex];
 		UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[_heroId];
 		HeroTable.HeroData heroData = Main.I.heroTable.dic[_heroId];
-		UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[SelectrunePieceIcon.id];
+		UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[itemSelectIcon.id];
 		UserInfo.UserHeroData.EquipRuneData equipRuneData = Main.I.userInfo.userHeroDataList.dic[_heroId].equipRuneDataArray[_slotIndex];
 		RuneTable.RuneData runeData = Main.I.runeTable.dic[userRuneData.runeId];
 
 		HeroSkillTable.SkillData skillData = Main.I.heroSkillTable.dic[heroData.skillId[0]];
 
-		int needLevel = (int)Main.I.baseValueTable.dic[200].value[(int)runeData.gradeType - 1].value;
+		int needLevel = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_EQUIP_LEVEL].value[(int)runeData.gradeType - 1].value;
 		bool is_unavailable = false;
 
 		for (int i = 0; i < runeData.effectData.Length; i++)
@@ -502,8 +502,8 @@ public class UIRuneEquipDlg : UIDialogBase
 			}
 			else
 			{
-				UserInfo.UserRuneData equipRuneInfo = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
-				int price = equipRuneInfo.unequipPrice;
+				UserInfo.UserRuneData userEquipRuneData = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
+				int price = userEquipRuneData.unequipPrice;
 
 				if (Main.I.userInfo.gold.value < price)
 				{
@@ -530,9 +530,9 @@ public class UIRuneEquipDlg : UIDialogBase
 		UserInfo.UserRuneData userRuneData = Main.I.userInfo.userRuneDataList.dic[itemSelectIcon.id];
 		UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[_heroId];
 		UserInfo.UserHeroData.EquipRuneData equipRuneData = userHeroData.equipRuneDataArray[_slotIndex];
-		UserInfo.UserRuneData equipRuneInfo = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
+		UserInfo.UserRuneData userEquipRuneData = Main.I.userInfo.userRuneDataList.dic[equipRuneData.uniqueId];
 
-		NetworkManager.I.RuneChange(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, equipRuneInfo.uniqueId, 
+		NetworkManager.I.RuneChange(Main.I.userInfo.userKey, Main.I.userInfo.userUniqueId, userEquipRuneData.uniqueId, 
 			userRuneData.uniqueId, _heroId, _slotIndex +1);
 	}
 
@@ -682,7 +682,7 @@ public class UIRuneEquipDlg : UIDialogBase
 				RuneTable.RuneData runeData = Main.I.runeTable.dic[userRuneData.runeId];
 				if (userRuneData.equipHeroId == 0 && runeData.runeType == _runeType) // 영웅 ID 가 0 이면 장착 되지 않는 룬.
 				{
-					GameObject itemSelectIconObj = (GameObject)Instantiate(itemSelectIconPrefab);
+					GameObject itemSelectIconObj = Instantiate(itemSelectIconPrefab);
 					RectTransform itemSelectIconRect = itemSelectIconObj.GetComponent<RectTransform>();
 					itemSelectIconRect.SetParent(itemIconListScrollRect.content);
 					itemSelectIconRect.localScale = Vector3.one;
@@ -713,10 +713,10 @@ public class UIRuneEquipDlg : UIDialogBase
 				if (itemData.itemType == ItemType.RUNE_PIECE)
 				{
 					RuneType runeType = (RuneType)(int)(itemData.itemValue / 1000.0f);
-					int needItemCount = (int)Main.I.baseValueTable.dic[201].value[itemData.itemClass - 1].value;
+					int needItemCount = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.RUNE_COMBINE_PIECE].value[itemData.itemClass - 1].value;
 					if (runeType == _runeType && userItemData.count.value >= needItemCount)
 					{
-						GameObject itemSelectIconObj = (GameObject)Instantiate(itemSelectIconPrefab);
+						GameObject itemSelectIconObj = Instantiate(itemSelectIconPrefab);
 						RectTransform itemSelectIconRect = itemSelectIconObj.GetComponent<RectTransform>();
 						itemSelectIconRect.SetParent(itemIconListScrollRect.content);
 						itemSelectIconRect.localScale = Vector3.one;
@@ -759,7 +759,7 @@ public class UIRuneEquipDlg : UIDialogBase
 		//하나씩 겹치지 않도록 생성한다.
 		if (total_list_count < new_list_count)
 		{
-			GameObject emptyIconObj = (GameObject)Instantiate(emptyIconPrefab);
+			GameObject emptyIconObj = Instantiate(emptyIconPrefab);
 			RectTransform emptyIconRect = emptyIconObj.GetComponent<RectTransform>();
 			emptyIconRect.SetParent(itemIconListScrollRect.content);
 			emptyIconRect.localScale = Vector3.one;

@@ -42,15 +42,15 @@ public class UIItemIcon : MonoBehaviour {
 		ItemType itemType = Main.I.GetItemType( item_id );
 		Sprite icon = null;
 		if ( itemType == ItemType.RUNE_PIECE ) {
-			int runeId = itemId / 10000;
-			if ( Main.I.runeIconDic.ContainsKey( runeId ) ) {
-				icon = Main.I.runeIconDic[ runeId ];
+			int runeIconId = itemId / 10000;
+			if ( Main.I.runeIconDic.ContainsKey( runeIconId ) ) {
+				icon = Main.I.runeIconDic[ runeIconId ];
 			}
 		}
 		else if ( itemType == ItemType.RUNE ) {
-			int runeId = itemId / 1000;
-			if ( Main.I.runeIconDic.ContainsKey( runeId ) ) {
-				icon = Main.I.runeIconDic[ runeId ];
+			int runeIconId = itemId / 1000;
+			if ( Main.I.runeIconDic.ContainsKey( runeIconId ) ) {
+				icon = Main.I.runeIconDic[ runeIconId ];
 			}
 		}
 		else if ( itemType == ItemType.CONTRACT ) {
@@ -91,7 +91,7 @@ public class UIItemIcon : MonoBehaviour {
 			iconMask.enabled = true;
 			itemFrame.SetImage( 6 );
 			pieceIcon.gameObject.SetActive( true );
-			if ( itemId == Main.I.heroTable.dic[ 10000 ].contractId ) {
+			if ( itemId == Main.I.heroTable.dic[ (int)CharacterIndex.HERO ].contractId ) {
 				pieceIcon.SetImage( 1 );
 			}
 			else {

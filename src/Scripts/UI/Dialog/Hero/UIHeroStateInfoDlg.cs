@@ -89,10 +89,10 @@ public class UIHeroStateInfoDlg : UIDialogBase
         }
 		else if (user_data.IsEnableEvolution() == true)
 		{
-			int price = (int)Main.I.baseValueTable.dic[103].value[user_data.star.value].value;
+			int price = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_PRICE].value[user_data.star.value].value;
             Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[870].text.Replace("[aa]", price.ToString("#,##0")), OnHeroEvolution, null);
 		}
-		else if (heroId == 10000)
+		else if (heroId == (int)CharacterIndex.HERO)
 		{
 			Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[871].text, null);
 		}
@@ -105,7 +105,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 	public void OnHeroEvolution()
 	{
 		UserInfo.UserHeroData user_data = Main.I.userInfo.userHeroDataList.dic[heroId];
-		int price = (int)Main.I.baseValueTable.dic[103].value[user_data.star.value].value;
+		int price = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_PRICE].value[user_data.star.value].value;
         if (Main.I.userInfo.gold.value < price)
         {
             Main.I.MessageBox(Main.I.stringTable.dic[39].text, Main.I.stringTable.dic[865].text, OnPurchaseGold, null);
@@ -173,8 +173,8 @@ public class UIHeroStateInfoDlg : UIDialogBase
 			if (user_data.id == heroId)
 			{
 				int n = (_hireHeroList.list.Count + i - 1) % _hireHeroList.list.Count;
-				UserInfo.UserHeroData prev_user_date = _hireHeroList.list[n];
-				hero_id = prev_user_date.id;
+				UserInfo.UserHeroData prev_user_data = _hireHeroList.list[n];
+				hero_id = prev_user_data.id;
 				break;
 			}
 		}
@@ -191,8 +191,8 @@ public class UIHeroStateInfoDlg : UIDialogBase
 			if (user_data.id == heroId)
 			{
 				int n = (i + 1) % _hireHeroList.list.Count;
-				UserInfo.UserHeroData next_user_date = _hireHeroList.list[n];
-				hero_id = next_user_date.id;
+				UserInfo.UserHeroData next_user_data = _hireHeroList.list[n];
+				hero_id = next_user_data.id;
 				break;
 			}
 		}
@@ -241,7 +241,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 		heroId = hero_id;
 
 		//----------------------- 스탯
-		UserInfo.UserHeroData main_user_data = Main.I.userInfo.userHeroDataList.dic[ 10000 ];
+		UserInfo.UserHeroData main_user_data = Main.I.userInfo.userHeroDataList.dic[ (int)CharacterIndex.HERO ];
 
 		UserInfo.UserHeroData user_data = Main.I.userInfo.userHeroDataList.dic[heroId];
 		HeroTable.HeroData hero_data = Main.I.heroTable.dic[heroId];
@@ -253,11 +253,11 @@ public class UIHeroStateInfoDlg : UIDialogBase
 		heroNameText.SetString(hero_data.nameId);
         heroLevelText.text = user_data.level.value.ToString();
 
-        if (user_data.id == 10000 && user_data.level.value == 30 && user_data.exp.value == stat_data.exp)
+        if (user_data.id == (int)CharacterIndex.HERO && user_data.level.value == 30 && user_data.exp.value == stat_data.exp)
         {
             heroExpText.text = Main.I.stringTable.dic[40].text;
         }
-        else if (user_data.id != 10000 && user_data.level.value == main_user_data.level.value && user_data.exp.value == stat_data.exp)
+        else if (user_data.id != (int)CharacterIndex.HERO && user_data.level.value == main_user_data.level.value && user_data.exp.value == stat_data.exp)
         {
             heroExpText.text = Main.I.stringTable.dic[40].text;
         }
@@ -281,7 +281,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
 		}
 		else
 		{
-			int evolution_count = (int)Main.I.baseValueTable.dic[102].value[user_data.star.value].value;
+			int evolution_count = (int)Main.I.baseValueTable.dic[(int)BaseValueTable.Type.EVOLUTION_CONTRACT].value[user_data.star.value].value;
 			if ( Main.I.userInfo.userItemDataList.dic.ContainsKey(hero_data.contractId) == true)
 			{
 				UserInfo.UserItemData item_data = Main.I.userInfo.userItemDataList.dic[ hero_data.contractId ];
@@ -359,14 +359,14 @@ public class UIHeroStateInfoDlg : UIDialogBase
 			_skillIconObject = null;
 		}
 
-        _skillIconObject = (GameObject)Instantiate(skillIconPrefab);
+        _skillIconObject = Instantiate(skillIconPrefab);
         RectTransform r_trans = _skillIconObject.GetComponent<RectTransform>();
         r_trans.SetParent(skillIconSlot.transform);
         r_trans.anchoredPosition = Vector2.zero;
         r_trans.localScale = Vector3.one;
 
         UISkillIcon sub_icon = _skillIconObject.GetComponent<UISkillIcon>();
-        sub_icon.SetSKill(heroId, false);
+        sub_icon.SetSkill(heroId, false);
 
         if (main_user_data.level.value < 5)
         {
@@ -395,7 +395,7 @@ public class UIHeroStateInfoDlg : UIDialogBase
         skillPriceText.text = table_data.price.value.ToString("#,##0");
 
 
-        GameObject go = (GameObject)Instantiate(levelUpTextPrefab);
+        GameObject go = Instantiate(levelUpTextPrefab);
         RectTransform r_trans = go.GetComponent<RectTransform>();
         r_trans.SetParent(skillIconSlot.transform);
         r_trans.anchoredPosition = new Vector2(0, 0);

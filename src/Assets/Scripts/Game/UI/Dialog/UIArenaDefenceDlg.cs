@@ -17,7 +17,7 @@ public class UIArenaDefenceDlg : UIDialogBase
 
     [HideInInspector]
     public List<UIHeroSelectIcon> heroIconList = new List<UIHeroSelectIcon>();
-    private List<UIEmptyIcon> _emptyIconIconList = new List<UIEmptyIcon>();
+    private List<UIEmptyIcon> _emptyIconList = new List<UIEmptyIcon>();
     [HideInInspector]
     public List<UIHeroSelectIcon> selectHeroIconList = new List<UIHeroSelectIcon>();
 
@@ -114,7 +114,7 @@ public class UIArenaDefenceDlg : UIDialogBase
 
             if (userHeroData.hire == true)
             {
-                GameObject go = (GameObject)GameObject.Instantiate(heroSelectIconPrefab);
+                GameObject go = GameObject.Instantiate(heroSelectIconPrefab);
                 RectTransform rt = go.GetComponent<RectTransform>();
 
                 rt.SetParent(heroInfoListScrollRect.content);
@@ -143,11 +143,11 @@ public class UIArenaDefenceDlg : UIDialogBase
     private void CreateEmptyIcon()
     {
         int minCount_ = Mathf.Max(15, (heroIconList.Count + (5 - (heroIconList.Count % 5)) % 5));
-        int maxCount_ = heroIconList.Count + _emptyIconIconList.Count;
+        int count_ = heroIconList.Count + _emptyIconList.Count;
 
-        if (maxCount_ < minCount_)
+        if (count_ < minCount_)
         {
-            GameObject go = (GameObject)GameObject.Instantiate(emptyIconPrefab);
+            GameObject go = GameObject.Instantiate(emptyIconPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
 
             rt.SetParent(heroInfoListScrollRect.content);
@@ -157,10 +157,10 @@ public class UIArenaDefenceDlg : UIDialogBase
 
             emptyIcon.SetIcon(UIEmptyIcon.Type.HERO);
 
-            _emptyIconIconList.Add(emptyIcon);
+            _emptyIconList.Add(emptyIcon);
         }
 
-        if (maxCount_ < minCount_)
+        if (count_ < minCount_)
         {
             Invoke("CreateEmptyIcon", 0.0f);
         }
@@ -182,11 +182,11 @@ public class UIArenaDefenceDlg : UIDialogBase
         }
         heroIconList.Clear();
 
-        for (int i = 0; i < _emptyIconIconList.Count; i++)
+        for (int i = 0; i < _emptyIconList.Count; i++)
         {
-            Destroy(_emptyIconIconList[i].gameObject);
+            Destroy(_emptyIconList[i].gameObject);
         }
-        _emptyIconIconList.Clear();
+        _emptyIconList.Clear();
     }
 
     public void UpdateHeroIcon()
@@ -208,7 +208,7 @@ public class UIArenaDefenceDlg : UIDialogBase
             int heroId = Main.I.userInfo.userArenaInfo.defenceSelectHeroId[i];
             UserInfo.UserHeroData userHeroData = Main.I.userInfo.userHeroDataList.dic[heroId];
 
-            GameObject go = (GameObject)GameObject.Instantiate(heroSelectIconPrefab);
+            GameObject go = GameObject.Instantiate(heroSelectIconPrefab);
             RectTransform rt = go.GetComponent<RectTransform>();
 
             rt.SetParent(selectHeroSlot[i].transform);
