@@ -48,16 +48,28 @@ public class StageTests
     }
 
     [Fact]
-    public void StageLostShowsTheFailDialog()
+    public void StageLostShowsTheFailDialogAndTakesNoElitePlay()
     {
-        EnterMap("stage-fail");
+        // chapter 1 cleared: the elite chapter is open
+        EnterMap("stage-fail", a => a.progressNormal = Main.I.stageTable.dic[702130].nextStageId);
         Play.StartStage(700000);
         Stage.userData.hp = 0;
         Play.Until(() => Stage.stageUIManager.stageFailDlg.IsActive(), 30);
         Assert.Equal(GameManager.GameState.LOSE, Stage.gameState);
         Assert.Equal(0, User.userStageDataList.dic[700000].star);
         Play.Tap("GameUIManager/stageFailDlg", "OnExitButtonClick");
-        Play.Until(() => Application.loadedLevelName == "Main", 30);
+        Play.Until(() => Application.loadedLevelName == "Main" && MainManager.I.mainMap.chapter != null, 30);
+
+        // An elite stage lost is no play of the day, in the game nor in what the server hands back.
+        Play.Tap("MainUIManager", "OnEliteBtnClick");
+        Play.StartStage(700011);
+        Stage.userData.hp = 0;
+        Play.Until(() => Stage.stageUIManager.stageFailDlg.IsActive(), 30);
+        Play.Tap("GameUIManager/stageFailDlg", "OnExitButtonClick");
+        Play.Until(() => Application.loadedLevelName == "Main" && MainManager.I.mainMap.chapter != null, 30);
+        Assert.Equal(0, User.userStageDataList.dic[700011].playCount);
+        Play.Command("get user info");
+        Assert.Equal(0, User.userStageDataList.dic[700011].playCount);
     }
 
     [Fact]

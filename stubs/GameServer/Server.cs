@@ -305,9 +305,11 @@ namespace GameServer
             a.diamond += form.Int("diamond");
             a.AddItem(800000, form.Int("gain_potion") - form.Int("use_potion"));
             StageRecord stage = a.Stage(stageId);
-            stage.playCount++;
             if (form.Int("clear") == 1)
+            {
+                stage.playCount++;
                 stage.star = Math.Max(stage.star, form.Int("star"));
+            }
             if (form.Int("clear") == 1 && _battleRewards.ContainsKey(form.Int("battle_id")))
                 GiveReward(a, _battleRewards[form.Int("battle_id")]);
             _battleRewards.Remove(form.Int("battle_id"));
